@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Assets.Scripts.UI.ResultScreen
+{
+    public class GameResultsMapHandlerWaterDefence : GameResultsMapHandler
+    {
+        [SerializeField] private GameResultsCPInfoHandler[] cpIndicators;
+    }
+}

@@ -1,0 +1,20 @@
+using CodeStage.AntiCheat.ObscuredTypes;
+using Core.ConfigsSystem.Monoinstallers;
+using Core.Constants.PlayFabConstants;
+using Core.Server;
+using Core.Utils.Math;
+using Shared.Core.ConfigsSystem.CustomModules;
+using UnityEngine;
+
+namespace Core.Configs.Monetization.Ads
+{
+    [CreateAssetMenu(fileName = nameof(OffersConfig), menuName = ConfigurationsMenu.MENU_NAME + "/" + nameof(OffersConfig))]
+    public class OffersConfig:GameTableVersionedConfig<OfferConfig>, IServerConfig
+    {
+        /// <summary>
+        /// Reads the PlayFab title-data key "offerCooldowns" through
+        /// PlayFabTitleData.OFFERS_COOLDOWNS. A new provider is built on each access.
+        /// </summary>
+        public override IGameDataProvider DataProvider => new ConfigTitleDataProvider(PlayFabTitleData.OFFERS_COOLDOWNS, false, true);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.Factories
+{
+    /// <summary>
+    /// Default is the only member.
+    /// </summary>
+    public enum ParticleFabricCreationType
+    {
+        Default = 0,
+    }
+}

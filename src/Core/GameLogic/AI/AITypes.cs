@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+
+namespace Core.GameLogic.AI
+{
+    /// <summary>
+    /// Levels are spaced by 10, so ordered comparisons rank difficulty.
+    /// </summary>
+    public enum AIDifficulty
+    {
+        Easy = 0,
+        Medium = 10,
+        Hard = 20,
+    }
+
+    public enum DMFBaseTowerSpawnAreaType
+    {
+        Base = 0,
+        BaseBottle = 1,
+        MiddleNeytral = 2,
+    }
+
+    /// <summary>
+    /// An AI state driven separately, configured with a state machine and a difficulty.
+    /// </summary>
+    public interface IAIAsyncState
+    {
+        void Initialize<T>(T asyncStateConfig) where T : AIAsyncStateConfig;
+
+        void Configure(AIStateMachine stateMachine, AIDifficulty aiDifficulty);
+
+        void Execute(float delaySinceLastExecute);
+    }
+
+    /// <summary>
+    /// State lifecycle: CanEnter is checked, then Enter, repeated Execute calls, and Exit. Execute
+    /// receives the time since its previous call.
+    /// </summary>
+    public interface IAIState
+    {
+        List<IAIState> TransitionStates { get; set; }
+
+        bool IsStartState { get; set; }
+
+        void Initialize<T>(T stateConfig) where T : AIStateConfig;
+
+        void ConfigureWithStateMachine(AIStateMachine stateMachine);
+
+        bool CanEnter();
+
+        void Enter();
+
+        void Execute(float delaySinceLastExecute);
+
+        void Exit();
+
+        void Release();
+
+        /// <summary>
+        /// Forced entry takes arbitrary arguments as an object array.
+        /// </summary>
+        bool CanEnterForcefully(object[] elements);
+
+        StateType TransitionStateType { get; }
+
+        StateLogic StateLogic { get; }
+
+        bool ResetMachineOnChangingUnit { get; }
+    }
+
+    [Serializable]
+    public enum SkillType
+    {
+        AttackType = 0,
+        DefenceType = 1,
+        MovementType = 2,
+        OthersType = 3,
+    }
+
+    public enum StateLogic
+    {
+        Ordinary = 0,
+        Attack = 1,
+        Escape = 2,
+        Pursue = 3,
+        Movement = 4,
+    }
+
+    /// <summary>
+    /// Any is 0 and the default.
+    /// </summary>
+    public enum StateType
+    {
+        Any = 0,
+        OnlyTransitionsFromStates = 1,
+        OnlyForceTransitions = 2,
+    }
+
+    public enum WDBaseTowerSpawnAreaType
+    {
+        Top = 0,
+        Middle = 1,
+        Right = 2,
+    }
+}

@@ -1,0 +1,34 @@
+using Core.GameLogic.Aspects.GoldVisual;
+using Core.Shared.GameLogic.Aspects;
+using Core.Shared.GameLogic.GameObjects;
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace Core.GameLogic.Aspects.Monsters
+{
+    [NetworkAspectProcessor(GameObjectType.Unit, GameObjectType.Tower)]
+    public class MoneyAdderOnDeathAspect : BaseNetworkAspect, IMoneyAdderOnDeath
+    {
+        public override void Release()
+        {
+        }
+
+        /// <summary>
+        /// The amount travels with the call, so the client shows exactly the figure the server
+        /// passes.
+        /// </summary>
+        [TargetRpc]
+        public void TargetSyncMoney(NetworkConnection target, int moneysCount)
+        {
+            var goldVisualAspect = Owner.GetActiveAspect<IGoldVisualAspect>();
+            // Without a gold visual aspect the gold cannot be shown, so the call logs an error and
+            // stops.
+            if (goldVisualAspect == null)
+            {
+                Debug.LogError($"Can't find gold visual aspect on monster + {Owner.gameObject.name}!!!");
+                return;
+            }
+            Owner.GetActiveAspect<IGoldVisualAspect>().ShowGold(moneysCount);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Core.Shared.Data;
+using Shared.PlayFab.Wrapped;
+
+namespace Core.GameLogic.Data
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class ParcedPlayFabUserInfo
+    {
+    }
+}

@@ -1,0 +1,80 @@
+using Core.GameLogic.Visual.Bridges;
+using UnityEngine;
+using Core.Shared.GameLogic.Aspects.CaptureAspects;
+using JetBrains.Annotations;
+using Core.Shared.GameLogic.GameObjects;
+using Core.Shared.GameLogic.Aspects;
+
+namespace Core.GameLogic.Visual.Bridges
+{
+    public partial class BridgeRotate : BridgeVisualBase
+    {
+        /// <summary>
+        /// Lerp factor per second; higher is faster convergence.
+        /// </summary>
+        [SerializeField] private float speed;
+        private float currentSpeed;
+        private float currentAngle;
+        private float destinationAngle;
+
+        private const float DestinationEpsilon = 0.001f;
+
+        [UsedImplicitly]
+        private void Start()
+        {
+            // Without both aspects the script stays disabled and subscribes to nothing.
+            if (!TryInitialize())
+            {
+                enabled = false;
+                return;
+            }
+            capturableAspect.OnCaptured += OnCaptured;
+            capturableAspect.OnCapturablePercentChanged += OnCapturablePercentChanged;
+            fogOfWarActor.OnVisibleChanged += OnVisibleChanged;
+        }
+        /// <summary>
+        /// Hidden bridges stop animating; OnVisibleChanged resyncs the angle when they reappear.
+        /// </summary>
+        private void OnCapturablePercentChanged(float percent)
+        {
+            if (!fogOfWarActor.IsVisible)
+            {
+                enabled = false;
+                return;
+            }
+            destinationAngle = capturableAspect.GetCapturePercentForTeam(Client.Game.Data.Users.GetCurrent().InGameUserModel.Team);
+            enabled = true;
+        }
+        private void OnCaptured(Team team, ICapturableAspect capturableAspect)
+        {
+            enabled = false;
+        }
+        
+        /// <summary>
+        /// On visibility change the current angle snaps to capture progress so no catch-up rotation
+        /// plays.
+        /// </summary>
+        private void OnVisibleChanged(bool state)
+        {
+            if (capturableAspect.IsCaptured)
+                return;
+            currentAngle = capturableAspect.GetCapturePercent;
+            destinationAngle = currentAngle;
+            enabled = state;
+        }
+        
+        [UsedImplicitly]
+        private void Update()
+        {
+            if (!fogOfWarActor.IsVisible)
+                return;
+            // Lerp toward the target; the rotation step uses this value directly with its sign
+            // chosen by direction.
+            currentSpeed = Mathf.Lerp(currentAngle, destinationAngle, speed * Time.deltaTime);
+            transform.Rotate(rotationSpeed * (currentSpeed > currentAngle ? currentSpeed : -currentSpeed));
+            currentAngle = currentSpeed;
+            // Stops Update once within 0.001 of the target.
+            if (Mathf.Abs(currentAngle - destinationAngle) < DestinationEpsilon) enabled = false;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.Matchmaking
+{
+    /// <summary>
+    /// Adds nothing to the base filter.
+    /// </summary>
+    public class MatchmakingCapturePointsFilter : MatchmakingGamesFilter
+    {
+
+    }
+}

@@ -1,0 +1,45 @@
+namespace Core.Shared.FogOfWar
+{
+    using System;
+
+    using Shared;
+
+    using global::Core.Shared.GameLogic   ;
+    using global::Core.Shared.MVC   ;
+    using global::Core.Shared.Pooling   ;
+    using global::Core.Shared.UI   ;
+    using global::Core.Shared.Factories   ;
+    using global::Core.Shared.Configs   ;
+    
+    
+
+    /// <summary>
+    /// Fog of war over a grid of LevelWidth by LevelHeight cells scaled by FogScale.
+    /// </summary>
+    public interface IFogOfWarController
+    {
+        int LevelWidth { get; }
+        int LevelHeight { get; }
+
+        float FogScale { get; }
+
+        event Action OnFogOfWarUpdated;
+
+        /// <summary>
+        /// Revealers and dynamic areas are added and removed in pairs; removing without a matching
+        /// add is not covered here.
+        /// </summary>
+        void AddRevealer(Revealer revealer);
+        void RemoveRevealer(Revealer revealer);
+
+        void AddFogOfWarDynamicArea(IFogOfWarDynamicArea area);
+        void RemoveFogOfWarDynamicArea(IFogOfWarDynamicArea area);
+
+        Team LocalUserTeam { get; set; }
+
+        /// <summary>
+        /// Returns one color per cell for the given team, used to draw its fog.
+        /// </summary>
+        UnityEngine.Color32[] GetFogOfWarColor(Team forTeam);
+    }
+}

@@ -1,0 +1,36 @@
+using Client.Game.Wallet;
+using Core.Client.Data;
+using Core.Client.Game.Wallet;
+using Core.GameLogic.Aspects;
+using Core.GameLogic.Behaviours;
+using Core.GameLogic.Data;
+using Core.Shared.GameLogic.Aspects.SceneUsersAspects.SpawnBosses;
+using Core.Shared.GameLogic.Data;
+using Core.Shared.GameLogic.Data.DataItems;
+using Newtonsoft.Json;
+using Shared.Core.GameSettings;
+using Shared.Core.Messages;
+using Shared.Core.PlayerWallet;
+using Shared.Models;
+using UnityEngine;
+
+
+namespace Core.Shared.GameLogic.Aspects.ActionAspects
+{
+	/// <summary>
+	/// Holds only a config accessor; Release has nothing to free because nothing is acquired.
+	/// </summary>
+	public class SpawnBossesAspect : BaseAspect, ISpawnBossesAspect
+	{
+		private SpawnBossesAspectConfig aspectConfig => GetConfig<SpawnBossesAspectConfig>();
+
+		
+
+		public override void Release()
+		{
+
+		}
+
+
+	}
+}

@@ -1,0 +1,23 @@
+using Core.Shared.GameLogic.Config;
+using UnityEngine;
+
+namespace Core.Shared.GameLogic.Aspects.Configs.AIConfigs
+{
+  using ClientSideTutorials.Aspects;
+  using GameLogic.AI;
+  using Logic.AI;
+  using Logic.AI.AIState;
+  using Scripts.Core.Shared.GameLogic.Aspects.UnitLogicData;
+
+  [CreateAssetMenu(fileName = "TutorialAIControlAspectConfig",
+    menuName = "Configs/AspectConfigs/AIControllerConfigs/TutorialAIControlAspectConfig")]
+  [System.Serializable]
+public class TutorialAIControlAspectConfig : AspectConfigBase<ITutorialAIControlAspect, TutorialAIControlAspect>
+  {
+    /// <summary>
+    /// Supplies the update interval and the state lists passed to AIStateMachine.Initialize.
+    /// </summary>
+    [SerializeField]
+    public AiControlConfig AiControlConfig;
+  }
+}

@@ -1,0 +1,36 @@
+using System;
+using Core.Configs.Purchases;
+using Core.Shared.GameLogic.Aspects.Configs;
+using Core.Shared.GameLogic.Commands;
+using Core.Shared.GameLogic.GameObjects;
+using Core.Shared.GameLogic.GameObjects.Extensions;
+using Scripts.Core.GameLogic.Aspects;
+using Scripts.Core.GameLogic.Behaviours;
+using Scripts.Core.GameLogic.IInteractions;
+using UnityEngine;
+
+namespace Core.Shared.GameLogic.Aspects.Configs
+{
+	[Serializable]
+	[CreateAssetMenu(fileName = "MoneysForBoughtConditionConfig", menuName = "Configs/Condition/MoneysForBoughtConditionConfig")]
+	public class MoneysForBoughtConditionConfig : ConditionConfig
+	{
+		[SerializeField] public string ContextPriceName;
+		
+		/// <summary>
+		/// The two-object form throws, so only the context overload may be used.
+		/// </summary>
+		public override bool GetCondition(IGameObject owner, IGameObject target)
+		{
+			throw new Exception("We can't figure condition does owner able to buy object without context!!!");
+		}
+
+		/// <summary>
+		/// The context overload ignores ContextPriceName and both ids, and returns false.
+		/// </summary>
+		public override bool GetCondition(ProcessContext context, string casterId, string targetId)
+		{
+			return false;
+		}
+	}
+}

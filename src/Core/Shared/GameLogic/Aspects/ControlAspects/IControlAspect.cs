@@ -1,0 +1,60 @@
+namespace Core.Shared.GameLogic.Aspects.ControlAspects
+{
+    using global::Core.Shared.GameLogic.Aspects.ControlAspects;
+    
+using System;
+    using global::Core.Shared.GameLogic.GameObjects;
+    using global::Core.Shared.GameLogic.GameObjects.Visual;
+    using Core.Shared.ValueObjects.IntValueObject;
+    using global::Core.Shared.GameLogic.Configures;
+    using global::Core.Shared.GameLogic.Factories;
+    using global::Core.Shared.UI;
+    using global::Core.Shared.ValueObjects.FloatValueObject;
+    using global::Core.Shared.ValueObjects.BoolValueObject;
+    using global::Core.Shared.ComplexValue;
+    using Core.Shared.ValueObjects.StringValueObject;
+    using global::Shared.Models;
+    using global::Core.Shared.Factories;
+    using global::Core.Shared.ScenesLoading;
+    using global::Core.Shared.Pooling;
+    using global::Core.Shared.PhysicsScene;
+    using global::Shared.UnityHelpers;
+    
+
+    /// <summary>
+    /// Player input state for moving and firing, plus stun.
+    /// </summary>
+    public interface IControlAspect : IAspect, global::Core.GameLogic.IReleasable
+    {
+        /// <summary>
+        /// Есть сигнал для перемещения.
+        /// </summary>
+        bool HasMoveInput { get; }
+
+        /// <summary>
+        /// Измененилось значение HasMoveInput
+        /// </summary>
+        Action<bool> OnChangeMoveInput { get; set; }
+
+        /// <summary>
+        /// Текущее состояние вызова функции стрельбы.
+        /// </summary>
+        bool HasFireInput { get; }
+
+        /// <summary>
+        /// Изменилось значение HasFireInput
+        /// </summary>
+        Action<bool> OnChangeFireInput { get; set; }
+
+        /// <summary>
+        /// Флаг обозначающий наложен ли эффект stun на игрока.
+        /// </summary>
+        ComplexBoolValue IsUnderStun { get; }
+
+        /// <summary>
+        /// Метод переотпраляющий сообщение перемещения
+        /// </summary>
+        void ResubmitMovementDirection();
+
+    }
+}

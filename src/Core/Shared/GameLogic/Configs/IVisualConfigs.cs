@@ -1,0 +1,17 @@
+using Core.GameLogic.Aspects.Configs.Visual;
+using Core.GameLogic.Morphing;
+using Core.Shared;
+using Core.Shared.GameLogic.Aspects;
+using Core.Shared.GameLogic.Aspects.Configs;
+using Core.Visual.Animations;
+using Shared.UnityHelpers.Classes;
+using Shared.UnityHelpers.Visualisation;
+using Core.Visual.Particles;
+using Core.Visual.Sounds;
+using Newtonsoft.Json;
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace Core.Shared.GameLogic.Configs
+{
+}

@@ -1,0 +1,36 @@
+using Assets.Scripts.UI.Common;
+using Client.Auth;
+using Client.Game.Data;
+using Core.GameLogic.AI;
+using Core.GameLogic.UI;
+using Core.Shared.GameLogic.Aspects.Configs;
+using Core.Shared.GameLogic.Configs;
+using Core.Shared.GameLogic.GameModes.DeathMatch;
+using Core.Shared.GameLogic.GameModes.UsersData;
+using Core.Shared.GameLogic.SessionFinisher;
+using Core.Shared.GameLogic.SessionFinisher.FinishMessages;
+using Game.Shared;
+using JetBrains.Annotations;
+using Scripts.Core.Shared.Statistics;
+using Shared.Models;
+using Shared.PlayFab.Wrapped.GameServer;
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace Core.Shared.GameLogic.GameModes
+{
+    public partial class DeathMatchMode : InGameMode
+    {
+        /// <summary>
+        /// Runs once per type, before the first use of DeathMatchMode.
+        /// </summary>
+        static DeathMatchMode()
+        {
+            defaultVector = Vector3.zero;
+        }
+
+        [SerializeField] public CollectedWaterController WaterController;
+        public Core.Shared.GameLogic.Configs.DeathMatchGameModeConfig ModeConfig { get; private set; }
+        [SerializeField] public BushNode[] BushesTransforms;
+    }
+}

@@ -1,0 +1,36 @@
+using Core.Shared.Configs;
+using Core.Shared.GameLogic.Aspects;
+using Core.Shared.GameLogic.Aspects.Interfaces;
+using Core.Shared.GameLogic.Shops;
+using Core.Shared.GameLogic.Shops.BaseShop;
+using Core.Shared.GameLogic.Shops.Configs;
+using UnityEngine;
+using Core.Shared.ContextWrapper;
+using Core.Shared.Event;
+using Core.Shared.GameLogic.Aspects.Configs;
+using Core.Shared.GameLogic.Aspects.Monitors;
+using Core.Shared.Shared.GameLogic.Aspects;
+using Core.Shared.ComplexValue;
+using Core.Shared.Models.Messages;
+using Core.Shared.Peers;
+
+namespace Core.Shared.GameLogic.GameObjects.Actions
+{
+    /// <summary>
+    /// Meant to tell the client to play a sound chosen by contextId; Use is empty.
+    /// </summary>
+    [SerializeConfigInfo("Конфиг экшена, шлющего клиенту необходимость воспроизвести звук")]
+    public class SendClientPlaySourceByContextIdActionConfig : ActionConfig
+    {
+        [SerializeField]
+        [SerializeFieldName("ContextPriceName", "Имя контекста, в которое будет запихивать взятое из аспекта значение стоимости элемента")]
+        public string contextId;
+
+		/// <summary>
+		/// Nothing is sent to the client, so configuring contextId has no effect yet.
+		/// </summary>
+		public override void Use(ProcessContext processContext)
+		{
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using Core.Affectors;
+using Core.Aspects;
+using Core.Configs;
+using Core.GameObjects;
+using Core.Projectiles.CollisionProvider;
+using Core.Shared.GameLogic.Aspects;
+using Core.Shared.GameLogic.Aspects.Configs;
+using Core.Shared.GameLogic.Aspects.TargetProvider;
+using Core.Shared.GameLogic.GameObjects;
+using Core.Shared.Location;
+using Core.Shared.Shared.GameLogic.Aspects;
+
+namespace Core.Shared.GameLogic.GameObjects
+{
+    /// <summary>
+    /// Affector built from AddAffectorInAuraAffectorConfig; all lifecycle hooks are empty.
+    /// </summary>
+    public class AddAffectorInAuraAffector : BaseAffector<AddAffectorInAuraAffectorConfig>
+    {
+        public AddAffectorInAuraAffector(AddAffectorInAuraAffectorConfig config)
+            : base(config)
+        {
+        }
+
+        protected override void CustomStart()
+        {
+        }
+
+        protected override void CustomUpdate()
+        {
+        }
+
+        protected override void CustomDispose()
+        {
+        }
+
+        /// <summary>
+        /// Empty and not called by the empty hooks above, so no aura starts.
+        /// </summary>
+        protected void StartAura()
+        {
+        }
+
+        protected void DisposeAura()
+        {
+        }
+
+
+    }
+}

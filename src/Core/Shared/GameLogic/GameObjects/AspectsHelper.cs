@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using Core.ExposedAspects.BuildingsAspect;
+using Core.ExposedAspects.EnemiesAspect;
+using Core.ExposedAspects.GameBalanceAspect;
+using Core.ExposedAspects.GameModeAspect;
+using Core.ExposedAspects.GameRoundAspect;
+using Core.ExposedAspects.MetaInfoAspect;
+using Core.Shared.ExposedAspects.GameModeAspect;
+using Core.Shared.GameLogic.Aspects;
+
+namespace Core.Shared.GameLogic.GameObjects
+{
+    /// <summary>
+    /// ForEach extensions for groups of aspects and of game objects. A null action is skipped but
+    /// the group is still enumerated; a null group throws.
+    /// </summary>
+    public static class AspectsHelper
+    {
+        public static void ForEach<T>(this IEnumerable<T> group, Action<T> action) where T : IAspect
+        {
+            foreach (var element in @group)
+            {
+                action?.Invoke(element);
+            }
+        }
+        
+        /// <summary>
+        /// A separate overload, because IGameObject does not meet the IAspect constraint of the
+        /// generic version.
+        /// </summary>
+        public static void ForEach(this IEnumerable<IGameObject> group, Action<IGameObject> action)
+        {
+            foreach (var element in group)
+            {
+                action?.Invoke(element);
+            }
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using Core.GameLogic.Aspects.ActionAspects;
+using Core.GameLogic.Components;
+using Core.Shared.GameLogic.Aspects;
+using Core.Shared.GameLogic.GameModes;
+using Core.Shared.GameLogic.GameObjects.CreeperGame.Events;
+using UnityEngine;
+
+namespace Core.Shared.GameLogic.GameObjects
+{
+    /// <summary>
+    /// Aura affector whose start, update and dispose hooks all do nothing, so applying it has no
+    /// effect.
+    /// </summary>
+    public class AuraAffector : BaseAffector<AuraAffectorConfig>
+    {
+        public AuraAffector(AuraAffectorConfig config) : base(config)
+        {
+        }
+
+        protected override void CustomStart()
+        {
+            
+        }
+
+        protected override void CustomUpdate()
+        {
+            
+        }
+
+        protected override void CustomDispose()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Core.GameLogic;
+using Core.Shared.GameLogic.Aspects;
+using Core.Shared.GameLogic.Aspects.Configs;
+using Core.Shared.GameLogic.Factories;
+using Shared.UnityHelpers.NetworkExtension;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.Networking;
+
+namespace Core.Shared.GameLogic.GameObjects
+{
+    public interface IMovableExtensionAspect : IMovableAspect
+    {
+        /// <summary>
+        /// A read-only baseline speed added on top of the IMovableAspect contract.
+        /// </summary>
+        float DefaultSpeed { get; }
+    }
+}

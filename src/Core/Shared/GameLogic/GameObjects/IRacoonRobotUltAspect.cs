@@ -1,0 +1,16 @@
+using Core.GameLogic;
+using Core.Shared.GameLogic.Aspects;
+using Core.Shared.GameLogic.GameObjects.Aspects;
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace Core.Shared.GameLogic.GameObjects
+{
+    /// <summary>
+    /// Exposes a single trigger; cleanup comes through IReleasable.
+    /// </summary>
+    public interface IRacoonRobotUltAspect : IAspect, IReleasable
+    {
+        void Activate();
+    }
+}

@@ -1,0 +1,13 @@
+using Core.Shared.ComplexValue;
+using Core.Shared.GameLogic.GameObjects;
+using Core.Shared.GameLogic.PerkAffectors;
+
+namespace Core.Shared.GameLogic.Perks
+{
+    /// <summary>
+    /// Adds no members; only the type sets it apart from BasePerk.
+    /// </summary>
+    public class CritPerk : BasePerk
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using Core.Shared.ComplexValue;
+using Core.Shared.GameLogic.GameObjects;
+using Core.Shared.GameLogic.PerkAffectors;
+
+namespace Core.Shared.GameLogic.Perks
+{
+    /// <summary>
+    /// Adds no members; only its type distinguishes it from BasePerk.
+    /// </summary>
+    public class ImpulsePerk : BasePerk
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using Core.Shared.ComplexValue;
+using Core.Shared.GameLogic.GameObjects;
+using Core.Shared.GameLogic.PerkAffectors;
+
+namespace Core.Shared.GameLogic.Perks
+{
+    /// <summary>
+    /// Adds no members; it differs from BasePerk by type alone.
+    /// </summary>
+    public class VampirismPerk : BasePerk
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace Core.Shared.GameLogic
+{
+    /// <summary>
+    /// Direction in which a game timer counts.
+    /// </summary>
+    public enum TimeType
+    {
+        Increasing,
+        Decreasing
+    }
+}

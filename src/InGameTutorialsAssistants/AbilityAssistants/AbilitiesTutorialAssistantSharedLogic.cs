@@ -1,0 +1,29 @@
+using UnityEngine;
+
+namespace InGameTutorialsAssistants.AbilityAssistants
+{
+    public abstract class AbilitiesTutorialAssistantSharedLogic : MonoBehaviour
+    {
+        #pragma warning disable 0649
+        [SerializeField] protected GameObject reminderObject;
+        #pragma warning restore 0649
+
+        /// <summary>
+        /// When casting is not possible the reminder is hidden here. Otherwise subclasses decide
+        /// what to show.
+        /// </summary>
+        public virtual void UpdateLogic(bool canCast)
+        {
+            if (!canCast)
+            {
+                reminderObject.SetActive(false);
+            }
+            else
+            {
+                CanCastUpdateLogic();
+            }
+        }
+
+        public abstract void CanCastUpdateLogic();
+    }
+}

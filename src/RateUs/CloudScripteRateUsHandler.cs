@@ -1,0 +1,6 @@
+namespace RateUs
+{
+    public class CloudScripteRateUsHandler
+    {
+    }
+}

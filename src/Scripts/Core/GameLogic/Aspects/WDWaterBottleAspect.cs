@@ -1,0 +1,69 @@
+using Core.Configs.WDConfigs.GameObjects.Configs;
+using Core.Shared.GameLogic.Aspects;
+using Core.Shared.GameLogic.Aspects.Configs;
+using Core.Shared.GameLogic.Behaviours;
+using Core.Shared.GameLogic.GameObjects;
+using UnityEngine.Networking;
+using Assets.Scripts.UI.Common;
+using Assets.Scripts.UI.Patterns;
+
+namespace Scripts.Core.GameLogic.Aspects
+{
+    /// <summary>
+    /// Water bottle variant with its own config and a lifetime taken from that config.
+    /// </summary>
+    [NetworkAspectProcessor(GameObjectType.Unit, GameObjectType.Projectile)]
+    public class WDWaterBottleAspect: BaseWaterBottleAspect
+    {
+        private float lifeTime;
+
+        private WDWaterBottleAspectConfig Config { get { return GetConfig<WDWaterBottleAspectConfig>(); } }
+
+        /// <summary>
+        /// Every bottle starts uncaptured, and its lifetime is reset from config each time the
+        /// aspect starts.
+        /// </summary>
+        public override void StartAspect()
+        {
+            WaterBottleState = WaterBottleState.NotCaptured;
+            lifeTime = Config.LifeTime;
+        }
+
+        /// <summary>
+        /// Overridden so the capture time comes from the WD config, not the base one.
+        /// </summary>
+        public override float MaxCaptureProgress
+        {
+            get { return Config.CaptureBottleTime; }
+        }
+
+        protected override void OnDeserializeAspect(NetworkReader reader, bool isInitialState)
+        {
+            DeserializeLogic(reader, isInitialState);
+        }
+
+        /// <summary>
+        /// Sent only to the given connection, so only that player sees the "+N" water popup at the
+        /// owner's position.
+        /// </summary>
+        [TargetRpc]
+        public void TargetSyncWaterCollected(NetworkConnection target, int waterCount)
+        {
+            SingletonMonobehaviour<UIBattleManager>.Instance.TextManager.ShowWater($"+{waterCount}", Owner.transform.position);
+        }
+
+        protected override void SyncWaterStateLogic(byte newState)
+        {
+            RpcSynchWaterState(newState);
+        }
+
+        /// <summary>
+        /// Same enum cast as the base variant; the server calls it through SyncWaterStateLogic.
+        /// </summary>
+        [ClientRpc]
+        private void RpcSynchWaterState(byte newState)
+        {
+            WaterBottleState = (WaterBottleState)newState;
+        }
+    }
+}

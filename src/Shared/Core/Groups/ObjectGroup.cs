@@ -1,0 +1,32 @@
+namespace Shared.Core.Groups
+{
+    public enum ObjectGroup
+    {
+        /// <summary>
+        /// Values are spaced apart and not ordered by name.
+        /// </summary>
+        Player = 100,
+        Monster = 200,
+        Tower = 300,
+        Mines = 400,
+        Reinforcement = 500,
+        Wall = 600,
+        Projectile = 700,
+        UserObject = 800,
+        WDReinforcement = 900,
+        Boss = 950,
+        /// <summary>
+        /// Environment and GroundMovable both equal 2000, so they compare equal and ToString may
+        /// return either name.
+        /// </summary>
+        Environment = 2000,
+        Biological = 1100,
+        Mechanical = 1200,
+        Building = 1300,
+        GroundMovable = 2000,
+        Flyable = 2200,
+        MonsterPointsAttacker = 2100,
+        Invisible = 3000,
+        Barrel = 4000,
+    }
+}

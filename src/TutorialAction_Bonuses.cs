@@ -1,0 +1,18 @@
+using UnityEngine;
+using ClientSideTutorials.Scripts.Tutorial.Actions;
+using ClientSideTutorials.Scripts.Tutorial.Parts;
+using Core.Client.Game.Data.ModeData;
+using GameHash;
+
+public class TutorialAction_Bonuses : TutorialAction
+{
+	public bool destroyAllBonuses = false;
+	public bool spawnBonuses = true;
+
+	/// <summary>
+	/// Neither flag is read, so this action does nothing.
+	/// </summary>
+	public override void StartAction()
+	{
+	}
+}

@@ -1,0 +1,17 @@
+using ClientSideTutorials.Scripts.Tutorial.Actions;
+using ClientSideTutorials.Scripts.Tutorial.Parts;
+using Core.Client.Game.Data.ModeData;
+using GameHash;
+using UnityEngine;
+
+public class TutorialAction_FogOfWar : TutorialAction
+{
+    public bool removeFogOfWar;
+
+    /// <summary>
+    /// removeFogOfWar is not read, so this action does nothing.
+    /// </summary>
+    public override void StartAction()
+    {
+	}
+}

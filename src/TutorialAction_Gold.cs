@@ -1,0 +1,20 @@
+using UnityEngine;
+using ClientSideTutorials.Scripts.Tutorial.Actions;
+using ClientSideTutorials.Scripts.Tutorial.Parts;
+using Core.Client.Game.Data.ModeData;
+using GameHash;
+
+public class TutorialAction_Gold : TutorialAction 
+{
+	public bool enableMoneyPerTime;
+	public bool disableMoneyPerTime;
+
+	public bool setMoney;
+	public int money;
+
+	public override void StartAction()
+	{
+		// Only logs an error; the money fields are not applied.
+		Debug.LogError("REMOVEDDD");
+	}
+}

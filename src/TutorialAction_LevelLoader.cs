@@ -1,0 +1,15 @@
+using Core.Client;
+using Core.Client.Game.Data.ModeData;
+using UnityEngine;
+
+public class TutorialAction_LevelLoader : ClientSideTutorials.Scripts.Tutorial.Actions.TutorialAction 
+{
+    public bool loadMenu;
+
+    public override void StartAction()
+    {
+        // Leaves for the menu only when loadMenu is set.
+        if(loadMenu)
+            ScenesManager.ExitToMenu();
+    }
+}

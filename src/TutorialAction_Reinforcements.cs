@@ -1,0 +1,21 @@
+using ClientSideTutorials.Scripts.Tutorial.Actions;
+using ClientSideTutorials.Scripts.Tutorial.Parts;
+using ConfigLoader;
+using Core.Client.Game.Data.ModeData;
+using Core.Configurator;
+using GameHash;
+using UI.UGUI;
+using UnityEngine;
+
+public class TutorialAction_Reinforcements : TutorialAction
+{
+    public bool equipReinforcements;
+    public string[] reinforcementsToEquip;
+    public bool resetReinforcement;
+
+    public override void StartAction()
+    {
+		// Only logs an error; the reinforcement fields are not used.
+		Debug.LogError("REMOVEDDD");
+    }
+}

@@ -1,0 +1,10 @@
+namespace UI.UGUI
+{
+    /// <summary>
+    /// Selected flag for UI items.
+    /// </summary>
+    public interface IUISelectable
+    {
+        bool Selection { get; set; }
+    }
+}

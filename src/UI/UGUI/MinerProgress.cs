@@ -1,0 +1,13 @@
+using System;
+using UnityEngine.UI;
+
+namespace UI.UGUI
+{
+    [Serializable]
+    internal struct MinerProgress
+    {
+        public int ProgressPercent;
+        public Image[] activateImages;
+        public Text activatedText;
+    }
+}

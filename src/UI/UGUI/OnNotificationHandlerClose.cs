@@ -1,0 +1,7 @@
+namespace UI.UGUI
+{
+    /// <summary>
+    /// Receives the handler that closed.
+    /// </summary>
+    public delegate void OnNotificationHandlerClose(NotificationViewHandler handler);
+}

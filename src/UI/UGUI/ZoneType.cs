@@ -1,0 +1,11 @@
+namespace UI.UGUI
+{
+    /// <summary>
+    /// Zone kind.
+    /// </summary>
+    public enum ZoneType
+    {
+        AbilitiesZone = 0,
+        CommonZone = 1,
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Core;
+using Core.Client;
+using Core.Client.Session;
+
+public class VersionShow : MonoBehaviour {
+    void Start() {
+        // Needs a Text component on the same object.
+        GetComponent<Text>().text = "v " + PlayFabSessionController.PlayFabConnectionData.BuildVersion;
+    }
+}
