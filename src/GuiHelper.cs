@@ -1,7 +1,5 @@
 using UnityEngine;
 using Assets.Scripts.UI.MiniMap.Indicators;
-using Assets.Scripts.UI.Utility;
-using UI.UGUI.GamePlay;
 
 public static class GuiHelper
 {

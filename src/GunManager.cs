@@ -5,7 +5,7 @@ using PlayFab.ClientModels;
 using Shared.Core.PlayerGuns;
 using Shared.Models;
 using UnityEngine;
-using Core.Client;
+using static Core.Client;
 
 public class GunManager : MonoBehaviour {
     public static string DEFAULT_GUN_ID = "Gun-Hands";

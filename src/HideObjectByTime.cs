@@ -1,6 +1,5 @@
 using UnityEngine;
 using Core;
-using Core.Client.Game.Data;
 
 public class HideObjectByTime : MonoBehaviour
 {

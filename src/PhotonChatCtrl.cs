@@ -4,7 +4,7 @@ using System.Linq;
 using ExitGames.Client.Photon.Chat;
 using UnityEngine;
 using System.Collections.Generic;
-using Core.Client;
+using static Core.Client;
 using Core.LoadTestBots;
 using SolleTia.BackEnd;
 using PlayFab.Json;

@@ -1,7 +1,7 @@
 using System;
 using Assets.Scripts.MatchGameRoom;
 using Core;
-using Core.Client;
+using static Core.Client;
 using SolleTia.BackEnd;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Core.Disposables;
 using Core.Extensions;
 using JetBrains.Annotations;
 using SolleTia.BackEnd;

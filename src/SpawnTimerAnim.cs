@@ -1,11 +1,8 @@
 using Core;
 using UnityEngine;
 using UnityEngine.Assertions;
-using Core.Client.Game;
 using Assets.Scripts.UI.Progress;
-using Core.Client.Game.Data;
 using Core.Shared.GameLogic.Data;
-using Core.Shared.Controllers.Item;
 using JetBrains.Annotations;
 
 public class SpawnTimerAnim : UIPlayerRelatedMonoBehaviour {

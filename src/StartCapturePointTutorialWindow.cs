@@ -5,6 +5,7 @@ using Core;
 using Core.Helpers;
 using SolleTia.BackEnd;
 using UI;
+using UI.UGUI;
 
 /// <summary>
 /// Offers the capture point tutorial; the stored callback runs only on confirm.

@@ -2,12 +2,11 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Core;
-using Core.Client.Session;
-using Core.ClientMigration.Core.Extensions;
 using Core.Matchmaking;
 using Core.Metrica;
 using Core.Sounds;
 using Tutorial.DynamicTutorial;
+using UI.UGUI;
 
 /// <summary>
 /// The last awakened instance is reachable through Instance until it is destroyed.

@@ -2,11 +2,12 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Core;
-using Core.Client;
+using static Core.Client;
 using Core.Helpers;
 using Core.ScenesLoading;
 using SolleTia.BackEnd;
 using UI;
+using UI.UGUI;
 
 /// <summary>
 /// Managed window offering the water defence tutorial; the window manager reads ShowState to decide

@@ -1,15 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Battle.PlayerAbilities;
-using BackEnd;
-using BackEnd.Mp;
-using ClientServices.PerformanceTester;
-using ClientServices.PerformanceTester.Statistics;
 using Core;
 using Core.Shared.GameLogic.Aspects.Visual;
 using GameAnalyticsSDK;
 using GameAnalyticsSDK.Events;
-using ProjectilePoolContainer = Core.ProjectilePoolContainer;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Debug = Core.Debug;

@@ -1,11 +1,7 @@
-using Assets.Scripts.Battle.PlayerAbilities;
 using Assets.Scripts.UI.Common;
-using Assets.Scripts.UI.InGame;
-using ClientServices.Api.Models;
 using Core;
 using Core.Shared;
 using Core.Shared.GameLogic.Aspects.Visual;
-using GameLogic;
 using UnityEngine;
 
 public partial class TouchCtrl : MonoBehaviour

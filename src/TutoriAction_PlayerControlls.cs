@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ClientSideTutorials.Scripts.Tutorial.Actions;
-using ClientSideTutorials.Scripts.Tutorial.Parts;
 using UI.UGUI;
 using UnityEngine;
 

@@ -1,8 +1,5 @@
 using UnityEngine;
 using ClientSideTutorials.Scripts.Tutorial.Actions;
-using ClientSideTutorials.Scripts.Tutorial.Parts;
-using Core.Client.Game.Data.ModeData;
-using GameHash;
 
 public class TutorialAction_Bonuses : TutorialAction
 {

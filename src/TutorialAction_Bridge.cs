@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using ClientSideTutorials.Scripts.Tutorial.Actions;
-using ClientSideTutorials.Scripts.Tutorial.Parts;
-using Core.Client.Game.Data.ModeData;
-using GameHash;
 using SolleTia.BackEnd;
 using UnityEngine;
 

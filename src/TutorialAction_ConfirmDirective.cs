@@ -1,5 +1,4 @@
 using ClientSideTutorials.Scripts.Tutorial.Actions;
-using ClientSideTutorials.Scripts.Tutorial.Parts;
 using UnityEngine;
 using UI.UGUI;
 

@@ -1,7 +1,4 @@
 using ClientSideTutorials.Scripts.Tutorial.Actions;
-using ClientSideTutorials.Scripts.Tutorial.Parts;
-using Core.Client.Game.Data.ModeData;
-using GameHash;
 using UnityEngine;
 
 public class TutorialAction_FogOfWar : TutorialAction

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using ClientSideTutorials.Scripts.Tutorial.Actions;
-using ClientSideTutorials.Scripts.Tutorial.Parts;
-using Core.Client.Game.Data.ModeData;
-using GameHash;
 using UnityEngine;
 
 public class TutorialAction_GameObjects : TutorialAction

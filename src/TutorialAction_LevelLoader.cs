@@ -1,5 +1,4 @@
-using Core.Client;
-using Core.Client.Game.Data.ModeData;
+using static Core.Client;
 using UnityEngine;
 
 public class TutorialAction_LevelLoader : ClientSideTutorials.Scripts.Tutorial.Actions.TutorialAction 

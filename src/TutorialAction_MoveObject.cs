@@ -5,9 +5,22 @@ using UnityEngine.AI;
 
 public partial class TutorialAction_MoveObject : TutorialAction
 {
+    /// <summary>
+    /// One object to move: the object itself or its name, and the target transform or fixed position.
+    /// </summary>
+    [System.Serializable]
+    public class MoveAction
+    {
+        public GameObject obj;
+        public string objName;
+        public Transform moveTo;
+        public Vector3 moveToPos;
+    }
+
+    public List<MoveAction> objectsForMove;
+
     public TutorialAction_MoveObject()
     {
-        // objectsForMove is declared in the other part of this partial class.
         objectsForMove = new List<MoveAction>();
     }
 

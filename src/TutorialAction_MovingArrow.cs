@@ -1,8 +1,5 @@
 using UnityEngine;
 using ClientSideTutorials.Scripts.Tutorial.Actions;
-using ClientSideTutorials.Scripts.Tutorial.Parts;
-using Core.Client.Game.Data.ModeData;
-using GameHash;
 using UI.UGUI;
 
 public partial class TutorialAction_MovingArrow : TutorialAction 
@@ -12,6 +9,9 @@ public partial class TutorialAction_MovingArrow : TutorialAction
 	{
 		public GameObject cursor;
 		public float duration;
+		public Vector3 rotation;
+		public Vector3 fromPosition;
+		public Vector3 toPosition;
 	}
 
 	public ArrowSettings arrow;
@@ -29,8 +29,6 @@ public partial class TutorialAction_MovingArrow : TutorialAction
 
 	void ActivateMovingArrow(bool active)
 	{
-		// rotation, fromPosition and toPosition come from the other part of the partial
-		// ArrowSettings.
 		if (arrow == null || arrow.cursor == null)
 			return;
 

@@ -1,11 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using ClientSideTutorials.Scripts.Tutorial.Actions;
-using Common.Game.Models;
-using Core.Client.Game.Data.ModeData;
-using GameHash;
 using Shared.Models;
-using Shared.SharedClasses;
 using UI.UGUI;
 using UnityEngine;
 

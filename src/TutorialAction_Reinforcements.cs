@@ -1,9 +1,4 @@
 using ClientSideTutorials.Scripts.Tutorial.Actions;
-using ClientSideTutorials.Scripts.Tutorial.Parts;
-using ConfigLoader;
-using Core.Client.Game.Data.ModeData;
-using Core.Configurator;
-using GameHash;
 using UI.UGUI;
 using UnityEngine;
 

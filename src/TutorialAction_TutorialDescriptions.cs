@@ -10,6 +10,8 @@ public partial class TutorialAction_TutorialDescriptions : TutorialAction
         public bool trackPlayer;
         public bool trackWorldPos = true;
         public Transform worldPoint;
+        public Vector3 worldPos;
+        public Vector3 pixelOffcet;
         public UITutorialDescription.Orientation orientation;
     }
 

@@ -31,6 +31,18 @@ public partial class TutorialAction_UIElements : TutorialAction
     /// </summary>
     public static List<GameObject> uiElements = new List<GameObject>();
     public UIElementAction[] uIElements;
+    /// <summary>
+    /// A prefab to add as a child of the UI element named toUIElement, under elementName, at offcet.
+    /// </summary>
+    [System.Serializable]
+    public struct UIElementAddAction
+    {
+        public GameObject prefab;
+        public string toUIElement;
+        public string elementName;
+        public Vector3 offcet;
+    }
+    public UIElementAddAction[] addActions;
     public override void StartAction()
     {
         if(uIElements != null)
@@ -92,8 +104,7 @@ public partial class TutorialAction_UIElements : TutorialAction
             }
         }
 
-        // addActions comes from the other part of this partial class. An entry is skipped when it
-        // has no prefab.
+        // An entry is skipped when it has no prefab.
         if (addActions != null)
         {
             foreach (var add in addActions)

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Core.Shared.GameLogic;
 using ClientSideTutorials.Scripts.Tutorial.Actions;
-using Core.Shared.GameLogic.Aspects.Navigation;
-using DG.Tweening;
 using Core.Shared.GameLogic.Aspects.Visual;
 using Core.Shared.GameLogic.Aspects;
 

@@ -1,7 +1,5 @@
 using ClientSideTutorials.Scripts.Tutorial.Actions;
 using Photon;
-using Shared.Units;
-using UI.HUD.MafiaVoij;
 using UnityEngine;
 
 /// <summary>

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ClientSideTutorials.Scripts.Tutorial.Actions;
-using Ninja.MatchmakingClient;
-using Photon.Europe;
 using Shared.Models;
 using Shared;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Core.Shared.GameLogic.UI;
 using UI.UGUI;
 
 /// <summary>

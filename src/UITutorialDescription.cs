@@ -1,8 +1,5 @@
 using UnityEngine;
-using Core.Client.Game;
-using Core.SharedSingletons;
-using Core.UI.HealthBar;
-using Services;
+using static Core.SharedSingletons;
 
 public partial class UITutorialDescription : MonoBehaviour
 {
@@ -20,6 +17,8 @@ public partial class UITutorialDescription : MonoBehaviour
     private bool trackWorldPos;
     private Transform targetTransform;
     private Orientation currentOrientation;
+    private Vector3 pixelOffcet;
+    private Vector3 _worldPos;
 
     public void SetOrientation(Orientation or)
     {

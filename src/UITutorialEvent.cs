@@ -1,6 +1,4 @@
-using Assets.Scripts.Client.Game.Systems;
 using UnityEngine;
-using Core.Shared.GameLogic.UI;
 using UnityEngine.UI;
 
 public class UITutorialEvent : MonoBehaviour

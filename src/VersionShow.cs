@@ -1,8 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Core;
-using Core.Client;
-using Core.Client.Session;
+using static Core.Client;
 
 public class VersionShow : MonoBehaviour {
     void Start() {

@@ -1,9 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
-using Core.Client.Game;
-using Core.SharedSingletons;
+using static Core.SharedSingletons;
 using JetBrains.Annotations;
-using SolleTia.Utils;
 using UnityEngine;
 
 /// <summary>

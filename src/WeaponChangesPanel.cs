@@ -5,6 +5,7 @@ using Core;
 using SolleTia.BackEnd.Inventory;
 using UI;
 using Shared.UnityHelpers;
+using UI.UGUI;
 
 /// <summary>
 /// Managed window listing guns that lost perks; it is queued only while

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
 using ClientSideTutorials.Scripts.Tutorial.Actions;
 
 namespace AssemblyCSharp

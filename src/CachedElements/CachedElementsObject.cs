@@ -1,4 +1,3 @@
-using Core.Visual.Utils;
 using UnityEngine;
 
 namespace CachedElements

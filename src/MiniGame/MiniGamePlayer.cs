@@ -22,6 +22,8 @@ namespace MiniGame
         private Point _playerExtremePoints;
         private bool _isFalling;
         private bool _isJumped;
+        private Vector3 _playerStartPosition;
+        private Vector3 _newChoords;
         private UIRawImageAnimation _animation;
         /// <summary>
         /// The fall coroutine stops once the player drops below this y.

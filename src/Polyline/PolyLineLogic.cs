@@ -29,6 +29,7 @@ namespace Polyline
         #region REGION_ALGO_VARIABLES
 
         private Vector2 intersectionVector;
+        private Vector3 vectorTransactionResult;
         private int intersectionsCount;
 
         private int minIntersectionIndex;

@@ -1,4 +1,4 @@
-using Core.Client;
+using static Core.Client;
 using JetBrains.Annotations;
 
 namespace RateUs

@@ -1,5 +1,5 @@
 using System;
-using Core.Client;
+using static Core.Client;
 using JetBrains.Annotations;
 using SolleTia.BackEnd;
 using UnityEngine;

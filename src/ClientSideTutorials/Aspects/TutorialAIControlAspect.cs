@@ -1,19 +1,11 @@
 using Core.GameLogic;
 using Core.GameLogic.AI;
-using Core.GameLogic.AI.AIState;
-using Core.GameLogic.Data.ObjectAccessors;
 using Core.GameLogic.GameObjects;
-using Core.GameLogic.Interfaces;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.ControlAspects;
 using Core.Shared.GameLogic.Aspects.Configs.AIConfigs;
-using Core.Shared.GameLogic.Events;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.Logic;
 using UnityEngine;
-using Core.GameLogic.Logic.UnitLogic.Interfaces;
-using Core.GameLogic.Logic.UnitLogic;
-using Scripts.Core.Shared.GameLogic.Aspects.UnitLogicData;
 using UnityEngine.Networking;
 
 namespace ClientSideTutorials.Aspects

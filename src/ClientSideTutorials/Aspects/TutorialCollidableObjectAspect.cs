@@ -1,10 +1,7 @@
 using System;
 using Core.GameLogic.Aspects;
-using Core.GameLogic.Modifiers;
 using Core.Shared.GameLogic.Aspects.CollidableObjects;
-using Core.Shared.GameLogic.Aspects.LevelsUp;
 using Core.Shared.GameLogic.GameObjects;
-using ClientSideTutorials.Scripts.Tutorial.GameLogic.GameObjects;
 using JetBrains.Annotations;
 using UnityEngine;
 

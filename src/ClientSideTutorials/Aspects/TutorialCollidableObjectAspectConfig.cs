@@ -18,6 +18,12 @@ namespace ClientSideTutorials.Aspects
         public bool IsTrigger;
 
         /// <summary>
+        /// Center is used by the box, capsule and sphere colliders; Size only by the box.
+        /// </summary>
+        public Vector3 Center;
+        public Vector3 Size = Vector3.one;
+
+        /// <summary>
         /// Radius is also used by the sphere collider.
         /// </summary>
         [Header("Capsule Collider properties")]

@@ -6,8 +6,7 @@ using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.FireAspects;
 using Core.Shared.GameLogic.GameObjects;
 using Core.Shared.TargetingSystem;
-using Core.SharedSingletons;
-using Core.Tools;
+using static Core.SharedSingletons;
 using Core.UI.SlotsElements;
 using Shared.Models;
 using Shared.UnityHelpers.Collections;
@@ -189,7 +188,7 @@ namespace ClientSideTutorials.Aspects
             foreach (InGameGunModel InGameGunModel in userGuns)
             {
                 string gunId = InGameGunModel.Prototype;
-                GunConfig config = ConfigsContainer.GetConfig<GunConfig>(gunId);
+                GunConfig config = Core.SharedSingletons.ConfigsContainer.GetConfig<GunConfig>(gunId);
                 IGun gun = config.Create(Owner, InGameGunModel);
                 SubscribeOnGunEvents(gun);
                 guns.Add(gun);

@@ -3,7 +3,6 @@ using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Tools;
 using UnityEngine;
 using UnityEngine.Networking;
 using Shared.UnityHelpers.NetworkExtension;

@@ -69,7 +69,7 @@ namespace ClientSideTutorials.Aspects
                 if (Config.InitializeNavmeshHelper)
                 {
                     navMeshHelper = new Core.Shared.GameLogic.Aspects.NavMeshMoveHelper();
-                    navMeshHelper.Initialize(Owner);
+                    navMeshHelper.Initialize(Owner, null);
                     // Navmesh steering only changes the direction while IsMoving is true, so it
                     // cannot move a unit that is standing still.
                     navMeshHelper.OnChangeMovementDirection += vector3 =>

@@ -18,6 +18,11 @@ namespace ClientSideTutorials.Scripts
         [SerializeField]
         public Transform DefaultPositionTransform;
         private Transform targetTransform;
+        private Vector3 cameraOffset;
+        private Vector3 movingCameraOffset;
+        private Vector3 targetPosition;
+        private Vector3 previousTargetPosition;
+        private Vector3 newPosition;
 
 
         /// <summary>

@@ -1,13 +1,11 @@
 using Core.GameLogic.Behaviours;
 using Core.Shared.GameLogic.Behaviours;
-using Core.Shared.Visual.Renderer;
 using UnityEngine;
 using Core.GameLogic;
 using Core.Shared;
 using Core.Shared.Factories;
 using Core.Shared.GameLogic;
 using Core.Visual;
-using SimpleShared;
 
 
 namespace Core.Factories

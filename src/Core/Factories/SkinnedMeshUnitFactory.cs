@@ -1,8 +1,6 @@
 using Core.Shared.Factories;
 using Core.Visual;
 using Core.Visual.Animations;
-using SimpleShared;
-using SimpleShared.Entities;
 using UnityEngine;
 
 

@@ -7,5 +7,7 @@ namespace Core.GameType
     {
         LocalGame,
         MatchMakedGame,
+        Mobile,
+        Custom_Dedicated,
     }
 }

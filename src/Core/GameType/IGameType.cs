@@ -1,9 +1,6 @@
 namespace Core.GameType
 {
     using Core.Matchmaking;
-using Logic.MultiplayerLogic.Network;
-using Logic.MultiplayLogic.Connections;
-using Logic.PlayfabModule.PlayFabImplementation;
 using System;
 using UnityEngine.Networking;
 

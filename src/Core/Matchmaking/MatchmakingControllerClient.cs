@@ -3,7 +3,6 @@ using Core.Metrica;
 using SolleTia.BackEnd;
 using PlayFab;
 using PlayFab.ClientModels;
-using SharedSingletons;
 using Shared.UnityHelpers;
 using System;
 using System.Collections.Generic;
@@ -93,7 +92,7 @@ namespace Core.Matchmaking
             {
                 Debug.LogMatchMaking($"Press match button");
                 // Solo search. Here the match type comes from the current game.
-                SharedSingletons.GameTypeHandler.CurrentGame.Find(OnCompleteFindServerFromOneUser, null, sendFindRequest: false);
+                SharedSingletons.GameTypeHandler.CurrentGame.Find(OnCompleteFindServerFromOneUser, null, delayFirst: false);
             }
 
             // Runs right after a search starts, so a stale saved lobby is not used to reconnect.

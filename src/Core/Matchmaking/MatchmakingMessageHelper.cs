@@ -1,7 +1,8 @@
 using Assets.Scripts.MatchGameRoom;
-using Client;
+using Core.GameType;
+using static Core.Client;
 using SolleTia.BackEnd;
-using SharedSingletons;
+using static Core.SharedSingletons;
 using Shared.Core;
 using System.Collections.Generic;
 
@@ -17,7 +18,7 @@ namespace Core.Matchmaking
         {
             var clientPlayFabId = GameTypeHandler.CurrentGame.GetConnectedPlayerPlayFabId();
 
-            if (PlayFabSessionController.GameType == GameType.Mobile)
+            if (PlayFabSessionController.GameType == GameTypes.Mobile)
             {
                 // On mobile the player is its own party owner and the only Team1Players entry.
                 var CustomServerConnectMessage = new ServerConnectMessage

@@ -74,7 +74,7 @@ namespace Core.Matchmaking
 		/// <summary>
 		/// Asks PlayFab to matchmake into the given lobby id.
 		/// </summary>
-		private void TryReconnectUseMatchmake(Action<PlayFab.ClientModels.MatchmakeResult> matchmakingResponse, Action<PlayFabError> dataRequestError, string lobbyId)
+		private void TryReconnectUseMatchmake(Action<MatchmakeResult> matchmakingResponse, Action<PlayFabError> dataRequestError, string lobbyId)
 		{
 			Debug.LogConnection("TryReconnectUseMatchmake. Id: " + lobbyId);
 					

@@ -3,17 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Core.Shared.GameLogic;
-using Core.GameLogic.Data.ObjectAccessors;
-using Core.UserAccounts.Data.UserAccounts;
 using PlayFab.ClientModels;
 using SolleTia.BackEnd.Inventory;
 using System.Linq;
 using Shared.Models;
 using UnityEngine.Purchasing;
-using Client.Game;
 using System.Text.RegularExpressions;
-using UI.UGUI.Popups;
-using SharedScripts.Events;
 using PlayFab;
 
 namespace Core.Metrica
@@ -470,7 +465,7 @@ namespace Core.Metrica
       var itemIdList = new List<string>();
       // Categories may hold '/'-separated paths; null categories add nothing. The item ID goes
       // last.
-      itemcategory.ForEach(c => itemIdList.AddRange(c?.Split('/') ?? new string[] { }));
+      Array.ForEach(itemcategory, c => itemIdList.AddRange(c?.Split('/') ?? new string[] { }));
       itemIdList.Add(item);
 
       string itemId = GetFormatedAndCombine(itemIdList);
@@ -682,7 +677,7 @@ namespace Core.Metrica
 
     public static void ReportEventBattleStart()
     {
-      Dictionary<string, InGameCharacterModel> InGameCharacters = Data.Users.GetCurrent().InGameUserModel.InGameCharacters;
+      Dictionary<string, InGameCharacterModel> InGameCharacters = Client.Game.Data.Users.GetCurrent().InGameUserModel.InGameCharacters;
       string abilities = String.Empty;
       string perksName = String.Empty;
       string perksCoutns = String.Empty;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.UI.MiniMap.ActionArea;
-using Client;
+using static Core.Client;
 using Core.GameLogic.InGameMessages;
 using Core.Shared.GameLogic.Aspects.ControlAspects;
 using Scripts;

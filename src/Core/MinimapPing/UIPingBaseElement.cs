@@ -1,4 +1,4 @@
-using Client;
+using static Core.Client;
 using Core.Shared.GameLogic.GameModes;
 
 namespace Core.MinimapPing

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using Assets.Scripts.RensaNor.Loading;
 using ClientMigration.Core;
+using Core.GameType;
 using Core.Matchmaking;
 using Core.MatchTypeHandler;
 using Core.Shared.ScenesManagment;
@@ -45,7 +46,7 @@ namespace Core.ScenesLoading
 
             // A dedicated custom game skips the main menu and only adds the mode's additive scene
             // on top of the current one.
-            if (Client.PlayFabSessionController.GameType != GameType.Custom_Dedicated)
+            if (Client.PlayFabSessionController.GameType != GameTypes.Custom_Dedicated)
             {
                 matchingUiController.Initialize(fadeController);
                 SceneManager.LoadScene(GetSceneName(SceneType.MainMenu));
@@ -207,7 +208,7 @@ namespace Core.ScenesLoading
         /// </summary>
         public SceneType GetLastSceneType()
         {
-            if (Client.PlayFabSessionController.GameType == GameType.Custom_Dedicated)
+            if (Client.PlayFabSessionController.GameType == GameTypes.Custom_Dedicated)
             {
                 return GetSceneTypeFromName(SceneManager.GetActiveScene().name);
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Client;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.CaptureAspects;
 using Core.Shared.GameLogic.Aspects.Util;

@@ -4,7 +4,6 @@ using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Configures.Upgrades;
 using Core.Shared.GameLogic.GameObjects;
-using Shared.Core.Player;
 using UnityEngine;
 using UI.UGUI;
 

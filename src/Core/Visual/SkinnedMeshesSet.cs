@@ -5,8 +5,6 @@ using Core.FogOfWar.Faders;
 using Core.GameLogic.Aspects.Configs.Visual;
 
 using UnityEngine;
-using Core.Shared.GameLogic.Aspects.VisualAspect;
-using Core.Shared.GameLogic.Aspects.VisualAspect.Configs;
 using Core.Visual.Animations;
 
 using Debug = Core.Debug;

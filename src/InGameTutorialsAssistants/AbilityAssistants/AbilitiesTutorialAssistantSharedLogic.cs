@@ -4,6 +4,8 @@ namespace InGameTutorialsAssistants.AbilityAssistants
 {
     public abstract class AbilitiesTutorialAssistantSharedLogic : MonoBehaviour
     {
+        protected static Core.Shared.GameLogic.DataContainers.GameDataContainer Data => Core.Client.Game.Data;
+
         #pragma warning disable 0649
         [SerializeField] protected GameObject reminderObject;
         #pragma warning restore 0649

@@ -1,5 +1,4 @@
 using Core;
-using Core.Client.Game;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.GameLogic.GameModes;
@@ -14,6 +13,8 @@ namespace InGameTutorialsAssistants.CapturePointsAssistants
 	/// </summary>
 	public class CapturePointHelpAssistant : MonoBehaviour
 	{
+		private static Core.Shared.GameLogic.DataContainers.GameDataContainer Data => Core.Client.Game.Data;
+
 		[SerializeField]
 		private int maxLevel = 50;
 

@@ -9,6 +9,7 @@ namespace InGameTutorialsAssistants.CapturePointsAssistants
 
 		[SerializeField]
 		private float minDistance = 4f;
+		private Vector3 destinationPosition;
 
 		/// <summary>
 		/// The arrow turns toward the destination only while it is farther than minDistance; closer

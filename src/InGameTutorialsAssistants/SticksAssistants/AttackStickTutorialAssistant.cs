@@ -1,5 +1,4 @@
 using Core;
-using Core.Client.Game;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.FireAspects;
 using Core.Shared.GameLogic.GameModes;

@@ -1,4 +1,3 @@
-using Core.Client.Game;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.GameObjects;
 using UnityEngine;

@@ -7,6 +7,8 @@ namespace InGameTutorialsAssistants.SticksAssistants
 	/// </summary>
 	public abstract class TutorialSticksAssistantShared : MonoBehaviour
 	{
+		protected static Core.Shared.GameLogic.DataContainers.GameDataContainer Data => Core.Client.Game.Data;
+
 		[SerializeField]
 		protected GameObject targetObject;
 		public abstract void AwakeElement();

@@ -121,7 +121,7 @@ namespace Network.Purchases
 			// show up.
 			Action<ValidateIOSReceiptResult> onsuccess = (ValidateIOSReceiptResult obj) =>
 			{
-				PlayFabUserInfoCtrl.UpdateUserInfo(forceRefresh: true);
+				PlayFabUserInfoCtrl.UpdateUserInfo(updateCurrency: true);
 				PlayFabInventoryCtrl.UpdateInventory();
 				CompleteValidation(ticket);
 				SubmitPurchasedSuccess(item);
@@ -161,7 +161,7 @@ namespace Network.Purchases
 			
 			Action<ValidateGooglePlayPurchaseResult> onsuccess = (ValidateGooglePlayPurchaseResult obj) =>
 			{
-				PlayFabUserInfoCtrl.UpdateUserInfo(forceRefresh: true);
+				PlayFabUserInfoCtrl.UpdateUserInfo(updateCurrency: true);
 				PlayFabInventoryCtrl.UpdateInventory();
 				CompleteValidation(ticket);
 				SubmitPurchasedSuccess(item);

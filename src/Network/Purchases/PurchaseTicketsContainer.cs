@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Core;
 using Newtonsoft.Json;
-using QuickEngine.Extensions;
 using UnityEngine;
 using Debug = Core.Debug;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using PlayFab.ClientModels;
-using Stores;
 using UnityEngine;
 
 namespace Network.Purchases

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
-using static Core.Shared.ScenesManagment.ScenesManager;
 
 namespace Shared.Models
 {

@@ -1,5 +1,4 @@
 using System;
-using Core.Shared.Environment;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.AI;

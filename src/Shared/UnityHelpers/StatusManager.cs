@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Core;
-using Shared.RiptideNetworking;
 
 namespace Shared.UnityHelpers
 { 

@@ -2,11 +2,9 @@ namespace SolleTia.BackEnd
 {
     using System;
     using UnityEngine;
-    using Core.Utils;
     using Core.PlayFab.Structures;
     using Core.Metrica;
     using UI.UGUI;
-    using Core.Revard;
 
 #if UNITY_ANDROID || UNITY_IOS
     using UnityEngine.Advertisements;

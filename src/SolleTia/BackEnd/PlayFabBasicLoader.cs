@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Core.Client;
+using static Core.Client;
 
 using SolleTia.BackEnd.Inventory;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Core.Client;
+using static Core.Client;
 
 using PlayFab.ClientModels;
 

@@ -3,14 +3,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
-using Photon.Pun;
-using SolleTia.UI.UGUI;
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Json;
 using Random = System.Random;
-using SolleTia.BackEnd.DB;
-using UI.Frieds;
 using UnityEngine;
 
 namespace SolleTia.BackEnd

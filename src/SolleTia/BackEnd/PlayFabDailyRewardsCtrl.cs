@@ -1,13 +1,9 @@
 using Core;
 using System;
 using System.Collections.Generic;
-using SolleTia.BackEnd.DB;
-using Photon.Pun;
-using SolleTia.UI.UGUI;
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Json;
-using UI.Frieds;
 using UnityEngine;
 
 namespace SolleTia.BackEnd

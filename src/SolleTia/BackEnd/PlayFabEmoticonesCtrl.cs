@@ -1,7 +1,5 @@
 using Core;
-using SolleTia.UI.UGUI;
 using PlayFab.ClientModels;
-using UI.Frieds;
 using UnityEngine;
 
 using System;

@@ -3,11 +3,6 @@ namespace SolleTia.BackEnd
     using Core;
     using JetBrains.Annotations;
     using Photon;
-    using SolleTia.BackEnd.ObvoTro.PhotonChat;
-    using SolleTia.Shared;
-    using SolleTia.Shared.UnityHelpers;
-    using SolleTia.UI;
-    using SolleTia.UI.UGUI;
     using PlayFab;
     using PlayFab.ClientModels;
     using PlayFab.Json;

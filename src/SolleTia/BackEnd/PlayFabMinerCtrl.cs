@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Core;
-using Core.Client;
-using Core.SharedSingletons;
+using static Core.Client;
+using static Core.SharedSingletons;
 using JetBrains.Annotations;
 using Network.Purchases;
 using Network.Purchases.PurchaseManagers;
-using SolleTia.BackEnd.CloudScript.CloudFunctions;
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Json;

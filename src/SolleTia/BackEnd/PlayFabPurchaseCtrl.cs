@@ -1,5 +1,4 @@
 using Core.Metrica;
-using I2.Loc;
 using SolleTia.BackEnd.Inventory;
 using PlayFab;
 using PlayFab.ClientModels;

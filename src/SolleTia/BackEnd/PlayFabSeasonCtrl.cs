@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Json;
-using Core.Client;
+using static Core.Client;
 using UI;
 using UnityEngine;
 using Debug = Core.Debug;

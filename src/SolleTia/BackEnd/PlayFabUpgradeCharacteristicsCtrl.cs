@@ -4,11 +4,11 @@ using System.Linq;
 using SolleTia.CharacterUpgrades;
 using UnityEngine;
 using JetBrains.Annotations;
-using SolleTia.UI.UGUI;
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Json;
 using Random = UnityEngine.Random;
+using UI.UGUI;
 
 
 

@@ -8,6 +8,7 @@ using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Json;
 using UI.UGUI;
+using UI.UGUI.Workshop;
 
 namespace SolleTia.BackEnd
 {

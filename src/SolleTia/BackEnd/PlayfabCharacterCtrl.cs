@@ -8,10 +8,8 @@ using Core;
 using Core.GameLogic;
 using Core.Metrica;
 using Core.GameLogic.Guns;
-using Core.SharedModels;
 using Core.PlayFab;
 using Core.PlayFab.Structures;
-using Core.PlayFab.Structures.FunctionParametrs;
 using UnityEngine;
 using Debug = Core.Debug;
 

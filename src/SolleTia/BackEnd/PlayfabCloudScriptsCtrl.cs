@@ -2,7 +2,6 @@ using System;
 using PlayFab;
 using PlayFab.ClientModels;
 using Core.PlayFab;
-using Core.PlayFab.Structures.FunctionParametrs;
 using PlayFab.Json;
 using Core;
 

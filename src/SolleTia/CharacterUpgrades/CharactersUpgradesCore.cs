@@ -1,23 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RensaNor.BackEnd.Objects;
 using Core;
-using Core.BackEnd;
 using Core.Helpers;
-using Core.Shared.Controllers.Player;
 using SolleTia.BackEnd;
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
 using PlayFab.Json;
 using UnityEngine;
-using UI.Scene;
 using UI.UGUI;
-using UI.UGUI.Banners;
-using UI.UGUI.ModalWindow;
 using Core.ClientMigration.Math;
-using Core.Shared.Controllers.Shop;
 
 namespace SolleTia.CharacterUpgrades
 {

@@ -2,19 +2,13 @@ using PlayFab.ClientModels;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using RensaNor.BackEnd.Objects;
 using Core;
-using Core.BackEnd;
 using Core.ClientMigration.Math;
 using Core.Helpers;
-using Core.Shared.Controllers.Item;
-using Core.Shared.Controllers.Player;
 using JetBrains.Annotations;
 using SolleTia.BackEnd;
 using SolleTia.CharacterUpgrades.UI;
-using UI.Scene;
 using UI.UGUI;
-using UI.UGUI.ModalWindow;
 
 namespace SolleTia.CharacterUpgrades
 {

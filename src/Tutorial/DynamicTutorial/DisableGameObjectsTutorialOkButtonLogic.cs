@@ -1,8 +1,7 @@
 using UnityEngine;
 using UI.UGUI;
 
-using Core.SharedNoDependency;
-using Core.SharedSingletons;
+using static Core.SharedSingletons;
 
 namespace Tutorial.DynamicTutorial
 {

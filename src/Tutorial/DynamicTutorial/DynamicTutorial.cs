@@ -436,7 +436,7 @@ namespace Tutorial.DynamicTutorial
 			{
 				// Marks the key so the locally cached user data is refreshed to the value just
 				// written.
-				PlayFabUserInfoCtrl.UpdatePrivateDataKeys(new List<string>() { ReadOnlyDataKey });
+				PlayFabUserInfoCtrl.UpdatePrivateDataKeys(new List<string>() { ReadOnlyDataKey }, null);
 
 				Debug.Log("Update tutorial readonly data!!!");
 			};

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Core.SharedSingletons;
+using static Core.SharedSingletons;
 
 namespace Tutorial.DynamicTutorial
 {

@@ -1,7 +1,7 @@
 using System.Linq;
 using UnityEngine;
 
-using Core.SharedSingletons;
+using static Core.SharedSingletons;
 
 namespace Tutorial.DynamicTutorial
 {

@@ -1,7 +1,6 @@
 namespace Tutorial.UGUI {
     using System.Collections.Generic;
     using ClientSideTutorials.Scripts.Tutorial.Actions;
-    using Models.Progression.Tutorial;
     using UnityEngine;
 
     /// <summary>

@@ -4,7 +4,6 @@ using System;
 using JetBrains.Annotations;
 using Microsoft.CSharp.RuntimeBinder;
 using SolleTia.BackEnd;
-using UI.UGUI.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

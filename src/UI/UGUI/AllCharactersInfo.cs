@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Core.Upgrades;
 using SolleTia.BackEnd;
-using SolleTia.MetaGame.Characters;
 using UnityEngine;
 
 namespace UI.UGUI

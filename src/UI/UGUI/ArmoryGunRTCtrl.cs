@@ -1,7 +1,5 @@
-using BackEnd.Configs;
 using SolleTia.BackEnd.Inventory;
 using Shared.Core.PlayerGuns;
-using Shared.Core.View;
 using UnityEngine;
 
 namespace UI.UGUI

@@ -7,7 +7,6 @@ using SolleTia.BackEnd.Inventory;
 using PlayFab.ClientModels;
 using Shared.Models;
 using Tutorial.DynamicTutorial;
-using UI.Runners;
 using UnityEngine;
 using UnityEngine.UI;
 

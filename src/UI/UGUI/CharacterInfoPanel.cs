@@ -3,7 +3,6 @@ using Core.Upgrades;
 using JetBrains.Annotations;
 using SolleTia.BackEnd;
 using SolleTia.CharacterUpgrades.UI;
-using SolleTia.MetaGame.Characters;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Assets.Scripts.MatchGameRoom;
 using Core.LoadTestBots;
 using Core.Metrica;
-using Core.PersistentData;
 using JetBrains.Annotations;
 using SolleTia.BackEnd;
 using Tutorial.DynamicTutorial;

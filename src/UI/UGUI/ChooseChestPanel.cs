@@ -3,7 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using Core;
 using Core.Metrica;
-using Core.SharedSingletons;
+using static Core.SharedSingletons;
 using JetBrains.Annotations;
 using SolleTia.BackEnd;
 using SolleTia.BackEnd.Chests;

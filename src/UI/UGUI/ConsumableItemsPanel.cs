@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
 using SolleTia.BackEnd;
-using Shop.Managers;
 using UnityEngine;
 using Tutorial.DynamicTutorial;
-using Core.Logging;
 using SolleTia.BackEnd.Inventory;
 
 namespace UI.UGUI

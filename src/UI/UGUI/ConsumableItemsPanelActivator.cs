@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using JetBrains.Annotations;
 using SolleTia.BackEnd;
-using Shop.Managers;
-using UI.UIComponents;
 using UnityEngine;
 using Tutorial.DynamicTutorial;
-using Core.Logging;
 using SolleTia.BackEnd.Inventory;
 using SolleTia;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using SolleTia.BackEnd;
-using SolleTia.Text;
 
 
 namespace UI.UGUI {

@@ -2,7 +2,6 @@ using System;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Uns;
 using Assets.Scripts.UI.Extensions;
 using SolleTia.BackEnd;
 using PlayFab;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SolleTia.BackEnd;
-using SolleTia.Character.Guns.UI;
 using Tutorial.DynamicTutorial;
 using UI.UGUI;
 using UnityEngine;

@@ -1,10 +1,8 @@
-using Core.Debug;
+using Debug = Core.Debug;
 using Core.GameLogic.Guns;
-using Core.GameLogic.Guns.UI;
 using Core.Shared;
 using Core.Shared.GameLogic.GameObjects;
 using SolleTia.CharacterUpgrades;
-using TMPro;
 using UI.UGUI;
 using UnityEngine;
 using UnityEngine.UI;

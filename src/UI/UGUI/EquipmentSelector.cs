@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Core.GameLogic.Guns;
 using JetBrains.Annotations;
-using SolleTia.Core;
 using Tutorial.DynamicTutorial;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Core.Debug;
 using Core.Shared;
 using JetBrains.Annotations;
 using Newtonsoft.Json;

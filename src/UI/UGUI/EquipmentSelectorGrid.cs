@@ -8,7 +8,6 @@ using Network.Purchases.PurchaseManagers;
 using SolleTia.BackEnd;
 using PlayFab;
 using Core;
-using GameSocialUI;
 using UnityEngine.UI;
 using Debug = Core.Debug;
 

@@ -1,4 +1,3 @@
-using Valdavio;
 
 namespace UI.UGUI
 {

@@ -1,9 +1,7 @@
-using Assets.Scripts.Helpers;
 using Assets.Scripts.MatchGameRoom;
 using JetBrains.Annotations;
 using SolleTia.BackEnd;
 using SolleTia.Matching;
-using Scripts.DataAnalytics;
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;

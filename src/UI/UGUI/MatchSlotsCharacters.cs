@@ -9,7 +9,6 @@ using MatchRoomController = Assets.Scripts.MatchGameRoom.MatchRoomController;
 using MatchRoomNet = Assets.Scripts.MatchGameRoom.MatchRoomNet;
 using PlayFabCtrl = SolleTia.BackEnd.PlayFabCtrl;
 using PlayFabUserNameCtrl = SolleTia.BackEnd.PlayFabUserNameCtrl;
-using UIHelper = SolleTia.UI.UIHelper;
 
 namespace UI.UGUI
 {

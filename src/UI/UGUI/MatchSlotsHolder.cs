@@ -1,6 +1,5 @@
 using Assets.Scripts.MatchGameRoom;
 using JetBrains.Annotations;
-using Scripts.MatchGameRoom;
 using UnityEngine;
 
 namespace UI.UGUI

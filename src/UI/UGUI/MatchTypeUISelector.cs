@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Assets.Scripts.MatchGameRoom;
 using JetBrains.Annotations;
 using SolleTia.BackEnd;
-using UI.UGUI.TopDynamicMessages;
 using UnityEngine;
 using UnityEngine.UI.Extensions;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Text;
-using Core.SharedSingletons;
-using UI.UGUI.BackEnd.PlayFabLocalization;
+using static Core.SharedSingletons;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,11 +1,9 @@
 using System;
-using Assets.Scripts.Core.Configs;
 using Assets.Scripts.UI.Common;
 using Core.Helpers;
 using Network.Purchases;
 using Network.Purchases.PurchaseManagers;
 using SolleTia.BackEnd;
-using SolleTia.BackEnd.Configs;
 using UI.UGUI.Offers;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using SolleTia.BackEnd;
-using SolleTia.BackEnd.Configs;
 using PlayFab.ClientModels;
 using PlayFab.Json;
 using UnityEngine;

@@ -1,15 +1,5 @@
 using System.Collections.Generic;
-using BackEnd;
-using Client.Models;
-using Common.Game.Models;
-using Core.Client.Game.Data.ModeData;
-using Core.Configurator;
-using GameHash;
-using Game.Controls;
-using InGameUpdater;
 using SolleTia.BackEnd;
-using Scripts.Game.InGame.ModeDependent;
-using Scripts.GlobalPanels;
 using UnityEngine;
 
 namespace UI.UGUI

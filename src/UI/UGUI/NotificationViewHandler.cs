@@ -5,11 +5,6 @@ using UnityEngine.UI;
 
 namespace UI.UGUI
 {
-    /// <summary>
-    /// Invoked when a notification closes, so the owner can release or reuse the view.
-    /// </summary>
-    public delegate void OnNotificationHandlerClose(NotificationViewHandler viewHandler);
-
     public class NotificationViewHandler : MonoBehaviour
     {
         [SerializeField] protected Text titleLabel;

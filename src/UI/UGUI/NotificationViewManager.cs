@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using SolleTia.FrameworkLib.CodeBase.Core.Localization.UGUI.Extension;
-using UI.UGUI.Custom.ItemVisual;
-using UI.UGUI.PopupMessages.UIMessages;
-using UI.UGUI.Profile.UIEvents;
 using UI.UGUI.Workshop;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using JetBrains.Annotations;
 using SolleTia.BackEnd.Inventory;
 using UnityEngine;
 using UnityEngine.UI;
-using UI.UGUI.Tutorial;
 
 namespace UI.UGUI
 {

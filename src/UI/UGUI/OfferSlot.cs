@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using PlayFab.ClientModels;
 using SolleTia.BackEnd;
-using UI.UGUI.Characters;
 
 namespace UI.UGUI
 {

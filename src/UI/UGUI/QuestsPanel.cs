@@ -2,7 +2,6 @@ namespace UI.UGUI
 {
     using System;
     using System.Collections.Generic;
-    using Analytic;
     using SolleTia.BackEnd;
     using UI.UGUI.Recommendations;
     using Tutorial.DynamicTutorial;

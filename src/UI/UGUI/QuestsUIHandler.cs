@@ -1,5 +1,4 @@
 namespace UI.UGUI {
-    using Analytic;
     using Core.Shared.Quests;
     using SolleTia.BackEnd;
     using Quests;

@@ -1,4 +1,3 @@
-using Valdavio;
 using UI.UGUI;
 using PlayFab;
 using PlayFab.ClientModels;

@@ -1,7 +1,6 @@
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Json;
-using UI.UGUI.CardCount;
 using UI.UGUI;
 using UnityEngine;
 using UnityHashTable = ExitGames.Client.Photon.Hashtable;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SolleTia.BackEnd;
 using Core;
-using Core.Sessions;
 using Network.Purchases;
 using Network.Purchases.PurchaseManagers;
 using Tutorial.DynamicTutorial;

@@ -1,15 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Core;
-using Core.Client.Session;
 using SolleTia.Matching;
-using SolleTia.Photon;
 using SolleTia.BackEnd;
 using FriendListEntryType = SolleTia.BackEnd.PlayFabFriendsCtrl.FriendListEntryType;
 using PlayFab.ClientModels;
 using Shared.UnityHelpers;
 using Core.Helpers;
-using SolleTia.Photon.Chat;
 
 namespace UI.UGUI {
     /// <summary>

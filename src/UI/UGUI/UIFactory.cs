@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Core.NotificationSystem;
 using JetBrains.Annotations;
 using SolleTia.BackEnd;
 using SolleTia.BackEnd.Inventory;

@@ -1,6 +1,5 @@
 using JetBrains.Annotations;
 using SolleTia.BackEnd;
-using SolleTia.BackEnd.Levels;
 using SolleTia.CharacterUpgrades;
 using SolleTia.CharacterUpgrades.UI;
 using System;

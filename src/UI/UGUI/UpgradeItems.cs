@@ -1,5 +1,4 @@
 using Core.ClientMigration.Math;
-using Core.Shop;
 using SolleTia.BackEnd;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System.Text;
 using SolleTia.CharacterUpgrades.UI;
 using System;
 using UnityEngine;
-using Localization = rac.localization.Localization;
 
 namespace UI.UGUI
 {

@@ -1,4 +1,3 @@
-using Core.Abstracts;
 
 using SolleTia.BackEnd;
 

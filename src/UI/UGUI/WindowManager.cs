@@ -1,6 +1,5 @@
 using System;
 using SolleTia.BackEnd;
-using SolleTia.UI;
 using UI.ResultScreen;
 using UI.UGUI.Offers;
 using System.Collections.Generic;

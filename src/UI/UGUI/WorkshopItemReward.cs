@@ -1,6 +1,7 @@
 using Core;
 using SolleTia.BackEnd;
 using PlayFab.ClientModels;
+using UI.UGUI.Workshop;
 using UnityEngine;
 
 namespace UI.UGUI

@@ -1,6 +1,7 @@
 using System.Linq;
 using SolleTia.BackEnd;
 using PlayFab.ClientModels;
+using UI.UGUI.Workshop;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,3 +1,4 @@
+using UI.UGUI.Workshop;
 using UnityEngine;
 using SolleTia.BackEnd;
 using UnityEngine.UI;

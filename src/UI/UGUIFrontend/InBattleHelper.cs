@@ -1,5 +1,4 @@
 using Tutorial.DynamicTutorial;
-using UI.UGUIFrontend.Panels.ScreenRect;
 using UnityEngine;
 using UnityEngine.UI;
 

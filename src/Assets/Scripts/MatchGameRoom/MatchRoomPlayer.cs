@@ -1,7 +1,6 @@
 using UnityEngine;
 using SolleTia.BackEnd;
 using System;
-using Assets.Scripts.GameCenter;
 
 namespace Assets.Scripts.MatchGameRoom
 {

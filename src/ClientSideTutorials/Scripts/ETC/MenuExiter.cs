@@ -1,9 +1,8 @@
 using UnityEngine;
 using UI.UGUI;
-using Core.Client;
+using static Core.Client;
 using Core.ScenesLoading;
 using SolleTia.BackEnd;
-using SolleTia.UnityUtils;
 
 namespace ClientSideTutorials.Scripts.ETC
 {

@@ -4,8 +4,6 @@ using ClientSideTutorials.Scripts.Tutorial.Elements;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Pathfinding;
-using Team = Core.GameLogic.Teams.Team;
 using UnityEngine;
 using UnityEngine.UI;
 using UI.UGUI;

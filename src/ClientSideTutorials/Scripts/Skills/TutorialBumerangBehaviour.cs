@@ -15,6 +15,8 @@ namespace ClientSideTutorials.Scripts.Skills
         [SerializeField] private float damage = 40;
         [SerializeField] private float speed = 5;
         [SerializeField] private float range = 4;
+        [SerializeField] private Vector3 offset;
+        private Vector3 destination;
 
         public bool IsEnabled { get; private set; }
 

@@ -14,10 +14,16 @@ namespace ClientSideTutorials.Scripts.Skills
         [SerializeField] private float speed = 5;
         [SerializeField] private float maxRange = 4;
         [SerializeField] private float damageRange = 4;
+        [SerializeField] private Vector3 offset;
         
         private IGameObject owner;
 
         public bool IsEnabled { get; private set; }
+
+        /// <summary>
+        /// Raised with the explosion point when the grenade explodes.
+        /// </summary>
+        public event Action<Vector3> OnDestroy;
 
         private Matrix4x4 transformationMatrix = Matrix4x4.identity;
         

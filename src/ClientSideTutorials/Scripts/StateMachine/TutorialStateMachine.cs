@@ -1,6 +1,5 @@
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.Utils.ColonelGymkhana.StateMachine;
 using UnityEngine;
 
 namespace ClientSideTutorials.Scripts.StateMachine

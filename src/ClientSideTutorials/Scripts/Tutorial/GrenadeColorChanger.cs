@@ -5,6 +5,8 @@ namespace ClientSideTutorials.Scripts.Tutorial
 {
 	public partial class GrenadeColorChanger : MonoBehaviour, IManualColorShift
 	{
+		private Vector3 shift;
+
 		public Vector3 GetColorShift { get { return shift; } }
 
 		public GrenadeColorChanger()

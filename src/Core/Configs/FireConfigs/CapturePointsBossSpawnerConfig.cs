@@ -2,7 +2,6 @@ using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
 using Core.Shared.Visual.Particles;
-using UI.UGUI.TooltipSystem;
 using UnityEngine;
 
 namespace Core.Configs.FireConfigs

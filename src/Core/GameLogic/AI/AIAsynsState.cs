@@ -1,5 +1,4 @@
 using Core.Shared.GameLogic.GameObjects;
-using Shared.FlowControl.Conditions.ConditionsProceeders;
 using UnityEngine;
 
 namespace Core.GameLogic.AI
@@ -10,6 +9,8 @@ namespace Core.GameLogic.AI
     /// </summary>
     public interface IAIAsyncState
     {
+        void Initialize<T>(T asyncStateConfig) where T : AIAsyncStateConfig;
+
         void Configure(AIStateMachine stateMachine, AIDifficulty aiDifficulty);
         /// <summary>
         /// Receives the interval passed to ProcessStates, unchanged for every async state.

@@ -17,6 +17,7 @@ namespace Core.GameLogic.AI
         StateType TransitionStateType { get; }
         bool ResetMachineOnChangingUnit { get; }
 
+        void Initialize<T>(T stateConfig) where T : AIStateConfig;
         void ConfigureWithStateMachine(AIStateMachine stateMachine);
         bool CanEnter();
         bool CanEnterForcefully(object[] elements);

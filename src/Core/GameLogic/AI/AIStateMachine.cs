@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Core.GameLogic.AI;
-using Core.GameLogic.GameObjects.Bots;
 using Core.Shared.GameLogic.Aspects.ControlAspects;
 using Core.Shared.GameLogic.GameObjects;
 using UnityEngine;
 using Core.Shared.GameLogic.Aspects;
-using Shared.FlowControl.Conditions.ConditionsProceeders;
 using Random = UnityEngine.Random;
 
 namespace Core.GameLogic.AI
@@ -15,7 +13,7 @@ namespace Core.GameLogic.AI
     /// Runs one current state, a stack of states it has left for transitions, and async states that
     /// run on every tick.
     /// </summary>
-    public class AIStateMachine
+    public partial class AIStateMachine
     {
         public const string ControlledUnitKey = "ControlledUnit";
         public const string TargetUnitKey = "TargetUnit";

@@ -1,8 +1,6 @@
-using CodeStage.AntiCheat.ObscuredTypes;
-using Core.GameLogic;
+using global::Core.GameLogic;
 using Core.GameLogic.Aspects;
 using Core.GameLogic.GameObjects;
-using Core.GameLogic.Managers;
 using UnityEngine;
 
 namespace Core.GameLogic.AI

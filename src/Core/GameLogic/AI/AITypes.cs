@@ -20,54 +20,6 @@ namespace Core.GameLogic.AI
         MiddleNeytral = 2,
     }
 
-    /// <summary>
-    /// An AI state driven separately, configured with a state machine and a difficulty.
-    /// </summary>
-    public interface IAIAsyncState
-    {
-        void Initialize<T>(T asyncStateConfig) where T : AIAsyncStateConfig;
-
-        void Configure(AIStateMachine stateMachine, AIDifficulty aiDifficulty);
-
-        void Execute(float delaySinceLastExecute);
-    }
-
-    /// <summary>
-    /// State lifecycle: CanEnter is checked, then Enter, repeated Execute calls, and Exit. Execute
-    /// receives the time since its previous call.
-    /// </summary>
-    public interface IAIState
-    {
-        List<IAIState> TransitionStates { get; set; }
-
-        bool IsStartState { get; set; }
-
-        void Initialize<T>(T stateConfig) where T : AIStateConfig;
-
-        void ConfigureWithStateMachine(AIStateMachine stateMachine);
-
-        bool CanEnter();
-
-        void Enter();
-
-        void Execute(float delaySinceLastExecute);
-
-        void Exit();
-
-        void Release();
-
-        /// <summary>
-        /// Forced entry takes arbitrary arguments as an object array.
-        /// </summary>
-        bool CanEnterForcefully(object[] elements);
-
-        StateType TransitionStateType { get; }
-
-        StateLogic StateLogic { get; }
-
-        bool ResetMachineOnChangingUnit { get; }
-    }
-
     [Serializable]
     public enum SkillType
     {

@@ -1,13 +1,9 @@
-using Core.Configs.TowerConfigs;
 using Core.Shared.GameLogic.Aspects.BuildableObjects;
 using Core.Shared.GameLogic.Aspects.BuildableObjects.Towers;
 using Core.Shared.GameLogic.Aspects.CaptureAspects;
 using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.GameLogic.Data;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.Helpers;
-using Core.Shared.GameLogic.TowersValues;
-using Shared.Utilities.Helpers;
 using System.Collections.Generic;
 using UnityEngine;
 

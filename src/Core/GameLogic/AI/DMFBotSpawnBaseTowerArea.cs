@@ -1,7 +1,5 @@
-using Core.Configs.TowerConfigs;
 using Core.Shared.GameLogic.Aspects.BuildableObjects.Towers;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.TowersValues;
 using UnityEngine;
 
 namespace Core.GameLogic.AI 

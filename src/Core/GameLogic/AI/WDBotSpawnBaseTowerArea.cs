@@ -1,5 +1,3 @@
-using Core.Configs.TowerConfigs;
-using Core.Shared.GameLogic.TowersValues;
 using Core.Shared.GameLogic.Aspects.BuildableObjects;
 using Core.Shared.GameLogic.Aspects.BuildableObjects.Towers;
 using Core.Shared.GameLogic.Aspects.CaptureAspects;

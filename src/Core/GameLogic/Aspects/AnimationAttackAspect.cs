@@ -3,19 +3,15 @@ using System.Collections;
 using System.Collections.Generic;
 using Core.GameLogic.Aspects;
 using Core.GameLogic.Guns;
-using Core.GameLogic.Visual.SoundSystem;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.Models;
-using Core.VisualInterfaces;
 using Core.Visual.Animations;
 using Shared.Core.PlayerGuns;
 using UnityEngine;
 using Zenject;
 using static Core.Visual.Animations.AttackAnimationsSet;
 using Random = System.Random;
-using FireAspect = Core.Shared.GameLogic.Aspects.FireAspects.FireAspect;
 
 namespace Core.GameLogic.Aspects
 {

@@ -1,9 +1,6 @@
 using System;
-using Core.GameLogic.Config;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.PlayerSettings;
-using Core.VisualInterfaces;
 using Core.Visual.Animations;
 using JetBrains.Annotations;
 using UnityEngine;

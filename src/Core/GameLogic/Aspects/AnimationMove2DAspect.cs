@@ -1,12 +1,9 @@
 using System;
 using Core.GameLogic.Aspects;
-using Core.GameLogic.Config;
 using Core.GameLogic.Guns;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.Models;
-using Core.VisualInterfaces;
 using Core.Visual.Animations;
 using Core.Visual.Particles;
 using JetBrains.Annotations;
@@ -15,7 +12,6 @@ using UnityEngine;
 using Zenject;
 using static Core.Shared.GameLogic.Aspects.Configs.AnimationMove2DAspectConfig;
 using Random = UnityEngine.Random;
-using FireAspect = Core.Shared.GameLogic.Aspects.FireAspects.FireAspect;
 
 
 namespace Core.GameLogic.Aspects

@@ -1,12 +1,8 @@
-using Core.GameLogic.Config;
 using Core.GameLogic.Guns;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.Models;
-using Core.Shared.GameObjects;
 using Core.Shared.Visual.Particles;
-using Core.VisualInterfaces;
 using Core.Visual.Animations;
 using JetBrains.Annotations;
 using UnityEngine;

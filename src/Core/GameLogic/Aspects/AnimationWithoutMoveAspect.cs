@@ -1,10 +1,8 @@
-using Core.GameLogic.Aspects.FireAspects;
 using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.FireAspects;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.GameObjects.Factories;
 using JetBrains.Annotations;
 using Shared.Core.PlayerGuns;
 using System;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Client;
+using static Core.Client;
 using Core.FogOfWar;
 using Core.FogOfWar.Faders;
 using Core.GameLogic.Aspects.Configs.Visual;
@@ -11,7 +11,6 @@ using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.Visual;
 using Core.Shared.GameLogic.GameModes;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.GameObjects.Factories;
 using Core.Visual;
 using UnityEngine;
 

@@ -1,11 +1,10 @@
-using Client;
+using static Core.Client;
 using Core.Shared.GameLogic.Aspects.BuildableObjects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Visual;
-using GameLogicLibs.GameTime;
 using JetBrains.Annotations;
 using UnityEngine;
-using ColorShift = Core.Shared.GameLogic.Aspects.Visual.ColorShift;
+using ColorShift = Core.FogOfWar.Faders.ColorShift;
 
 namespace Core.GameLogic.Aspects
 {

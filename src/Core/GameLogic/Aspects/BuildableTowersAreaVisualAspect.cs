@@ -1,4 +1,3 @@
-using Client;
 using Core.GameLogic.GameObjects;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;

@@ -1,11 +1,8 @@
-using Client.Configs;
 using Core.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.Visual;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.GameObjects.Factories;
-using Core.Shared.ModifiableValue;
 using Core.Shared.Visual;
 using Core.Visual;
 using UnityEngine;

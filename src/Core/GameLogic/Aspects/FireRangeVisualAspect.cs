@@ -1,4 +1,3 @@
-using Client.Game;
 using Core.Visual;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.FireAspects;
@@ -15,6 +14,8 @@ namespace Core.GameLogic.Aspects
     /// </summary>
     public class FireRangeVisualAspect : BaseAspect, IFireRangeVisualAspect
     {
+        private static global::Core.Factories.GameObjectClientFactory GameObjectFactory => global::Core.Client.Game.GameObjectFactory;
+
         private IVisualObject fireRangeObject;
 
         private Core.Shared.GameLogic.Aspects.Configs.FireRangeVisualAspectConfig Config => GetConfig<Core.Shared.GameLogic.Aspects.Configs.FireRangeVisualAspectConfig>();

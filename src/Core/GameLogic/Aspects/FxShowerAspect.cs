@@ -1,4 +1,3 @@
-using Client.Game;
 using Core.Visual;
 using Core.Visual.Particles;
 using Core.Shared.GameLogic.Aspects;

@@ -3,14 +3,11 @@ using System.Collections.Generic;
 
 using Core.GameLogic.Aspects.Configs.Visual;
 using Core.GameLogic.Guns;
-using Core.GUI.SquadRepresentation;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.FireAspects;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.TeamAspects;
 using Core.Visual.Guns;
-using Core.Visual.Masks;
 
 using JetBrains.Annotations;
 

@@ -2,7 +2,6 @@ using Assets.Scripts.UI.Common;
 using Assets.Scripts.UI.MiniMap.Indicators;
 
 using Core.FogOfWar;
-using Core.GUI.SquadRepresentation;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameModes;

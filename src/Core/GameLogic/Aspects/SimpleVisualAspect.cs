@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 
-using Assets.Scripts.UI.Common.Utility;
 
 using Core.FogOfWar;
 using Core.GameLogic.Aspects.Configs.Visual;
@@ -10,11 +9,9 @@ using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameModes;
 using Core.Shared.GameLogic.GameObjects;
 using Core.Visual;
-using Core.Visual.Rigidbodies;
  
 using UnityEngine;
  
-using Stores.Data;
  
 namespace Core.GameLogic.Aspects
 {

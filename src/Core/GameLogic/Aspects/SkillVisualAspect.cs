@@ -3,24 +3,17 @@ namespace Core.GameLogic.Aspects
     using Shared.GameLogic.Aspects;
     using Shared.GameLogic.Configures;
     using Shared.GameLogic.GameObjects;
+    using global::Shared.UnityHelpers;
     using Shared.Visual;
     using Shared.Visual.Particles;
     using UnityEngine;
     using System;
     using System.Collections.Generic;
-    using Client;
+    using static Core.Client;
     using Core.Visual.Particles;
-    using Fluxy;
-    using GameLogic.Configures;
+    using global::Core.GameLogic.Configures;
     using Shared.FogOfWar;
     using Shared.GameLogic.GameObjects;
-    using Shared.GameLogic.GameObjects.BaseGameObject;
-    using Shared.GameObjects.BaseGameObject;
-    using Shared.GameObjects.BaseGameObject.VisualTransform;
-    using Shared.Sounds;
-    using Shared.UnityHelpers;
-    using Shared.Visual.Animation;
-    using VisualActions;
     
     /// <summary>
     /// Drives particles, special animations, sounds and weapon hiding from skill state changes,

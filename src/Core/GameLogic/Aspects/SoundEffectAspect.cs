@@ -2,13 +2,12 @@ namespace Core.GameLogic.Aspects
 {
     using System;
     using System.Collections.Generic;
-    using Client;
+    using static Core.Client;
     using Configs;
     using Shared;
     using Shared.GameLogic.Aspects;
     using Shared.GameLogic.GameObjects;
-    using Shared.Sounds;
-    using Shared.UnityHelpers;
+    using global::Shared.UnityHelpers;
     using Shared.Visual.Sounds;
 
     /// <summary>

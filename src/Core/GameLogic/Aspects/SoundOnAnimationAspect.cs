@@ -1,11 +1,11 @@
 namespace Core.GameLogic.Aspects
 {
     using System.Collections.Generic;
-    using Client;
+    using static Core.Client;
     using Configs;
     using Shared.GameLogic.Aspects;
     using UnityEngine;
-    using Visual.Animations;
+    using global::Core.Visual.Animations;
 
     /// <summary>
     /// Plays footstep and named animation-event sounds, resubscribing whenever the owner's visual

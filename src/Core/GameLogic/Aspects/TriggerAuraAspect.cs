@@ -3,8 +3,6 @@ using Core.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Utilities;
-using Shared.UnityHelpers.AffectorContexts;
 using Shared.UnityHelpers.Collections;
 using UnityEngine;
 

@@ -1,14 +1,14 @@
     namespace Core.GameLogic.Aspects
     {
-        using Client;
+        using static Core.Client;
         using Configs.Visual;
         using Shared.GameLogic.Aspects;
         using Shared.GameLogic.Aspects.Configs;
         using Shared.GameLogic.GameModes;
         using Shared.GameLogic.GameObjects;
         using UnityEngine;
-        using Visual;
-        using Visual.Animations;
+        using global::Core.Visual;
+        using global::Core.Visual.Animations;
 
         /// <summary>
         /// Builds a base visual with a skinned mesh set inside it; the mesh set can be detached and

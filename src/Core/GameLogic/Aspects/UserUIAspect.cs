@@ -9,9 +9,8 @@ using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.Visual;
 using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.ScriptableObjects.EquipmentConfigs;
 using JetBrains.Annotations;
-using SharedSingletons;
+using static Core.SharedSingletons;
 using Tutorial.UGUI;
 using UnityEngine;
 

@@ -1,5 +1,3 @@
-using Core.Shared.Data;
-using Shared.PlayFab.Wrapped;
 
 namespace Core.GameLogic.Data
 {

@@ -1,14 +1,9 @@
-using Client.Auth;
-using Client.Game.Data;
-using Client.Game.Playfab.PhotonCloud;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameModes;
 using Core.Shared.GameLogic.GameModes.DeathMatch;
-using Game.Shared;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Networking;
-using Utils;
 using Random = UnityEngine.Random;
 
 namespace Core.GameLogic.ElementsSpawners

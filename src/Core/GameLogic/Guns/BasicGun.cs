@@ -7,7 +7,7 @@ namespace Core.GameLogic.Guns
 	using Core.Shared.GameLogic.GameObjects;
 	using Core.Shared.GameLogic.Perks;
 	using Core.Shared.TargetingSystem;
-	using Shared.Models;
+	using global::Shared.Models;
 	using System;
 	using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.MemoryKeeping;
 using Core.Shared.Visual.Particles;
 using Core.Visual.Guns;
 using Core.Visual.Guns.GunMuzzleFlash;

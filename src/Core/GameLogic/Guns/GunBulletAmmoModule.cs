@@ -1,7 +1,7 @@
 namespace Core.GameLogic.Guns
 {
 	using Core.Shared.GameLogic.Aspects.FireAspects;
-	using Shared.Models;
+	using global::Shared.Models;
 	using UnityEngine;
 
 	public class GunBulletAmmoModule : GunAmmoModule

@@ -5,7 +5,7 @@ namespace Core.GameLogic.Guns
 	using Core.Shared.GameLogic.Aspects.Configs;
 	using Core.Shared.GameLogic.Aspects.FireAspects;
 	using Core.Shared.GameLogic.GameObjects;
-	using Shared.Models;
+	using global::Shared.Models;
 	using System.Collections.Generic;
 	using System.Linq;
 	using UnityEngine;

@@ -4,6 +4,7 @@ namespace Core.GameLogic.Guns
 	using Core.GameLogic.Aspects.Configs.TargetingSystem;
 	using Core.Shared.ComplexValue;
 	using Core.Shared.GameLogic.Aspects;
+	using Core.Shared.GameLogic.Aspects.Configs;
 	using Core.Shared.GameLogic.Aspects.FireAspects;
 	using Core.Shared.GameLogic.GameObjects;
 	using Core.Shared.TargetingSystem;
@@ -57,6 +58,8 @@ namespace Core.GameLogic.Guns
 		{
 
 		}
+
+		public abstract void MakeShoot(Vector3 direction);
 
 		protected bool ValidateTargetingConfig(IGameObject target)
 		{

@@ -1,6 +1,5 @@
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.Utils;
 using UnityEngine;
 
 namespace Core.GameLogic.Guns

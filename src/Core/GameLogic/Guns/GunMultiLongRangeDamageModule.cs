@@ -1,12 +1,6 @@
 using System;
 using UnityEngine;
-using Core.GameLogic.MiddlewareEffects;
-using Core.LagCompensation;
-using Core.Shared.CombatFormula;
-using Core.Shared.Effects;
-using Core.Shared.GameLogic.DamageLogic;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.Utils;
 using Shared.Core.Groups;
 using Random = UnityEngine.Random;
 

@@ -1,12 +1,7 @@
 using System;
 using Core.GameLogic.Guns;
-using Core.Shared.Aspects.Projectiles.Configs;
-using Core.Shared.Effects;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.Projectiles;
 using UnityEngine;
-using Core.Shared.Utils;
-using Core.LagCompensation;
 using Shared.Core.Groups;
 
 namespace Core.GameLogic.Guns

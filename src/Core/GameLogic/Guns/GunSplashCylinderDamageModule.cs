@@ -1,11 +1,5 @@
 using System;
-using Core.GameLogic.MiddlewareEffects;
-using Core.LagCompensation;
-using Core.Shared.CombatFormula;
-using Core.Shared.Effects;
-using Core.Shared.GameLogic.DamageLogic;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.Utils;
 using Shared.Core.Groups;
 using UnityEngine;
 

@@ -7,17 +7,7 @@ using System;
 
     using global::Core.Shared.GameLogic.GameObjects   ;
     using global::Core.Shared.GameLogic.Behaviours   ;
-    using global::Core.Shared.GameLogic.GameObjects.Visual   ;
-    using global::Core.Shared.GameLogic.GameObjects.Guns   ;
     using global::Core.Shared.Factories   ;
-    using global::Core.Shared.ValueObjects.IntValueObject   ;
-    using global::Core.Shared.ValueObjects.FloatValueObject   ;
-    using global::Core.Shared.ValueObjects.BoolValueObject   ;
-    using global::Core.Shared.ValueObjects.StringValueObject   ;
-    using global::Core.Shared.ScenesLoading   ;
-    using global::Core.Shared.Pooling   ;
-    using global::Core.Shared.PhysicsScene   ;
-    using global::Core.Shared.UI   ;
 
     /// <summary>
     /// Contract for a gun instance: ammo and reload state, fire phase handling and modifiable
@@ -69,5 +59,10 @@ using System;
         /// </summary>
         ComplexFloatValue FiringSpeedModificator { get; }
         ComplexFloatValue TargetSearchRange { get; }
+    
+        /// <summary>
+        /// Called every frame with the firing state and the direction shots go in.
+        /// </summary>
+        void Update(bool isFiring, UnityEngine.Vector3 shootDirection);
     }
 }

@@ -1,7 +1,6 @@
 using ClientSideTutorials.Aspects;
 using ClientSideTutorials.Scripts.Tutorial;
 using Shared.Core.Groups;
-using Shared.Core.LevelManager.Targeting;
 using UnityEngine;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.GameObjects;

@@ -1,6 +1,5 @@
 using Assets.Scripts.UI.Common;
 using Assets.Scripts.UI.Patterns;
-using Client.Game.Data;
 using Core.Shared.GameLogic.GameObjects;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -9,6 +8,8 @@ namespace Core.GameLogic.InGameMessages
 {
     public partial class HealthChangeMessage : InGameMessage
     {
+        private static global::Core.Shared.GameLogic.GameModes.InGameMode ModeData => global::Core.Client.Game.Data.ModeData;
+
         private INetworkGameObject target;
 
         public INetworkGameObject Target

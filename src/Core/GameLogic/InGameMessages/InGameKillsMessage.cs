@@ -1,6 +1,5 @@
 using System;
 using Assets.Scripts.UI.Chat;
-using Client.Game.Data;
 using Core.Shared.GameLogic;
 using Core.Shared.GameLogic.Aspects.Configs;
 using UnityEngine.Networking;
@@ -9,6 +8,8 @@ namespace Core.GameLogic.InGameMessages
 {
     public class InGameKillsMessage : InGameMessage
     {
+        private static global::Core.Shared.GameLogic.DataContainers.GameUsersContainer Users => global::Core.Client.Game.Data.Users;
+
         public short KillerId { get; private set; }
         public short VictimId { get; private set; }
         public int ConfigId { get; private set; }

@@ -1,6 +1,5 @@
 using Assets.Scripts.UI.Common;
 using Core.MinimapPing;
-using Core.Shared.GameLogic.Game;
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -1,13 +1,13 @@
 using System;
 using Assets.Scripts.UI.Common;
-using Assets.Scripts.UI.Loading;
-using Client.Game.Data;
 using UnityEngine.Networking;
 
 namespace Core.GameLogic.InGameMessages
 {
     public class InGameSpecialKillsMessage : InGameMessage
     {
+        private static global::Core.Shared.GameLogic.DataContainers.GameUsersContainer Users => global::Core.Client.Game.Data.Users;
+
         public short OwnerId { get; private set; }
         public SpecialKillMessageType SpecialMessageType { get; private set; }
 

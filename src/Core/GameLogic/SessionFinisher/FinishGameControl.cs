@@ -2,7 +2,6 @@ using Assets.Scripts.UI.Common;
 using Assets.Scripts.UI.Patterns;
 using Core.GameLogic.SessionFinisher.CameraPositionGetter;
 using Core.Shared.GameLogic.Aspects.Visual;
-using Game.Shared.GameLogic.Aspects.Hud;
 using UI.UGUI;
 using UnityEngine;
 

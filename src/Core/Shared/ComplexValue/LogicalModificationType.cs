@@ -2,14 +2,6 @@
 
 namespace Core.Shared.ComplexValue
 {
-  public enum LogicalModificationType
-  {
-    TurnOn,
-    TurnOff,
-    TurnOnForce,
-    TurnOffForce
-  }
-
   public static class LogicalModificationTypeExtencion
   {
     /// <summary>

@@ -2,19 +2,12 @@
 
 namespace Core.Shared.ComplexValue
 {
-  public enum NumberModificaionType
-  {
-    IncrementResult,
-    IncrementMultiplicatedBase,
-    MultiplicateResult,
-    MultiplicateBase
-  }
-
   public static class NumberModificaionTypeExtencion
   {
     /// <summary>
-    /// Priority is the declaration order: increments of the result first, then base increments,
-    /// result multiplications, then base multiplications.
+    /// Priority is the serialized value (the enum is declared in IModificator.cs): base
+    /// increments first, then result multiplications, result increments, then base
+    /// multiplications.
     /// </summary>
     public static int GetPriority(this NumberModificaionType type)
     {

@@ -15,6 +15,10 @@ namespace Core.Shared.Factories
 		{
 		}
 
+		protected abstract TObject CreateNewObject(Vector3 position, Quaternion rotation, TCreateType creationType, TPrototype prototype, short userId, Action<TObject> rawObjectAction);
+
+		protected abstract void PrepareForReuse(TObject cachedObject, Vector3 position, Quaternion rotation, TPrototype prototype, short userId, Action<TObject> rawObjectAction);
+
 		/// <summary>
 		/// Reuses a cached object when one exists and otherwise builds one. A new object is
 		/// registered in the cache only if it is not null.
@@ -49,6 +53,10 @@ namespace Core.Shared.Factories
 		protected BaseObjectFactory(GameObjectsCacheConfig settings) : base(settings)
 		{
 		}
+
+		protected abstract TObject CreateNewObject(Vector3 position, Quaternion rotation, TPrototype prototype);
+
+		protected abstract void PrepareForReuse(TObject cachedObject, Vector3 position, Quaternion rotation, TPrototype prototype);
 		
 		/// <summary>
 		/// Same flow as the network variant, without a creation type or a user id.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Core.GameLogic.Morphing;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.Aspects.States;
 using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.GameLogic.GameObjects;
 using Core.Visual;

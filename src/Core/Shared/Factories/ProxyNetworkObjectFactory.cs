@@ -50,6 +50,10 @@ namespace Core.Shared.Factories
 
 
         protected abstract void InitializeNewNotProxyObject(TObject newObject, TCreateType creationType, TPrototype prototype, short userId, Action<TObject> rawObjectAction = null);
+
+        protected abstract TObject CreateNewNotProxyObject(Vector3 position, Quaternion rotation, TCreateType creationType, TPrototype prototype);
+
+        protected abstract void PrepareForReuseNotProxyObject(TObject cachedObject, Vector3 position, Quaternion rotation, TPrototype prototype, short userId, Action<TObject> rawObjectAction = null);
         protected sealed override void RegisterInCache(TObject cachedObject, TPrototype prototype)
         {
             IProxyObject<TObject> proxy = cachedObject as IProxyObject<TObject>;

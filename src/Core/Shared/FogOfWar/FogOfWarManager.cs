@@ -1,5 +1,4 @@
 using System.Threading;
-using Client.Game.Data;
 using Core.Shared.GameLogic.Aspects;
 using JetBrains.Annotations;
 using UnityEngine;

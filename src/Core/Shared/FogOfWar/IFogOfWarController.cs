@@ -5,11 +5,7 @@ namespace Core.Shared.FogOfWar
     using Shared;
 
     using global::Core.Shared.GameLogic   ;
-    using global::Core.Shared.MVC   ;
-    using global::Core.Shared.Pooling   ;
-    using global::Core.Shared.UI   ;
     using global::Core.Shared.Factories   ;
-    using global::Core.Shared.Configs   ;
     
     
 

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine.Networking;
-using Debug = Core.GameLogic.Debug;
+using Debug = Core.Debug;
 
 namespace Core.Shared.GameLogic
 {

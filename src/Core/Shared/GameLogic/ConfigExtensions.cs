@@ -1,6 +1,5 @@
 using Core.Shared.GameLogic;
 using Core.Shared.GameLogic.GameObjects;
-using Shared.UnityHelpers.ManagedObjectPool;
 using UnityEngine;
 
 namespace  Core.Shared.GameLogic

@@ -1,8 +1,7 @@
 using Core.Shared.GameLogic.Aspects.Util;
 using Shared.UnityHelpers.NetworkExtension;
 using System;
-using Client;
-using Client.Game;
+using static Core.Client;
 using JetBrains.Annotations;
 using Shared.UnityHelpers;
 using UnityEngine.Networking;
@@ -11,6 +10,8 @@ namespace Core.Shared.GameLogic
 {
     public class InGameTime : BaseSmartSerializer
     {
+        private static global::Core.Shared.GameLogic.DataContainers.GameDataContainer Data => global::Core.Client.Game.Data;
+
         /// <summary>
         /// Local time is replaced by server time only when the drift exceeds 2 seconds; smaller
         /// drift is kept to avoid jumps.

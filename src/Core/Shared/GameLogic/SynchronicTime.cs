@@ -3,7 +3,7 @@ using Shared;
 using Shared.Core;
 using UnityEngine;
 using UnityEngine.Networking;
-using Client;
+using static Core.Client;
 using Core.Shared.GameLogic.Aspects;
 
 namespace Core.Shared.GameLogic
@@ -56,7 +56,7 @@ namespace Core.Shared.GameLogic
         protected void SendPingToServer()
         {
             var msg = new OnTimeSynchMessage();
-            msg.ClientTime = Network.time;
+            msg.ClientTime = UnityEngine.Network.time;
             UnityNetworkController.SendMessageToServer(1000, msg);
         }
 
@@ -87,7 +87,7 @@ namespace Core.Shared.GameLogic
             var nmsg = msg.ReadMessage<OnTimeSynchMessage>();
             // One-way ping is half the round trip; for example sent at 10.0 and back at 10.2 gives
             // 0.1.
-            var clientPing = (Network.time - nmsg.ClientTime) / 2;
+            var clientPing = (UnityEngine.Network.time - nmsg.ClientTime) / 2;
 
             // Warns when the one-way ping exceeds half the 0.5 s sync interval, i.e. 0.25 s.
             if (synhOffsetTimeUpdater.Timeout / 2 < System.Math.Abs(clientPing))

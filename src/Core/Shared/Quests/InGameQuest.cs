@@ -1,4 +1,5 @@
 using System;
+using Newtonsoft.Json;
 using PlayFab.Json;
 
 namespace Core.Shared.Quests

@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using PlayFab.Json;
 
 namespace Core.Shared.Quests

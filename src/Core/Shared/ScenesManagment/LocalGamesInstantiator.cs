@@ -1,6 +1,5 @@
 using UnityEngine;
-using Core.Playfab;
-using SharedSingletons;
+using static Core.SharedSingletons;
 
 namespace Core.Shared.ScenesManagment
 {

@@ -1,11 +1,8 @@
 using Core.Matchmaking;
-using Core.Playfab;
 using System;
 using Core.ScenesLoading;
 using PlayFab.ClientModels;
 using PlayFab;
-using Core.Purchase;
-using Core.CloudCore;
 
 namespace Core.Shared.ScenesManagment
 {

@@ -1,12 +1,9 @@
 using UnityEngine;
 using UnityEngine.Networking;
 using Core.Shared.FogOfWar;
-using Core.Shared.Configs;
-using SharedSingletons;
+using static Core.SharedSingletons;
 using Core.Shared.Visual.Particles;
 using Core.Visual.Particles;
-using Core.Environment.FogOfWar;
-using Core.Pooling;
 
 namespace Core.Shared.ScenesManagment
 {

@@ -1,4 +1,3 @@
-using Client.Game.Data.ModeData;
 using ClientSideTutorials.Scripts.Tutorial;
 using Core.Configs.TargetingSystem;
 using Core.GameLogic.Guns;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Core.FogOfWar.Faders;
 using Core.GameLogic.Aspects.Configs.Visual;
-using Core.GameLogic.Visual.Elements;
 using Core.Shared.Factories;
 using Core.Shared.GameLogic.Behaviours;
 using UnityEngine;

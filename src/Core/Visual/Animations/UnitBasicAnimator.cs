@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using JetBrains.Annotations;
 
 using UnityEngine;
-using UnityEngine.Animations;
-using UnityEngine.Playables;
 
 namespace Core.Visual.Animations
 {

@@ -258,4 +258,16 @@ namespace Core.Visual.Guns
             return IsVisible() || IsVisible(target) || IsVisible(position);
         }
     }
+
+    /// <summary>
+    /// Visual part of a gun with its gun and its config typed.
+    /// </summary>
+    public abstract class GunVisualPartBase<TGun, TConfig> : GunVisualPartBase
+        where TGun : GunVisualObject
+        where TConfig : GunVisualPartBaseConfig
+    {
+        protected GunVisualPartBase(TGun gun, TConfig config) : base(gun, config)
+        {
+        }
+    }
 }

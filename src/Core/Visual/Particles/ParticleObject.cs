@@ -4,7 +4,6 @@ using Core.Factories;
 using Core.FogOfWar.Faders;
 using Core.Shared.Factories;
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.Aspects.InformationAspect;
 using Core.Shared.Visual.Particles;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Core;
-using Core.Client.Game.Data;
-using Core.Client;
+using static Core.Client;
 using Shared.Models;
 using Shared.UnityHelpers;
 using SolleTia.BackEnd;
 using UnityEngine.Networking;
-using ClientStatusManager = Core.Client.StatusManager;
 using Debug = Core.Debug;
 
 namespace Shared.Core.ServerEvents
@@ -17,6 +15,8 @@ namespace Shared.Core.ServerEvents
     /// </summary>
     public class MatchmakingPlayersChangedEvent : ServerEvent
     {
+        private static global::Core.Shared.GameLogic.DataContainers.GameUsersContainer Users => global::Core.Client.Game.Data.Users;
+
         public byte playersCount;
         
         public override void Deserialize(byte[] serializedBytes)
@@ -105,7 +105,7 @@ namespace Shared.Core.ServerEvents
             Debug.Log("Recieved new users models info!");
 
             // Readiness is sent to the server only while matchmaking.
-            if (ClientStatusManager.IsStatus(ClientStatusType.StateMatchmaking))
+            if (Client.StatusManager.IsStatus(ClientStatusType.StateMatchmaking))
             {
                 UnityNetworkController.SendMessageToServer(400, new PlayerPlayFabMessage(){PlayFabId = PlayFabCtrl.PlayFabId});
                 Debug.LogNetworkMessage("Send OnPlayerReadyToLoad");
@@ -178,7 +178,7 @@ namespace Shared.Core.ServerEvents
                 case KickReason.UserRequest:
                 case KickReason.PartyOwnerLeave:
                     //if this message came on the custom game - don't need to sync punishments
-                    if (ClientStatusManager.IsInGameState() && isCustomGame == false)
+                    if (Client.StatusManager.IsInGameState() && isCustomGame == false)
                     {
                         MatchingPunishManager.SetPunishmentOnExitNotFinishedGame();
                     }

@@ -4,7 +4,6 @@ using UnityEngine.Networking;
 
 namespace Shared.UnityHelpers.NetworkExtension
 {
-    using Core.Shared.GameLogic.Network;
 
     public class SerializableVector3 : SerializableVariable<Vector3>
     {

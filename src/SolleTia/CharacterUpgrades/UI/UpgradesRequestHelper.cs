@@ -1,5 +1,4 @@
 using System;
-using ClientObjects;
 using Core;
 using Core.Metrica;
 using JetBrains.Annotations;

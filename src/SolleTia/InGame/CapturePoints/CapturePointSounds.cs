@@ -1,8 +1,5 @@
 using Core.Shared.GameLogic.Aspects.CaptureAspects;
 using UnityEngine;
-using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 
 namespace SolleTia.InGame.CapturePoints
 {

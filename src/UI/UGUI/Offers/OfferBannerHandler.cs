@@ -8,8 +8,6 @@ using PlayFab.Json;
 using SolleTia.BackEnd.Inventory;
 using System.Linq;
 using SolleTia.BackEnd;
-using UI.UGUI.Characters;
-using Native;
 
 namespace UI.UGUI.Offers
 {

@@ -1,20 +1,15 @@
 using System;
 using System.Linq;
 using Assets.Scripts.UI.Common;
-using BackEnd.Social;
 using Core;
 using Core.Helpers;
 using JetBrains.Annotations;
 using Network.Purchases;
 using Network.Purchases.PurchaseManagers;
 using SolleTia.BackEnd;
-using SolleTia.BackEnd.Models;
-using SolleTia.Common.Config;
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Json;
-using Tables.Gifts;
-using UniRx.Triggers;
 using UnityEngine;
 using UnityEngine.UI;
 

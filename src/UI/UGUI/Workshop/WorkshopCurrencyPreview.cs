@@ -1,8 +1,4 @@
 using PlayFab.ClientModels;
-using UI.UGUI.Custom.ItemVisual;
-using Core.Caching;
-using Core.Caching.Interfaces;
-using Core.Caching.Prefab1.Enum;
 using UnityEngine;
 using UnityEngine.UI;
 

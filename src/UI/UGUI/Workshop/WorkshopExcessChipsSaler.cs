@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Core.SharedSingletons;
+using static Core.SharedSingletons;
 using SolleTia.BackEnd;
 using PlayFab.ClientModels;
 

@@ -1,5 +1,4 @@
 using Core;
-using Core.Client.Game;
 using UnityEngine;
 
 namespace Assets.Scripts.RensaNor.Animation {

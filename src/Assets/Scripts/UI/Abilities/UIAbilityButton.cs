@@ -1,8 +1,7 @@
 using System.Linq;
-using Assets.Scripts.Client.Game.Systems;
 using Assets.Scripts.UI.Common;
 using Core;
-using Core.Client;
+using static Core.Client;
 using Core.GameLogic.AI;
 using Core.GameLogic.Aspects;
 using Core.GameLogic.Configures.Skills;
@@ -12,7 +11,6 @@ using Core.Shared.GameLogic.GameObjects;
 using InGameTutorialsAssistants.AbilityAssistants;
 using JetBrains.Annotations;
 using SolleTia.BackEnd;
-using Shared.Core.AI;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;

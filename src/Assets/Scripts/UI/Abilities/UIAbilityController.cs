@@ -2,12 +2,11 @@ using System.Collections.Generic;
 using Assets.Scripts.UI.Common;
 using Assets.Scripts.UI.Patterns;
 using Core;
-using Core.Client;
-using Core.Client.Game.UI;
+using static Core.Client;
 using Core.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.GameObjects;
-using Core.SharedSingletons;
+using static Core.SharedSingletons;
 using Core.UI.SlotsElements;
 using UnityEngine;
 

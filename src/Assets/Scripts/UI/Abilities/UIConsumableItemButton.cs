@@ -1,4 +1,4 @@
-using Core.Client;
+using static Core.Client;
 using Core.Shared.GameLogic.GameObjects;
 using InGameTutorialsAssistants.AbilityAssistants;
 using SolleTia.BackEnd;

@@ -1,5 +1,4 @@
 using Core;
-using HighlightingSystemTK;
 using System;
 using System.Linq;
 using UnityEngine;

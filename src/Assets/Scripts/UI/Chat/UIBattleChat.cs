@@ -4,8 +4,6 @@ using Assets.Scripts.UI.Extensions;
 using Assets.Scripts.UI.Patterns;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Client.Game.Data;
-using Core.Client.GameLogic.Levels;
 using JetBrains.Annotations;
 using UnityEngine;
 using SolleTia.BackEnd;

@@ -1,7 +1,6 @@
 using System.Collections;
 using Assets.Scripts.UI.Common;
 using Assets.Scripts.UI.Effects;
-using Core.Client.Game.Data;
 using Core.GameLogic.InGameMessages;
 using JetBrains.Annotations;
 using UnityEngine;

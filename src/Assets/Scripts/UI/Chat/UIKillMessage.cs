@@ -1,6 +1,5 @@
 using System.Collections;
 using Assets.Scripts.UI.Common;
-using Core.Client.Game.Data;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;

@@ -1,5 +1,5 @@
 using System.Collections;
-using Core.SharedSingletons;
+using static Core.SharedSingletons;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -7,8 +7,6 @@ using Core.GameLogic.InGameMessages;
 using SolleTia.Matching;
 using UnityEngine;
 using UI.UGUI;
-using Core.Client.Game.Data.ModeData;
-using Core.Client.Game.Data;
 
 namespace Assets.Scripts.UI.Common
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using Core.Client.Services.SceneManager;
 
 namespace Assets.Scripts.UI.Common
 {

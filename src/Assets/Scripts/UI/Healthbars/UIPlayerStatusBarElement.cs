@@ -2,8 +2,6 @@ using System;
 using Assets.Scripts.UI.Common;
 using Assets.Scripts.UI.Extensions;
 using Core;
-using Core.Client.Game.Data;
-using Core.Common.Utils;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.CaptureAspects;
 using Core.Shared.GameLogic.Aspects.FireAspects;

@@ -1,6 +1,4 @@
-using Core.Client;
-using Core.Client.Game.Data;
-using Core.Client.GameScene;
+using static Core.Client;
 using Photon;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -9,7 +7,6 @@ using Debug = Core.Debug;
 
 namespace Assets.Scripts.UI.LoadingScreen {
 	using ResultScreen;
-	using CommonModels;
 	using JetBrains.Annotations;
 
 	/// <summary>

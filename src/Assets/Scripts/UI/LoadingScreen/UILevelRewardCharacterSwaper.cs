@@ -1,5 +1,4 @@
 using System;
-using Core.Client.Data.Player.Equipment;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -1,8 +1,7 @@
-using Assets.Scripts.SolleTia.Matching;
 using Assets.Scripts.UI.Effects;
 using Assets.Scripts.UI.Patterns;
 using Core;
-using Core.Client;
+using static Core.Client;
 using Core.Shared.GameLogic;
 using Core.ScenesLoading;
 using JetBrains.Annotations;

@@ -1,13 +1,7 @@
-using Assets.Scripts.RensaNor.Common;
 using Assets.Scripts.UI.ResultScreen;
 using Core;
-using Core.Client;
-using Core.Client.Abilities;
-using Core.Client.Room;
-using Core.GameLogic.Survival;
-using Core.Shared.Configs;
+using static Core.Client;
 using Core.Shared.GameLogic;
-using Photon.Pun;
 using Assets.Scripts.UI.Effects;
 using UI.UGUI;
 using UnityEngine;

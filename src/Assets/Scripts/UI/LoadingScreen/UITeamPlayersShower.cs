@@ -1,7 +1,5 @@
 using Assets.Scripts.UI.ResultScreen;
 using Core;
-using Core.Client.RoomPlayer.DataTypes;
-using Core.Net.Notifications.NotificationGetters.Static;
 using Core.Shared.GameLogic;
 using UnityEngine;
 using Debug = UnityEngine.Debug;

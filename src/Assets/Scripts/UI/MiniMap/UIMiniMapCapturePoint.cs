@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Core;
-using Core.Client.Game.Data;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.CaptureAspects;
 using Core.Shared.GameLogic.Aspects.Configs;

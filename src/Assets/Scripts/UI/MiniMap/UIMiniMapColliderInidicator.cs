@@ -1,6 +1,5 @@
 using Assets.Scripts.UI.MiniMap.Indicators;
 using Core;
-using Core.Client.Game.Data;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.CollidableObjects;
 using Core.Shared.GameLogic.Aspects.Configs;

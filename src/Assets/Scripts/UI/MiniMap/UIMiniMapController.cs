@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Assets.Scripts.UI.MiniMap.Indicators;
 using Core;
 using Core.GameLogic.Aspects;
-using Core.SharedSingletons;
+using static Core.SharedSingletons;
 using Core.Shared.GameLogic.Aspects.Visual;
 using JetBrains.Annotations;
 using UnityEngine;

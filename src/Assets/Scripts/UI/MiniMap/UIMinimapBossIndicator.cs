@@ -1,5 +1,4 @@
 using Core;
-using Core.Client.Game.Data;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;

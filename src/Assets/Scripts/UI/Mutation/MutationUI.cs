@@ -1,10 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using Core;
-using Core.Client;
-using Core.Server.Application.Logic;
+using static Core.Client;
 using UI.UGUI;
-using UI.UGUI.Shop;
 using UnityEngine;
 
 namespace Assets.Scripts.UI.Mutation

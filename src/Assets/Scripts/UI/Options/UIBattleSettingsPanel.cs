@@ -2,7 +2,6 @@ using Assets.Scripts.UI.Common;
 using UnityEngine;
 using UnityEngine.UI;
 using UI.UGUI;
-using UI.UGUI.Rating;
 
 namespace Assets.Scripts.UI.Options
 {

@@ -1,9 +1,8 @@
 using System.Collections;
 using Core;
-using Core.Client;
+using static Core.Client;
 using Core.Shared;
-using Core.Client.Game.Data;
-using Core.SharedSingletons;
+using static Core.SharedSingletons;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,8 +5,6 @@ namespace Assets.Scripts.UI.Progress
     using Assets.Scripts.UI.Patterns;
     using Assets.Scripts.UI.ResultScreen;
     using Core;
-    using Core.Client.Game.TutorialSystem;
-    using Core.Client.Game.UI;
     using Core.Shared.GameLogic.Configs;
     using Core.UI.SlotsElements;
     using Core.Upgrades;

@@ -6,12 +6,11 @@ namespace Assets.Scripts.UI.Reinforcements
     using Assets.Scripts.UI.Extensions;
     using Assets.Scripts.UI.Patterns;
     using Core;
-    using Core.Client.Game.UI;
     using Core.Matchmaking;
     using Core.Shared.GameLogic.Aspects;
     using Core.Shared.GameLogic.Aspects.Configs;
     using Core.Shared.GameLogic.GameObjects;
-    using Core.SharedSingletons;
+    using static Core.SharedSingletons;
     using Core.UI.SlotsElements;
     using UnityEngine;
 

@@ -2,16 +2,13 @@ namespace Assets.Scripts.UI.Reinforcements
 {
     using Assets.Scripts.UI.Abilities;
     using Assets.Scripts.UI.Common;
-    using BackEnd;
     using Core;
-    using Core.Client.Game.Data;
-    using Core.SharedSingletons;
+    using static Core.SharedSingletons;
     using Core.Shared.GameLogic;
     using Core.Shared.GameLogic.Aspects;
     using Core.Shared.GameLogic.Aspects.Configs;
     using Core.Shared.GameLogic.Configs;
     using Core.Shared.GameLogic.GameObjects;
-    using Core.Shared.GameLogic.Spawn;
     using Core.Upgrades;
     using SolleTia.BackEnd;
     using SolleTia.CharacterUpgrades;

@@ -1,13 +1,9 @@
 namespace Assets.Scripts.UI.Reinforcements
 {
-    using BackEnd;
-    using Core.Client.Game.Data;
-    using Core.Client.Game.UI;
     using Core.Shared.GameLogic.Aspects.ControlAspects;
     using Core.Shared.GameLogic.GameObjects;
-    using Core.UI.Cooldown;
     using SolleTia.CharacterUpgrades;
-    using SharedSingletons;
+    using static Core.SharedSingletons;
     using UnityEngine;
     using UnityEngine.EventSystems;
     using UnityEngine.UI;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Assets.Scripts.UI.Common;
 using SolleTia.BackEnd;
 using UI.UGUI;
-using UI.UGUI.BattlesLeftDisplay;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-using Core.Client;
+using static Core.Client;
 using Core.Shared.GameLogic.Aspects.CaptureAspects;
 using UI.UGUI;
 using UnityEngine;

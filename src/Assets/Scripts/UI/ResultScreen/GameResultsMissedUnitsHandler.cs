@@ -1,6 +1,5 @@
 using Core.Shared.GameLogic.GameModes;
 using Core.Shared.GameLogic.GameModes.WaterDefence;
-using UI.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

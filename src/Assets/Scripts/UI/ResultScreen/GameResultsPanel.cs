@@ -3,11 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Core;
 using Core.Matchmaking;
-using Core.NetworkMessages.MatchmakingServerMessages;
-using Core.OperationResult;
 using Core.Shared.GameLogic.GameModes.UsersData;
-using Core.Shared.GameLogic.IntervalFrameChecker;
-using Core.Shared.UI;
 using UI;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using UI.Utils;
 using UnityEngine;
 
 namespace Assets.Scripts.UI.ResultScreen

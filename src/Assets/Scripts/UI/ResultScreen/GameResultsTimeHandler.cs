@@ -1,4 +1,3 @@
-using UI.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

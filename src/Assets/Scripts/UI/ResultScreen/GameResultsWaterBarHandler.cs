@@ -1,7 +1,6 @@
 using Core;
 using Core.Shared.GameLogic.GameModes;
 using System.Collections;
-using UI.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

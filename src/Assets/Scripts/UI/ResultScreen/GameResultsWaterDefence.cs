@@ -1,4 +1,3 @@
-using UI.Utils;
 using UI.UGUI;
 using UnityEngine;
 using UnityEngine.UI;

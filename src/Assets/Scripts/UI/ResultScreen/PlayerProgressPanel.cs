@@ -4,7 +4,6 @@ using System.Linq;
 using Core.Shared.GameLogic.SessionFinisher;
 using SolleTia.BackEnd;
 using UI.ResultScreen;
-using UI.Tutorial;
 using UnityEngine;
 using UnityEngine.UI;
 using UI.UGUI;

@@ -5,12 +5,10 @@ using Assets.Scripts.UI.Common;
 using Core.Shared.GameLogic.Data;
 using Core.Shared.GameLogic.SessionFinisher;
 using SolleTia.BackEnd;
-using UI.UGUI.RankingSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using PlayFab.ClientModels;
 using UI.UGUI;
-using UI.UGUI.Screens;
 
 namespace Assets.Scripts.UI.ResultScreen
 {

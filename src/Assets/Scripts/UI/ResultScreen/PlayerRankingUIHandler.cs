@@ -1,5 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
 using PlayFab.ClientModels;
 using SolleTia.BackEnd;
 using UnityEngine.UI;

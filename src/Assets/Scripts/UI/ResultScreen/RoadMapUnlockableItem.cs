@@ -18,8 +18,6 @@ namespace Assets.Scripts.UI.ResultScreen
 		public LevelItemPosition itemPosition;
 	}
 
-	public delegate void OnTapUnlockableItem(RoadMapUnlockableItem item);
-
 	public class RoadMapUnlockableItem: MonoBehaviour
 	{
 		protected static string GUN_ID_PREFIX = "Gun-";

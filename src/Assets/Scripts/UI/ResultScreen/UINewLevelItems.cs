@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Core.Client.Game.Data.ModeData;
 using Assets.Scripts.UI.Abilities;
 using PlayFab.Json;
 using UI.UGUI;

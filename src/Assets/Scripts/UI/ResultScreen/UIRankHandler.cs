@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UI.UGUI;
 using Assets.Scripts.UI.Common;
-using Core.Shared.GameLogic.GameModes.Common;
 
 namespace Assets.Scripts.UI.ResultScreen
 {

@@ -1,6 +1,5 @@
 using Assets.Scripts.UI.Abilities;
 using Assets.Scripts.UI.Common;
-using Assets.Scripts.UI.MainMenu;
 using Assets.Scripts.UI.Patterns;
 using Assets.Scripts.UI.Weapons;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using SolleTia.BackEnd;
 using Assets.Scripts.UI.Common;
 using Assets.Scripts.UI.ResultScreen;
 using UI.UGUI;
-using Core.Shared.GameLogic.Shared;
 
 
 namespace Assets.Scripts.UI.RoadMap

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Assets.Scripts.UI.Common;
 using Assets.Scripts.UI.Extensions;
 using Assets.Scripts.UI.Patterns;
-using Core.Client.Game.UI;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.GameObjects;
 using Core.UI.SlotsElements;

@@ -1,5 +1,4 @@
 using Assets.Scripts.UI.Progress;
-using Core.Client.Game.UI;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.GameObjects;
 using Core.UI.SlotsElements;

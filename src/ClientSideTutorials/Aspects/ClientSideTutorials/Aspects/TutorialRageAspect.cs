@@ -6,8 +6,6 @@ using Core.Shared.GameLogic;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Core.UI.Ingame;
-using Core.UI.RageControll;
 using System;
 using UnityEngine.Networking;
 

@@ -6,7 +6,6 @@ using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.FireAspects;
 using Core.Shared.GameLogic.GameObjects;
 using Core.Shared.TargetingSystem;
-using Core.Utils;
 using ClientSideTutorials.Scripts.Tutorial;
 
 namespace ClientSideTutorials.Scripts.StateMachine.AI {

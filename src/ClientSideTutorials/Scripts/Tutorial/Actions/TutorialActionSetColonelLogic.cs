@@ -1,5 +1,4 @@
 using ClientSideTutorials.Scripts.Tutorial.Elements;
-using Core.Shared.Utils.ColonelGymkhana.StateMachine;
 using UnityEngine;
 
 namespace ClientSideTutorials.Scripts.Tutorial.Actions

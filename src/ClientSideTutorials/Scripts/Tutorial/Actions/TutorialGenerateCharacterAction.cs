@@ -2,7 +2,6 @@ using System.Linq;
 using ClientSideTutorials.Scripts.Tutorial.Elements;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.Utils.ColonelGymkhana.StateMachine;
 using SolleTia.BackEnd;
 using UnityEngine;
 

@@ -12,6 +12,9 @@ namespace ClientSideTutorials.Scripts.Tutorial.Elements
 
 		[SerializeField]
 		private float minDistance = 1;
+		[SerializeField]
+		private Vector3 localOffset;
+		private Vector3 destination;
 		private bool state;
 		/// <summary>
 		/// Delay before the arrow first appears; it is never reset, so later activations show the

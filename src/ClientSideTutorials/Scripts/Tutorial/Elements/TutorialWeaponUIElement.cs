@@ -10,6 +10,7 @@ namespace ClientSideTutorials.Scripts.Tutorial.Elements
         /// </summary>
         private int currentObjectsId;
         [SerializeField] private List<Transform> positions;
+        [SerializeField] private List<Vector3> scales;
         [SerializeField] private TutorialWeaponUIElement nextWeaponElement;
         [SerializeField] private byte weaponId;
         [SerializeField] private string actionName;

@@ -1,8 +1,4 @@
-using Core.ConfigsSystem.Api;
-using Core.ConfigsSystem.Monoinstallers;
 using Core.Constants.PlayFabConstants;
-using Core.Server;
-using Shared.Core.ConfigsSystem.CustomModules;
 using UnityEngine;
 using Zenject;
 

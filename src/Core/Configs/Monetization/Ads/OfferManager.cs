@@ -1,15 +1,6 @@
 using System.Collections.Generic;
-using Core.ConfigsSystem.Api;
-using Core.ConfigsSystem.Monoinstallers;
-using Core.ConfigsSystem.Staging;
 using Core.Constants.PlayFabConstants;
-using Core.GameCloudManager;
-using Core.Monetization.PopUps;
-using Core.Monetization.Products;
-using Core.Server;
-using Core.Utils.Math;
 using PlayFab;
-using Shared.Core.ConfigsSystem.CustomModules;
 using UnityEngine;
 using Zenject;
 

@@ -1,9 +1,4 @@
-using CodeStage.AntiCheat.ObscuredTypes;
-using Core.ConfigsSystem.Monoinstallers;
 using Core.Constants.PlayFabConstants;
-using Core.Server;
-using Core.Utils.Math;
-using Shared.Core.ConfigsSystem.CustomModules;
 using UnityEngine;
 
 namespace Core.Configs.Monetization.Ads

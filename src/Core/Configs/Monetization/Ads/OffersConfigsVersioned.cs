@@ -1,10 +1,5 @@
 using System.Collections.Generic;
-using Core.ConfigsSystem.Api;
-using Core.ConfigsSystem.Monoinstallers;
 using Core.Constants.PlayFabConstants;
-using Core.Server;
-using Core.Utils.Math;
-using Shared.Core.ConfigsSystem.CustomModules;
 using UnityEngine;
 using Zenject;
 

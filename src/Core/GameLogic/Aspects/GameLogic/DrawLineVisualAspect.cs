@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Client;
 using Core.GameLogic.Visual;
 using Core.Shared.GameLogic;
 using Core.Shared.GameLogic.Aspects;

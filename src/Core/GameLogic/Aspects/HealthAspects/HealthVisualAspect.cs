@@ -1,7 +1,5 @@
 using Assets.Scripts.UI.Common;
-using Assets.Scripts.UI.ElementManagment;
 using Assets.Scripts.UI.Healthbars;
-using Core.Data.Players;
 using Core.FogOfWar;
 using Core.Shared.CombineValue;
 using Core.Shared.GameLogic.Aspects;

@@ -3,13 +3,10 @@ namespace Core.GameLogic.Aspects.HealthAspects
     using Core.Shared.CombineValue;
 using Core.Shared.GameLogic.Aspects;
 using Shared.GameLogic;
-using Scripts.Core.StatusBars;
 using global::Shared.UnityHelpers;
-using Models.Config;
 using UnityEngine;
 
     using global::Core.Shared.GameLogic.GameObjects   ;
-    using global::Core.Shared.ValueObjects.IntValueObject   ;
 
     /// <summary>
     /// Visual side of health: controls whether the owner's health status bar is shown, combined

@@ -1,7 +1,5 @@
-using Core.Shared.Config;
 using Core.Shared.GameLogic;
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.Aspects.CapturableApspect;
 using Core.Shared.GameLogic.Aspects.CaptureAspects;
 using Core.Shared.GameLogic.Aspects.PointVisual;
 using Core.Visual;

@@ -1,7 +1,6 @@
 using Core.Shared.GameLogic;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.ProtectableItems;
-using Core.Shared.GameLogic.Aspects.ProtectibleItem;
 
 namespace Core.GameLogic.Aspects.ProtectableItems {
     /// <summary>

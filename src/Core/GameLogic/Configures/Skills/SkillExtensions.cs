@@ -7,7 +7,6 @@ using UnityEngine;
 using Core.Shared.GameLogic.Aspects.BuildableObjects;
 using Core.Shared.GameLogic.Data;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.Helpers;
 using Core.Shared.GameLogic.Aspects;
 using UnityEngine.Networking;
 

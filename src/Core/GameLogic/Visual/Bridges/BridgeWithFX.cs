@@ -5,7 +5,6 @@ using UnityEngine;
 using Core.Shared.GameLogic.Aspects.CaptureAspects;
 using Core.Shared.GameLogic.GameObjects;
 using Core.Shared.GameLogic.Aspects;
-using Client.Game;
 
 
 namespace Core.GameLogic.Visual.Bridges

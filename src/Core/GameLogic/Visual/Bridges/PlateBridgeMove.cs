@@ -1,11 +1,9 @@
-using Client.Game;
 using Core.GameLogic.Visual.Bridges;
 using JetBrains.Annotations;
 using UnityEngine;
 using Core.Shared.GameLogic.Aspects.CaptureAspects;
 using Core.Shared.GameLogic.GameObjects;
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.Settings;
 
 namespace Core.GameLogic.Visual.Bridges
 {

@@ -1,7 +1,6 @@
 using Core.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.GameObjects.CreeperGame.Events;
 using Shared.Core.Groups;
 using UnityEngine;
 

@@ -82,10 +82,10 @@ namespace Core.Shared.GameLogic.Aspects
     public abstract partial class BaseNetworkAspect : IAspect, ISerializer, Core.GameLogic.IReleasable
     {
         /// <summary>
-        /// Sealed so that every aspect keeps the same wire layout: base data, then an initial-state
-        /// flag, then the aspect's own data.
+        /// Every aspect keeps the same wire layout: base data, then an initial-state flag, then the
+        /// aspect's own data; the aspects' overrides pass on to this one.
         /// </summary>
-        public sealed override void OnDeserialize(NetworkReader reader, bool isInitialState)
+        public override void OnDeserialize(NetworkReader reader, bool isInitialState)
         {
             try
             {

@@ -2,7 +2,6 @@ using Assets.Scripts.UI.Common;
 using Assets.Scripts.UI.Patterns;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using UI.UGUI.Localization;
 using UnityEngine.Networking;
 
 namespace Core.Shared.GameLogic.Aspects

@@ -1,15 +1,10 @@
 using Core.Configs.FireConfigs;
-using Core.Shared.cyretec;
 using Core.Shared.GameLogic.GameObjects;
 using Core.Shared.Visual.Particles;
 using Shared;
 using Shared.UnityHelpers.NetworkExtension;
-using Shared.UnityHelpers.PoolableParticleSystem;
 using UnityEngine;
 using UnityEngine.Networking;
-using Object = Global.Object;
-using UI.UGUI.Localization;
-using UI.UGUI.MessagesSystem;
 
 namespace Core.Shared.GameLogic.Aspects
 {

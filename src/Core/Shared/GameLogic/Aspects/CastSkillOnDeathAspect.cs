@@ -1,12 +1,9 @@
-using Assets.SolleTiaSharedAssets.Scripts.Core.GameLogic.Aspects;
-using Core.Aspects.Time;
 using Core.GameLogic;
 using Core.GameLogic.Aspects;
 using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Configures;
 using Core.Shared.GameLogic.GameObjects;
-using Shared.GameLogicCore.NetworkSystem;
 using Shared.UnityHelpers.NetworkExtension;
 using UnityEngine.Networking;
 

@@ -1,6 +1,5 @@
 namespace Core.Shared.GameLogic.Aspects
 {
-    using Core.SkillSystem.ProcessObjects.Context;
 
     /// <summary>
     /// Skill cast stages; in PreCast objects can still modify the current cast.

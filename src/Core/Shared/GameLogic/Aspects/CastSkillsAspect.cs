@@ -1,21 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.SolleTiaSharedAssets.Scripts.Core.GameLogic.Aspects;
-using Core.Aspects.Time;
 using Core.GameLogic;
 using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Configures;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.Upgrades;
-using GameServer;
-using GameServer.Extensions;
-using GameSessions;
 using JetBrains.Annotations;
-using Shared.GameLogicCore.NetworkSystem;
-using Shared.Node;
-using Shared.UnityHelpers.NetworkExtension;
+using global::Shared.UnityHelpers.NetworkExtension;
 using UnityEngine.Networking;
 
 namespace Core.Shared.GameLogic.Aspects

@@ -11,12 +11,10 @@ using Core.Shared.GameLogic.Aspects.Util;
 using Core.Shared.GameLogic.Aspects.Visual;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityHelpers;
 using Core.Shared.GameLogic.GameObjects;
 using JetBrains.Annotations;
 using UnityEngine.Networking;
 using Core.Shared.ComplexValue;
-using Core.Shared.GameLogic.Provider;
 using Core.Visual.Animations;
 using Shared.UnityHelpers.NetworkExtension;
 

@@ -1,4 +1,3 @@
-using Assets.SolleTiaSharedAssets.Scripts.Core.GameLogic.Aspects;
 using Core.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 

@@ -9,11 +9,7 @@ namespace Core.Shared.GameLogic.Aspects
     using UnityEngine.Networking;
     using global::Core.Shared.Factories;
     using global::Shared.Models;
-    using global::Core.Shared.ScenesLoading;
-    using global::Core.Shared.PhysicsScene;
-    using global::Core.Shared.ValueObjects.FloatValueObject;
     using global::Core.Shared.ComplexValue;
-    using global::Core.Shared.Pooling;
     using global::Shared.UnityHelpers.NetworkExtension;
 
     /// <summary>

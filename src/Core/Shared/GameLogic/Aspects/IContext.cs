@@ -1,5 +1,4 @@
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.Player;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.Aspects

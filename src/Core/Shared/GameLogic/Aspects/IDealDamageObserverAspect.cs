@@ -2,14 +2,9 @@ namespace Core.Shared.GameLogic.Aspects
 {
 	using System;
     using UnityEngine.Networking;
-    using global::Core.Shared.ValueObjects.StringValueObject;
     using global::Core.Shared.GameLogic.Configures;
     using global::Core.Shared.GameLogic.GameObjects;
-    using global::Core.Shared.Pooling;
-    using global::Core.Shared.PhysicsScene;
-    using global::Core.Shared.ValueObjects.IntValueObject;
     using global::Core.Shared.ComplexValue;
-    using global::Core.Shared.ValueObjects.FloatValueObject;
     
 
     /// <summary>

@@ -8,10 +8,8 @@ using UnityEngine.Networking;
 
     using global::Core.Shared.GameLogic.Aspects.Configs;
 
-    using global::Core.Shared.GameLogic.GameObjects.Equipment ;
     using global::Core.Shared.GameLogic.Configures ;
     
-    using global::Core.Shared.Pooling ;
     
     using global::Core.Shared.Factories;
 	

@@ -6,13 +6,7 @@ using UnityEngine.Networking;
     using global::Core.Shared.Factories;
     using global::Core.Shared.GameLogic.Configures;
     using global::Core.Shared.GameLogic.GameObjects;
-    using global::Core.Shared.Pooling;
-    using global::Core.Shared.ValueObjects.IntValueObject;
-    using global::Core.Shared.ValueObjects.StringValueObject;
-    using global::Core.Shared.ValueObjects.BoolValueObject;
     using global::Core.Shared.ComplexValue;
-    using global::Core.Shared.ScenesLoading;
-    using global::Core.Shared.PhysicsScene;
     using global::Shared.UnityHelpers.NetworkExtension;
 
     /// <summary>

@@ -6,14 +6,8 @@ namespace Core.Shared.GameLogic.Aspects
     using global::Core.Shared.GameLogic.Configures;
     using global::Core.Shared.GameLogic.GameObjects;
 
-    using global::Core.Shared.ValueObjects.IntValueObject;
     using global::Core.Shared.ComplexValue;
-    using global::Core.Shared.ValueObjects.FloatValueObject;
-    using global::Core.Shared.ValueObjects.BoolValueObject;
-    using global::Core.Shared.Pooling;
     using global::Core.Shared.Factories;
-    using global::Core.Shared.ScenesLoading;
-    using global::Core.Shared.PhysicsScene;
     using global::Shared.UnityHelpers.NetworkExtension;
 
     /// <summary>

@@ -7,16 +7,8 @@ using UnityEngine;
 using UnityEngine.Networking;
 
     using global::Core.Shared.Factories;
-    using global::Core.Shared.Pooling;
-    using global::Core.Shared.ValueObjects.IntValueObject;
-    using global::Core.Shared.Configures;
-    using global::Core.Shared.ValueObjects.StringValueObject;
     using global::Core.Shared.GameLogic.Configures;
-    using global::Core.Shared.ValueObjects.BoolValueObject;
-    using global::Core.Shared.ValueObjects.FloatValueObject;
     using global::Core.Shared.ComplexValue;
-    using global::Core.Shared.ScenesLoading;
-    using global::Core.Shared.PhysicsScene;
     using global::Shared.UnityHelpers.NetworkExtension;
 
     /// <summary>
@@ -45,8 +37,19 @@ using UnityEngine.Networking;
         /// <summary>
         /// Moves towards a game object; the path is recomputed only when asked.
         /// </summary>
+        void SetDestination(Vector3 newDestination, bool recalculatePath = false);
+
         void SetDestinationTarget(IGameObject targetDestination, bool recalculatePath = false);
 
+        void TeleportTo(Vector3 point, TeleportType teleportType);
+
+        /// <summary>
+        /// Pushes the object with the force for at least minimalTime seconds.
+        /// </summary>
+        void AppendPhisicForce(Vector3 force, float minimalTime = 0f);
+
         void AppendPhisycAffector(PhisycEffector affector);
+    
+        Vector3 MovementDirection { get; }
     } 
 }

@@ -1,21 +1,12 @@
 namespace Core.Shared.GameLogic.Aspects
 {
-    using global::Core.Shared.ValueObjects.BoolValueObject;
 using JetBrains.Annotations;
 using System;
 using UnityEngine;
 using UnityEngine.Networking;
 
     using global::Core.Shared.Factories;
-    using global::Core.Shared.Pooling;
-    using global::Core.Shared.ValueObjects.IntValueObject;
-    using global::Core.Shared.ValueObjects.StringValueObject;
     using global::Core.Shared.GameLogic.Configures;
-    using global::Core.Shared.ValueObjects.MovementValueObjects;
-    using global::Core.GameWorldSimulation;
-    using global::Core.GameLogicSimulation;
-    using global::Core.Shared.ScenesLoading;
-    using global::Core.Shared.PhysicsScene;
     using global::Shared.UnityHelpers.NetworkExtension;
 
     /// <summary>

@@ -3,11 +3,8 @@ namespace Core.Shared.GameLogic.Aspects
     using System;
 using UnityEngine.Networking;
 
-    using global::Core.Shared.ValueObjects.IntValueObject;
     
-    using global::Core.Shared.ValueObjects.BoolValueObject;
     using global::Core.Shared.ComplexValue;
-    using global::Core.Shared.ValueObjects.FloatValueObject;
     using global::Core.Shared.Factories;
     
     using global::Shared.UnityHelpers.NetworkExtension;

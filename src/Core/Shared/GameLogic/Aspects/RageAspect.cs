@@ -1,13 +1,11 @@
 using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameModes;
-using Core.Shared.GameLogic.GameModes.GameRule.WeaponSaveConfigsBetweenDeaths;
 using Core.Shared.GameLogic.GameObjects;
 using Shared.UnityHelpers.NetworkExtension;
 using System;
 using UnityEngine;
 using UnityEngine.Networking;
-using Core.Shared.Weapons;
 
 namespace Core.Shared.GameLogic.Aspects
 {

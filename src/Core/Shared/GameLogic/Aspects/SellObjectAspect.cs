@@ -1,6 +1,4 @@
 using System;
-using Client.Game.Wallet;
-using Core.Client.Data;
 using Core.GameLogic.Aspects;
 using Core.GameLogic.Behaviours;
 using Core.Shared.ComplexValue;
@@ -10,8 +8,6 @@ using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.GameLogic.Data;
 using Core.Shared.GameLogic.GameObjects;
 using Shared.Core;
-using Shared.Core.ComplexValue;
-using Shared.Core.Messages;
 using Shared.UnityHelpers.NetworkExtension;
 using UnityEngine;
 using UnityEngine.Networking;

@@ -3,7 +3,6 @@ using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameModes;
 using Core.Shared.GameLogic.GameObjects;
-using Shared.Core.Effects.HardCC;
 using Shared.UnityHelpers.NetworkExtension;
 using System;
 using UnityEngine;
@@ -11,7 +10,7 @@ using UnityEngine.Networking;
 
 namespace Core.Shared.GameLogic.Aspects
 {
-    [NetworkAspectProcessorAttribute(GameObjectType.Projectile, GameObjectType.Unit)]
+    [NetworkAspectProcessor(GameObjectType.Projectile, GameObjectType.Unit)]
     public partial class ToPointMovableAspect : BaseSwitchableNetworkAspect, IMovableAspect
     {
         private ToPointMovableAspectConfig Config => GetConfig<ToPointMovableAspectConfig>();

@@ -4,13 +4,9 @@ using UnityEngine;
 using UnityEngine.Networking;
 using Core.GameLogic.Aspects.Movable.Helpers;
 using Core.Shared.ComplexValue;
-using Core.Shared.DifferenceCalculator;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.Movable;
 using Core.Shared.GameLogic.GameObjects;
-using UnityEngine.Profiling;
-using Shared.Profiling;
-using Core.Shared.Extensions;
 using Shared.UnityHelpers.NetworkExtension;
 
 namespace Core.Shared.GameLogic.Aspects

@@ -1,7 +1,5 @@
-using Core.Shared.Common.Enums;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.NodeSystem.Configs;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.Configs

@@ -1,10 +1,7 @@
 using System;
 using Core.GameLogic.Guns;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.Common.Enums;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.GameObjects.Skills;
-using Core.Shared.NodeSystem.Configs;
 using UnityEngine;
 using UnityEngine.Serialization;
 

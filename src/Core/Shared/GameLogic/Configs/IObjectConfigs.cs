@@ -1,5 +1,4 @@
 using Core.Shared.GameLogic.GameObjects;
-using Shared.UnityHelpers.Classes;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Networking;

@@ -1,11 +1,8 @@
 using System.Runtime.CompilerServices;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.Factories;
 using Core.Shared.GameLogic.GameObjects;
 using Core.Shared.GameLogic.GameObjects.CastSkills;
 using Core.Shared.Visual;
-using Shared.UnityHelpers.Classes;
-using Shared.UnityHelpers.Visualisation;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Events;

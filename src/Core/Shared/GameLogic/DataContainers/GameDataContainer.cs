@@ -1,5 +1,5 @@
 using Core.Shared.GameLogic.GameModes;
-using Debug = Core.GameLogic.Debug;
+using Debug = Core.Debug;
 
 namespace Core.Shared.GameLogic.DataContainers
 {

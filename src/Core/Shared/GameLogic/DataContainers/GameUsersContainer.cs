@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Core.Shared.GameLogic.Data;
 using Shared.Models;
-using Debug = Core.GameLogic.Debug;
+using Debug = Core.Debug;
 
 namespace Core.Shared.GameLogic.DataContainers
 {

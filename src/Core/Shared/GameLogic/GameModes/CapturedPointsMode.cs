@@ -1,26 +1,15 @@
 using Assets.Scripts.UI.Common;
-using Client.Auth;
-using Client.Game.Data;
-using Client.Game.PlayfabInGame;
-using Client.Game.PlayfabInGame.SetUserStatuses;
 using Core.GameLogic.UI;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Configs;
 using Core.Shared.GameLogic.GameModes.UsersData;
 using Core.Shared.GameLogic.SessionFinisher;
-using Core.Shared.GameLogic.SessionFinisher.FinishMessages;
-using Game.Shared;
 using JetBrains.Annotations;
-using Scripts.Core.Shared.Statistics;
-using Scripts.Core.Shared.Statistics.AnotherStatistics;
 using Shared.Models;
-using Shared.PlayFab.Wrapped.GameServer;
 using System;
 using UI.UGUI.HUD;
-using Core.Shared.GameLogic.Aspects.Statistics;
-using Core.Shared.GameLogic.Aspects.Personial;
 using UnityEngine;
-using Debug = Core.GameLogic.Debug;
+using Debug = Core.Debug;
 
 namespace Core.Shared.GameLogic.GameModes
 {

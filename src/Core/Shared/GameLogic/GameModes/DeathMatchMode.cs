@@ -1,6 +1,4 @@
 using Assets.Scripts.UI.Common;
-using Client.Auth;
-using Client.Game.Data;
 using Core.GameLogic.AI;
 using Core.GameLogic.UI;
 using Core.Shared.GameLogic.Aspects.Configs;
@@ -8,12 +6,8 @@ using Core.Shared.GameLogic.Configs;
 using Core.Shared.GameLogic.GameModes.DeathMatch;
 using Core.Shared.GameLogic.GameModes.UsersData;
 using Core.Shared.GameLogic.SessionFinisher;
-using Core.Shared.GameLogic.SessionFinisher.FinishMessages;
-using Game.Shared;
 using JetBrains.Annotations;
-using Scripts.Core.Shared.Statistics;
 using Shared.Models;
-using Shared.PlayFab.Wrapped.GameServer;
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -1,23 +1,19 @@
 using System.Collections.Generic;
 using Assets.Scripts.UI.Common;
-using Client.Game.Data;
 using Core.GameLogic;
 using Core.GameLogic.ElementsSpawners;
-using Core.GameLogic.Factories;
 using Core.GameLogic.GameModes;
 using Core.Shared.GameLogic.Aspects.BuildableObjects;
 using Core.Shared.GameLogic.Aspects.CaptureAspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameModes.UsersData;
 using Core.Shared.GameLogic.SessionFinisher;
-using Core.Shared.GameLogic.IngameObjects;
 using JetBrains.Annotations;
 using Scripts.Core.GameLogic.Aspects;
-using Scripts.Core.Shared.Statistics;
 using Core.Shared.GameLogic.Configs;
 using UnityEngine;
 using UnityEngine.Networking;
-using Debug = Core.GameLogic.Debug;
+using Debug = Core.Debug;
 
 namespace Core.Shared.GameLogic.GameModes
 {

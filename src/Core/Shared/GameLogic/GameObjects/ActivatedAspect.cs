@@ -5,7 +5,6 @@ using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.CaptureAspects;
 using Core.Shared.GameLogic.GameObjects;
-using Scripts.Assets.Scripts.Helpers;
 using Shared.UnityHelpers.NetworkExtension;
 
 namespace Core.Shared.GameLogic.GameObjects

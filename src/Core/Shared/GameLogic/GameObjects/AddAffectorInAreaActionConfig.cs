@@ -1,9 +1,7 @@
 using System;
-using Core.GameLogic.Spatial.Scheme;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.ComplexValue;
-using Core.Shared.GameLogic.Spatial;
 using Shared.UnityHelpers.Collections;
 using UnityEngine;
 

@@ -1,11 +1,8 @@
 using Core.Aspects;
 using Core.Configs;
-using Core.GameObjects;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.Aspects.TargetProvider;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.Shared.GameLogic.Aspects;
 
 namespace Core.Shared.GameLogic.GameObjects
 {

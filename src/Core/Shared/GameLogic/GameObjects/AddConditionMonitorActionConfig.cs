@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.Aspects.Conditions;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Scripts.Core.GameLogic.Aspects.Conditions;
 using Shared.UnityHelpers.Collections;

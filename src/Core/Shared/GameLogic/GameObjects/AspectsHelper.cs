@@ -1,12 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Core.ExposedAspects.BuildingsAspect;
-using Core.ExposedAspects.EnemiesAspect;
-using Core.ExposedAspects.GameBalanceAspect;
-using Core.ExposedAspects.GameModeAspect;
-using Core.ExposedAspects.GameRoundAspect;
-using Core.ExposedAspects.MetaInfoAspect;
-using Core.Shared.ExposedAspects.GameModeAspect;
 using Core.Shared.GameLogic.Aspects;
 
 namespace Core.Shared.GameLogic.GameObjects

@@ -1,8 +1,5 @@
-using Core.GameLogic.Aspects.ActionAspects;
-using Core.GameLogic.Components;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.GameModes;
-using Core.Shared.GameLogic.GameObjects.CreeperGame.Events;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameObjects

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Client;
-using Client.Game;
+using static Core.Client;
 using Core.Matchmaking;
 using Core.Metrica;
 using Core.Shared.GameLogic.Aspects;
@@ -19,6 +18,8 @@ namespace Core.Shared.GameLogic.GameObjects
     /// </summary>
     public class BattleFinish
     {
+        private static global::Core.Shared.GameLogic.DataContainers.GameDataContainer Data => global::Core.Client.Game.Data;
+
         public string EndType = string.Empty;
         public string LobbyId;
         public string BattleResult;

@@ -1,5 +1,4 @@
-using Client;
-using Client.Game;
+using static Core.Client;
 using Core.Metrica;
 using UnityEngine;
 
@@ -10,6 +9,8 @@ namespace Core.Shared.GameLogic.GameObjects
     /// </summary>
     public class BattlePerformance
     {
+        private static global::Core.Shared.GameLogic.DataContainers.GameDataContainer Data => global::Core.Client.Game.Data;
+
         public int AvgFps;
         public int MinFps;
         public int MedianFps;

@@ -26,4 +26,30 @@ namespace Core.Shared.GameLogic.GameObjects
 			return new BlindingAffector(this);
 		}
 	}
+
+    public class BlindingAffector : BaseAffector<BlindingAffectorConfig>
+    {
+        private FloatModificator increaseModificator;
+        /// <summary>
+        /// Starts at a value of 1, so it has no effect when used as a multiplier.
+        /// </summary>
+        public ComplexFloatValue visionRangeModificator = new ComplexFloatValue(1);
+        
+        public BlindingAffector(BlindingAffectorConfig config) : base(config)
+        {
+        }
+
+        protected override void CustomStart()
+        {
+        }
+
+        protected override void CustomUpdate()
+        {
+        }
+
+        protected override void CustomDispose()
+        {
+            
+        }
+    }
 }

@@ -1,4 +1,5 @@
 using System;
+using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.GameObjects;
 using UnityEngine;
 

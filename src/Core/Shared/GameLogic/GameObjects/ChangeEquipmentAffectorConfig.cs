@@ -1,3 +1,4 @@
+using Core.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects;
 using UnityEngine;
 
@@ -23,4 +24,25 @@ namespace Core.Shared.GameLogic.GameObjects
 			return new ChangeEquipmentAffector(this);
 		}
 	}
+
+    public class ChangeEquipmentAffector : BaseAffector<ChangeEquipmentAffectorConfig>
+    {
+        private IEquipmentAspect equipmentAspect;
+
+        public ChangeEquipmentAffector(ChangeEquipmentAffectorConfig config) : base(config)
+        {
+        }
+
+        protected override void CustomStart()
+        {
+        }
+
+        protected override void CustomUpdate()
+        {
+        }
+
+        protected override void CustomDispose()
+        {
+        }
+    }
 }

@@ -1,7 +1,6 @@
 using System;
 using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.Aspects.HealthAspect;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameObjects

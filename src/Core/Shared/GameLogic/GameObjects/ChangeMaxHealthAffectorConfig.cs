@@ -29,4 +29,25 @@ namespace Core.Shared.GameLogic.GameObjects
             return new ChangeMaxHealthAffector(this);
         }
     }
+
+    public class ChangeMaxHealthAffector : BaseAffector<ChangeMaxHealthAffectorConfig>
+    {
+        private FloatModificator increaseModificator;
+        
+        public ChangeMaxHealthAffector(ChangeMaxHealthAffectorConfig config) : base(config)
+        {
+        }
+
+        protected override void CustomStart()
+        {
+        }
+
+        protected override void CustomUpdate()
+        {
+        }
+
+        protected override void CustomDispose()
+        {
+        }
+    }
 }

@@ -2,7 +2,6 @@ using Core.Shared.CombineValue;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.ComplexValue;
 
-using SyreriaConfig;
 
 namespace Core.Shared.GameLogic.GameObjects
 {

@@ -1,7 +1,6 @@
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.ComplexValue;
 
-using SyreriaConfig;
 
 namespace Core.Shared.GameLogic.GameObjects
 {

@@ -1,6 +1,5 @@
 using Core.GameLogic.Aspects.Configs.TargetingSystem;
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.Logic;
 
 namespace Core.Shared.GameLogic.GameObjects
 {

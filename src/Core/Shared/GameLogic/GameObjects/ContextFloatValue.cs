@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Core.Shared.GameLogic.Aspects;
 using System.Linq;
 
 namespace Core.Shared.GameLogic.GameObjects

@@ -1,4 +1,5 @@
 using System;
+using Core.Shared.GameLogic.Aspects;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameObjects
@@ -12,5 +13,24 @@ namespace Core.Shared.GameLogic.GameObjects
         protected ContextSiftterVector3Config()
         {
         }
+
+        /// <summary>
+        /// The object the position is taken from: the sifter's result, or else the context
+        /// object under GameObjectId.
+        /// </summary>
+        [SerializeField]
+        public ContextSiftterIGameObjectConfig GameObjectSifter;
+
+        [SerializeField]
+        [ShowObjectId]
+        public int GameObjectId;
+
+        /// <summary>
+        /// When set, the position is moved onto the nearest NavMesh point.
+        /// </summary>
+        [SerializeField]
+        public bool SampleToNavmesh;
+
+        public abstract Vector3 Evaluate(ProcessContext context);
     }
 }

@@ -1,5 +1,4 @@
 using Core.GameLogic.Aspects;
-using Core.LifeCycle;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.GameObjects;
 using UnityEngine;

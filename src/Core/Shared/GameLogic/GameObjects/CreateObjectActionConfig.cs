@@ -1,5 +1,4 @@
 using System;
-using Core.GameLogic.Char;
 using Core.GameLogic.GameObjects;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;

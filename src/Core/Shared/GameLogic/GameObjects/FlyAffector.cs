@@ -1,4 +1,3 @@
-using Core.GameLogic.Aspects.ActionAspects;
 using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects;
 

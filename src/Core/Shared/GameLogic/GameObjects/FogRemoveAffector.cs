@@ -1,6 +1,5 @@
 using Core.Shared.FogOfWar;
 
-using SyreriaConfig;
 
 namespace Core.Shared.GameLogic.GameObjects
 {

@@ -1,10 +1,7 @@
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.Aspects.ValuesAspects;
 
 using System.Diagnostics;
-using Core.Components;
 using Core.Shared.ComplexValue;
-using SyreriaConfig;
 using Debug = UnityEngine.Debug;
 
 namespace Core.Shared.GameLogic.GameObjects

@@ -4,7 +4,6 @@ using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.Visual;
-using Core.Shared.Visual.Operations.Conditions;
 using UnityEngine;
 using Zenject;
 

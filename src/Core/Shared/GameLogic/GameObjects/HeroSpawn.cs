@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using Client;
-using Client.Game;
+using static Core.Client;
 using Core.Metrica;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.FireAspects;
@@ -18,6 +17,8 @@ namespace Core.Shared.GameLogic.GameObjects
     /// </summary>
     public class HeroSpawn
     {
+        private static global::Core.Shared.GameLogic.DataContainers.GameDataContainer Data => global::Core.Client.Game.Data;
+
         public string LobbyId;
         public string Hero;
         public Dictionary<string, int> Abilities;

@@ -1,5 +1,4 @@
 using Core.GameLogic.Aspects;
-using Core.Shared.Aspects;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.ControlAspects;

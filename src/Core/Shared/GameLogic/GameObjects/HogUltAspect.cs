@@ -1,14 +1,9 @@
-using Core.GameLogic.Targeting;
-using Core.Shared.GameLogic.Animation;
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.Layers;
 using Core.Shared.Visual.Particles;
 using Shared.UnityHelpers;
-using Shared.UnityHelpers.Debug;
-using Shared.UnityHelpers.ManagedObjectPool;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityHelpers.Collections;
+using UnityEngine.Networking;
 
 namespace Core.Shared.GameLogic.GameObjects
 {

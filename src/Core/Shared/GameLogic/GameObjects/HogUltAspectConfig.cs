@@ -1,8 +1,6 @@
-using Core.Configs.ObjectCustomAnimations;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Shared.GameLogic.Aspects.Configs;
-using Shared.UnityHelpers.ManagedObjectPool;
+using global::Core.Shared.GameLogic.Aspects.Configs;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameObjects

@@ -1,7 +1,6 @@
 using System;
 using Core.GameLogic;
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.GameObjects.Aspects;
 
 namespace Core.Shared.GameLogic.GameObjects
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Core.Shared.GameLogic.GameObjects.Aspects;
 using Newtonsoft.Json;
 using UnityEngine;
 

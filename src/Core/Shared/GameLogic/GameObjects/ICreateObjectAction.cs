@@ -1,5 +1,4 @@
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.GameObjects.Aspects;
 using Scripts.Core.GameLogic.Aspects.Conditions;
 using UnityEngine;
 

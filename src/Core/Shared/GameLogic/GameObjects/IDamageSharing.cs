@@ -1,5 +1,4 @@
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.Aspects.Sift;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameObjects

@@ -3,7 +3,6 @@ using Core.GameLogic;
 using Core.Shared.Factories;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.Aspects.StatisticGameplayAspects;
 using Core.Shared.GameLogic.Behaviours;
 using Core.Visual;
 using Scripts.Core.GameLogic.Aspects.Conditions;
@@ -36,5 +35,7 @@ namespace Core.Shared.GameLogic.GameObjects
 		TAspectRealization SetActiveAspect<TAspect, TAspectRealization>() where TAspect : IAspect where TAspectRealization : TAspect, new();
 		void SendToCache();
 		Collider Collider { get; }
+	
+		UnityEngine.Vector3 Position { get; }
 	}
 }

@@ -7,7 +7,6 @@ using Core.Shared.GameLogic.Behaviours;
 using UnityEngine;
 using Core.Shared.Factories;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Message.Shared.Messages.STC;
 using Shared.Models;
 using Core.Shared.GameLogic.Aspects;
 using Shared.Core.Groups;

@@ -1,7 +1,6 @@
 using Core.GameLogic;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.Factories;
 using Shared.UnityHelpers.NetworkExtension;
 using UnityEngine;
 using UnityEngine.AI;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Core.GameLogic;
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.GameObjects.Aspects;
 using Shared.Core.Groups;
 using UnityEngine;
 

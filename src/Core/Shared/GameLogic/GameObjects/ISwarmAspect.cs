@@ -1,6 +1,5 @@
 using Core.GameLogic;
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.GameObjects.Aspects;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameObjects

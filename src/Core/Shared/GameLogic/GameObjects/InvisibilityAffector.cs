@@ -1,10 +1,7 @@
-using Core.GameLogic.Components;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.FireAspects;
-using Core.Shared.GameLogic.Aspects.UiAspect;
 using Core.Shared.ComplexValue;
 
-using SyreriaConfig;
 
 namespace Core.Shared.GameLogic.GameObjects
 {

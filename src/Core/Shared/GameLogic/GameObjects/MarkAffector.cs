@@ -1,5 +1,4 @@
 using Core.Shared.GameLogic.Aspects.Configs;
-using Shared.GameLogic.GameObjects.Types.Objects.Units.Marks;
 
 namespace Core.Shared.GameLogic.GameObjects
 {

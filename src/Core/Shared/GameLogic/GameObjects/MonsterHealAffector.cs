@@ -1,4 +1,3 @@
-using Core.Components;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.GameModes;
 using UnityEngine;
@@ -6,7 +5,6 @@ using Debug = UnityEngine.Debug;
 
 
 using Core.Shared.ComplexValue;
-using SyreriaConfig;
 using Core.Configs;
 
 namespace Core.Shared.GameLogic.GameObjects

@@ -1,5 +1,4 @@
 using System;
-using Core.Behaviors;
 using Core.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;

@@ -6,8 +6,6 @@ namespace Core.Shared.GameLogic.GameObjects
   using Aspects;
   using Aspects.CollidableObjects;
   using Aspects.Configs;
-  using Aspects.Conditions;
-  using Client.Game.Data.ModeData;
   using Core.Shared.Factories;
   using Core.Visual;
   using Core.GameLogic.Morphing;
@@ -19,6 +17,8 @@ namespace Core.Shared.GameLogic.GameObjects
 
   public class NetworkObject : NetworkBehaviour, IProxyTarget<INetworkGameObject>, INetworkGameObject
   {
+    private static global::Core.Shared.GameLogic.GameModes.InGameObjectsContainer ObjectsContainer => global::Core.Client.Game.Data.ModeData.ObjectsContainer;
+
     #region FIELDS
 
     [SerializeField]

@@ -1,6 +1,5 @@
 using System;
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.Shared.GameLogic.Aspects;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameObjects

@@ -1,12 +1,9 @@
-using Core.Configs.ObjectCustomAnimations;
-using Core.Shared.Extentions;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.Visual.Particles;
 using Shared.UnityHelpers;
 using System.Collections.Generic;
-using Shared.GameLogic.Aspects.Configs;
-using Shared.UnityHelpers.Debug;
+using global::Core.Shared.GameLogic.Aspects.Configs;
 using UnityEngine;
 using UnityEngine.Networking;
 

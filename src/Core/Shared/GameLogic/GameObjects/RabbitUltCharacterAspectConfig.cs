@@ -1,10 +1,9 @@
-using Core.Configs.ObjectCustomAnimations;
 using Core.GameLogic;
 using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.Visual.Particles;
-using Shared.GameLogic.Aspects.Configs;
+using global::Core.Shared.GameLogic.Aspects.Configs;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameObjects

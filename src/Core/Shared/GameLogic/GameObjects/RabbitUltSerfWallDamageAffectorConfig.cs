@@ -1,7 +1,5 @@
 using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.Nodes;
-using Shared.Extensions;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameObjects

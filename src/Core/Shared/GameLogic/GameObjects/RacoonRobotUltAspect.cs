@@ -1,15 +1,13 @@
 namespace Core.Shared.GameLogic.GameObjects
 {
   using Core.GameLogic.Aspects;
-  using Core.Shared.GameLogic.Animation;
+  using Core.Shared.GameLogic.Aspects;
   using Core.Shared.GameLogic.Behaviours;
-  using Core.Shared.GameLogic.FxSystem;
   using Core.Shared.Visual.Particles;
   using global::Shared.UnityHelpers;
   using global::Shared.UnityHelpers.NetworkExtension;
   using UnityEngine;
   using UnityEngine.Networking;
-  using UnityHelpers.Timeout;
 
   [NetworkAspectProcessor(GameObjectType.Unit)]
   public class RacoonRobotUltAspect : BaseNetworkAspect, IRacoonRobotUltAspect

@@ -1,6 +1,6 @@
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
-using ConditionParameterType = Core.Shared.GameLogic.Nodes.ConditionParameterType;
+using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameObjects
 {

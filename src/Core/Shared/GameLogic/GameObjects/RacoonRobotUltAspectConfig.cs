@@ -1,5 +1,3 @@
-using Core.Shared.Animation;
-using Core.Configs.ObjectCustomAnimations;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.Visual.Particles;

@@ -1,12 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
-using Core.GameObjects;
 using Core.Shared.GameLogic.Aspects;
 using UnityEngine;
 using System;
-using Core.Shared.Concurrent;
 using Core.Shared.GameLogic.Aspects.TrapAspects;
-using CQRS.Domain;
 
 namespace Core.Shared.GameLogic.GameObjects
 {

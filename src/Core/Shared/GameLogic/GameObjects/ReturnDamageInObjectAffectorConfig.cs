@@ -3,7 +3,6 @@ using Core.GameLogic.GameObjects;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.Visual;
-using Core.Shared.Visual.Operations.Conditions;
 using UnityEngine;
 using Zenject;
 

@@ -6,10 +6,8 @@ using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Util;
 using System.Collections.Generic;
 using UnityEngine.AI;
-using Core.Shared.GameLogic.Aspects.Velocity;
 using Core.Shared.GameLogic.Aspects.Movable;
 using Core.GameLogic.Aspects.Movable.Helpers;
-using Core.Shared.GameLogic.Aspects.BattleLogic;
 
 namespace Core.Shared.GameLogic.GameObjects
 {

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
-using Core.Configs.TowerConfigs;
 using Core.Configs.TargetingSystem;
 using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Configures;
 using Scripts.Core.GameLogic.Aspects;
-using 太空船.UnityAssist;
 using UnityEngine;
 using Core.Shared.GameLogic.GameObjects.CastSkills;
 using Core.Shared.Visual;

@@ -1,6 +1,5 @@
 namespace Core.Shared.GameLogic.GameObjects
 {
-    using Core.Shared.GameLogic.GameLoops;
     using UnityEngine.Networking;
     using UnityEngine;
 

@@ -2,7 +2,6 @@ using Core.GameLogic;
 using Core.GameLogic.Morphing;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.GameObjects.Aspects;
 
 namespace Core.Shared.GameLogic.GameObjects
 {

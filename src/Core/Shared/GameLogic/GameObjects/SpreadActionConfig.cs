@@ -3,8 +3,6 @@ using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.TrapAspects;
 using UnityEngine;
-using Core.Shared.Services.Physics;
-using Core.Shared.GameLogic.Aspects.Interfaces;
 
 namespace Core.Shared.GameLogic.GameObjects
 {

@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Core.GameLogic.Morphing;
-using Core.GameLogic.Morphing.NetworkMorphConfigs;
 using Core.Shared.Factories;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.CollidableObjects;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.Aspects.Configs.MorphingAspect;
 using Core.Visual;
 using Scripts.Core.GameLogic.Aspects.Conditions;
 using Shared.Core.Groups;
-using Shared.Core.LevelManager.MapObjects.Actions;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameObjects

@@ -1,9 +1,5 @@
 using System;
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.Aspects.Interfaces;
-using Core.Shared.GameLogic.Shops;
-using Core.Shared.GameLogic.Shops.BaseShop;
-using Core.Shared.GameLogic.Shops.Configs;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameObjects

@@ -1,8 +1,6 @@
 namespace Core.Shared.GameLogic.GameObjects
 {
     using Core.Shared.ComplexValue;
-    using Core.Shared.GameLogic.GameLoops;
-    using Core.Shared.GameLogic.ObjectsPool;
     using UnityEngine;
 
     /// <summary>

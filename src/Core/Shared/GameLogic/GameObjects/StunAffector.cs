@@ -3,9 +3,7 @@ using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.ActionAspects;
 using Core.Shared.GameLogic.Aspects.FireAspects;
-using Core.Shared.GameLogic.Aspects.UiAspect;
 
-using SyreriaConfig;
 
 namespace Core.Shared.GameLogic.GameObjects
 {

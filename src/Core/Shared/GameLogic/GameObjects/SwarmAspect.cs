@@ -2,8 +2,6 @@ using Core.GameLogic;
 using Core.Shared.GameLogic.Aspects;
 using UnityEngine;
 using UnityEngine.Networking;
-using Client;
-using Client.Game;
 using Core.Visual.Particles;
 using Shared.UnityHelpers.NetworkExtension;
 
@@ -12,6 +10,8 @@ namespace Core.Shared.GameLogic.GameObjects
     [NetworkAspectProcessor(GameObjectType.Projectile)]
     public partial class SwarmAspect : BaseNetworkAspect, ISwarmAspect
     {
+        private static global::Core.Shared.GameLogic.DataContainers.GameDataContainer Data => global::Core.Client.Game.Data;
+
         /// <summary>
         /// A random think interval of 1.0 to 2.0 s keeps swarm projectiles from acting in the same
         /// frame.

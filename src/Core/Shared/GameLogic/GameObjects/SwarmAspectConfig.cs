@@ -1,10 +1,8 @@
-using Core.Configs.ObjectCustomAnimations;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.GameLogic;
 using Core.Shared.ComplexValue;
 using Core.Shared.Visual.Particles;
-using Shared.Extensions;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameObjects

@@ -1,4 +1,3 @@
-using Core.GameLogic.Events;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using UnityEngine;

@@ -1,9 +1,6 @@
 namespace Core.Shared.GameLogic.GameObjects
 {
-    using Core.Shared.GameLogic.ObjectsPool;
 	using Core.Visual;
-	using Core.Visual.ActionsSounds;
-	using Core.Visual.BodyVisualEffects.Parts;
 	using Core.Visual.Particles;
 	using UnityEngine;
 

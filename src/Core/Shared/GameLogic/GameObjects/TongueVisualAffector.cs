@@ -1,4 +1,3 @@
-using Core.Shared.GameLogic.GameLoops;
 
 namespace Core.Shared.GameLogic.GameObjects
 {

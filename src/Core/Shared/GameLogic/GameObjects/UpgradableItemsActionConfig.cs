@@ -1,11 +1,5 @@
 using System;
-using Core.Shared.Configs;
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.Aspects.Interfaces;
-using Core.Shared.GameLogic.Aspects.ShowcaseAspects;
-using Core.Shared.GameLogic.Aspects.Upgrades;
-using Core.Shared.GameLogic.Shops.BaseShop;
-using Core.Shared.Shared.GameLogic.Aspects;
 using UnityEngine;
 using Core.Shared.ComplexValue;
 

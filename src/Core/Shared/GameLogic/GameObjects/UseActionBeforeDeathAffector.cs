@@ -1,7 +1,6 @@
 namespace Core.Shared.GameLogic.GameObjects
 {
     using Core.Shared.GameLogic.Aspects;
-    using Core.Shared.GameLogic.GameLoops;
     using UnityEngine;
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.Visual;
-using Core.Shared.Visual.Operations.Conditions;
 using UnityEngine;
 using Zenject;
 

@@ -1,13 +1,6 @@
 using System;
-using Core.Configs.Service;
-using Core.GameObjects;
-using Core.Shared.Configs;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.Aspects.Interfaces;
-using Core.Shared.GameLogic.Shops;
-using Core.Shared.GameLogic.Shops.BaseShop;
-using Core.Shared.GameLogic.Shops.Configs;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameObjects

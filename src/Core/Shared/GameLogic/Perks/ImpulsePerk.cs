@@ -1,6 +1,5 @@
 using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.PerkAffectors;
 
 namespace Core.Shared.GameLogic.Perks
 {

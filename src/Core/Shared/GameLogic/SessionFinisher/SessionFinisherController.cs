@@ -5,8 +5,7 @@ using Assets.Scripts.UI.ResultScreen;
 using System;
 using JetBrains.Annotations;
 using Assets.Scripts.UI.Common;
-using Client;
-using Client.Game;
+using static Core.Client;
 using Core.GameLogic.SessionFinisher;
 using Core.Metrica;
 using UnityEngine;
@@ -21,6 +20,9 @@ namespace Core.Shared.GameLogic.SessionFinisher
 {
     public class SessionFinisherController : NetworkBehaviour
     {
+        private static global::Core.Shared.GameLogic.DataContainers.GameDataContainer Data => global::Core.Client.Game.Data;
+        private static global::Core.Sounds.SoundEffectsFactory SoundFactory => global::Core.Client.Game.SoundFactory;
+
         /// <summary>
         /// Drives OnGameFinished and RateUs through the IsGameFinished setter rather than being set
         /// directly.

@@ -1,6 +1,4 @@
 using System;
-using Shared.UnityHelpers.Comparers;
-using Shared.UnityHelpers.Singletons;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Events;
@@ -17,5 +15,6 @@ namespace Core.Shared.GameLogic.Waypoints
         Aspects.CaptureAspects.ICapturableAspect CapturableAspect { get; set; }
         IWayPoint                                GetNextRandomWaypoint(IWayPoint previousPoint);
         IWayPoint                                GetNextPoint();
+        UnityEngine.Vector3 Position { get; }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using Core.GameLogic;
 using Core.Shared.Factories;
 using Core.Visual.Particles;
-using Shared.UnityServices;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -6,8 +6,6 @@ using Core.GameLogic.Guns;
 using Core.Shared.GameLogic;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.FireAspects;
-using Core.Shared.GameLogic.Config;
-using Core.Shared.GameLogic.GameLogic.GameObjects;
 using Core.Shared.GameLogic.GameObjects;
 using Core.Shared.GameLogic.GameModes;
 using Core.Visual.Guns.GunTraces;

@@ -11,7 +11,6 @@ using Core.Shared.GameLogic.Aspects.FireAspects;
 using Core.Visual.Particles;
 using Core.Visual.Animations;
 using Core.GameLogic.Guns;
-using Core.Visual.Cameras;
 using Core.Shared;
 
 namespace Core.Visual.Guns.GunMuzzleFlash

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Shared.UnityHelpers;
 
-using Core.Visual.Cameras;
 using Core.Factories;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.FireAspects;

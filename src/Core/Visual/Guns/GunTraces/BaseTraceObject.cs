@@ -1,4 +1,3 @@
-using Shared.Core.Services;
 using UnityEngine;
 
 namespace Core.Visual.Guns.GunTraces
@@ -11,6 +10,11 @@ namespace Core.Visual.Guns.GunTraces
     {
         protected BaseTraceObject()
         { }
+
+        /// <summary>
+        /// Places the trace between the two points as it is spawned.
+        /// </summary>
+        public abstract void Initialize(Vector3 startPos, Vector3 endPos);
     }
     
     /// <summary>

@@ -1,7 +1,6 @@
 using Core.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.Wallet;
 
 
 namespace Scripts.Core.GameLogic.Aspects

@@ -1,6 +1,5 @@
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.Aspects.Listeners;
 using Core.Shared.GameLogic.GameModes;
 using Core.Shared.GameLogic.Data;
 using Core.Shared.ComplexValue;

@@ -1,5 +1,4 @@
 using System;
-using Core.Client.Game.Data;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
@@ -18,6 +17,8 @@ namespace Scripts.Core.GameLogic.Aspects
                             GameObjectType.Aura)]
     public class DeathAspect : BaseNetworkAspect, IDeathAspect
     {
+        private static global::Core.Shared.GameLogic.GameModes.InGameMode ModeData => global::Core.Client.Game.Data.ModeData;
+
         public event Action<IGameObject, IGameObject> OnDeath;
 
         private DeathAspectConfig Config { get { return GetConfig<DeathAspectConfig>(); } }

@@ -1,11 +1,8 @@
 using System;
 using Core;
-using Core.Client.Game.Data;
 using Core.Shared.FogOfWar;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.Managers;
-using Core.Shared.Weather;
 using Shared.UnityHelpers.NetworkExtension;
 using UnityEngine;
 using UnityEngine.Networking;

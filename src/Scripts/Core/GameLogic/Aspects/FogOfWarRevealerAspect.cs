@@ -1,12 +1,10 @@
 using Core;
-using Core.Client.Battle.ScriptableObjects;
 using Core.GameLogic.Aspects;
 using Core.Shared.ComplexValue;
 using Core.Shared.FogOfWar;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.Managers;
 using JetBrains.Annotations;
 using Shared.UnityHelpers.NetworkExtension;
 using UnityEngine;

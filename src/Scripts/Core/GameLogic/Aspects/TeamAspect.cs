@@ -1,5 +1,4 @@
 using Core;
-using Core.Client.Game.Data.ModeData;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
@@ -11,9 +10,11 @@ namespace Scripts.Core.GameLogic.Aspects
     /// <summary>
     /// Team membership is mirrored for every listed object type.
     /// </summary>
-    [NetworkAspectProcessorAttribute(new[] { GameObjectType.Unit, GameObjectType.Tower, GameObjectType.SceneObject, GameObjectType.Projectile, GameObjectType.Aura, GameObjectType.UserObject })]
+    [NetworkAspectProcessor(new[] { GameObjectType.Unit, GameObjectType.Tower, GameObjectType.SceneObject, GameObjectType.Projectile, GameObjectType.Aura, GameObjectType.UserObject })]
     public class TeamAspect : BaseNetworkAspect, ITeamAspect
     {
+        private static global::Core.Shared.GameLogic.GameModes.TeamMode TeamMode => global::Core.Client.Game.Data.ModeData.TeamMode;
+
         private Team currentTeam;
         private byte networkMask;
         private bool isInit;

@@ -1,4 +1,3 @@
-using Core.Configs.WDConfigs.GameObjects.Configs;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Behaviours;

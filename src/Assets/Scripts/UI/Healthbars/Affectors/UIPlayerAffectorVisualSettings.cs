@@ -1,7 +1,6 @@
 namespace Assets.Scripts.UI.Healthbars.Affectors
 {
     using Core.Shared.GameLogic.GameObjects;
-    using Core.Shared.GameLogic.GameObjects.HwHealth;
     using JetBrains.Annotations;
     using System;
     using UnityEngine;

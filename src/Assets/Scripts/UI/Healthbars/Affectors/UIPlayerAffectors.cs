@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.UI.Patterns;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.GameObjects.HwHealth;
-using Core.Shared.Interfaces;
 using JetBrains.Annotations;
 using UnityEngine;
 

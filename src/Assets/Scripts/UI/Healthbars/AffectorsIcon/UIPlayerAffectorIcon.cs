@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.UI.Patterns;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.GameObjects.HwHealth;
-using Core.Shared.Interfaces;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
 using Core;
-using Core.Tutorial;
-using UI.NGUI.HUD;
 
 namespace Assets.Scripts.UI.NGUI.HUD
 {

@@ -1,7 +1,7 @@
 using System.Text;
 using SolleTia.BackEnd;
 using Core;
-using Core.Client;
+using static Core.Client;
 using Core.Shared.GameLogic.GameModes;
 using Core.Shared.GameLogic.GameModes.DeathMatch;
 using UI.UGUI;

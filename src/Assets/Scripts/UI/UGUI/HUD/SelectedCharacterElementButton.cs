@@ -1,4 +1,3 @@
-using Assets.Scripts.SolleTia.BackEnd;
 using Core.Helpers;
 using Core.Shared.GameLogic.Aspects;
 using UnityEngine;

@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.SolleTia.BackEnd;
 using Core;
 using Core.Matchmaking;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.GameModes;
-using Core.SharedSingletons;
+using static Core.SharedSingletons;
 using Shared;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using JetBrains.Annotations;
 using UnityEngine;
 using Core.Visual;
-using Scripts.Core.GameLogic.GameObjects.DependenciesTree;
 using System;
 using Core.Shared.GameLogic.GameObjects;
 

@@ -4,8 +4,6 @@ namespace Core.Shared.GameLogic.Aspects.ActionAspects
     using global::Core.Shared.GameLogic;
     using global::Core.Shared.GameLogic.GameObjects;
     using global::Core.Shared.GameLogic.Configures;
-    using global::Core.Shared.Pooling;
-    using global::Core.Shared.PhysicsScene;
 
     /// <summary>
     /// On the owner's death, unlocks the point set by SetActiveTarget.

@@ -1,16 +1,9 @@
-using Client.Game.Wallet;
-using Core.Client.Data;
-using Core.Client.Game.Wallet;
 using Core.GameLogic.Aspects;
 using Core.GameLogic.Behaviours;
 using Core.GameLogic.Data;
 using Core.Shared.GameLogic.Aspects.SceneUsersAspects.SpawnBosses;
 using Core.Shared.GameLogic.Data;
-using Core.Shared.GameLogic.Data.DataItems;
 using Newtonsoft.Json;
-using Shared.Core.GameSettings;
-using Shared.Core.Messages;
-using Shared.Core.PlayerWallet;
 using Shared.Models;
 using UnityEngine;
 

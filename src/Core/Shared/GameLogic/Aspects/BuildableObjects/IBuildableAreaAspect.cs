@@ -6,9 +6,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 
-    using global::Core.Shared.Pooling   ;
     using global::Core.Shared.GameLogic.GameObjects   ;
-    using global::Scripts.Sources.Models.Configs   ;
 
     /// <summary>
     /// Area holding build nodes; occupied node indexes decide where a team may place something.

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 
     using global::Core.Shared.GameLogic.GameObjects   ;
-    using global::Core.Shared.Pooling   ;
     
 
     /// <summary>

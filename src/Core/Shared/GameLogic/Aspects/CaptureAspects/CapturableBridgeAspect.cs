@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Core.Aspects.Configs.CaptureConfigs;
-using Core.Shared.cyretec;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.DoorAspects;
 using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.GameLogic.GameObjects;
 using Scripts;
 using Shared;
-using Shared.GameLogic.Match;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Networking;

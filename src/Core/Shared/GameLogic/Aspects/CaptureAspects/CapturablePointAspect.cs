@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Client.Game;
 using Core.Aspects.Configs.CaptureConfigs;
 using Core.GameLogic;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Shared.GameLogicCore.NetworkSystem;
 using Shared.UnityHelpers.NetworkExtension;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -19,6 +17,8 @@ namespace Core.Shared.GameLogic.Aspects.CaptureAspects
     [NetworkAspectProcessor(GameObjectType.SceneObject)]
     public class CapturablePointAspect : BaseNetworkAspect, ICapturableAspect
     {
+        private static global::Core.Sounds.SoundEffectsFactory SoundFactory => global::Core.Client.Game.SoundFactory;
+
         private bool isLocked;
         private bool isCaptured;
 

@@ -2,7 +2,6 @@ using Core.Aspects.Configs.CaptureConfigs;
 using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Shared.GameLogicCore.NetworkSystem;
 using UnityEngine.Networking;
 
 namespace Core.Shared.GameLogic.Aspects.CaptureAspects

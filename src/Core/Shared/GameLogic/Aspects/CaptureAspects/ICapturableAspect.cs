@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
     using global::Core.Shared.GameLogic.GameObjects   ;
     using global::Core.Shared.GameLogic.Configures   ;
-    using global::Core.Shared.Pooling   ;
     using global::Core.Shared.ComplexValue   ;
     
     

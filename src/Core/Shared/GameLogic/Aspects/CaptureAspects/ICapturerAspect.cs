@@ -2,7 +2,6 @@ namespace Core.Shared.GameLogic.Aspects.CaptureAspects
 {
     using global::Core.Shared.GameLogic.GameObjects;
     using global::Core.Shared.GameLogic.Configures;
-    using global::Core.Shared.Pooling;
     
 
     /// <summary>

@@ -6,7 +6,6 @@ using UnityEngine.AI;
 using UnityEngine.Networking;
 
     using global::Core.Shared.GameLogic.GameObjects   ;
-    using global::Core.Shared.Pooling   ;
     
 
     /// <summary>

@@ -1,6 +1,4 @@
-using Core.Shared.Common.Enums;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.NodeSystem.Configs;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.Aspects.Configs

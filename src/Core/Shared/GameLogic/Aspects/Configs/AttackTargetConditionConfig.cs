@@ -1,8 +1,6 @@
-using Core.Shared.Common.Enums;
 using Core.Shared.GameLogic.Aspects.FireAspects;
 using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.NodeSystem.Configs;
 using UnityEngine;
 
 

@@ -1,8 +1,5 @@
 using System;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.GameObjects.Skills;
-using Core.Shared.GameLogic.Guns;
-using Core.Shared.GameLogic.Processing;
 using Core.Shared.ComplexValue;
 using UnityEngine;
 

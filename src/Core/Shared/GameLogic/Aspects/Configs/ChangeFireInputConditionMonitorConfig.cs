@@ -1,8 +1,6 @@
-using Core.Shared.Common.Enums;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.ControlAspects;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.NodeSystem.Configs;
 using Scripts.Core.GameLogic.Aspects.Conditions;
 using UnityEngine;
 

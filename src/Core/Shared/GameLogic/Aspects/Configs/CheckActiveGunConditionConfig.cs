@@ -1,8 +1,6 @@
 using Core.GameLogic.Guns;
-using Core.Shared.Common.Enums;
 using Core.Shared.GameLogic.Aspects.FireAspects;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.NodeSystem.Configs;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.Aspects.Configs

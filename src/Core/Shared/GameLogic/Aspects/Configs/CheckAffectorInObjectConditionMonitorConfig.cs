@@ -1,7 +1,5 @@
 using System;
-using Core.Shared.Common.Enums;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.NodeSystem.Configs;
 using Scripts.Core.GameLogic.Aspects.Conditions;
 using UnityEngine;
 

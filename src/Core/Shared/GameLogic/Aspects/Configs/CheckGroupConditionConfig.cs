@@ -1,7 +1,5 @@
 using System.Linq;
-using Core.Shared.Common.Enums;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.NodeSystem.Configs;
 using Shared.Core.Groups;
 using UnityEngine;
 

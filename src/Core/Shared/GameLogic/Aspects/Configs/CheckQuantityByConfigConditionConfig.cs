@@ -1,9 +1,7 @@
 using Core.Shared.ComplexValue;
-using Core.Shared.Common.Enums;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.NodeSystem.Configs;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.Aspects.Configs
@@ -18,7 +16,7 @@ namespace Core.Shared.GameLogic.Aspects.Configs
     {
         [SerializeField]
         [SerializeFieldName("Comparison Count","Условие для сравнения числа объектов у кастера")]
-        public Common.Enums.ComparisonFloat ComparisonCount;
+        public ComparisonFloat ComparisonCount;
 
         [SerializeField]
         [SerializeFieldName("TargetGameObjectConfig", "Конфиг gameObjecta, количество которого нужно проверить")]

@@ -1,8 +1,6 @@
 using Core.Shared.ComplexValue;
-using Core.Shared.Common.Enums;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.NodeSystem.Configs;
 using Core.Shared.TargetingSystem;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Core.Shared.Common.Enums;
 using Core.Shared.GameLogic.GameObjects;
 using Scripts.Core.GameLogic.Aspects;
 using UnityEngine;

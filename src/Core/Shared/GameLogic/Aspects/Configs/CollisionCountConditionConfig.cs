@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.GameLogic.GameObjects;
-using Game.Data;
-using Scripts.Core.GameLogic.Behaviours;
-using Shared.Game.Utility;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.Aspects.Configs

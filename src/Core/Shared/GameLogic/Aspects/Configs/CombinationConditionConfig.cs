@@ -1,7 +1,6 @@
 using System;
 using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.GameLogic.GameObjects;
-using Scripts.Core.GameLogic.Behaviours;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.Aspects.Configs

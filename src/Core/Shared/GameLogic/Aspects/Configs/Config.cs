@@ -1,5 +1,4 @@
 using Core.Shared.GameLogic.Behaviours;
-using Scripts.Core.GameLogic.Behaviours;
 
 namespace Core.Shared.GameLogic.Aspects.Configs
 {

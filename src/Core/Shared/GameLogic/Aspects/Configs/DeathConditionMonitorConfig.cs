@@ -1,5 +1,4 @@
 using System;
-using Core.Shared.GameLogic.Aspects.Conditions;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
 using Scripts.Core.GameLogic.Aspects;

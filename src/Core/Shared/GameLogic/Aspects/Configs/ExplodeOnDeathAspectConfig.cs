@@ -1,5 +1,4 @@
 using System;
-using Assets.SolleTiaSharedAssets.Scripts.Core.GameLogic.Aspects;
 using Core.Configs.TargetingSystem;
 using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects.Configs;

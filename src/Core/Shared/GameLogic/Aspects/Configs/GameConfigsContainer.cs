@@ -1,6 +1,5 @@
 using Core.Configs.FireConfigs;
 using Core.GameLogic.Guns;
-using Core.GameLogic.Guns.Configs;
 using Core.Shared.GameLogic.Configures.Upgrades;
 using Core.Shared.Visual.Particles;
 using Core.Visual;

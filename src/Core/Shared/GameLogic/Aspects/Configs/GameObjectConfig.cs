@@ -5,7 +5,6 @@ using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.GameLogic.GameObjects;
 using Core.Shared.Visual;
 using JetBrains.Annotations;
-using Shared.Core.Extentions;
 using Shared.Core.Groups;
 using UnityEngine.Serialization;
 

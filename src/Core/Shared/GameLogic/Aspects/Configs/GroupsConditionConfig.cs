@@ -2,7 +2,6 @@ using System;
 using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.GameLogic.GameObjects;
 using Scripts.Core.GameLogic.Aspects.Conditions;
-using Scripts.Utils;
 using Shared.Core.Groups;
 using UnityEngine;
 

@@ -1,8 +1,5 @@
 using System;
-using Core.Configs.Upgrading;
-using Core.Shared.GameLogic.Commands;
 using Core.Shared.GameLogic.GameObjects;
-using Scripts.Core.GameLogic.Behaviours;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.Aspects.Configs

@@ -1,8 +1,6 @@
 using System;
-using Core.Shared.GameLogic.Aspects.Conditions;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.GameObjects.Extensions;
 using Scripts.Core.GameLogic.Aspects.Conditions;
 using UnityEngine;
 

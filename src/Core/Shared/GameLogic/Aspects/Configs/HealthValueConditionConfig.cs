@@ -1,6 +1,5 @@
 using System;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.GameObjects.Extensions;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.Aspects.Configs

@@ -1,12 +1,7 @@
 using System;
-using Core.Configs.Purchases;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.Commands;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.GameObjects.Extensions;
 using Scripts.Core.GameLogic.Aspects;
-using Scripts.Core.GameLogic.Behaviours;
-using Scripts.Core.GameLogic.IInteractions;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.Aspects.Configs

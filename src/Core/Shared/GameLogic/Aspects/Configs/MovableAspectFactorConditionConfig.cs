@@ -1,7 +1,6 @@
 using System;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.GameObjects.Extensions;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.Aspects.Configs

@@ -1,5 +1,4 @@
 using Core.Shared.ComplexValue;
-using Core.Shared.Weapons;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.Aspects.Configs

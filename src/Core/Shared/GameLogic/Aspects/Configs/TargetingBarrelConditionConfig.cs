@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Client.Game.Data;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.GameObjects.Extensions;
 using Shared.Core.Groups;
 using UnityEngine;
 
@@ -17,6 +15,8 @@ namespace Core.Shared.GameLogic.Aspects.Configs
 	[CreateAssetMenu(fileName = "TargetingBarrelConditionConfig", menuName = "Configs/Condition/TargetingBarrelConditionConfig")]
 	public class TargetingBarrelConditionConfig : ConditionConfig
 	{
+		private static global::Core.Shared.GameLogic.GameModes.InGameMode ModeData => global::Core.Client.Game.Data.ModeData;
+
 		[SerializeField]
 		[SerializeFieldName("TargetingGroupsConfig", "группа которую исключаем до определенного момента")]
 		public TargetingGroupsConfig TargetingGroupsConfig;

@@ -1,11 +1,8 @@
 using System;
 using Core.GameLogic.Aspects;
-using Core.GameLogic.GameObjects.FilterObseveObjects;
 using Core.Shared.GameLogic.GameObjects;
 using Core.Visual;
-using Core.Visual.PartForVisual;
 using JetBrains.Annotations;
-using Scripts.Core.GameLogic.GameObjects.DependenciesTree;
 using UnityEngine;
 using UnityEngine.Serialization;
 

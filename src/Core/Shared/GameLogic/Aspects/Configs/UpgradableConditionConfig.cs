@@ -1,19 +1,9 @@
 using System;
-using Core.Configs.Upgrading;
 using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.Commands;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.GameObjects.Extensions;
 using Scripts.Core.GameLogic.Aspects;
-using Scripts.Core.GameLogic.Behaviours;
-using Scripts.Core.GameLogic.IInteractions;
-using Shared.Core.Logging;
-using Shared.Game.Inventory;
-using Shared.Game.Inventory.Items;
-using Shared.Game.Inventory.EquipmentElements;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace Core.Shared.GameLogic.Aspects.Configs
 {

@@ -1,8 +1,6 @@
 using System;
 using Core.Shared.GameLogic.GameObjects;
 using Scripts.Core.GameLogic.Aspects;
-using Scripts.Core.GameLogic.Aspects.WaterBottleSpawning;
-using Scripts.Core.GameLogic.GameObjects.DependenciesTree;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.Aspects.Configs

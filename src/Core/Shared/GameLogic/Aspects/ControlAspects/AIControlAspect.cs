@@ -1,17 +1,6 @@
 using System.Collections.Generic;
-using Core.Common.RandomUtils;
-using Core.GameLogic.Physics;
 using Core.Shared.GameLogic.Aspects.ControlAspects;
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.WorldGeneration;
-using Core.Shared.WorldGeneration.PresetManager;
-using Definitions.MessageHandling;
-using Photon.Pun;
-using Scripts.Core.Configs;
-using Scripts.Core.Configs.ConfigManager;
-using Scripts.Core.GameLogic.Aspects.ControlAspects;
-using Scripts.Core.GameLogic.GameObjects;
-using Scripts.Core.WorldGeneration;
 using UnityEngine.AI;
 using UnityEngine.Networking;
 using UnityEngine.Serialization;

@@ -4,20 +4,10 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
     
 using System;
     using global::Core.Shared.GameLogic.GameObjects;
-    using global::Core.Shared.GameLogic.GameObjects.Visual;
-    using Core.Shared.ValueObjects.IntValueObject;
     using global::Core.Shared.GameLogic.Configures;
-    using global::Core.Shared.GameLogic.Factories;
-    using global::Core.Shared.UI;
-    using global::Core.Shared.ValueObjects.FloatValueObject;
-    using global::Core.Shared.ValueObjects.BoolValueObject;
     using global::Core.Shared.ComplexValue;
-    using Core.Shared.ValueObjects.StringValueObject;
     using global::Shared.Models;
     using global::Core.Shared.Factories;
-    using global::Core.Shared.ScenesLoading;
-    using global::Core.Shared.Pooling;
-    using global::Core.Shared.PhysicsScene;
     using global::Shared.UnityHelpers;
     
 

@@ -1,4 +1,3 @@
-using Client;
 using Core.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.CollidableObjects;
 using System;

@@ -6,8 +6,6 @@ using Core.GameLogic.Guns;
 using Core.Shared.ComplexValue;
 using Core.Shared.GameLogic.Aspects.ControlAspects;
 using Core.Shared.GameLogic.GameObjects;
-using GameLogic.Aspects;
-using GameLogic.Aspects.BarrelRotationAspects;
 using JetBrains.Annotations;
 using Shared.Models;
 using Shared.UnityHelpers.Collections;

@@ -7,15 +7,9 @@ using UnityEngine;
 using UnityEngine.Networking;
 
     using global::Core.Shared.GameLogic.GameObjects   ;
-    using global::Core.Shared.GameLogic.GameObjects.Visual   ;
-    using global::Core.Shared.GameLogic.GameObjects.Guns   ;
     using global::Core.GameLogic.Guns   ;
     using global::Core.Shared.GameLogic.Configures   ;
     using global::Core.Shared.Factories   ;
-    using global::Core.Shared.ValueObjects.IntValueObject   ;
-    using global::Core.Shared.ScenesLoading   ;
-    using global::Core.Shared.Pooling   ;
-    using global::Core.Shared.PhysicsScene   ;
     using global::Shared.UnityHelpers.Collections   ;
 
     /// <summary>

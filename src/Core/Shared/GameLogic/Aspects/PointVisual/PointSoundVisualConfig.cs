@@ -1,7 +1,6 @@
 using System;
 using Core.GameLogic.Aspects.PointVisual;
 using Core.Shared.GameLogic.Aspects.Configs;
-using DefaultNamespace;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.Networking;

@@ -1,7 +1,5 @@
 using Core.GameLogic.Aspects.ProtectableItems;
-using Core.Shared.Animations;
 using Core.Shared.GameLogic.Aspects.Configs;
-using DefaultNamespace;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.Aspects.ProtectableItems

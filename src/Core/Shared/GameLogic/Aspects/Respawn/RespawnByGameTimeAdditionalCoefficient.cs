@@ -1,5 +1,4 @@
 using Core.Shared.GameLogic.Aspects.Respawn;
-using Core.Shared.GameLogic.GameModes.Modes;
 using Core.Shared.GameLogic.GameObjects;
 using UnityEngine;
 

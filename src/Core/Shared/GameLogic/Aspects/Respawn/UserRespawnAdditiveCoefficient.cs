@@ -1,8 +1,6 @@
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.Respawn;
 using Core.Shared.GameLogic.GameModes;
-using Core.Shared.GameLogic.GameModes.Modes;
-using Core.Shared.GameLogic.GameModes.UnitsWithIntentionController.ExecutionIntending.ConflictAndVoteIntentions;
 using Core.Shared.GameLogic.GameObjects;
 using UnityEngine;
 

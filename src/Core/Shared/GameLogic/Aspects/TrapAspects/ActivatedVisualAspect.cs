@@ -1,5 +1,4 @@
 using Core.GameLogic.Aspects;
-using Core.Shared.Extensions;
 using Core.Shared.GameLogic.GameObjects;
 using UnityEngine;
 

@@ -6,12 +6,8 @@ using System.Collections.Generic;
     using global::Core.Shared.GameLogic.GameObjects ;
 	using global::Core.Shared.GameLogic.Configures ;
 	using global::Core.GameLogic.Morphing ;
-	using global::Core.Shared.ValueObjects.StringValueObject ;
 	
 	using global::Core.Shared.Factories ;
-    using global::Core.Shared.ScenesLoading ;
-    using global::Core.Shared.Pooling ;
-    using global::Core.Shared.PhysicsScene ;
 	
 	
 	/// <summary>

@@ -1,14 +1,7 @@
 using Core.Shared.GameLogic.Configures;
-using Core.Shared.GameLogic.Configures.Buffs.Affectors;
-using Core.Shared.GameLogic.Configures.Buffs.Affectors.Triggers;
-using Core.Shared.GameLogic.Configures.Skills.Conditions;
-using Core.Shared.GameLogic.Configures.Vfx;
-using Core.Shared.GameLogic.Configures.Vfx.Conditions;
-using Core.Shared.GameLogic.Configures.Vfx.Generators;
 using Core.Shared.GameLogic.GameObjects;
 using JetBrains.Annotations;
 using Shared.UnityHelpers;
-using Shared.UnityHelpers.Conditions;
 using UnityEngine;
 using UnityEngine.Serialization;
 using Core.Shared.GameLogic.Behaviours;

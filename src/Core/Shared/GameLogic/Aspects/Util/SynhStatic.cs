@@ -2,7 +2,7 @@ using System;
 using Shared.UnityHelpers;
 using UnityEngine;
 using UnityHelpers.Collections;
-using Debug = Tools.Debug;
+using Debug = Core.Debug;
 
 namespace Core.Shared.GameLogic.Aspects.Util
 {
@@ -47,7 +47,7 @@ namespace Core.Shared.GameLogic.Aspects.Util
         /// Network time shifted by the averaged offset; narrowed to float, so precision drops as
         /// the session runs longer.
         /// </summary>
-        public static float Timestamp => (float) (Network.time + TimeOffset);
+        public static float Timestamp => (float) (UnityEngine.Network.time + TimeOffset);
 
         public static bool CurrentTypeServer
         {

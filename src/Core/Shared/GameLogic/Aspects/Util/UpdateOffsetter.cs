@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using Core.Shared;
 using Core.Shared.GameLogic.Aspects;
 using Shared.UnityHelpers;
-using Tools.UpdateProccesses;
 using UnityEngine;
-using Debug = Tools.Debug;
+using Debug = Core.Debug;
 
 namespace Core.Shared.GameLogic.Aspects.Util
 {
@@ -33,6 +32,11 @@ namespace Core.Shared.GameLogic.Aspects.Util
         public virtual Vector3 BeginPoint => PointStart ?? Vector3.zero;
 
         public virtual Vector3 EndPoint => (PointStart ?? Vector3.zero) + InterpolateTo(1);
+
+        /// <summary>
+        /// Offset from the start point at the given part (0 to 1) of the way.
+        /// </summary>
+        protected abstract Vector3 InterpolateTo(float proccess);
 
         #endregion
 

@@ -1,16 +1,10 @@
 using System.Collections.Generic;
 using Assets.Scripts.UI.Common;
 using Assets.Scripts.UI.Patterns;
-using Client.Game.Data;
-using Client.Game.Playfab.PhotonCloud;
 using Core.GameLogic.ElementsSpawners;
 using Core.Shared.GameLogic.Configs;
 using Core.Shared.GameLogic.GameModes.UsersData;
-using Game.Shared;
 using JetBrains.Annotations;
-using Scripts.Core.Shared.Statistics;
-using Scripts.GameLogic;
-using Shared.PlayFab;
 using UI.UGUI;
 using UI.UGUI.HUD;
 using UnityEngine;

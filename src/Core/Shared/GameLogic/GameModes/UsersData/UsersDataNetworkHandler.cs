@@ -1,10 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.Networking;
-using Shared.GameLogic.Gun;
 using Core;
-using NetworkMessages;
-using NetworkMessages.CommonContainers;
 
 namespace Core.Shared.GameLogic.GameModes.UsersData
 {

@@ -1,18 +1,7 @@
-using Core.Shared.Configs;
-using Core.Shared.ContextWrapper;
 using UnityEngine;
-using Core.Shared.Event;
-using Core.Shared.GameLogic.Aspects.Reaction;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.Aspects.Interfaces;
-using Core.Shared.GameLogic.Aspects.ShowcaseAspects;
 using Core.Shared.GameLogic.Aspects.TrapAspects;
-using Core.Shared.GameLogic.Aspects.Upgrades;
-using Core.Shared.GameLogic.Shops;
-using Core.Shared.GameLogic.Shops.BaseShop;
-using Core.Shared.GameLogic.Shops.Configs;
-using Core.Shared.Shared.GameLogic.Aspects;
 using Core.Shared.ComplexValue;
 
 namespace Core.Shared.GameLogic.GameObjects.Actions

@@ -1,18 +1,7 @@
-using Core.Shared.Configs;
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.Aspects.Interfaces;
-using Core.Shared.GameLogic.Shops;
-using Core.Shared.GameLogic.Shops.BaseShop;
-using Core.Shared.GameLogic.Shops.Configs;
 using UnityEngine;
-using Core.Shared.ContextWrapper;
-using Core.Shared.Event;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.Aspects.Monitors;
-using Core.Shared.Shared.GameLogic.Aspects;
 using Core.Shared.ComplexValue;
-using Core.Shared.Models.Messages;
-using Core.Shared.Peers;
 
 namespace Core.Shared.GameLogic.GameObjects.Actions
 {

@@ -1,7 +1,6 @@
 using System;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.Aspects.MiddlewareAspects;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameObjects.Actions

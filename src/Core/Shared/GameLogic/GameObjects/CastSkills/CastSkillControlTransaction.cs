@@ -1,6 +1,4 @@
 using Core.Shared.GameLogic.GameObjects;
-using Core.Shared.GameLogic.GameObjects.Aspects;
-using Core.Shared.GameLogic.Player.BaseAttackCharacteristics;
 using Core.Shared.TargetingSystem;
 using UnityEngine;
 using UnityEngine.Networking;

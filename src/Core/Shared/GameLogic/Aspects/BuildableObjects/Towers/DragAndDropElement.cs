@@ -13,6 +13,15 @@ namespace Core.Shared.GameLogic.Aspects.BuildableObjects.Towers
             Area = area;
         }
 
+        /// <summary>
+        /// A drop position outside every buildable area.
+        /// </summary>
+        public DragAndDropElement(Vector3 position) : this(position, null)
+        {
+        }
+
         public Vector3 Position { get; private set; }
+
+        public IBuildableAreaAspect Area { get; private set; }
     }
 }

@@ -1,13 +1,9 @@
-using Core.Shared.GameLogic.Config;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.Aspects.Configs.AIConfigs
 {
   using ClientSideTutorials.Aspects;
-  using GameLogic.AI;
-  using Logic.AI;
-  using Logic.AI.AIState;
-  using Scripts.Core.Shared.GameLogic.Aspects.UnitLogicData;
+  using global::Core.GameLogic.AI;
 
   [CreateAssetMenu(fileName = "TutorialAIControlAspectConfig",
     menuName = "Configs/AspectConfigs/AIControllerConfigs/TutorialAIControlAspectConfig")]

@@ -1,0 +1,67 @@
+using Core;
+using Core.Shared.GameLogic.Aspects;
+using Tutorial.UGUI;
+using UnityEngine;
+
+namespace Assets.Scripts.UI.Towers
+{
+    /// <summary>
+    /// Tower-building panel of the battle HUD. Knows whether the game field is being pressed and
+    /// rebuilds the local player's tower buttons when the player's character changes.
+    /// </summary>
+    public class UITowerBuildingManager : MonoBehaviour
+    {
+        public static UITowerBuildingManager instance;
+
+        public bool IsGameLayerTouched { get; private set; }
+
+        private void Awake()
+        {
+            instance = this;
+        }
+
+        private void OnDestroy()
+        {
+            if (instance == this)
+            {
+                instance = null;
+            }
+        }
+
+        /// <summary>
+        /// Starts the panel anew, as the tutorial does when it gives the HUD back.
+        /// </summary>
+        public void ForceStart()
+        {
+            instance = this;
+            IsGameLayerTouched = false;
+            RecreateTowersButtons();
+        }
+
+        public void TouchedGameLayer(bool isDown)
+        {
+            IsGameLayerTouched = isDown;
+        }
+
+        /// <summary>
+        /// Rebuilds the equipment buttons (and so the tower buttons) for the local player's unit.
+        /// </summary>
+        public void RecreateTowersButtons()
+        {
+            if (UGUIEquipHandler.Instance == null || Client.Game.Data.ModeData == null)
+            {
+                return;
+            }
+
+            foreach (var respawnAspect in Client.Game.Data.ModeData.ObjectsContainer.ListOf<IUnitRespawnControlAspect>())
+            {
+                if (respawnAspect.Owner.BelongsToUser)
+                {
+                    var playerObject = respawnAspect.GetDependentObject(UserUnitRespawnType.Player);
+                    UGUIEquipHandler.Instance.EquipmentController.ReinitEquipment(playerObject);
+                    return;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Core.Shared.GameLogic.Aspects
+{
+    /// <summary>
+    /// A skill being cast, reported with each stage of its casting.
+    /// </summary>
+    public interface ICastSkillProcces
+    {
+    }
+}

@@ -1,0 +1,113 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace UI.UGUI
+{
+    /// <summary>
+    /// One loadout slot. It shows a copy of the selector button of the item put into it, keeps
+    /// that item's id, and passes a tap to its observer. A premium slot is forbidden to players
+    /// without premium.
+    /// </summary>
+    public class EquipmentSlot : MonoBehaviour, IPointerClickHandler
+    {
+        public delegate void OnClickSlot(EquipmentSlot slot);
+
+        /// <summary>
+        /// Panel that owns the slot and handles taps on it.
+        /// </summary>
+        public interface IEquipmentSlotObserver
+        {
+            EquipmentSlot.OnClickSlot OnClickSlot { get; }
+        }
+
+        [SerializeField]
+        private GameObject itemHolder;
+
+        [SerializeField]
+        private GameObject forbiddenOverlay;
+
+        [SerializeField]
+        private GameObject selection;
+
+        [SerializeField]
+        private bool isPremiumSlot;
+
+        [SerializeField]
+        private bool isUniqueSlot;
+
+        private GameObject itemButton;
+
+        public IEquipmentSlotObserver Observer { get; set; }
+
+        public string Id { get; private set; }
+
+        public bool Filled => !string.IsNullOrEmpty(Id);
+
+        public bool IsUniqueSlot => isUniqueSlot;
+
+        public bool IsSlotForbidden => isPremiumSlot && !SolleTia.BackEnd.PlayFabPremiumCtrl.UserHasPremium();
+
+        /// <summary>
+        /// Mark that is shown on a filled slot whose item can be taken out.
+        /// </summary>
+        public GameObject Cross { get; set; }
+
+        public bool Selection
+        {
+            get => selection != null && selection.activeSelf;
+            set
+            {
+                if (selection != null)
+                {
+                    selection.SetActive(value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Puts the item of the selector button into the slot, replacing what was there.
+        /// </summary>
+        public void AssignSlot(GameObject button)
+        {
+            Clear();
+            if (button == null)
+            {
+                return;
+            }
+            Id = EquipmentSelector.GetButtonId(button);
+            itemButton = EquipmentSelectorGrid.CoppyButtonTo(button, itemHolder != null ? itemHolder : gameObject, true);
+            DrawElement();
+        }
+
+        public void Clear()
+        {
+            if (itemButton != null)
+            {
+                Destroy(itemButton);
+            }
+            itemButton = null;
+            Id = null;
+            DrawElement();
+        }
+
+        /// <summary>
+        /// Shows whether the slot is forbidden and whether it holds an item.
+        /// </summary>
+        public void DrawElement()
+        {
+            if (forbiddenOverlay != null)
+            {
+                forbiddenOverlay.SetActive(IsSlotForbidden);
+            }
+            if (itemButton != null)
+            {
+                itemButton.SetActive(!IsSlotForbidden);
+            }
+        }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            Observer?.OnClickSlot?.Invoke(this);
+        }
+    }
+}

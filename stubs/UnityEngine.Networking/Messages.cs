@@ -1,0 +1,144 @@
+// Stand-in for the Unity engine (UnityEngine.Networking messages): MessageBase, NetworkMessage, MsgType, ids and the connection settings.
+using System;
+
+namespace UnityEngine.Networking
+{
+    /// <summary>
+    /// A message body; subclasses write and read their own fields.
+    /// </summary>
+    public abstract class MessageBase
+    {
+        public virtual void Deserialize(NetworkReader reader)
+        {
+        }
+
+        public virtual void Serialize(NetworkWriter writer)
+        {
+        }
+    }
+
+    /// <summary>
+    /// A received message: its type, the connection it came on and a reader over its payload.
+    /// </summary>
+    public class NetworkMessage
+    {
+        public short msgType;
+        public NetworkConnection conn;
+        public NetworkReader reader;
+        public int channelId;
+
+        public TMsg ReadMessage<TMsg>() where TMsg : MessageBase, new()
+        {
+            TMsg msg = new TMsg();
+            msg.Deserialize(reader);
+            return msg;
+        }
+    }
+
+    /// <summary>
+    /// A handler for one message type.
+    /// </summary>
+    public delegate void NetworkMessageDelegate(NetworkMessage netMsg);
+
+    /// <summary>
+    /// The engine's own message ids used by the code.
+    /// </summary>
+    public class MsgType
+    {
+        public const short Rpc = 2;
+        public const short Connect = 32;
+        public const short Disconnect = 33;
+        public const short Error = 34;
+    }
+
+    /// <summary>
+    /// The network id of an object, sent as a packed UInt32.
+    /// </summary>
+    [Serializable]
+    public struct NetworkInstanceId : IEquatable<NetworkInstanceId>
+    {
+        private readonly uint value;
+
+        public NetworkInstanceId(uint value)
+        {
+            this.value = value;
+        }
+
+        public uint Value
+        {
+            get { return value; }
+        }
+
+        public bool Equals(NetworkInstanceId other)
+        {
+            return value == other.value;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is NetworkInstanceId other && Equals(other);
+        }
+
+        public override int GetHashCode()
+        {
+            return (int)value;
+        }
+
+        public static bool operator ==(NetworkInstanceId a, NetworkInstanceId b)
+        {
+            return a.value == b.value;
+        }
+
+        public static bool operator !=(NetworkInstanceId a, NetworkInstanceId b)
+        {
+            return a.value != b.value;
+        }
+
+        public override string ToString()
+        {
+            return value.ToString();
+        }
+    }
+
+    /// <summary>
+    /// Keeps the script-to-channel table the generated code registers; nothing checks it here.
+    /// </summary>
+    public class NetworkCRC
+    {
+        public static void RegisterBehaviour(string name, int channel)
+        {
+        }
+    }
+
+    /// <summary>
+    /// Size of the acknowledgement window; kept, not used, by the in-process transport.
+    /// </summary>
+    public enum ConnectionAcksType
+    {
+        Acks32 = 1,
+        Acks64 = 2,
+        Acks96 = 3,
+        Acks128 = 4,
+    }
+
+    /// <summary>
+    /// Transport error codes handed to the MsgType.Error handler.
+    /// </summary>
+    public enum NetworkError
+    {
+        Ok = 0,
+        Timeout = 6,
+    }
+
+    /// <summary>
+    /// Connection settings; the in-process transport keeps them and needs none of them.
+    /// </summary>
+    [Serializable]
+    public class ConnectionConfig
+    {
+        public ushort PacketSize = 1440;
+        public ConnectionAcksType AcksType = ConnectionAcksType.Acks32;
+        public byte NetworkDropThreshold = 5;
+        public byte OverflowDropThreshold = 5;
+    }
+}
