@@ -1,7 +1,6 @@
 using Assets.Scripts.UI.Extensions;
 using Assets.Scripts.UI.MiniMap.Indicators;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.Serialization;
 
 /// <summary>

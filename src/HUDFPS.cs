@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Linq;
 using JetBrains.Annotations;
 using UnityEngine;
-using UnityEngine.Profiling;
 using UnityEngine.UI;
 using Debug = Core.Debug;
 using Text=UnityEngine.UI.Text;

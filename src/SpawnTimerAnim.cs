@@ -1,6 +1,5 @@
 using Core;
 using UnityEngine;
-using UnityEngine.Assertions;
 using Assets.Scripts.UI.Progress;
 using Core.Shared.GameLogic.Data;
 using JetBrains.Annotations;

@@ -14,6 +14,7 @@ namespace Core
     public class CoroutinesController : MonoBehaviour
     {
         private readonly Dictionary<string, Coroutine> singletonCoroutines = new Dictionary<string, Coroutine>();
+        private readonly HashSet<string> routineRunning = new HashSet<string>();
 
         [UsedImplicitly]
         private void Awake()
@@ -87,8 +88,6 @@ namespace Core
         {
             return new CoroutineDisposable(this, StartCoroutine(routine));
         }
-
-        private readonly HashSet<string> routineRunning = new HashSet<string>();
 
         private IEnumerator SingletonRoutine(string key, IEnumerator routine)
         {

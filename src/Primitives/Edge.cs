@@ -4,6 +4,11 @@ namespace Primitives
 {
     public partial struct Edge
     {
+        public Vector3 vertex0;
+        public Vector3 vertex1;
+        public Vector3 vertex2;
+        public Vector3 vertex3;
+
         public Edge(Vector3 vertex0,  Vector3 vertex1, Vector3 vertex2, Vector3 vertex3)
         {
             this.vertex0 = vertex0;

@@ -111,7 +111,7 @@ namespace Core.GameType
         /// </summary>
         public void OnReconnectSceneReady(NetworkMessage networkMessage)
         {
-            Client.MatchmakingController.AbortMatchmaking(force: true);
+            Client.MatchmakingController.AbortMatchmaking(fromButton: true);
             MatchmakingMessage message = networkMessage.SafeParseNetworkMessage<MatchmakingMessage>();
             if (message == null)
             {

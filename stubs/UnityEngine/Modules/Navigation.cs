@@ -38,6 +38,8 @@ namespace UnityEngine.AI
     /// <summary>Nav mesh queries over open ground.</summary>
     public static class NavMesh
     {
+        public const int AllAreas = -1;
+
         /// <summary>Open ground: the point itself is on the mesh.</summary>
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {

@@ -15,6 +15,8 @@ namespace Core.FogOfWar.Faders
 	/// </summary>
 	public abstract partial class BaseFogOfWarFader : IFaderElement, IReleasable
 	{
+		private Vector3 hueShift;
+
 		private bool isFade;
 		private bool isHide;
 		private bool isFriendlyUnit;

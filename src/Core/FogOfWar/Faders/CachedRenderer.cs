@@ -12,6 +12,8 @@ namespace Core.FogOfWar.Faders
 	/// </summary>
 	public partial class CachedRenderer
 	{
+		private Vector3 currentHueShift;
+
 		/// <summary>
 		/// Renderers using these shaders have their saved copies switched to the unlit shader, so
 		/// the default state is opaque.

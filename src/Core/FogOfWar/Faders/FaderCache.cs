@@ -10,6 +10,8 @@ namespace Core.FogOfWar.Faders
 	/// </summary>
 	public partial class FaderCache
 	{
+		private Vector3 currentHueShift;
+
 		private EffectOptionConfig currentEffectOption = null;
 		private float currentEffectAlpha = 0;
 

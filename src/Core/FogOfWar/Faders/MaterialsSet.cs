@@ -6,6 +6,8 @@ namespace Core.FogOfWar.Faders
 {
 	public partial class MaterialsSet
 	{
+		private Vector3 hueShift;
+
 		/// <summary>
 		/// Only materials using one of these shaders get swapped to a transparent shader by
 		/// TransparentMaterialsSet.

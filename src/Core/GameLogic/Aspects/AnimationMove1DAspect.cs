@@ -17,6 +17,9 @@ namespace Core.GameLogic.Aspects
     /// </summary>
     public class AnimationMove1DAspect : AnimationAspect, IAnimationMoveAspect
     {
+        private Vector3 lastPosition;
+        private Vector3 velocityChange;
+
         float walkedDistance = 0f;
         float speedValue = 0f;
         

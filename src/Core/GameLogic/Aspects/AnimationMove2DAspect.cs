@@ -22,6 +22,10 @@ namespace Core.GameLogic.Aspects
     /// </summary>
     public class AnimationMove2DAspect : AnimationGunObserverAspect, IAnimationMoveAspect
     {
+        private Vector3 curentVelocity;
+        private Vector3 lastPosition;
+        private Vector3 velocityChange;
+
         float targetMovementSpeed;
         public AnimationMove2DAspect()
         {

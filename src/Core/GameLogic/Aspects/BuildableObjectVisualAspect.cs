@@ -10,6 +10,8 @@ namespace Core.GameLogic.Aspects
 {
     public partial class BuildableObjectVisualAspect : BaseVisualAspect
     {
+        private Vector3 scaleDifference;
+
         IVisualObject shellObject;
         IBuildableObjectAspect creatableTowerAspect;
         

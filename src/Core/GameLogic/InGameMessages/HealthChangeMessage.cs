@@ -8,6 +8,8 @@ namespace Core.GameLogic.InGameMessages
 {
     public partial class HealthChangeMessage : InGameMessage
     {
+        private Vector3 position;
+
         private static global::Core.Shared.GameLogic.GameModes.InGameMode ModeData => global::Core.Client.Game.Data.ModeData;
 
         private INetworkGameObject target;

@@ -10,6 +10,8 @@ namespace Core.Shared.Factories
         "Configs/CacheConfig/BaseCacheConfig")]
     public class GameObjectsCacheConfig : UnionConfig
     {
+        public Vector3 DefaultCachePosition;
+
         /// <summary>
         /// Count of objects to create ahead for this pool.
         /// </summary>

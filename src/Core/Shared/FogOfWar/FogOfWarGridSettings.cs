@@ -6,6 +6,10 @@ namespace Core.Shared.FogOfWar
 {
     public partial class FogOfWarGridSettings : MonoBehaviour
     {
+        public Vector3 Point;
+        public Vector3 RealtimePoint;
+        private Vector3 drawOffcet;
+
         public static bool EditMode;
 
         private const float GridHeight = 1;

@@ -12,6 +12,8 @@ namespace Core.Shared.TargetingSystem
 {
     public partial class AimingTargetController
     {
+        private Vector3 facingDirection;
+
         private int targetsForSearchingCount;
         private IGameObject owner;
         private TargetingConfig targetingConfig;

@@ -5,6 +5,12 @@ namespace Core.Visual.Animations
 	public partial class SimpleOnMoveRotation : MonoBehaviour
 	{
 		[SerializeField]
+		private Vector3 Rotations = Vector3.one;
+		private Vector3 currentSpeed;
+		private Vector3 lastPosition;
+		private Vector3 velocity;
+
+		[SerializeField]
 		public float smoothTime = 2f;
 
 		/// <summary>

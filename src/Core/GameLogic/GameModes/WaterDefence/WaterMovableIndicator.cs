@@ -5,6 +5,11 @@ namespace Core.GameLogic.GameModes.WaterDefence
 {
     public partial class WaterMovableIndicator : MonoBehaviour
     {
+        private Vector3 destinationPosition;
+        private Vector3 startPosition;
+        [SerializeField]
+        private Vector3 maxDistance;
+
         /// <summary>
         /// The team whose water count drives this marker.
         /// </summary>

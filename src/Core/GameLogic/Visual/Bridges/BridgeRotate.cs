@@ -9,6 +9,9 @@ namespace Core.GameLogic.Visual.Bridges
 {
     public partial class BridgeRotate : BridgeVisualBase
     {
+        [SerializeField]
+        private Vector3 rotationSpeed;
+
         /// <summary>
         /// Lerp factor per second; higher is faster convergence.
         /// </summary>

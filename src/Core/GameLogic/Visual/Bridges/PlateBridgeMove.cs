@@ -9,6 +9,11 @@ namespace Core.GameLogic.Visual.Bridges
 {
     public partial class PlateBridgeMove : BridgeVisualBase
     {
+        private Vector3 destinationPosition;
+        private Vector3 startPosition;
+        [SerializeField]
+        private Vector3 moveDistance;
+
         /// <summary>
         /// Lerp factor per second for the plate movement.
         /// </summary>

@@ -23,6 +23,11 @@ namespace Core.Shared.GameLogic.Aspects
 	[NetworkAspectProcessor(GameObjectType.Unit)]
 	public partial class ClassicMovableAspect : BaseSwitchableNetworkAspect, IMovableAspect
 	{
+		private PositionBuffer historyServerMove;
+		private Vector3 localDirection;
+		private Vector3 previosPosition;
+		public PositionBuffer ForServerHistoryBuffer { get; private set; }
+
 		public ClassicMovableAspectConfig Config => GetConfig<ClassicMovableAspectConfig>();
 
 		public ComplexFloatValue MoveModificator { get; }
@@ -124,6 +129,8 @@ namespace Core.Shared.GameLogic.Aspects
 		[Serializable]
 		public partial class MovementModeState
 		{
+			public Vector3 direction;
+
 			public ModeOfMovement mode;
 			public float beginTime;
 

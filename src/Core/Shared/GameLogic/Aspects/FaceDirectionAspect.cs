@@ -17,6 +17,8 @@ namespace Core.Shared.GameLogic.Aspects
     [NetworkAspectProcessor(GameObjectType.Unit, GameObjectType.Tower)]
     public class FaceDirectionAspect : BaseNetworkAspect, IFaceDirectionAspect
     {
+        private Vector3 currentTargetDirection;
+
         /// <summary>
         /// Seconds after the last move input during which move direction gives no target, so the
         /// facing holds.

@@ -9,6 +9,8 @@ namespace Core.Shared.GameLogic.Aspects
 {
     public partial class NavMeshMoveHelper
     {
+        private Vector3 movementDirection;
+
         private const float CHECK_AVOIDANCE_DELAY = 1f;
         /// <summary>
         /// Delay before the old path is rejoined after avoidance, if movement has not finished.

@@ -7,6 +7,9 @@ namespace Core.Shared.GameLogic.Aspects
     [Serializable]
     public partial class PhisycEffector
     {
+        public Vector3 Position;
+        public Vector3 Direction;
+
         public TimeRange Timing;
         public EffectorType Type;
         

@@ -6,6 +6,10 @@ namespace Core.Shared.GameLogic.Aspects
     [Serializable]
     public partial class SyncDataHelper
     {
+        private Vector3 networkSyncedPosition;
+        private Quaternion networkSyncedRotation;
+        private Vector3 networkSyncedVelocity;
+
         /// <summary>
         /// Each pair of ints is one packed sample; the Previous values keep the sample before it so
         /// a change can be detected.

@@ -13,6 +13,10 @@ namespace Core.Shared.GameLogic.Aspects
     [NetworkAspectProcessor(GameObjectType.Projectile, GameObjectType.Unit)]
     public partial class ToPointMovableAspect : BaseSwitchableNetworkAspect, IMovableAspect
     {
+        private SerializableVector3 destination;
+        private SerializableVector3 serverPosition;
+        private Vector3 movementDirection;
+
         private ToPointMovableAspectConfig Config => GetConfig<ToPointMovableAspectConfig>();
         public Action<bool> OnChangeMoving { get; set; }
         public Action OnTeleported { get; set; }

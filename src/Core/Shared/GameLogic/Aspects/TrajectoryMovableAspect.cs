@@ -14,6 +14,11 @@ namespace Core.Shared.GameLogic.Aspects
 	[NetworkAspectProcessor(GameObjects.GameObjectType.Projectile)]
 	public partial class TrajectoryMovableAspect : BaseSwitchableNetworkAspect, IMovableAspect
 	{
+		public Vector3 StartingPoint { get; private set; }
+
+		private Vector3 destination;
+		private Vector3 movementDirection;
+
         #region Fields
 
         /// <summary>

@@ -11,6 +11,10 @@ namespace Core.Shared.GameLogic.GameObjects
     [ItsCreateIGameObject]
     public partial class CreatePointActionConfig : CreateObjectActionConfig
     {
+        [SerializeField]
+        public ContextSiftterVector3Config ObjectPosition;
+        private Quaternion currentRotation;
+
         /// <summary>
         /// A point rotation comes from the custom sifter first, then from the rotation sifter, else
         /// stays at identity.

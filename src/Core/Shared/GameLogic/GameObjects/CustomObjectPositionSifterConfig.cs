@@ -7,6 +7,13 @@ namespace Core.Shared.GameLogic.GameObjects
     [SerializeConfigInfo("Достаёт позицию IGameObject из контекста, согласно идентификатору")]
     public class CustomObjectPositionSifterConfig : ContextSiftterVector3Config
     {
+        [SerializeField]
+        public string ContextId;
+        [SerializeField]
+        public float DistanceOfAnObject;
+        [SerializeField]
+        public bool OnTheBackOfAnObject;
+
         /// <summary>
         /// Offsets the object along its facing direction, backwards when OnTheBackOfAnObject is
         /// set.

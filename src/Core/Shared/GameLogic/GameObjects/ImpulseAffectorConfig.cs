@@ -9,6 +9,8 @@ namespace Core.Shared.GameLogic.GameObjects
     [SerializeConfigInfo("Аффектор импульса")]
     public partial class ImpulseAffectorConfig : AffectorConfig
     {
+        public Vector3 AdditionalImpulse;
+
 
 
         [SerializeField]

@@ -10,6 +10,9 @@ namespace Core.Shared.GameLogic.GameObjects
     [SerializeConfigInfo("Представялет собой действие движения к кастомной позиции")]
     public partial class MoveToCustomPointActionConfig : ActionConfig
     {
+        [SerializeField]
+        public ContextSiftterVector3Config To;
+
         [SerializeFieldName("Siftter Who", "Сифтер обьекта который будет двигаться")]
         [UnityEngine.SerializeField]
 		public ContextSiftterIGameObjectConfig Who;
@@ -74,6 +77,9 @@ namespace Core.Shared.GameLogic.GameObjects
     [SerializeConfigInfo("")]
     public partial class MoveToCustomPointByObjectContextActionConfig : ActionConfig
     {
+        [SerializeField]
+        public ContextSiftterVector3Config To;
+
         [SerializeFieldName("Siftter Who", "Сифтер обьекта который будет двигаться")]
         [UnityEngine.SerializeField]
         public ContextSiftterIGameObjectConfig Who;

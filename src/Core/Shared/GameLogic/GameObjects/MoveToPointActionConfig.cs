@@ -12,6 +12,9 @@ namespace Core.Shared.GameLogic.GameObjects
     [SerializeConfigInfo("Отправляет объект в указанную точку.")]
     public class MoveToPointActionConfig : ActionConfig
     {
+        [SerializeField]
+        public ContextSiftterVector3Config To;
+
         [SerializeFieldName("Siftter Who", "Сифтер обьекта который будет двигаться")]
         [SerializeField] public ContextSiftterIGameObjectConfig Who;
         [SerializeField]

@@ -10,6 +10,9 @@ namespace Core.Shared.GameLogic.GameObjects
     [CreateAssetMenu(fileName = "EvaluateObjectPositionConfig", menuName = "Configs/ContextSifts/EvaluateObjectPositionConfig")]
     public class ObjectPositionByObjectSifterSifterConfig : ContextSiftterVector3Config
     {
+        [SerializeField]
+        public ContextSiftterIGameObjectConfig TargetSifter;
+
         /// <summary>
         /// Takes the object chosen by TargetSifter and optionally snaps it to the navmesh within 5
         /// units, mask 1.

@@ -11,6 +11,16 @@ namespace Core.Shared.GameLogic.GameObjects
     [CreateAssetMenu(fileName = "EvaluateObjectPositionByPositionTypeConfig", menuName = "Configs/ContextSifts/EvaluateObjectPositionByPositionTypeConfig")]
     public partial class ObjectPositionByPositionTypeSifterConfig : ContextSiftterVector3Config
     {
+        [SerializeField]
+        public CreateObjectPositionType[] PointPosition = new CreateObjectPositionType[0];
+        [SerializeField]
+        public float DistanceOrRadius;
+        public ComplexFloatData DistanceFloatData = new ComplexFloatData();
+        [SerializeField]
+        public Vector3 FinalOffsetPosition;
+        private Vector3 defaultVector3;
+        private ComplexFloatValue distanceFloatValue;
+
         public ObjectPositionByPositionTypeSifterConfig()
         {
             DistanceFloatData = new ComplexFloatData();

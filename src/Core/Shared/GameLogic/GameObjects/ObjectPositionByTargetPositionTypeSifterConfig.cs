@@ -13,6 +13,16 @@ namespace Core.Shared.GameLogic.GameObjects
     [SerializeConfigInfo(" Создает позицию относительно объекта, по вектору стрельбы или мувмента")]
     public partial class ObjectPositionByTargetPositionTypeSifterConfig : ContextSiftterVector3Config
     {
+        [SerializeField]
+        public ObjectDirectionType[] PointPosition = new ObjectDirectionType[0];
+        [SerializeField]
+        public float Distance;
+        public ComplexFloatData DistanceFloatData = new ComplexFloatData();
+        [SerializeField]
+        public global::Core.GameLogic.Aspects.Configs.TargetingSystem.PersonalOffsetConfig OffsetConfig;
+        private Vector3 defaultVector3;
+        private ComplexFloatValue distanceFloatValue;
+
         public ObjectPositionByTargetPositionTypeSifterConfig()
         {
             DistanceFloatData = new ComplexFloatData();

@@ -9,6 +9,9 @@ namespace Core.Shared.GameLogic.GameObjects
     [CreateAssetMenu(fileName = "EvaluateObjectPositionByContextConfig", menuName = "Configs/EvaluatorConfigs/EvaluateObjectPositionByContextConfig")]
     public class PositionByContextSifter : ContextSiftterVector3Config
     {
+        [SerializeField]
+        public string ContextId;
+
         public override Vector3 Evaluate(ProcessContext context)
         {
             // Falls back to Vector3.zero when ContextId is absent.

@@ -11,6 +11,8 @@ namespace Core.Shared.GameLogic.GameObjects
   [System.Serializable]
   public class RacoonRobotUltAspectConfig : AspectConfigBase<IRacoonRobotUltAspect, RacoonRobotUltAspect>
   {
+      public Vector3 HookLounchPointOffset;
+
     /// <summary>
     /// These are unused copies of the aspect's constants. Edits here do not reach
     /// RacoonRobotUltAspect.

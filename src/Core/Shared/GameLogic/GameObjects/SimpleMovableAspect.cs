@@ -14,6 +14,9 @@ namespace Core.Shared.GameLogic.GameObjects
 	[NetworkAspectProcessor(GameObjectType.Unit, GameObjectType.Projectile)]
     public partial class SimpleMovableAspect : BaseSwitchableNetworkAspect, IMovableExtensionAspect
     {
+		private Vector3 lastTaskTarget;
+		private Vector3? rotationConstant;
+
         #region Consts
 
         private const float IMPULCE_TASK_MIN_SPEED = 2f;

@@ -9,6 +9,8 @@ namespace Core.Shared.GameLogic.GameObjects
     [CreateAssetMenu(fileName = "SimpleMovableAspect", menuName = "Configs/AspectConfigs/MovableAspectConfigs/SimpleMovableAspect")]
     public partial class SimpleMovableAspectConfig : AspectConfigBase<IMovableAspect, SimpleMovableAspect>
     {
+        public Vector3 RotationValue;
+
         /// <summary>
         /// Speed used by tasks that have neither a time nor a speed of their own; values below 0.1
         /// are raised to 0.1.

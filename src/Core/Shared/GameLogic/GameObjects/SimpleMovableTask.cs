@@ -16,6 +16,8 @@ namespace Core.Shared.GameLogic.GameObjects
         [System.Serializable]
         public partial class Point
         {
+            public Vector3 position;
+
             public enum FollowType
             {
                 NONE,

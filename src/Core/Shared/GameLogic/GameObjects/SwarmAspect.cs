@@ -10,6 +10,8 @@ namespace Core.Shared.GameLogic.GameObjects
     [NetworkAspectProcessor(GameObjectType.Projectile)]
     public partial class SwarmAspect : BaseNetworkAspect, ISwarmAspect
     {
+        private Vector3 currectOffset;
+
         private static global::Core.Shared.GameLogic.DataContainers.GameDataContainer Data => global::Core.Client.Game.Data;
 
         /// <summary>

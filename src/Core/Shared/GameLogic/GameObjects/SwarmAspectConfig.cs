@@ -11,6 +11,8 @@ namespace Core.Shared.GameLogic.GameObjects
   [System.Serializable]
   public class SwarmAspectConfig : AspectConfigBase<ISwarmAspect, SwarmAspect>
   {
+      public Vector3 TargetAttackOffset;
+
     [Header("Custom Options")]
     [Space]
     public float TargetFindRadius = 10;

@@ -12,6 +12,9 @@ namespace Core.Shared.GameLogic.GameObjects
     [SerializeConfigInfo("Получает GameObject из контекста и берет его позицию")]
     public partial class UserObjectPositionSifterConfig : ContextSiftterVector3Config
     {
+        [SerializeField]
+        public UserObjectSiftingType ObjectType;
+
         public override Vector3 Evaluate(ProcessContext context)
         {
             IGameObject userObject = context.Get<IGameObject>(GameObjectId.ToString());

@@ -10,6 +10,12 @@ namespace Core.Shared.GameLogic.GameObjects
     /// </summary>
     public class WarpAffector : BaseAffector<WarpAffectorConfig>
     {
+        private ObjectPositionSifterConfig positionAura;
+        private IGameObject target;
+        private ComplexFloatValue powerFloatValue;
+        private ComplexFloatValue radiusFloatValue;
+        private ComplexFloatValue timeFloatValue;
+
         public WarpAffector(WarpAffectorConfig config, ObjectPositionSifterConfig positionAura, IGameObject target) : base(config)
         {
             // Time, radius and power all start at a base of 1.

@@ -12,6 +12,9 @@ namespace Core.Shared.GameLogic.GameObjects
     [CreateAssetMenu(fileName = "WarpAffectorConfig", menuName = "Configs/AffectorsConfigs/WarpAffectorConfig")]
     public class WarpAffectorConfig : AffectorConfig
     {
+        [SerializeField]
+        public ObjectPositionSifterConfig PositionAura;
+
         [SerializeFieldName("Power", "Во сколько раз изменится скорост")]
         [SerializeField]
         public float Power;

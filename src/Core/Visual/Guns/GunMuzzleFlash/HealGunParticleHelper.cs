@@ -12,6 +12,12 @@ namespace Core.Visual.Guns.GunMuzzleFlash
     /// </summary>
     public class HealGunParticleHelper : ParticleObject, ILineMuzzleFlash, IHasTransform
     {
+        private Vector3 _targetEndPos;
+        private Vector3 _targetMidlePos;
+        private Vector3 endVelocity;
+        private Vector3 midleVelocity;
+        private Vector3[] points;
+
         [SerializeField] protected float line2Offcet = 0.05f;
         [SerializeField] protected float targetMoveSpeed = 10;
         [SerializeField] protected LineRenderer line1;

@@ -11,6 +11,9 @@ namespace Core.Visual.Guns.GunMuzzleFlash
     /// </summary>
     public class LineMuzzleFlash : ParticleObject, ILineMuzzleFlash, IHasTransform
     {
+        private Vector3[] positions;
+        private Vector3 targetEndPos;
+
         [SerializeField] protected LineRenderer Line;
         [SerializeField] protected Vector2 LineUwSpeed;
         [SerializeField] protected Vector2 LineWidth;

@@ -10,6 +10,21 @@ namespace Core.GameLogic.Aspects.Configs.TargetingSystem
     [Serializable]
     public partial class PersonalOffsetConfig : UnionConfig
     {
+        public TypedOffset[] ObjectOffsets = new TypedOffset[0];
+        
+        /// <summary>
+        /// Offset used for the objects made from any of ObjectConfigs.
+        /// </summary>
+        [System.Serializable]
+        public class TypedOffset
+        {
+            public GameObjectConfig[] ObjectConfigs = new GameObjectConfig[0];
+            public Vector3 Offset;
+        }
+        
+
+        public Vector3 DefaultOffset;
+
         /// <summary>
         /// Rotates the offset to face direction and adds it to the unit position; direction must be
         /// non-zero for LookRotation.

@@ -9,6 +9,13 @@ namespace Core.GameLogic.Aspects.Movable.Helpers
 {
     public partial class ClassicRigidbodyMoveHelper : MonoBehaviour
     {
+        private Vector3? fixedMovementDirection;
+        private Vector3 growndDownPosition;
+        private Vector3 growndOffsetPoint;
+        private Vector3 lastMovementDirection;
+        private Vector3 movementDir;
+        private Vector3 realMovementDirection;
+
         /// <summary>
         /// Extra ray length below the collider's bottom, so ground up to 0.4 units under the feet
         /// still counts as ground.

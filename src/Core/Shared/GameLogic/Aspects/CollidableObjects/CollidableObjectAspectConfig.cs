@@ -11,6 +11,9 @@ namespace Core.Shared.GameLogic.Aspects.CollidableObjects
     )]
     public class CollidableObjectAspectConfig : AspectConfigBase<ICollidableObjectAspect, CollidableObjectAspect>
     {
+        public Vector3 Center;
+        public Vector3 Size = Vector3.one;
+
         /// <summary>
         /// Chooses which of the property groups below takes effect.
         /// </summary>

@@ -14,6 +14,11 @@ namespace Core.Shared.GameLogic.Aspects.CollidableObjects
     )]
     public class CollidableTransitiveObjectAspectConfig : AspectConfigBase<ICollidableTransitiveObjectAspect, CollidableTransitiveObjectAspect>
     {
+        public Vector3 ColliderCenter;
+        public Vector3 ColliderSize = Vector3.one;
+        public Vector3 SpawnPosition;
+        public Vector3 SpawnRotation;
+
         public string Name = "CollidableObject";
         public ConditionConfig[] ExcludingConditions;
     }

@@ -8,6 +8,9 @@ namespace Core.Shared.GameLogic.Aspects.CollidableObjects
     [CreateAssetMenu(fileName = "NavmeshObstacleGeneratorObjectAspectConfig", menuName = "Configs/AspectConfigs/CollidableConfigs/NavmeshObstacleGeneratorObjectAspectConfig")]
     public class NavmeshObstacleGeneratorObjectAspectConfig : AspectConfigBase<INavmeshObstacleGeneratorObjectAspect, NavMeshObstacleGeneratorObjectAspect>
     {
+        public Vector3 Center;
+        public Vector3 Size = Vector3.one;
+
         /// <summary>
         /// When set, a state change does not switch the obstacle on this side by itself.
         /// </summary>

@@ -9,6 +9,9 @@ namespace Core.Shared.GameLogic.Aspects.Configs
     [CreateAssetMenu(fileName = "BuildableObjectVisualAspect", menuName = "Configs/AspectConfigs/VisualAspectConfigs/BuildableObjectVisualAspect", order = 5)]
     public partial class BuildableObjectVisualAspectConfig : AspectConfigBase<IVisualAspect, BuildableObjectVisualAspect>
     {
+        public Vector3 StartScale = Vector3.one;
+        public Vector3 FinishScale = Vector3.one;
+
         /// <summary>
         /// Defaults for new assets; Unity overwrites them with serialized values when an existing
         /// asset loads.

@@ -8,6 +8,9 @@ namespace Core.Shared.GameLogic.Aspects.Configs
     [System.Serializable]
     public partial class OffsetedParticleObject
     {
+        public Vector3 CustomPositionOffset;
+        public Vector3 CustomRotationOffset;
+
         /// <summary>
         /// FormerlySerializedAs keeps assets saved under the old field name.
         /// </summary>

@@ -11,6 +11,8 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
     /// </summary>
     public abstract class BaseControlAspect : BaseSwitchableNetworkAspect, IControlAspect
     {
+        private Vector3 fireDirection;
+
         private bool hasMoveInput;
         private bool hasFireInput;
 

@@ -7,6 +7,8 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
 {
     public partial class JoysticReference
     {
+        private Action<Vector3> OnMoveCallBack;
+
         /// <summary>
         /// Null means no subscription exists; Unsubscribe exits early in that case.
         /// </summary>

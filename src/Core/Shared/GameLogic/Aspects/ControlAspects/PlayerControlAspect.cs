@@ -20,6 +20,9 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
     [NetworkAspectProcessor(GameObjectType.Unit, GameObjectType.UserObject)]
     public class PlayerControlAspect : BaseControlAspect
     {
+        private Vector3 previousFiringDirection;
+        private Vector3 previousMovementDirection;
+
 
         #region Private Fields
 

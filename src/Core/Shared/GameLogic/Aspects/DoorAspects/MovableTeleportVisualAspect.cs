@@ -12,6 +12,8 @@ namespace Core.Shared.GameLogic.Aspects.DoorAspects
     /// </summary>
     public class MovableTeleportVisualAspect : BaseVisualAspect
     {
+        private Vector3 destinationPoint;
+
         private bool isStarted;
         private Transform teleportPivot;
         

@@ -7,6 +7,11 @@ namespace Core.Shared.GameLogic.Aspects.Movable
     [Serializable]
     public partial class BazierEffector
     {
+        public Vector3 PointStart;
+        public Vector3 PointEnd;
+        public Vector3 SpeedStart;
+        public Vector3 SpeedEnd;
+
         public SynhTimeRange TimeRange;
         public int Mark;
         public String AnimationSetKey;

@@ -13,6 +13,8 @@ namespace Core.Shared.GameLogic.Aspects.Movable
         [Serializable]
         public partial class Target
         {
+            public Vector3 Point;
+
             public float Time;
             public bool IsRelativeTime;
             public int Mark;
@@ -198,6 +200,8 @@ namespace Core.Shared.GameLogic.Aspects.Movable
         
         public class GravityOffsetter : UpdateOffsetter
         {
+            public Vector3 ImpulceStart;
+
             public GravityOffsetter(GravityEffector.Target target, Vector3 fromPosition, float endTimeDelay = 0)
             {
                 var endTimeWithDelay = target.Time - endTimeDelay;

@@ -6,6 +6,10 @@ namespace Core.Shared.GameLogic.Aspects.Util
 {
     public class UpdateBezierOffsetter : UpdateOffsetter
     {
+        public Vector3 Offset;
+        public Vector3 Speed0;
+        public Vector3 Speed1;
+
         #region constants
 
         private const float BASE_CURVE_SPEED_COEF = 0.2f;

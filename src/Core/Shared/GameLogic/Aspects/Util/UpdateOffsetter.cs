@@ -10,6 +10,9 @@ namespace Core.Shared.GameLogic.Aspects.Util
 {
     public abstract partial class UpdateOffsetter
     {
+        public Vector3? PointStart;
+        private Vector3 prevValue;
+
         #region fields
 
         public float DelayTime;
@@ -157,6 +160,8 @@ namespace Core.Shared.GameLogic.Aspects.Util
     [Serializable]
     public partial class InfoOffsetterStarting
     {
+        public Vector3 PointStart;
+
         public SynhTimeRange TimeRange;
     }
 

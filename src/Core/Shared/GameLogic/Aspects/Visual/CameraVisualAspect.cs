@@ -12,6 +12,14 @@ namespace Core.Shared.GameLogic.Aspects.Visual
 {
 	public partial class CameraVisualAspect : BaseAspect, ICameraVisualAspect
 	{
+		private Vector3 curentVelocity;
+		private Vector3 currentPosition;
+		private Vector3 facingDir;
+		private Vector3 lastFaceDirection;
+		private Vector3 movingCameraOffset;
+		private Vector3 newPosition;
+		private Vector3 targetPosition;
+
 		private const string ANIM_BLUR = "Blur";
 
 		private const float SLOW_MOVE = 3f;

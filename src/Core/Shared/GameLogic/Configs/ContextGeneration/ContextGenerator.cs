@@ -20,6 +20,9 @@ namespace Core.Shared.GameLogic.Configs.ContextGeneration
     [CreateAssetMenu(fileName = "PositionContextGenerator", menuName = "Configs/ContextGenerators/PositionContextGenerator")]
     public partial class PositionContextGenerator : ContextGenerator
     {
+        [SerializeField]
+        private Vector3 position;
+
         [SerializeField] private string fieldName;
 
         public override Dictionary<string, object> GenerateContext(IGameObject iGameObject = null)
@@ -56,6 +59,11 @@ namespace Core.Shared.GameLogic.Configs.ContextGeneration
         menuName = "Configs/ContextGenerators/PositionAndRotationContextGenerator")]
     public partial class PositionAndRotationContextGenerator : ContextGenerator
     {
+        [SerializeField]
+        private Vector3 position;
+        [SerializeField]
+        private Vector3 rotation;
+
         [SerializeField] private string fieldName;
         [SerializeField] private string fieldRotationName;
 
@@ -96,6 +104,8 @@ namespace Core.Shared.GameLogic.Configs.ContextGeneration
     [Serializable]
     public partial class Container
     {
+        public Vector3 Vector;
+
         public string Name;
     }
 

@@ -15,6 +15,9 @@ namespace Core.Shared.GameLogic.GameModes.DeathMatch
 {
     public partial class CollectedWaterController : NetworkBehaviour
     {
+        [SerializeField]
+        private Vector3 waterMessageOffcet;
+
         /// <summary>
         /// Assigned in the inspector, so Unity fills it in through serialization.
         /// </summary>

@@ -13,6 +13,9 @@ namespace Core.Shared.GameLogic.Aspects.BuildableObjects.Towers
     [NetworkAspectProcessor(GameObjectType.SceneObject)]
     public class BuildableTowersAreaAspect : BaseNetworkAspect, IBuildableAreaAspect
     {
+        private Vector3 startBoundsPoint;
+        private Vector3 endBoundsPoint;
+
         private Renderer areaRenderer;
         
         private TowerNode[] towerNodes;

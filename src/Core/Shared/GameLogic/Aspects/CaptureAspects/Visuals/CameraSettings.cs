@@ -6,6 +6,8 @@ namespace Core.Shared.GameLogic.Aspects.CaptureAspects.Visuals
 	[Serializable]
 	public partial class CameraSettings
 	{
+		public Vector3 MovingCameraOffset;
+
 		public bool RotateForTeam = true;
 
 		public float MinSize = 10f;
