@@ -2,6 +2,7 @@ using Core;
 using SolleTia.BackEnd;
 using SolleTia.BackEnd.Inventory;
 using UI;
+using UI.UGUI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,6 @@
 using SolleTia.BackEnd;
 using UI;
+using UI.UGUI;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Text;

@@ -3,6 +3,7 @@ using System;
 using Core.PlayFab.Structures;
 using SolleTia.BackEnd;
 using UI.UGUI;
+using UI.UGUI.Workshop;
 using UnityEngine;
 
 public enum NotificationState

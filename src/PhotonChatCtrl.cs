@@ -112,7 +112,7 @@ public class PhotonChatCtrl : MonoBehaviour
     private void OnGameStateChanged(GameState.State state)
     {
         // This assumes chatClient exists; it is created in Start before the handler is registered.
-        if (state == GameState.State.RoomLobby)
+        if (state == GameState.State.InMenu)
             chatClient.SetOnlineStatus(ChatUserStatus.Online);
         else
             chatClient.SetOnlineStatus(ChatUserStatus.Playing);

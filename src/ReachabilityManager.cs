@@ -74,7 +74,7 @@ public class ReachabilityManager : MonoBehaviour
 
     private void CheckInternetConnectionLockScreen()
     {
-        if (GameState.activeState == GameState.State.Setup || GameState.activeState == GameState.State.Tutorial_Menu)
+        if (GameState.activeState == GameState.State.InMenu || GameState.activeState == GameState.State.Tutorial_Menu)
         {
             var status = reachabilityStatus == NetworkReachability.NotReachable;
             DisconnectedFrontendPanel.Show(status);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using SolleTia.BackEnd;
 using ReportType = SolleTia.BackEnd.PlayFabFriendsCtrl.ReportType;
 using UI;
+using UI.UGUI;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -40,7 +41,7 @@ public class ReportPlayerWindow : MonoBehaviour
             GameObject.Destroy(child.gameObject);
 
         // Lobby reports offer toxic behaviour and spam whatever isReport is.
-        if (reportType == ReportType.Lobby)
+        if (reportType == ReportType.ChatReport)
         {
             GameObject toxic = UIHelper.AddChild(reportOptionsContainer, checkmarkOptionPrefab);
             toxic.GetComponent<CheckMarkOption>().InitWithTitle("reports_window_toxic_behaviour_report");
@@ -106,7 +107,7 @@ public class ReportPlayerWindow : MonoBehaviour
 
         // The type sent comes from the game state at send time, not from the type the window was
         // opened with.
-        ReportType type = (Core.Client.StatusManager.IsInGameState() || Core.Client.StatusManager.IsInFinishGameState()) ? ReportType.InGame : ReportType.Lobby;
+        ReportType type = (Core.Client.StatusManager.IsInGameState() || Core.Client.StatusManager.IsInFinishGameState()) ? ReportType.IngameReport : ReportType.ChatReport;
 
         PlayFabFriendsCtrl.ReportPlayer(userName, checkedOptions, isReport, type, null);
     }

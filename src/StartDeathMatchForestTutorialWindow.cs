@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Core;
 using Core.Matchmaking;
+using MatchTypeHandler = Core.MatchTypeHandler;
 using Core.Metrica;
 using Core.Sounds;
 using Tutorial.DynamicTutorial;

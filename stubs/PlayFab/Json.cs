@@ -44,7 +44,8 @@ namespace PlayFab.Json
             return JsonConvert.SerializeObject(json, Settings);
         }
 
-        public static T DeserializeObject<T>(string json)
+        /// <summary>The SDK's serializer strategy is not kept: the second argument is ignored.</summary>
+        public static T DeserializeObject<T>(string json, object jsonSerializerStrategy = null)
         {
             return JsonConvert.DeserializeObject<T>(json, Settings);
         }

@@ -37,6 +37,16 @@ namespace UnityEngine.Networking
 
         private uint dirtyBits;
 
+        /// <summary>The network id of this object's NetworkIdentity; empty when it has none.</summary>
+        public NetworkInstanceId netId
+        {
+            get
+            {
+                NetworkIdentity identity = GetComponent<NetworkIdentity>();
+                return identity != null ? identity.netId : new NetworkInstanceId();
+            }
+        }
+
         protected uint syncVarDirtyBits
         {
             get { return dirtyBits; }

@@ -78,7 +78,7 @@ public static class MathHelper
         return dx * dx + dz * dz <= distance * distance;
     }
 
-    public static bool IsZero(Vector3 vector)
+    public static bool IsZero(this Vector3 vector)
     {
         return vector.sqrMagnitude < ZERO_EPSILON * ZERO_EPSILON;
     }
@@ -103,7 +103,7 @@ public static class MathHelper
         return Quaternion.AngleAxis(UnityEngine.Random.Range(-halfAngle, halfAngle), Vector3.up) * direction;
     }
 
-    public static void ForEach<T>(IEnumerable<T> items, Action<T> action)
+    public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
     {
         foreach (var item in items)
         {

@@ -51,7 +51,7 @@ namespace Core.Matchmaking
 
         public void StartMatchmake(MatchType? matchType = null, bool clearPreviousLobbyId = true)
         {
-            MatchingUIController.SetInfoText(Localization.Get("lobby_searching_for_server"), show: true);
+            MatchingUIController.SetInfoText(Localization.Get("lobby_searching_for_server"), true);
             PartyOwnerPlayfabId = string.Empty;
             // Time.time is scaled time, so the reported matchmaking duration depends on the time
             // scale.

@@ -16,9 +16,9 @@ namespace Core.Matchmaking
         /// </summary>
         public static void SendOnConnectedMessage()
         {
-            var clientPlayFabId = GameTypeHandler.CurrentGame.GetConnectedPlayerPlayFabId();
+            var clientPlayFabId = SharedSingletons.GameTypeHandler.CurrentGame.GetConnectedPlayerPlayFabId();
 
-            if (PlayFabSessionController.GameType == GameTypes.Mobile)
+            if (Client.PlayFabSessionController.GameType == GameTypes.Mobile)
             {
                 // On mobile the player is its own party owner and the only Team1Players entry.
                 var CustomServerConnectMessage = new ServerConnectMessage
@@ -116,7 +116,7 @@ namespace Core.Matchmaking
             var message = new MatchmakingMessage
             {
                 MatchType = matchTypeToSend.GetString(),
-                userPlayfabId = GameTypeHandler.CurrentGame.GetConnectedPlayerPlayFabId()
+                userPlayfabId = SharedSingletons.GameTypeHandler.CurrentGame.GetConnectedPlayerPlayFabId()
             };
 
             UnityNetworkController.SendMessageToServer((short) CustomMsgType.MatchmakeMsg,

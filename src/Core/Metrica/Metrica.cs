@@ -888,7 +888,7 @@ namespace Core.Metrica
     public static string GetScreenContext()
     {
       List<string> list = new List<string>();
-      GameObject[] windowsContext = UI.UGUI.WindowManager.GetWindowsContext();
+      GameObject[] windowsContext = global::UI.UGUI.WindowManager.GetWindowsContext();
       if (Assets.Scripts.UI.Patterns.SingletonMonobehaviour<Assets.Scripts.UI.Common.UIBattleManager>.Instance != null)
       {
         list.Add((Assets.Scripts.UI.Patterns.SingletonMonobehaviour<Assets.Scripts.UI.Common.UIBattleManager>.Instance).name);

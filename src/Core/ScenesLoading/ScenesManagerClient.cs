@@ -132,7 +132,7 @@ namespace Core.ScenesLoading
             Client.MatchmakingController.PlayWithBots = false;
             Client.UnityNetworkController?.ConnectionControllerClient?.ClearRecconectData();
             PlayerPrefs.SetInt("NeedToRecconect", 0);
-            Client.StatusManager.SetStatus(Shared.UnityHelpers.ClientStatusType.StateUndefined);
+            Client.StatusManager.SetStatus(global::Shared.UnityHelpers.ClientStatusType.StateUndefined);
 
             SolleTia.BackEnd.PlayFabUserInfoCtrl.UpdateStatistics();
 

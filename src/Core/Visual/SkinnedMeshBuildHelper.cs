@@ -142,7 +142,7 @@ namespace Core.Visual {
 		/// before its own subtree is searched. With useInactive false, inactive subtrees are
 		/// skipped.
 		/// </summary>
-		public static Transform FindDescendentTransform( Transform searchTransform, string descendantName, bool useInactive = true ) {
+		public static Transform FindDescendentTransform( this Transform searchTransform, string descendantName, bool useInactive = true ) {
 			Transform result = null;
 			
 			int childCount = searchTransform.childCount;

@@ -178,6 +178,24 @@ namespace Core.Visual
 			}
 		}
 		
+		/// <summary>
+		/// Attaches the child under the root of startNode; with addToLocal the child is placed at
+		/// the root's origin with no rotation.
+		/// </summary>
+		public static bool AddChild(this IVisualTransform startNode, IVisualTransform child, bool addToLocal)
+		{
+			if (!startNode.AddChild(child, null, true))
+				return false;
+
+			if (addToLocal)
+			{
+				child.transform.localPosition = Vector3.zero;
+				child.transform.localRotation = Quaternion.identity;
+			}
+
+			return true;
+		}
+
 		public static bool AddChild(this IVisualTransform startNode, IVisualTransform child, 
 			[NotNull] ParticleConfig particleConfig)
 		{

@@ -57,7 +57,7 @@ namespace Core.Visuals
 		{
 			var fader = new FogOfWar.Faders.FogOfWarFader();
 			fader.Initialize(transform);
-			fader.HueShift = FogOfWar.Faders.ColorShift.GetColorShift(team);
+			fader.HueShift = FogOfWar.Faders.ColorShift.GetColorShift(team, true);
         }
 
 		private static GunAnimationSnatchType CreateGunForMenu(Transform transform, string characterId, string[] clothes)

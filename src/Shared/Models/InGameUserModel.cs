@@ -53,7 +53,7 @@ namespace Shared.Models
 
         public global::Core.Team Team
         {
-            get => userTeam != global::Core.Team.NONE ? userTeam : UserObject?.GetActiveAspect<ITeamAspect>()?.Team ?? userTeam;
+            get => userTeam != global::Core.Team.NotSetted ? userTeam : UserObject?.GetActiveAspect<ITeamAspect>()?.Team ?? userTeam;
             private set { userTeam = value; }
         }
 

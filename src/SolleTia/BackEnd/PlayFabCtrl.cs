@@ -8,6 +8,8 @@ using PlayFab.ClientModels;
 using PlayFab.Json;
 using Random = System.Random;
 using UnityEngine;
+using UI.UGUI;
+using ExitGames.Client.Photon.Chat;
 
 namespace SolleTia.BackEnd
 {
@@ -126,7 +128,7 @@ namespace SolleTia.BackEnd
             {
                 if (result)
                 {
-                    var miniamlBuildKey = SettingsCtrl.CurrentBuildConfiguration() == BuildConfiguration.Debug ? "minimalBuildVersion" : "minimalBuildVersionReliase";
+                    var miniamlBuildKey = SettingsCtrl.CurrentBuildConfiguration() == SettingsCtrl.BuildConfiguration.Debug ? "minimalBuildVersion" : "minimalBuildVersionReliase";
                     if (PlayFabTitleDataCtrl.TitleData.ContainsKey(miniamlBuildKey))
                     {
                         var validateResult = PhotonNet.ValidateGameVersion(PlayFabTitleDataCtrl.TitleData[miniamlBuildKey]);
@@ -161,7 +163,7 @@ namespace SolleTia.BackEnd
         /// </summary>
         public static bool ValidateVersion()
         {
-            var miniamlBuildKey = SettingsCtrl.CurrentBuildConfiguration() == BuildConfiguration.Debug ? "minimalBuildVersion" : "minimalBuildVersionReliase";
+            var miniamlBuildKey = SettingsCtrl.CurrentBuildConfiguration() == SettingsCtrl.BuildConfiguration.Debug ? "minimalBuildVersion" : "minimalBuildVersionReliase";
             if (PlayFabTitleDataCtrl.TitleData.ContainsKey(miniamlBuildKey))
             {
                 var validateResult = PhotonNet.ValidateGameVersion(PlayFabTitleDataCtrl.TitleData[miniamlBuildKey]);

@@ -1,6 +1,7 @@
 using Core;
 using PlayFab.ClientModels;
 using UnityEngine;
+using UI.UGUI;
 
 using System;
 using System.Collections.Generic;

@@ -11,6 +11,8 @@ namespace SolleTia.BackEnd
     using System.Collections.Generic;
     using System.Linq;
     using UnityEngine;
+    using UI.UGUI;
+    using Shared.UnityHelpers;
     using Debug = Core.Debug;
 
     public class PlayFabFriendsCtrl : MonoBehaviour
@@ -1241,7 +1243,8 @@ namespace SolleTia.BackEnd
         public enum ReportType
         {
             ChatReport,
-            IngameReport
+            IngameReport,
+            ResultsReport
         }
     }
 }

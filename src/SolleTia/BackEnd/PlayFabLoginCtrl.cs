@@ -46,7 +46,7 @@ namespace SolleTia.BackEnd
         /// unlinkDevice is not read here; logout only clears local state and never unlinks the
         /// device.
         /// </summary>
-        public static void LogOut(bool unlinkDevice)
+        public static void LogOut(bool unlinkDevice = false)
         {
             PlayFabId = string.Empty;
             SessionTicket = string.Empty;

@@ -416,7 +416,7 @@ namespace SolleTia.BackEnd
         /// The loader's cache is replaced on success and cleared to null on failure, and listeners
         /// fire either way.
         /// </summary>
-        public static void LoadPrivateData(List<string> keys, LoadPrivateDataCallBack callBack)
+        public static void LoadPrivateData(List<string> keys, LoadPrivateDataCallBack callBack = null)
         {
             System.Action<GetUserDataResult> onSuccess = (result) =>
             {

@@ -9,6 +9,7 @@ using SolleTia.BackEnd;
 using UI.UGUI.Offers;
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.Scripts.UI.Common;
 
 namespace UI.UGUI
 {

@@ -3,6 +3,7 @@ using SolleTia.BackEnd;
 using UnityEngine;
 using UnityEngine.UI;
 using JetBrains.Annotations;
+using Assets.Scripts.UI.Common;
 
 namespace UI.UGUI
 {

@@ -82,7 +82,7 @@ namespace UI.UGUI
                 PlayFabInventoryCtrl.UpdateInventory(null);
 
                 // Opens the chest automatically 1.5 seconds after the panel is shown.
-                CoroutinesController.StartSimpleTimeOffsetCoroutine(() => { window.TapOnChest(); }, 1.5f);
+                SharedSingletons.CoroutinesController.StartSimpleTimeOffsetCoroutine(() => { window.TapOnChest(); }, 1.5f);
             }
         }
         
@@ -219,7 +219,7 @@ namespace UI.UGUI
         
             // The choice starts on its own after a one-second delay; both buttons stay hidden
             // during that time.
-            CoroutinesController.StartSimpleTimeOffsetCoroutine(OnChoose, 1f);
+            SharedSingletons.CoroutinesController.StartSimpleTimeOffsetCoroutine(OnChoose, 1f);
         }
 
         public void HideWindow()

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using PlayFab.ClientModels;
+using SolleTia.BackEnd;
 
 namespace UI.UGUI
 {

@@ -65,7 +65,7 @@ namespace UI.UGUI
                 return uiHandler.GetUniqueName();
             }
 
-            var weaponUISelected = uiHandler as Core.GameLogic.Guns.UI.WeaponUIHandler;
+            var weaponUISelected = uiHandler as WeaponUIHandler;
 
             if (weaponUISelected != null)
             {

@@ -35,7 +35,15 @@ namespace UI.UGUI
         [SerializeField]
         private bool isUniqueSlot;
 
-        private GameObject itemButton;
+        /// <summary>
+        /// The copy of the selector button that the slot holds, null when empty.
+        /// </summary>
+        public GameObject buttonCopy { get; private set; }
+
+        /// <summary>
+        /// Where the slot's item and marks are placed.
+        /// </summary>
+        public GameObject slot => itemHolder != null ? itemHolder : gameObject;
 
         public IEquipmentSlotObserver Observer { get; set; }
 
@@ -75,17 +83,17 @@ namespace UI.UGUI
                 return;
             }
             Id = EquipmentSelector.GetButtonId(button);
-            itemButton = EquipmentSelectorGrid.CoppyButtonTo(button, itemHolder != null ? itemHolder : gameObject, true);
+            buttonCopy = EquipmentSelectorGrid.CoppyButtonTo(button, slot, true);
             DrawElement();
         }
 
         public void Clear()
         {
-            if (itemButton != null)
+            if (buttonCopy != null)
             {
-                Destroy(itemButton);
+                Destroy(buttonCopy);
             }
-            itemButton = null;
+            buttonCopy = null;
             Id = null;
             DrawElement();
         }
@@ -99,9 +107,9 @@ namespace UI.UGUI
             {
                 forbiddenOverlay.SetActive(IsSlotForbidden);
             }
-            if (itemButton != null)
+            if (buttonCopy != null)
             {
-                itemButton.SetActive(!IsSlotForbidden);
+                buttonCopy.SetActive(!IsSlotForbidden);
             }
         }
 

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using JetBrains.Annotations;
+using SolleTia.BackEnd;
 
 namespace UI.UGUI
 {

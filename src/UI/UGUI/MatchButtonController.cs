@@ -13,6 +13,7 @@ using SolleTia.BackEnd;
 using UnityEngine;
 using UnityEngine.UI;
 using Debug = Core.Debug;
+using MatchTypeHandler = Core.MatchTypeHandler;
 
 namespace UI.UGUI
 {
@@ -812,12 +813,12 @@ namespace UI.UGUI
             // The ban notice appears only when the locked-hero condition above is false and a
             // matchmaking punishment is active. The two notices are therefore never shown
             // together, and the locked-hero text takes priority.
-            show = !show && MatchingPunishManager.IsPunished;
+            show = !show && Client.MatchingPunishManager.IsPunished;
             if (show)
             {
                 // Seconds left until the penalty ends, measured against local time. If the penalty
                 // date has already passed, the value is negative.
-                var timeLeft = (float)MatchingPunishManager.PenaltyDate.Subtract(DateTime.Now).TotalSeconds;
+                var timeLeft = (float)Client.MatchingPunishManager.PenaltyDate.Subtract(DateTime.Now).TotalSeconds;
                 banText.Activate(timeLeft, this);
             }
             else
@@ -886,7 +887,7 @@ namespace UI.UGUI
             
             // A ban blocks the match button only for solo, non-bot searches. Playing with bots, or
             // being in a group, bypasses the ban check.
-            if (!MatchingPunishManager.IsPunished || MatchmakingController.PlayWithBots || MatchRoomController.IsInGroup)
+            if (!Client.MatchingPunishManager.IsPunished || MatchmakingController.PlayWithBots || MatchRoomController.IsInGroup)
             {
                 // The match button's interactivity follows this component's own enabled flag. It
                 // stays usable whenever the controller is enabled and the player is not blocked by

@@ -11,6 +11,7 @@ using PlayFab.Json;
 using Tutorial.DynamicTutorial;
 using UnityEngine;
 using UnityEngine.UI;
+using Debug = Core.Debug;
 
 namespace UI.UGUI
 {

@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
+using Assets.Scripts.UI.Common;
 
 namespace UI.UGUI
 {
@@ -371,7 +372,7 @@ namespace UI.UGUI
             {
                 if (!_consumableItemsPanelActivator && consumableItemsPanelActivatorPrefab)
                 {
-                    _consumableItemsPanelActivator = consumablesHolder.AddChild(consumableItemsPanelActivatorPrefab.gameObject);
+                    _consumableItemsPanelActivator = consumablesHolder.gameObject.AddChild(consumableItemsPanelActivatorPrefab.gameObject);
                 }
                 // Armory needs both the level and the battle count thresholds, e.g. level 4 and 7
                 // matches with the defaults.

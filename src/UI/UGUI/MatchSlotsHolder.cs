@@ -1,6 +1,7 @@
 using Assets.Scripts.MatchGameRoom;
 using JetBrains.Annotations;
 using UnityEngine;
+using Assets.Scripts.UI.Common;
 
 namespace UI.UGUI
 {

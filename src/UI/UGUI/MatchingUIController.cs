@@ -14,6 +14,7 @@ using ClientSideTutorials.Scripts.Tutorial;
 using Shared.UnityHelpers;
 using UnityEngine;
 using UnityEngine.UI;
+using MatchTypeHandler = Core.MatchTypeHandler;
 
 namespace UI.UGUI
 {
@@ -175,7 +176,7 @@ namespace UI.UGUI
         /// </summary>
         public static void SetInfoText(string text, bool animateDots)
         {
-            if (PlayFabSessionController.GameType == Core.Matchmaking.GameType.Matchmaking)
+            if (PlayFabSessionController.GameType == Core.GameType.GameTypes.MatchMakedGame)
             {
                 MatchingInfoPanel.SetMatchingInfo(text, animateDots);
             }
@@ -183,7 +184,7 @@ namespace UI.UGUI
 
         public static void StartPlayersCounting()
         {
-            if (PlayFabSessionController.GameType == Core.Matchmaking.GameType.Matchmaking)
+            if (PlayFabSessionController.GameType == Core.GameType.GameTypes.MatchMakedGame)
             {
                 MatchingInfoPanel.StartPlayersCounting();
             }
@@ -191,7 +192,7 @@ namespace UI.UGUI
 
         public static void FinishPlayersCounting()
         {
-            if (PlayFabSessionController.GameType == Core.Matchmaking.GameType.Matchmaking)
+            if (PlayFabSessionController.GameType == Core.GameType.GameTypes.MatchMakedGame)
             {
                 MatchingInfoPanel.FinishPlayersCounting();
             }
@@ -298,7 +299,7 @@ namespace UI.UGUI
                 return;
             }
             SetInfoText(Localization.Get("lobby_preparing_scene_to_load"), false);
-            CoroutinesController.StartSimpleTimeOffsetCoroutine(() =>
+            SharedSingletons.CoroutinesController.StartSimpleTimeOffsetCoroutine(() =>
             {
                 fadeController.StartFade(DisableAllPanels);
                 Core.Client.Game.SoundFactory.GetCommentator().PlayAudioClip(Core.Client.Game.SoundFactory.GetCommentator().ToBattleClip);
@@ -346,12 +347,12 @@ namespace UI.UGUI
             if (!status)
             {
                 fadeController.StopFade();
-                CoroutinesController.StartSingletonCoroutine(RECONNECT_COROUTINE_KEY, ReconnectCoroutine(RECONNECT_WAITING_TIME));
+                SharedSingletons.CoroutinesController.StartSingletonCoroutine(RECONNECT_COROUTINE_KEY, ReconnectCoroutine(RECONNECT_WAITING_TIME));
             }
             else
             {
                 fadeController.StartFade(DisableAllPanels);
-                CoroutinesController.StopSingletonCoroutine(RECONNECT_COROUTINE_KEY);
+                SharedSingletons.CoroutinesController.StopSingletonCoroutine(RECONNECT_COROUTINE_KEY);
             }
             ShowMatchMakingPanel(true);
             abortButtonHandlerHelper.SetDisconnectHandler(status);

@@ -5,6 +5,7 @@ using PlayFab.ClientModels;
 using UI.UGUI.Offers;
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.Scripts.UI.Common;
 
 namespace UI.UGUI
 {

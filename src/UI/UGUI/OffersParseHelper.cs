@@ -10,7 +10,7 @@ namespace UI.UGUI
     /// </summary>
     public static class OffersParseHelper
     {
-        public static T ArrGet<T>(JsonObject json, string key, T def = default)
+        public static T ArrGet<T>(this JsonObject json, string key, T def = default)
         {
             if (json == null)
             {

@@ -9,6 +9,7 @@ using JetBrains.Annotations;
 using PlayFab.ClientModels;
 using UnityEngine;
 using UnityEngine.UI;
+using Debug = Core.Debug;
 
 namespace UI.UGUI
 {

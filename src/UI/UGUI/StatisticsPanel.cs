@@ -7,6 +7,7 @@ using PlayFab.ClientModels;
 using Tutorial.DynamicTutorial;
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.Scripts.UI.Common;
 
 namespace UI.UGUI
 {

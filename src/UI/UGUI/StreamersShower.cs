@@ -1,5 +1,6 @@
 using SolleTia.BackEnd;
 using UnityEngine;
+using Assets.Scripts.UI.Common;
 
 namespace UI.UGUI
 {

@@ -2,6 +2,7 @@ using JetBrains.Annotations;
 using SolleTia.Matching;
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.Scripts.UI.Common;
 
 namespace UI.UGUI
 {

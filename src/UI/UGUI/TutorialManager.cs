@@ -741,11 +741,11 @@ namespace UI.UGUI
 				case TutorialType.TutorialIntro:
 					Instance.Preload();
 					Instance.ShowLoadingScreen(true);
-					Core.Client.ScenesManager.LoadScene(ScenesLoading.SceneType.TutorialDeathmatch);
+					Core.Client.ScenesManager.LoadScene(Core.ScenesLoading.SceneType.TutorialDeathmatch);
 					break;
 				case TutorialType.TutorialCapturePointSchematic:
 					Instance.ShowLoadingScreen(true);
-					Core.Client.ScenesManager.LoadScene(ScenesLoading.SceneType.TutorialDeathMatchSchematic);
+					Core.Client.ScenesManager.LoadScene(Core.ScenesLoading.SceneType.TutorialDeathMatchSchematic);
 					break;
 				case TutorialType.TutorialCombat:
 				{
@@ -794,7 +794,7 @@ namespace UI.UGUI
 					{
 						Instance.ShowLoadingScreen(true);
 						Instance.Preload();
-						Core.Client.ScenesManager.LoadScene(ScenesLoading.SceneType.TutorialWaterDefence);
+						Core.Client.ScenesManager.LoadScene(Core.ScenesLoading.SceneType.TutorialWaterDefence);
 					});
 					break;
 				case TutorialType.TutorialGameModeWaterDefenseSchematic:

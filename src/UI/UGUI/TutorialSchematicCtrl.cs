@@ -5,6 +5,7 @@ using Core.Matchmaking;
 using SolleTia.BackEnd;
 using UnityEngine;
 using UnityEngine.UI;
+using MatchTypeHandler = Core.MatchTypeHandler;
 
 namespace UI.UGUI
 {

@@ -19,7 +19,7 @@ namespace UI.UGUI
         private static AudioSource audioSource;
         private static AudioListener audioListener;
 
-        public static void SetItemDescription(CatalogItem catalogItem, Text targetText)
+        public static void SetItemDescription(this CatalogItem catalogItem, Text targetText)
         {
             var itemClass = catalogItem.ItemClass;
             var itemInfo = new PlayFabItemInfoParcer.ItemInfo(catalogItem);

@@ -9,6 +9,7 @@ using PlayFab.Json;
 using UI.UGUI.Recommendations;
 using UnityEngine;
 using UnityEngine.UI;
+using UI.UGUI.Workshop;
 
 namespace UI.UGUI
 {

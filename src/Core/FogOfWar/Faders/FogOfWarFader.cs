@@ -57,7 +57,7 @@ namespace Core.FogOfWar.Faders
 			get { return Math.Abs(Cache.CurrentAlpha - TargetAlpha) > 0.01f; }
 		}
 
-		public override void Initialize(Transform transform, IEnumerable<Renderer> renderers)
+		public override void Initialize(Transform transform, IEnumerable<Renderer> renderers = null)
 		{
 			UpdateCache(transform, renderers);
 			base.Initialize(transform, renderers);

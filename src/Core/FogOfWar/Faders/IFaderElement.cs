@@ -23,7 +23,7 @@ namespace Core.FogOfWar.Faders
         /// </summary>
         void Update(bool instant = false);
 
-        void Initialize(Transform transform, IEnumerable<Renderer> renderers);
+        void Initialize(Transform transform, IEnumerable<Renderer> renderers = null);
 
         void SetColorShiftedEffect(Core.Shared.Visual.Particles.EffectOptionConfig effectOption);
 
@@ -39,5 +39,10 @@ namespace Core.FogOfWar.Faders
         void AddFaderElement(IFaderElement element);
 
         void RemoveFaderElement(IFaderElement element);
+
+        /// <summary>
+        /// Hue, saturation and value shift applied to the element's materials.
+        /// </summary>
+        UnityEngine.Vector3 HueShift { get; set; }
     }
 }

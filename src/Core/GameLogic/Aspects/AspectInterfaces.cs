@@ -42,7 +42,7 @@ namespace Core.GameLogic.Aspects
 
     public interface IFxShowerAspect : Core.Shared.GameLogic.Aspects.IAspect, IReleasable
     {
-        void ShowFx(Core.Shared.Visual.Particles.ParticleConfig particleConfig, bool restart);
+        void ShowFx(Core.Shared.Visual.Particles.ParticleConfig particleConfig, bool restart = false);
 
         void DisposeFx(Core.Shared.Visual.Particles.ParticleConfig particleConfig);
     }

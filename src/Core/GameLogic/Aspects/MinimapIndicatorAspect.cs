@@ -118,7 +118,7 @@ namespace Core.GameLogic.Aspects
                 return IndicatorTeamColorType.TeamColorPlayer;
 
             Team mainPlayerTeam = Client.Game.Data.Users.GetCurrent().InGameUserModel.Team;
-            return ownerTeam == mainPlayerTeam ? IndicatorTeamColorType.TeamColorFriend : IndicatorTeamColorType.TeamColorEnemy;
+            return ownerTeam == mainPlayerTeam ? IndicatorTeamColorType.TeamColorAlly : IndicatorTeamColorType.TeamColorEnemy;
         }
     }
 }

@@ -7,6 +7,7 @@ namespace Core.GameLogic.Aspects
     using Shared.Visual;
     using Shared.Visual.Particles;
     using UnityEngine;
+    using Debug = Core.Debug;
     using System;
     using System.Collections.Generic;
     using static Core.Client;

@@ -7,6 +7,7 @@
         using Shared.GameLogic.GameModes;
         using Shared.GameLogic.GameObjects;
         using UnityEngine;
+        using Debug = Core.Debug;
         using global::Core.Visual;
         using global::Core.Visual.Animations;
 

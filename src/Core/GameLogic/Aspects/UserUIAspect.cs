@@ -10,7 +10,6 @@ using Core.Shared.GameLogic.Aspects.Visual;
 using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.GameLogic.GameObjects;
 using JetBrains.Annotations;
-using static Core.SharedSingletons;
 using Tutorial.UGUI;
 using UnityEngine;
 
@@ -205,7 +204,7 @@ namespace Core.GameLogic.Aspects
 
                 // The switch-character block appears 2.5 s after respawn starts. The check inside
                 // skips it if respawning has already ended.
-                CoroutinesController.StartSimpleTimeOffsetCoroutine(() =>
+                SharedSingletons.CoroutinesController.StartSimpleTimeOffsetCoroutine(() =>
                 {
                     if (respawnAspect != null && respawnAspect.IsRespawning)
                         SwitchCharacterVisualControl.Activate();
@@ -215,7 +214,7 @@ namespace Core.GameLogic.Aspects
                 // its reduced form after the same 2.5 s delay.
                 if (!ReviewCharacterByConsumableWindow.Activate())
                 {
-                    CoroutinesController.StartSimpleTimeOffsetCoroutine(() =>
+                    SharedSingletons.CoroutinesController.StartSimpleTimeOffsetCoroutine(() =>
                     {
                         if (respawnAspect != null && respawnAspect.IsRespawning)
                             SwitchCharacterVisualControl.TryShowSwitchBlock(false);

@@ -1,12 +1,12 @@
 namespace Core.GameLogic.Guns
 {
     /// <summary>
-    /// Chooses whether traces spawn once when firing starts or for every individual shot.
+    /// Chooses whether traces spawn every frame while firing or for every individual shot.
     /// </summary>
     [System.Serializable]
     public enum TracesSpawnType
     {
-        WhenFire = 0,
+        OncePerFrame = 0,
         EachShot = 10
     }
 }

@@ -1,4 +1,5 @@
 using ClientSideTutorials.Aspects;
+using ClientSideTutorials.Aspects.ClientSideTutorials.Aspects;
 using ClientSideTutorials.Scripts.Tutorial;
 using Shared.Core.Groups;
 using UnityEngine;

@@ -171,7 +171,7 @@ namespace Core.Shared.CombineValue
     /// </summary>
     public class CombineBoolValue : CombineValue<bool, BoolModificator, LogicalModificationType>
     {
-        public CombineBoolValue(bool startValue, System.Action<bool> onChangeValue = null) : base(startValue, onChangeValue) 
+        public CombineBoolValue(bool startValue = false, System.Action<bool> onChangeValue = null) : base(startValue, onChangeValue) 
         {
         }
     }

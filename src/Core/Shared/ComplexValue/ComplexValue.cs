@@ -62,7 +62,7 @@ namespace Core.Shared.ComplexValue
   
   public class ComplexFloatValue : ComplexValue<float, FloatModificator, NumberModificaionType>
   {
-    public ComplexFloatValue(float startValue, bool necessarilySerialize = true, System.Action<float> onChangeValue = null) : base(startValue,
+    public ComplexFloatValue(float startValue = 0f, bool necessarilySerialize = true, System.Action<float> onChangeValue = null) : base(startValue,
       necessarilySerialize, onChangeValue)
     {
     }
@@ -94,7 +94,7 @@ namespace Core.Shared.ComplexValue
       SetCurrentValue(networkReader.ReadBoolean());
     }
 
-    public ComplexBoolValue(bool startValue, bool necessarilySerialize = true, System.Action<bool> onChangeValue = null) : base(startValue, necessarilySerialize,
+    public ComplexBoolValue(bool startValue = false, bool necessarilySerialize = true, System.Action<bool> onChangeValue = null) : base(startValue, necessarilySerialize,
       onChangeValue)
     {
     }

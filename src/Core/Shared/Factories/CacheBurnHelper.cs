@@ -88,7 +88,7 @@ namespace Core.Shared.Factories
                 // give 10 objects.
                 MathHelper.Iterate(COUNT_PRECREATED_PARTICLES, i => {
                     particles.Add(
-                        Client.Game.ParticlesFactory.CreateObject(Vector3.zero, Quaternion.identity, Core.Factories.ParticleFabricCreationType.Default, particleConfig)
+                        Client.Game.ParticlesFactory.CreateObject(Vector3.zero, Quaternion.identity, Core.Factories.ParticleFabricCreationType.Default, particleConfig, -1)
                     );
                 });
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using Core.Shared.GameLogic.GameModes;
 using UnityEngine;
 
 namespace Core.Shared.FogOfWar

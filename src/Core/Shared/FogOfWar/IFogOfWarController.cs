@@ -37,5 +37,11 @@ namespace Core.Shared.FogOfWar
         /// Returns one color per cell for the given team, used to draw its fog.
         /// </summary>
         UnityEngine.Color32[] GetFogOfWarColor(Team forTeam);
+
+        UnityEngine.Vector3 FogCenter { get; }
+
+        UnityEngine.Vector3 FogOffset { get; }
+
+        bool IsRevealed(UnityEngine.Vector3 position);
     }
 }

@@ -37,7 +37,7 @@ namespace Core.Shared.ScenesManagment
                 return;
 
             var particleConfig = ConfigsContainer.GetConfig<ParticleConfig>(particleIndex);
-            if (particleConfig.GetParticleOptions().Destroy == ParticleDestroy.WithDelay)
+            if (particleConfig.GetParticleOptions().Destroy == ParticleOptions.DestroyMode.AutoWhenEnd)
             {
                 particleConfig.SimpleCreateParticleObject(particlePosition, particleDirection, -1, null);
             }

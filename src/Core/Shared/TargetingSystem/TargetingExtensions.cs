@@ -11,6 +11,9 @@ namespace Core.Shared.TargetingSystem
 {
     public static class TargetingExtensions
     {
+        private static global::Core.Shared.GameLogic.GameModes.InGameMode ModeData => global::Core.Client.Game.Data.ModeData;
+        
+
         /// <summary>
         /// Scores every object that has a health aspect and keeps the one with the highest
         /// priority. Returns null when no candidate scores above float.Epsilon. On equal priorities

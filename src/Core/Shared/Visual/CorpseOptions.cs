@@ -52,7 +52,7 @@ namespace Core.Shared.Visual
 			// Rotation falls back from the visual root to the owner's transform, and then to
 			// identity.
 			Quaternion rotation = owner.VisualRootTransform?.transform?.rotation ?? ((IHasTransform)owner).transform?.rotation ?? Quaternion.identity;
-			IVisualObject visualObject = global::Client.Game.GameObjectFactory.CreateObject(position, rotation, CorpsePrefab.gameObject);
+			IVisualObject visualObject = global::Core.Client.Game.GameObjectFactory.CreateObject(position, rotation, CorpsePrefab.gameObject);
 			if (visualObject is CorpseObject corpseObject)
 			{
 				corpseObject.Fader.HueShift = visualTransform.Fader.HueShift;
@@ -62,7 +62,7 @@ namespace Core.Shared.Visual
 			// If the factory returns something other than a CorpseObject, that object and the
 			// detached animator are sent back to cache so nothing leaks.
 			Debug.LogErrorVisuals($"{visualObject} is not CorpseObject!");
-			global::Client.Game.GameObjectFactory.SendToCache(visualObject);
+			global::Core.Client.Game.GameObjectFactory.SendToCache(visualObject);
 			SkinnedMeshUnitAnimator componentInChildren = visualTransform.transform.GetComponentInChildren<SkinnedMeshUnitAnimator>();
 			if (componentInChildren != null)
 			{

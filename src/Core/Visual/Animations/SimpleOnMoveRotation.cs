@@ -5,7 +5,7 @@ namespace Core.Visual.Animations
 	public partial class SimpleOnMoveRotation : MonoBehaviour
 	{
 		[SerializeField]
-		private Vector3 Rotations = Vector3.one;
+		private Vector3 Rotations;
 		private Vector3 currentSpeed;
 		private Vector3 lastPosition;
 		private Vector3 velocity;

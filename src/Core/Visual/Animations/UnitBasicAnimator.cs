@@ -24,6 +24,26 @@ namespace Core.Visual.Animations
         private Dictionary<string, int> overrideIndexesTable;
         
         public bool IsReady => Animator != null && Animator.isInitialized;
+
+        /// <summary>
+        /// Puts the set's clips into the special slots and starts the special animation.
+        /// </summary>
+        public void PlaySpecialAnimationSet(SimpleAnimationsSet animationsSet)
+        {
+            this.ReplaceSpecial(animationsSet);
+            if (Animator == null)
+                return;
+            Animator.ResetTrigger(Core.GameLogic.Aspects.AnimationAspect.ANIMATOR_SPECIAL_STOP);
+            Animator.SetTrigger(Core.GameLogic.Aspects.AnimationAspect.ANIMATOR_SPECIAL_PLAY);
+        }
+
+        public void StopSpecialAnimationSet()
+        {
+            if (Animator == null)
+                return;
+            Animator.ResetTrigger(Core.GameLogic.Aspects.AnimationAspect.ANIMATOR_SPECIAL_PLAY);
+            Animator.SetTrigger(Core.GameLogic.Aspects.AnimationAspect.ANIMATOR_SPECIAL_STOP);
+        }
         
         [UsedImplicitly]
         protected void Awake()

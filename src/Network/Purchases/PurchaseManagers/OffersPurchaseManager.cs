@@ -51,7 +51,7 @@ namespace Network.Purchases.PurchaseManagers
             {
                 yield return null;
 
-                if (GameState.activeState != GameState.State.Playing) continue;
+                if (GameState.activeState != GameState.State.InGame) continue;
                 if (PurchaseTicketsContainer.HasTickets() == false ||
                     PurchaseTicketsContainer.HasTickets(PurchaseTicket.TicketType.Offer) == false) continue;
 
@@ -76,7 +76,7 @@ namespace Network.Purchases.PurchaseManagers
 
                     switch (ticket.ExternalData.PurchasableOfferData.State)
                     {
-                        case PurchasableOfferData.ManagerState.ToBeginPurchase:
+                        case PurchasableOfferData.ManagerState.New:
                             StartTicketPurchase(ticket);
                             break;
 

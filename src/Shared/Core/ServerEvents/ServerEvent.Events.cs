@@ -15,8 +15,6 @@ namespace Shared.Core.ServerEvents
     /// </summary>
     public class MatchmakingPlayersChangedEvent : ServerEvent
     {
-        private static global::Core.Shared.GameLogic.DataContainers.GameUsersContainer Users => global::Core.Client.Game.Data.Users;
-
         public byte playersCount;
         
         public override void Deserialize(byte[] serializedBytes)
@@ -77,6 +75,8 @@ namespace Shared.Core.ServerEvents
     /// </summary>
     public class TransferUserModelsEvent : ServerEvent
     {
+        private static global::Core.Shared.GameLogic.DataContainers.GameUsersContainer Users => global::Core.Client.Game.Data.Users;
+
         private short uniqueUserId;
         
         /// <summary>
@@ -167,7 +167,7 @@ namespace Shared.Core.ServerEvents
             // runs against the dropped connection.
             UnityNetworkController.DisconnectFromServer(true);
             
-            SharedSingletons.CoroutinesController.StopSingletonCoroutine(nameof(ScenesManager.LeaveToMenuCoroutine));
+            SharedSingletons.CoroutinesController.StopSingletonCoroutine(GlobalConstants.KickedEvents.LeaveToMenuCoroutineName);
             SharedSingletons.CoroutinesController.StopSingletonCoroutine("ReconnectCoroutine");
             
             switch (Reason)

@@ -8,7 +8,7 @@ namespace Shared.UnityHelpers.NetworkExtension
     /// </summary>
     public class SerializableBool : SerializableVariable<bool>
     {
-        public SerializableBool(bool startValue, bool necessarilySerialize = true, System.Action<bool> onChangeValue = null) 
+        public SerializableBool(bool startValue = false, bool necessarilySerialize = true, System.Action<bool> onChangeValue = null) 
             : base(startValue, necessarilySerialize, onChangeValue)
         {
         }

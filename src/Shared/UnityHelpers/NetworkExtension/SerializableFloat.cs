@@ -4,7 +4,7 @@ namespace Shared.UnityHelpers.NetworkExtension
 {
     public class SerializableFloat : SerializableVariable<float>
     {
-        public SerializableFloat(float startValue, bool necessarilySerialize = true, System.Action<float> onChangeValue = null) 
+        public SerializableFloat(float startValue = 0f, bool necessarilySerialize = true, System.Action<float> onChangeValue = null) 
             : base(startValue, necessarilySerialize, onChangeValue)
         {
         }

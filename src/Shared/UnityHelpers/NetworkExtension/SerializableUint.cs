@@ -5,7 +5,7 @@ namespace Shared.UnityHelpers.NetworkExtension
 {
     public class SerializableUint : SerializableVariable<uint>
     {
-        public SerializableUint(uint startValue, bool necessarilySerialize = true, System.Action<uint> onChangeValue = null) 
+        public SerializableUint(uint startValue = 0, bool necessarilySerialize = true, System.Action<uint> onChangeValue = null) 
             : base(startValue, necessarilySerialize, onChangeValue)
         {
         }

@@ -90,7 +90,7 @@ namespace UI.UGUI.Offers
 			PurchasableItemsManager.BuyCallBack += PurchasableItemsManagerOnBuyCallBack;
 			UnlockableItemsManager.OnPlayerItemsChanged += OnPlayerItemsChanged;
 
-		    CoroutinesController.StartSingletonCoroutine(POPUP_CHECKER_ROUTINE, PopupChecker());
+		    SharedSingletons.CoroutinesController.StartSingletonCoroutine(POPUP_CHECKER_ROUTINE, PopupChecker());
 		}
 
         [UsedImplicitly]
@@ -106,7 +106,7 @@ namespace UI.UGUI.Offers
 			// or skip a parse of identical JSON.
 			OnLogOut();
 
-		    CoroutinesController.StopSingletonCoroutine(POPUP_CHECKER_ROUTINE);
+		    SharedSingletons.CoroutinesController.StopSingletonCoroutine(POPUP_CHECKER_ROUTINE);
 		}
 
 		private void PurchasableItemsManagerOnBuyCallBack(bool result, string itemId)

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using static Core.SharedSingletons;
+using Core;
 using SolleTia.BackEnd;
 using PlayFab.ClientModels;
 

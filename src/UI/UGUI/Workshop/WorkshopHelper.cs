@@ -85,7 +85,7 @@ namespace UI.UGUI.Workshop
 			return null;
 		}
 
-		public static bool ValidateCatalogItem(CatalogItem catalogItem)
+		public static bool ValidateCatalogItem(this CatalogItem catalogItem)
 		{
 			bool isProducible = catalogItem?.Tags?.Contains("producible") ?? false;
 			if (catalogItem?.CustomData != null)

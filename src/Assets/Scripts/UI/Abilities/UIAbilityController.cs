@@ -65,7 +65,7 @@ namespace Assets.Scripts.UI.Abilities
 					abilityButton.transform.SetParent(abilitiesHolder[i],false);
 					
 					SlotButtonElement holder = abilitiesHolder[i].gameObject.GetComponent<SlotButtonElement>();
-					SlotsElementsManager.SetButtonSlotByType(holder, SlotsButtonsType.Abilities, skills[i].playFabId);
+					Core.Client.Game.UI.SlotsElementsManager.SetButtonSlotByType(holder, SlotsButtonsType.Abilities, skills[i].playFabId);
 				}
 				for (int i = 0; i < abilitiesHolder.Length; i++)
 				{
@@ -89,7 +89,7 @@ namespace Assets.Scripts.UI.Abilities
 				ultimateButton.transform.SetParent(ultimateAbility,false);
 				var slotHolder = ultimateAbility.GetComponent<SlotButtonElement>();
 				slotHolder.SetElementName(ultimate);
-				SlotsElementsManager.SetUltimateButton(slotHolder);
+				Core.Client.Game.UI.SlotsElementsManager.SetUltimateButton(slotHolder);
 			}
 
 			//предметы
@@ -116,7 +116,7 @@ namespace Assets.Scripts.UI.Abilities
 					button.transform.SetParent(consumableItemHolders[i],false);
 					
 					SlotButtonElement slotHolder = consumableItemHolders[i].GetComponent<SlotButtonElement>();
-					SlotsElementsManager.SetButtonSlotByType(slotHolder, SlotsButtonsType.Consumables, consumables[i].playFabId);
+					Core.Client.Game.UI.SlotsElementsManager.SetButtonSlotByType(slotHolder, SlotsButtonsType.Consumables, consumables[i].playFabId);
 				}
 			}
 		}

@@ -170,7 +170,7 @@ namespace Assets.Scripts.UI.Chat
             ShowEmoticonePanel(false);
             // The message is sent only while the local user has a game object in the level.
             // Otherwise the click just closes the panel.
-            IGameObject gameObject = Users.GetCurrent().InGameUserModel.GetUserObject();
+            IGameObject gameObject = Core.Client.Game.Data.Users.GetCurrent().InGameUserModel.GetUserObject();
             if (gameObject != null)
             {
                 InGameChatMessage msg = new InGameChatMessage();

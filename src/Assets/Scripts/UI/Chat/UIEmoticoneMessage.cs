@@ -29,7 +29,7 @@ namespace Assets.Scripts.UI.Chat
         {
             // A message from an unknown owner is dropped, but the object is not destroyed, so it
             // stays on screen without text.
-            var user = Users.GetUser(message.OwnerId);
+            var user = Core.Client.Game.Data.Users.GetUser(message.OwnerId);
 
             if (user == null)
                 return;

@@ -47,7 +47,7 @@ namespace Assets.Scripts.UI.Chat
                 return;
             }
 
-            var user = Users.GetUser(victim.UserId);
+            var user = Core.Client.Game.Data.Users.GetUser(victim.UserId);
 
             if (user == null)
             {
@@ -59,7 +59,7 @@ namespace Assets.Scripts.UI.Chat
             // its last fade.
             canvasGroup.alpha = 1;
 
-            deadLabel.text = Users.GetUser(victim.UserId).InGameUserModel.UserName;
+            deadLabel.text = Core.Client.Game.Data.Users.GetUser(victim.UserId).InGameUserModel.UserName;
             deadLabel.color = victim.GetActiveAspect<ITeamAspect>().Team.Equals(Core.Team.Team0) ? t0Color : t1Color;
 
             // A missing killer or a self-kill is shown as a neutral kill. From here on killer is
@@ -75,7 +75,7 @@ namespace Assets.Scripts.UI.Chat
             // the player sprite, so reinforcements look the same as players.
             if (killerConfig.GameObjectType.Equals(GameObjectType.Unit) || killerConfig.GameObjectType.Equals(GameObjectType.UserObject))
             {
-                whoLabel.text = Users.GetUser(killer.UserId).InGameUserModel.UserName;
+                whoLabel.text = Core.Client.Game.Data.Users.GetUser(killer.UserId).InGameUserModel.UserName;
                 whoLabel.color = killer.GetActiveAspect<ITeamAspect>().Team.Equals(Core.Team.Team0) ? t0Color : t1Color;
                 if (killer.GetGroups.Contains(Shared.Core.Groups.ObjectGroup.Reinforcement))
                 {
@@ -92,7 +92,7 @@ namespace Assets.Scripts.UI.Chat
             // Tower kills are also credited to the owning user's name.
             if (killerConfig.GameObjectType.Equals(GameObjectType.Tower))
             {
-                whoLabel.text = Users.GetUser(killer.UserId).InGameUserModel.UserName;
+                whoLabel.text = Core.Client.Game.Data.Users.GetUser(killer.UserId).InGameUserModel.UserName;
                 whoLabel.color = killer.GetActiveAspect<ITeamAspect>().Team.Equals(Core.Team.Team0) ? t0Color : t1Color;
                 towerSprite.gameObject.SetActive(true);
                 StartCoroutine(DeathCorotinue(messageLife));

@@ -79,7 +79,7 @@ namespace Assets.Scripts.UI.Common
 			{
 				// Every entry whose time has passed fires in the same frame, so several due
 				// messages can show together.
-				if (this.predefinedMessages[index].sessionMessageTime <= TimeController.InGameTime.TotalGameTime)
+				if (this.predefinedMessages[index].sessionMessageTime <= Core.Client.Game.Data.ModeData.TimeController.InGameTime.TotalGameTime)
 				{
 					string message = Localization.Get(this.predefinedMessages[index].text, true);
 
@@ -98,9 +98,9 @@ namespace Assets.Scripts.UI.Common
 		{
 			try
 			{
-				var userInfo = Users.GetCurrent();
+				var userInfo = Core.Client.Game.Data.Users.GetCurrent();
 				var isCurrentUser = userInfo.InGameUserModel.UniqueId.Equals(userId);
-				var nickname = Users.GetUser(userId).InGameUserModel.UserName;
+				var nickname = Core.Client.Game.Data.Users.GetUser(userId).InGameUserModel.UserName;
 				// Any team other than Team0 maps to 1.
 				var teamNumber = team.Equals(Team.Team0) ? 0 : 1;
 

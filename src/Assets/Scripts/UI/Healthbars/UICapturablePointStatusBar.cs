@@ -6,6 +6,7 @@ using Core.Shared.GameLogic.GameObjects;
 using Core.Shared.Visuals;
 using UnityEngine;
 using UnityEngine.UI;
+using Debug = Core.Debug;
 
 namespace Assets.Scripts.UI.Healthbars
 {

@@ -7,6 +7,7 @@ using Core.ScenesLoading;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
+using SolleTia.Matching;
 
 namespace Assets.Scripts.UI.LoadingScreen
 {

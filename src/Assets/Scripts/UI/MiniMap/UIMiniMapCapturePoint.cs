@@ -285,7 +285,7 @@ namespace Assets.Scripts.UI.MiniMap
         /// </summary>
         private ICapturableAspect FindPoint(GameObjectConfig pointConfig)
         {
-            var obj = ModeData.ObjectsContainer.GetFirstObjectByConfig(pointConfig);
+            var obj = Core.Client.Game.Data.ModeData.ObjectsContainer.GetFirstObjectByConfig(pointConfig);
             if (obj != null)
             {
                 var aspect = obj.GetActiveAspect<ICapturableAspect>();

@@ -31,7 +31,7 @@ namespace Assets.Scripts.UI.MiniMap
         {
             if (observedDoor == null)
             {
-                var doorGameObject = ModeData.ObjectsContainer.GetFirstObjectByConfig(observerObjectConfig);
+                var doorGameObject = Core.Client.Game.Data.ModeData.ObjectsContainer.GetFirstObjectByConfig(observerObjectConfig);
                 if(doorGameObject == null)
                 {
                     return;

@@ -21,7 +21,7 @@ namespace Assets.Scripts.UI.MiniMap
         {
             if (bossSpawnerAspect == null)
             {
-                var bossObject = ModeData.ObjectsContainer.GetFirstObjectByConfig(bossSpawnerConfig);
+                var bossObject = Core.Client.Game.Data.ModeData.ObjectsContainer.GetFirstObjectByConfig(bossSpawnerConfig);
                 if (bossObject != null)
                 {
                     bossSpawnerAspect = bossObject.GetActiveAspect<IBossSpawnerAspect>();

@@ -45,7 +45,7 @@ namespace Assets.Scripts.UI.Options
         public void ConfirmQuit()
         {
             // Clears the saved lobby and last room so the menu does not try to rejoin this match.
-            PlayerPrefsHandler.ClearLastGameLobbyId();
+            Client.PlayerPrefsHandler.ClearLastGameLobbyId();
             PlayFabUserInfoCtrl.SetLastRoom(string.Empty);
             PlayFabUserInfoCtrl.UpdateUserInfo(null, true, true);
             // The refresh is queued to run on the frontend, presumably after the menu loads, so

@@ -5,6 +5,7 @@ using Core.Shared.GameLogic.GameObjects;
 using Assets.Scripts.UI.Healthbars;
 using UnityEngine;
 using UnityEngine.UI;
+using Debug = Core.Debug;
 
 namespace Assets.Scripts.UI.Progress
 {

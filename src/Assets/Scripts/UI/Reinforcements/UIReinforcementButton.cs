@@ -48,7 +48,7 @@ namespace Assets.Scripts.UI.Reinforcements
             ReinforcementId = id;
 
             IsInteractable = true;
-            buyableObjectConfig = ConfigsContainer.GetConfig<GameObjectConfig>(id);
+            buyableObjectConfig = SharedSingletons.ConfigsContainer.GetConfig<GameObjectConfig>(id);
 
             SellObjectAspectConfig sellConfig = buyableObjectConfig.TryGetAspectConfig<SellObjectAspectConfig>();
 

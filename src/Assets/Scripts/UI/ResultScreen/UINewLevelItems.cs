@@ -86,7 +86,7 @@ namespace Assets.Scripts.UI.ResultScreen
       // Refilled from the session only when it is empty, so each level-up takes the next granted
       // level.
       if (usedLevels == null || usedLevels.Count == 0)
-        usedLevels = SessionFinisher.GetGrantedLevels();
+        usedLevels = Core.Client.Game.Data.ModeData.SessionFinisher.GetGrantedLevels();
 
       if (!adsBonus)
       {
@@ -118,10 +118,10 @@ namespace Assets.Scripts.UI.ResultScreen
       }
 
       // With adsBonus, the items from the bonus grant replace the items for the level.
-      var equipment = SessionFinisher.GetGrantedItems(currentLevel);
+      var equipment = Core.Client.Game.Data.ModeData.SessionFinisher.GetGrantedItems(currentLevel);
       if (adsBonus)
       {
-        equipment = SessionFinisher.GetAdditionalGrantedItems();        
+        equipment = Core.Client.Game.Data.ModeData.SessionFinisher.GetAdditionalGrantedItems();        
       }
       if (equipment != null && equipment.Length > 0)
       {

@@ -56,7 +56,7 @@ namespace Assets.Scripts.UI.Towers
                     // itself.
                     SlotButtonElement slot = emptySlot.parent.GetComponent<SlotButtonElement>();
 
-                    SlotsElementsManager.SetButtonSlotByType(slot, SlotsButtonsType.Towers, towerType.ToString());
+                    Core.Client.Game.UI.SlotsElementsManager.SetButtonSlotByType(slot, SlotsButtonsType.Towers, towerType.ToString());
                 }
             }
         }

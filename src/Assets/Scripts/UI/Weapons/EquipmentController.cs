@@ -49,7 +49,7 @@ namespace Assets.Scripts.UI.Weapons
         /// </summary>
         public void ReinitEquipment(IGameObject unitObject)
         {
-            SlotsElementsManager.ClearButtons();
+            Core.Client.Game.UI.SlotsElementsManager.ClearButtons();
             currentSlotIndex = -1;
             weaponController.CreateAndInitializeWeaponButtons(GetNextEmptySlot, unitObject);
             reinforcementController.CreateAndInitializeReinforcmentButtons(GetNextEmptySlot, unitObject);

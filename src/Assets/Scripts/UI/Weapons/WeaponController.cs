@@ -88,7 +88,7 @@ namespace Assets.Scripts.UI.Weapons
                 // The SlotButtonElement sits on the slot's parent. Once the button is added under
                 // the slot, that element is the button's grandparent, as ChangeGun reads it.
                 var panelSlotButtonTransform = currentRectTransform.transform.parent.GetComponent<SlotButtonElement>();
-                SlotsElementsManager.SetButtonSlotByType(panelSlotButtonTransform, SlotsButtonsType.Weapon, equippedGuns[index].GunId);
+                Core.Client.Game.UI.SlotsElementsManager.SetButtonSlotByType(panelSlotButtonTransform, SlotsButtonsType.Weapon, equippedGuns[index].GunId);
             }
 
             ChangeFirstWeaponButtonId();
@@ -150,7 +150,7 @@ namespace Assets.Scripts.UI.Weapons
 				{
 					uiWeaponsButtons[i].Initialize(equippedGuns[i], true);
 					var slotButtonElement = (uiWeaponsButtons[i].transform.parent.parent).GetComponent<SlotButtonElement>();
-					SlotsElementsManager.SetButtonSlotByType(slotButtonElement, SlotsButtonsType.Weapon, equippedGuns[i].GunId);
+					Core.Client.Game.UI.SlotsElementsManager.SetButtonSlotByType(slotButtonElement, SlotsButtonsType.Weapon, equippedGuns[i].GunId);
 				}
 
 	        ChangeFirstWeaponButtonId();
@@ -170,7 +170,7 @@ namespace Assets.Scripts.UI.Weapons
                 }
 
                 var firstWeaponSlotButtonElement = uiWeaponsButtons[0].transform.parent.parent.GetComponent<SlotButtonElement>();
-                SlotsElementsManager.SetButtonSlotByType(firstWeaponSlotButtonElement, SlotsButtonsType.Weapon, equippedGuns[1].GunId);
+                Core.Client.Game.UI.SlotsElementsManager.SetButtonSlotByType(firstWeaponSlotButtonElement, SlotsButtonsType.Weapon, equippedGuns[1].GunId);
             }
             catch (Exception e)
             {

@@ -23,7 +23,7 @@ namespace Core.Shared.GameLogic.Aspects
         {
             // Runs on every client; the popup is placed at the owner's world position at the
             // moment the RPC arrives.
-            UIBattleManager.Instance.TextManager.ShowBonusInfo(LocalizationManager.Get(Config.LocalizationNameBonus), Owner.transform.position);
+            UIBattleManager.Instance.TextManager.ShowBonusInfo(global::UI.UGUI.Localization.Get(Config.LocalizationNameBonus), Owner.transform.position);
         }
 
         public override void AllAspectsStarted()

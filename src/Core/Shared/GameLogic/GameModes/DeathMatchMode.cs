@@ -15,7 +15,7 @@ namespace Core.Shared.GameLogic.GameModes
 {
     public partial class DeathMatchMode : InGameMode
     {
-        private Vector3 defaultVector;
+        private static Vector3 defaultVector;
 
         /// <summary>
         /// Runs once per type, before the first use of DeathMatchMode.

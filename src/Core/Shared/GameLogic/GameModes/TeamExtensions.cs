@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.GameObjects;
+using Scripts.Core.GameLogic.Aspects;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameModes
@@ -76,6 +79,76 @@ namespace Core.Shared.GameLogic.GameModes
 
             // Objects with no active team aspect are never allies of the local user.
             return owner.GetActiveAspect<ITeamAspect>()?.IsAlly(userside) ?? false;
+        }
+
+        /// <summary>
+        /// Packs team sets into an int bitmask using bit (int)team, so every Team value must lie
+        /// between 0 and 30 for the mask to stay positive and unambiguous.
+        /// </summary>
+        public static int SerializeHashSet(this HashSet<Team> hashSet)
+        {
+            var result = 0;
+            foreach (var team in hashSet)
+            {
+                result |= 1 << (int) team;
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Rebuilds the set from scratch. Bits that match no Team value are ignored.
+        /// </summary>
+        public static void DeserializeHashSet(this HashSet<Team> hashSet, int input)
+        {
+            hashSet.Clear();
+            foreach (var team in Enum.GetValues(typeof(Team)))
+            {
+                if (input.SerializedVisibleDictionaryHasTeam((Team)team))
+                {
+                    hashSet.Add((Team)team);
+                }
+            }
+        }
+
+        public static bool SerializedHashSetHasTeam(this int input, Team team)
+        {
+            return (input & 1 << (int) team) != 0;
+        }
+
+        /// <summary>
+        /// Only teams whose value is true get a bit, so false entries and absent teams look the
+        /// same once serialized.
+        /// </summary>
+        public static int SerializeVisibleDictionary(this Dictionary<Team, bool> hashSet)
+        {
+            var result = 0;
+            foreach (var checkedPair in hashSet)
+            {
+                if (!checkedPair.Value) continue;
+                result |= 1 << (int) checkedPair.Key;
+            }
+
+            return result;
+        }
+
+        public static bool SerializedVisibleDictionaryHasTeam(this int input, Team team)
+        {
+            return (input & 1 << (int) team) != 0;
+        }
+
+        /// <summary>
+        /// Maps a team to the capture progress state shown while that team captures.
+        /// </summary>
+        public static WaterBottleState GetState(this Team team)
+        {
+            switch (team)
+            {
+                case Team.Team0: return WaterBottleState.Team0CaptureProgress;
+                case Team.Team1: return WaterBottleState.Team1CaptureProgress;
+                // Any team other than Team0 or Team1 gets Undefined rather than a capture state.
+                default: return WaterBottleState.Undefined;
+            }
         }
     }
 }

@@ -10,6 +10,7 @@ namespace Core.Shared.GameLogic.GameModes
         /// </summary>
         Both = 0,
         Allied,
-        Enemy
+        Enemy,
+        Unknown
     }
 }

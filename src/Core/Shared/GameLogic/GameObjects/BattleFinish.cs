@@ -133,7 +133,7 @@ namespace Core.Shared.GameLogic.GameObjects
             GameMode = gameMode.ToString();
             XpReward = FinishGameInfoContainer.TotalExperience;
             SoftReward = FinishGameInfoContainer.TotalDetails;
-            PlaceInTeam = UsersDataContainer.GetPlaceUser(usersData.UniqueId);
+            PlaceInTeam = Client.UsersDataContainer.GetPlaceUser(usersData.UniqueId);
             FinishReason = "БойЗавершилсяНормально";
 
             // Unsubscribes before reporting so a second bonus issue cannot send a duplicate event.

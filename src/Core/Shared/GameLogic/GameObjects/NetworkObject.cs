@@ -13,6 +13,7 @@ namespace Core.Shared.GameLogic.GameObjects
   using JetBrains.Annotations;
   using Scripts.Core.GameLogic.Aspects.Conditions;
   using UnityEngine;
+  using Debug = Core.Debug;
   using UnityEngine.Networking;
 
   public class NetworkObject : NetworkBehaviour, IProxyTarget<INetworkGameObject>, INetworkGameObject

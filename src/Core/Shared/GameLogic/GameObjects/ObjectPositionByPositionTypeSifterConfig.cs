@@ -18,7 +18,7 @@ namespace Core.Shared.GameLogic.GameObjects
         public ComplexFloatData DistanceFloatData = new ComplexFloatData();
         [SerializeField]
         public Vector3 FinalOffsetPosition;
-        private Vector3 defaultVector3;
+        private static Vector3 defaultVector3;
         private ComplexFloatValue distanceFloatValue;
 
         public ObjectPositionByPositionTypeSifterConfig()

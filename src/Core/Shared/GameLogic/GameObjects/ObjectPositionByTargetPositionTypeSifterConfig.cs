@@ -14,13 +14,18 @@ namespace Core.Shared.GameLogic.GameObjects
     public partial class ObjectPositionByTargetPositionTypeSifterConfig : ContextSiftterVector3Config
     {
         [SerializeField]
+        public ObjectPositionType ObjectPositionType;
+        [SerializeField]
+        public bool SkillAimTarget;
+
+        [SerializeField]
         public ObjectDirectionType[] PointPosition = new ObjectDirectionType[0];
         [SerializeField]
         public float Distance;
         public ComplexFloatData DistanceFloatData = new ComplexFloatData();
         [SerializeField]
         public global::Core.GameLogic.Aspects.Configs.TargetingSystem.PersonalOffsetConfig OffsetConfig;
-        private Vector3 defaultVector3;
+        private static Vector3 defaultVector3;
         private ComplexFloatValue distanceFloatValue;
 
         public ObjectPositionByTargetPositionTypeSifterConfig()

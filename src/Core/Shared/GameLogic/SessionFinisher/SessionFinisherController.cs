@@ -280,7 +280,7 @@ namespace Core.Shared.GameLogic.SessionFinisher
                 FinishGameInfoContainer.RegisterBonuses(finishGameData.FinishGameBonuses, finishGameData.LevelUp);
                 FinishGameInfoContainer.LevelUpFopShowPopup = finishGameData.LevelUp;
                 OnBonusIssue?.Invoke();
-                UIBattleManager.Instance.Panels.FinishGameResultsMainPanel.GetPlayerProgressPanel().AddExperienceProgress(finishGameData.FinishGameBonuses.TotalExperience);
+                UIBattleManager.Instance.Panels.FinishGameResultsMainPanel.GetPlayerProgressPanel().AddExperienceProgress(finishGameData.FinishGameBonuses.TotalExperience, 3f);
 
                 // At or above max level, progress is shown as chips instead of experience.
                 if (PlayFabUserInfoCtrl.currentLevel >= PlayFabUserInfoCtrl.maxLevel)

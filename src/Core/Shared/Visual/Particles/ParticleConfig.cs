@@ -30,7 +30,7 @@ namespace Core.Shared.Visual.Particles
 		/// </summary>
 		public IParticleObject SimpleCreateParticleObject(Vector3 position, Quaternion rotation, short userId = -1, Action<IParticleObject> rawObjectAction = null)
 		{
-			return global::Client.Game.ParticlesFactory.CreateObject(position, rotation, ParticleFabricCreationType.Default, this, userId);
+			return global::Core.Client.Game.ParticlesFactory.CreateObject(position, rotation, ParticleFabricCreationType.Default, this, userId);
 		}
 
 		public IParticleObject SimpleCreateParticleObject(IVisualTransform parent, short userId = -1, Action<IParticleObject> rawObjectAction = null)
@@ -41,7 +41,7 @@ namespace Core.Shared.Visual.Particles
 				Debug.LogError("You try create new particle when parent = null");
 				return null;
 			}
-			IParticleObject particleObject = global::Client.Game.ParticlesFactory.CreateObject(parent.transform.position, parent.transform.rotation, ParticleFabricCreationType.Default, this, userId);
+			IParticleObject particleObject = global::Core.Client.Game.ParticlesFactory.CreateObject(parent.transform.position, parent.transform.rotation, ParticleFabricCreationType.Default, this, userId);
 			// Attaches the particle under the parent so it follows that transform.
 			VisualTransformHelper.AddChild(parent, (IVisualTransform)particleObject, this);
 			return particleObject;

@@ -6,9 +6,10 @@ namespace Core.Visual.Guns.GunMuzzleFlash
     public enum GunMuzzleFlashPlayingType
     {
         /// <summary>
-        /// WhenFire is the zero default, and later values step by 10.
+        /// PlayOnActive (plays for the whole fire window) is the zero default, and later values
+        /// step by 10.
         /// </summary>
-        WhenFire,
+        PlayOnActive,
         EachShot = 10,
         OnAnimationEvents = 20,
     }

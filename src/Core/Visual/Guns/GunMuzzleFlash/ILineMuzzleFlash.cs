@@ -14,5 +14,10 @@ namespace Core.Visual.Guns.GunMuzzleFlash
         /// Both get and set are available, so callers can toggle the flash and also query it.
         /// </summary>
         bool Show { get; set; }
+
+        /// <summary>
+        /// Point the line ends at; moveInstant moves the end there at once instead of easing it.
+        /// </summary>
+        void SetTargetPoint(UnityEngine.Vector3 point, bool moveInstant = false);
     }
 }

@@ -4,6 +4,7 @@ using Core.Shared.FogOfWar;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.GameObjects;
 using Shared.UnityHelpers.NetworkExtension;
+using Core.Shared.GameLogic.GameModes;
 using UnityEngine;
 using UnityEngine.Networking;
 using Random = System.Random;

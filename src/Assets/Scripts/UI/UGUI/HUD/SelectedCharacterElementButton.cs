@@ -2,6 +2,7 @@ using Core.Helpers;
 using Core.Shared.GameLogic.Aspects;
 using UnityEngine;
 using UnityEngine.UI;
+using SolleTia.BackEnd;
 
 namespace Assets.Scripts.UI.UGUI.HUD
 {

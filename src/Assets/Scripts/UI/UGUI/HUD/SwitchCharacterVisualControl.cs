@@ -9,6 +9,7 @@ using static Core.SharedSingletons;
 using Shared;
 using UnityEngine;
 using UnityEngine.UI;
+using SolleTia.BackEnd;
 
 namespace Assets.Scripts.UI.UGUI.HUD
 {

@@ -25,6 +25,11 @@ using UnityEngine.Networking;
         void RemoveOccupiedNode(int nodeIndex);
 
         /// <summary>
+        /// The node at the point where a ray meets the area, or null.
+        /// </summary>
+        IBuildableNode GetNodeByIntersection(Vector3 intersectionPosition);
+
+        /// <summary>
         /// Checks a node for the placer's team; the node must exist and be free.
         /// </summary>
         bool IsAblePlaceOnNode(int nodeIndex, Team placerTeam);

@@ -8,5 +8,7 @@ namespace Core.Shared.GameLogic.Aspects.BuildableObjects
         bool IsExists { get; }
         int Index { get; }
         IBuildableAreaAspect CreatableArea { get; }
+
+        UnityEngine.Vector3 Position { get; }
     }
 }

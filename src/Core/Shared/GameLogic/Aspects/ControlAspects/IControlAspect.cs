@@ -46,5 +46,14 @@ using System;
         /// </summary>
         void ResubmitMovementDirection();
 
+
+        UnityEngine.Vector3 fireFacingDirection { get; }
+
+        Action<UnityEngine.Vector3> OnCahngeFireDirection { get; set; }
+
+        /// <summary>
+        /// Raised with the new movement direction and the time it was set (-1 for now).
+        /// </summary>
+        Action<UnityEngine.Vector3, float> OnChangeMovementDirection { get; set; }
     }
 }

@@ -567,7 +567,7 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
             
             // A user object that has no controlled unit cannot cast skills whose transaction
             // targets the controlling unit. Other skill types are still sent.
-            if(Owner.GameObjectConfig.GameObjectType == GameObjectType.UserObject && skillConfig.ControlSkillTransaction == ControlSkillTypes.ControlingUnit && GetActiveUnit() == null)
+            if(Owner.GameObjectConfig.GameObjectType == GameObjectType.UserObject && skillConfig.ControlSkillTransaction == GameObjects.CastSkills.CastSkillControlTransaction.ByUserControlledUnit && GetActiveUnit() == null)
             {
                 Debug.Log("You want cast skill when user hasn't under controll unit!");
                 return;
@@ -585,7 +585,7 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
             // Skills are sent as their numeric position in the configs container, so client and
             // server must load the same config set in the same order.
             var skillNumber = SharedSingletons.ConfigsContainer.GetConfigNumber(skillConfig);
-            CmdCastSkill(skillNumber, skillConfig.GenerateDictionary(data).FromDictionaryToByteArray());
+            CmdCastSkill(skillNumber, BinaryFormatHelper.FromDictionaryToByteArray(skillConfig.GenerateDictionary(data)));
         }
 
         [Command]

@@ -8,6 +8,7 @@ namespace Core.Shared.GameLogic.Aspects.FireAspects
 		StartFire = 0,
 		StopFire = 1,	
         StartReloading = 2,
+        Idle = 3,
         FinishReloading = 4,
         Shoot = 5,  
         StartAttack = 6,

@@ -200,7 +200,7 @@ namespace Core.Shared.GameLogic.Aspects.Movable
         
         public class GravityOffsetter : UpdateOffsetter
         {
-            public Vector3 ImpulceStart;
+            public Vector3? ImpulceStart;
 
             public GravityOffsetter(GravityEffector.Target target, Vector3 fromPosition, float endTimeDelay = 0)
             {

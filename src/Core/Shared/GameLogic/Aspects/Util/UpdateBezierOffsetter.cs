@@ -22,6 +22,13 @@ namespace Core.Shared.GameLogic.Aspects.Util
 
         public event Action<UpdateBezierOffsetter> OnPreUpdate;
 
+        /// <summary>
+        /// An offsetter with no source effector, set up by its initializer.
+        /// </summary>
+        public UpdateBezierOffsetter() : this(null)
+        {
+        }
+
         public UpdateBezierOffsetter(BazierEffector source)
         {
             Speed0 = Vector3.zero;

@@ -37,6 +37,14 @@ namespace Core.Shared.GameLogic.Aspects.Util
         public virtual Vector3 EndPoint => (PointStart ?? Vector3.zero) + InterpolateTo(1);
 
         /// <summary>
+        /// True for an existing offsetter, so a missing one reads as false.
+        /// </summary>
+        public static implicit operator bool(UpdateOffsetter offsetter)
+        {
+            return offsetter != null;
+        }
+
+        /// <summary>
         /// Offset from the start point at the given part (0 to 1) of the way.
         /// </summary>
         protected abstract Vector3 InterpolateTo(float proccess);

@@ -148,7 +148,7 @@ namespace Core.Shared.GameLogic.Aspects.Visual
 				}
 				// Outside the tutorial the camera follows the user's controlled unit; this is null
 				// when there is none, and then no move events arrive.
-				activeMovableAspect = global::Client.Game.Data.Users.GetCurrent().InGameUserModel.GetUserObject().GetUserControlledUnit()?.GetActiveAspect<IMovableAspect>();
+				activeMovableAspect = global::Core.Client.Game.Data.Users.GetCurrent().InGameUserModel.GetUserObject().GetUserControlledUnit()?.GetActiveAspect<IMovableAspect>();
 			}
 			else
 			{
@@ -289,7 +289,7 @@ namespace Core.Shared.GameLogic.Aspects.Visual
 				Camera.main.transform.RotateAround(Vector3.zero, Vector3.up, 180f);
 				CameraConstrain.Instance.RotatePoints();
 			}
-			if (global::Client.Game.Data.Users.GetCurrent()?.InGameUserModel?.GetUserObject()?.GetActiveAspect<IControlAspect>() is PlayerControlAspect playerControlAspect)
+			if (global::Core.Client.Game.Data.Users.GetCurrent()?.InGameUserModel?.GetUserObject()?.GetActiveAspect<IControlAspect>() is PlayerControlAspect playerControlAspect)
 			{
 				playerControlAspect.ChangeScreenCoordinates();
 			}
@@ -315,7 +315,7 @@ namespace Core.Shared.GameLogic.Aspects.Visual
 			}
 			if (!IsInTacticsMode && PlayerModeAvaileable && (bool)TargetTransform)
 			{
-				IGameObject gameObject = (Config.IsTutorialCamera ? ((IGameObject)base.Owner) : global::Client.Game.Data.Users.GetCurrent().InGameUserModel?.GetUserObject().GetActiveAspect<IUnitRespawnControlAspect>().GetDependentObject(UserUnitRespawnType.Player));
+				IGameObject gameObject = (Config.IsTutorialCamera ? ((IGameObject)base.Owner) : global::Core.Client.Game.Data.Users.GetCurrent().InGameUserModel?.GetUserObject().GetActiveAspect<IUnitRespawnControlAspect>().GetDependentObject(UserUnitRespawnType.Player));
 				// Look-ahead is the facing direction times 3 times the coefficient, 6 units by
 				// default, smoothed over CameraTimeDelta.
 				Vector3 v = CalculateAdditionalOffset(gameObject) * CameraSettings.AdditionalCameraOffsetCoefficient;
@@ -405,7 +405,7 @@ namespace Core.Shared.GameLogic.Aspects.Visual
 			TargetTransform = newTargetTransform;
 			if (Instance == null || !Instance.Config.IsTutorialCamera)
 			{
-				SlotJoystickElement joystick = global::Client.Game.UI.SlotsElementsManager.GetJoystickByType(JoysticksType.MovementJoystick);
+				SlotJoystickElement joystick = global::Core.Client.Game.UI.SlotsElementsManager.GetJoystickByType(JoysticksType.MovementJoystick);
 				if ((bool)joystick)
 				{
 					joystick.OnDown -= DisableTacticsMode;

@@ -273,7 +273,7 @@ namespace Core.Shared.GameLogic.Aspects.BuildableObjects.Towers
 
             Color color = new Color(1.0f, 0, 0, alpha);
 
-            if (TeamAspect.Team == Team.Neutral || TeamAspect.Team == Team.None)
+            if (TeamAspect.Team == Team.Neutral || TeamAspect.Team == Team.NotSetted)
             {
                 color = new Color(1.0f, 1f, 1f, alpha);
             }

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Assets.Scripts.UI.Common
+{
+    public partial class UIDynamicPart
+    {
+        [SerializeField] private Vector3 prefabPosition;
+    }
+}

@@ -1,0 +1,15 @@
+namespace GameAnalyticsSDK.Events
+{
+    /// <summary>
+    /// Debug options of the SDK: whether its warning messages are shown.
+    /// </summary>
+    public static class GA_Debug
+    {
+        public static bool WarningMessageEnabled { get; private set; } = true;
+
+        public static void SetWarningMessageEnabled(bool isActive)
+        {
+            WarningMessageEnabled = isActive;
+        }
+    }
+}
