@@ -35,7 +35,7 @@ public class GunManager : MonoBehaviour {
 		if (!string.IsNullOrEmpty (id) && prototypes.ContainsKey (id)) {
 			return prototypes [id];
 		} else {
-            if (!PlayFabSessionController.GameType.Equals(GameType.GameTypes.LocalGame))
+            if (!PlayFabSessionController.GameType.Equals(Core.GameType.GameTypes.LocalGame))
             {
                 Core.Debug.LogError("You try find unknown GunPrototype: " + id);
             }

@@ -7,6 +7,7 @@ using Shared;
 using Shared.Models;
 using UI.UGUI;
 using UnityEngine;
+using Debug = Core.Debug;
 
 /// <summary>
 /// Holds one menu preview model and rebuilds it when the shown player's gear, character or weapon
@@ -98,8 +99,8 @@ public class MenuCharacterAnimCtrl : MonoBehaviour
 			if (PlayerObject != null && _team != team)
 			{
 				_team = team;
-				// Team 1 shows as Team.B. Any other value shows as Team.A.
-				PlayerObject.transform.UpdateColor(team == 1 ? Team.B : Team.A);
+				// Team 1 shows as Team.Team1. Any other value shows as Team.Team0.
+				PlayerObject.transform.UpdateColor(team == 1 ? Team.Team1 : Team.Team0);
 			}
 			return;
 		}
@@ -112,7 +113,7 @@ public class MenuCharacterAnimCtrl : MonoBehaviour
 		_gunHash = GetGunHash(characterId);
 
 		var unit = characterId.CreateModelForMenu(transform, _equipment?.clothes);
-		unit.UpdateColor(team == 1 ? Team.B : Team.A);
+		unit.UpdateColor(team == 1 ? Team.Team1 : Team.Team0);
 		PlayerObject = unit?.gameObject;
 	}
 
@@ -177,6 +178,8 @@ public class MenuCharacterAnimCtrl : MonoBehaviour
 	public enum Mode
 	{
 		Automatic,
+		U_ROLE_SELECTION,
+		O_ROLE_SELECTION,
 		Manual = 100,
 	}
 }

@@ -32,6 +32,7 @@ public class SettingsCtrl : MonoBehaviour
 	{
 		DefaultBuild = 0,
 		RussianBuild = 100,
+		Debug = 200,
 	}
 
 	public enum LocalizationLanguage

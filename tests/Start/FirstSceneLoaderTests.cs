@@ -10,7 +10,7 @@ namespace Game.Tests.Start
         [Fact]
         public void WithTheBundledResourceLoadsSceneInit()
         {
-            FrameLoop.Reset();
+            TestWorld.Reset();
             new GameObject("FirstSceneLoader").AddComponent<FirstSceneLoader>();
 
             FrameLoop.Run(5);

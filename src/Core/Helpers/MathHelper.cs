@@ -141,7 +141,7 @@ public static class MathHelper
         return (long)(dateTime.ToUniversalTime() - UnixEpoch).TotalMilliseconds;
     }
 
-    public static DateTime ToDateTimeFromJavaMilliseconds(long milliseconds)
+    public static DateTime ToDateTimeFromJavaMilliseconds(this long milliseconds)
     {
         return UnixEpoch.AddMilliseconds(milliseconds);
     }

@@ -3,7 +3,7 @@ using System;
 
 namespace Core.Helpers
 {
-    public class StringFormatHelper
+    public static class StringFormatHelper
     {
         /// <summary>
         /// Hours come from TotalHours, so spans of a day or more keep counting hours, e.g. 1 day 2
@@ -36,7 +36,7 @@ namespace Core.Helpers
         /// Emits at most maxPartsCount units, largest first, each followed by a space. A zero span
         /// gives an empty string.
         /// </summary>
-        public static string TimeSpanForGay(TimeSpan span, bool showZerows = false, uint maxPartsCount = 2)
+        public static string TimeSpanForGay(this TimeSpan span, bool showZerows = false, uint maxPartsCount = 2)
         {
             bool isFirstPartShowed = false;
             int partsShowedCount = 0;

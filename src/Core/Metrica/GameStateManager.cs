@@ -11,6 +11,11 @@ namespace Core.Metrica
     {
         private const string BATTLE_FINISH_RESULT_KEY = "GameStateManager_BattleFinishResult";
 
+        /// <summary>
+        /// Set when the player leaves the battle with the exit button.
+        /// </summary>
+        public static bool IsLeaveButton { get; set; }
+
         public static void SetBattleFinishResult(string battleId, string playerResult, int duration, string hero,
             int damage, int kills, int deaths, string gameMode, string finishReason, string endType,
             int placeInTeam, int xpReward, int softReward)
@@ -38,6 +43,7 @@ namespace Core.Metrica
         public static void ClearAll()
         {
             PlayerPrefs.DeleteKey(BATTLE_FINISH_RESULT_KEY);
+            IsLeaveButton = false;
         }
     }
 }

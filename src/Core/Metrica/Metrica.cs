@@ -848,7 +848,7 @@ namespace Core.Metrica
       });
     }
 
-    public static void ReportEventWorkshopSkip(int workshop_lvl, string craft_item, string skip_type, int skip_start_time, int skip_finish_time)
+    public static void ReportEventWorkshopSkip(int workshop_lvl, string craft_item, string skip_type, int skip_start_time, int skip_finish_time = 0)
     {
       ReportEvent("workshop_skip", new
       {

@@ -22,7 +22,7 @@ namespace Core.Visuals
 		/// first unique gun and its animations, coloured as Team0. Returns null when the character
 		/// has no visual aspect.
 		/// </summary>
-		public static Transform CreateModelForMenu(string characterId, Transform rootTransform, string[] clothes)
+		public static Transform CreateModelForMenu(this string characterId, Transform rootTransform, string[] clothes)
 		{
 			var characterConfig = SharedSingletons.ConfigsContainer.GetConfig<GameObjectConfig>(characterId);
 			
@@ -53,7 +53,7 @@ namespace Core.Visuals
 		/// <summary>
 		/// Creates a fresh fader over the transform on each call and sets only its hue shift.
 		/// </summary>
-		public static void UpdateColor(Transform transform, Team team)
+		public static void UpdateColor(this Transform transform, Team team)
 		{
 			var fader = new FogOfWar.Faders.FogOfWarFader();
 			fader.Initialize(transform);

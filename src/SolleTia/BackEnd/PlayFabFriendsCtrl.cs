@@ -1244,7 +1244,8 @@ namespace SolleTia.BackEnd
         {
             ChatReport,
             IngameReport,
-            ResultsReport
+            ResultsReport,
+            InternalReport
         }
     }
 }

@@ -240,7 +240,7 @@ namespace SolleTia.BackEnd
         {
             PlayerUnlockItem playerUnlockItem = PlayerUnlockItemWithId(itemId);
 
-            return playerUnlockItem == null ? UnlockableItemFrontendState.ReadyToBuy : UnlockableItemFrontendState.ItemUnlocked;
+            return playerUnlockItem == null ? UnlockableItemFrontendState.ItemAvailableToBuy : UnlockableItemFrontendState.ItemUnlocked;
         }
 
         public static bool PlayerHasItem(string itemId)
@@ -555,7 +555,7 @@ namespace SolleTia.BackEnd
                 }
                 else if (scriptFunctionResult == "ERROR")
                 {
-                    string errorMessage = Localization.Get(resultObject["messageValue"] as string, needToUpdateText: true);
+                    string errorMessage = Localization.Get(resultObject["messageValue"] as string, true);
                     NotificationViewManager.ShowErrorWindow(errorMessage);
 
                     callBack?.Invoke(false, itemId);

@@ -28,7 +28,7 @@ namespace UI.UGUI
 
         public bool LastConditionCheckResult { get; private set; }
 
-        public void InitializeAdsButton(AdsCtrl.AdsType adsType, Action<bool> showAdsCallback,
+        public void InitializeAdsButton(AdsCtrl.AdsType adsType, Action<bool> showAdsCallback = null,
                                         Action onClickShowAdsCallback = null)
         {
             savedAdsType = adsType;

@@ -1,3 +1,4 @@
+using Core.Helpers;
 using SolleTia.BackEnd;
 using System;
 using System.Collections;

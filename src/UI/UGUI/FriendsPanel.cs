@@ -284,9 +284,9 @@ namespace UI.UGUI
 
         private void OnNewMessage(PhotonChatCtrl.Message msg, string chanel = "")
         {
-            // Only common and personalized messages change unread markers, so only those trigger a
+            // Only text and personalized messages change unread markers, so only those trigger a
             // rebuild.
-            if (msg.type == PhotonChatCtrl.Message.Type.Common || msg.type == PhotonChatCtrl.Message.Type.PersonalizedMessage)
+            if (msg.type == PhotonChatCtrl.Message.Type.Text || msg.type == PhotonChatCtrl.Message.Type.PersonalizedMessage)
             {
                 OnFriendsChange();
             }

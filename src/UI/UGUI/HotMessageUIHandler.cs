@@ -52,7 +52,7 @@ namespace UI.UGUI
 				return;
 			}
 
-			if (msg.type == PhotonChatCtrl.Message.Type.TextMessage)
+			if (msg.type == PhotonChatCtrl.Message.Type.Text)
 			{
 				text.text = msg.censoredMessage.Length <= maxCount ? msg.censoredMessage : msg.censoredMessage.Substring(0, maxCount) + "..";
 			}

@@ -49,6 +49,7 @@ namespace UI.UGUI
             public bool subCategory;
             [Header(@"Для некоторых айтемов нужно вручную подвнуть спрайт")]
             public bool useCustomOffcet;
+            public Vector3 customImageOffcet;
             /// <summary>
             /// Filled on first display and reused; hidden units are parked under the panel rather
             /// than destroyed.

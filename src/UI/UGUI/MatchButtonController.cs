@@ -790,7 +790,7 @@ namespace UI.UGUI
                         string.Format(Localization.Get("characters_menu_choose_hero_at_level", true),
                             PlayFabCharacterCtrl.NextCharacterUnlockLevel() + 1);
                 }
-                else if (state == CharacterState.LockedByBalance)
+                else if (state == CharacterState.LockedByNotBought)
                 {
                     // A rotation hero is already playable, so its text asks the player to upgrade
                     // after purchase rather than to buy.

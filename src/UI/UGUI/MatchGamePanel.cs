@@ -134,7 +134,7 @@ namespace UI.UGUI
 
 		void OnEnable()
 		{
-			UIPanelsHandler.RegisterPanel(HandledPanel.Lobby);
+			UIPanelsHandler.RegisterPanel(HandledPanel.Lobby, true);
 			
 			WindowManager.OnShowMatchGamePanel();
 
@@ -227,7 +227,7 @@ namespace UI.UGUI
 		{
 			while (true)
 			{
-				var active = PhotonMatchCtrl.state !=  PhotonMatchCtrl.State.Idle &&
+				var active = PhotonMatchCtrl.state !=  PhotonMatchCtrl.State.NoNe &&
 				             PhotonMatchCtrl.state != PhotonMatchCtrl.State.CreatingPrivateRoom;
 				
 				if (!active)

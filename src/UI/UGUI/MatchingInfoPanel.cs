@@ -82,9 +82,9 @@ namespace UI.UGUI
 
 		private void OnStateChanged(GameState.State state)
 		{
-			// Re-checks map locks when the game state returns to None, so a level gained in a
+			// Re-checks map locks when the game state returns to InMenu, so a level gained in a
 			// match shows on return.
-			if (state == GameState.State.None)
+			if (state == GameState.State.InMenu)
 			{
 				CheckUnlockedStatus();
 			}

@@ -324,7 +324,7 @@ namespace UI.UGUI
         /// </summary>
         private void OnConnectionStatusChanged(bool status)
         {
-            if (GameState.activeState == GameState.State.MainMenu 
+            if (GameState.activeState == GameState.State.InMenu 
                 || GameState.activeState == GameState.State.Tutorial_Menu
                 || MenuExiter.ForbidToRebuildLoadingUI)
             {
@@ -405,7 +405,7 @@ namespace UI.UGUI
         {
             // Returning to a menu clears the lobby state. StopAllCoroutines ends only coroutines
             // started on this component, not the singleton reconnect countdown.
-            if (state == GameState.State.MainMenu 
+            if (state == GameState.State.InMenu 
                 || state == GameState.State.Tutorial_Menu)
             {
                 containerCanvasGroup.interactable = true;

@@ -118,7 +118,7 @@ namespace UI.UGUI
 				return;
 			}
 
-			if (msg.type != PhotonChatCtrl.Message.Type.TextMessage && msg.type != PhotonChatCtrl.Message.Type.PersonalizedMessage)
+			if (msg.type != PhotonChatCtrl.Message.Type.Text && msg.type != PhotonChatCtrl.Message.Type.PersonalizedMessage)
 			{
 				return;
 			}

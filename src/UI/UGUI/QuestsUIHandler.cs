@@ -210,7 +210,7 @@ namespace UI.UGUI {
         private void ShowAdsCallback(bool result) {
             if (result) {
                 // After a completed ad, the inventory and currencies are reloaded from the server.
-                PlayFabUserInfoCtrl.UpdateUserInfo(success: null, updateUserInventory: true, updateUserVirtualCurrencies: true);
+                PlayFabUserInfoCtrl.UpdateUserInfo(null, true, true);
             }
         }
 

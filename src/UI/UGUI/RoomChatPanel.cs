@@ -74,7 +74,7 @@ namespace UI.UGUI
 			{
 				// Only text and personalized messages are drawn; other room message types are
 				// skipped.
-				if (messages[i].type != PhotonChatCtrl.Message.Type.TextMessage && 
+				if (messages[i].type != PhotonChatCtrl.Message.Type.Text && 
 					messages[i].type != PhotonChatCtrl.Message.Type.PersonalizedMessage)
 				{
 					continue;

@@ -24,7 +24,19 @@ namespace UI.UGUI
         [SerializeField]
         private bool equipmentMode = true;
 
-        public bool EquipmentMode => equipmentMode;
+        [SerializeField]
+        private GameObject pickYourWeaponsHintObject;
+
+        public bool EquipmentMode
+        {
+            get { return equipmentMode; }
+            set { equipmentMode = value; }
+        }
+
+        /// <summary>
+        /// The "pick your weapons" hint over the weapon slots.
+        /// </summary>
+        public GameObject PickYourWeaponsHintObject => pickYourWeaponsHintObject;
 
         private EquipmentSelector[] Selectors => new[] { weaponsSelector, abilitiesSelector, towersSelector, reinforcementsSelector };
 
@@ -91,6 +103,11 @@ namespace UI.UGUI
         public void ScrollToCommon()
         {
             Animator.ScrollToCommon();
+        }
+
+        public void ResetScaleAnchors()
+        {
+            Animator.ResetScaleAnchors();
         }
 
         /// <summary>

@@ -6,7 +6,8 @@ namespace UI.UGUI {
 
     public enum TutorialMenuType {
       CapturePointCombatType,
-      CapturePointRulesType
+      CapturePointRulesType,
+      CapturePoint
     }
     public TutorialMenuType menuType;
 

@@ -109,7 +109,7 @@ namespace UI.UGUI
 
                 if (gameplayItemInfo != null)
                 {
-                    if (gameplayItemInfo.itemType == GameplayItemType.Ability)
+                    if (gameplayItemInfo.itemType == GameplayItemType.AbilityType)
                     {
                         Tutorial.DynamicTutorial.DynamicTutorialsController.Instance.FinishTutorial(Tutorial.DynamicTutorial.DynamicTutorialType.UpgradeSkillTutorial);
                     }
@@ -134,7 +134,7 @@ namespace UI.UGUI
             {
                 var gameplayItemInfo = UnlockableItemsManager.GetGameplayItemInfo(selectedItemId);
 
-                if (gameplayItemInfo.itemType == GameplayItemType.Ability)
+                if (gameplayItemInfo.itemType == GameplayItemType.AbilityType)
                 {
                     if (upgradeNowPanel != null && upgradeNowPanel.gameObject.activeSelf)
                     {
@@ -324,7 +324,7 @@ namespace UI.UGUI
             {
                 var gameplayItemInfo = UnlockableItemsManager.GetGameplayItemInfo(selectedItemId);
 
-                if (gameplayItemInfo.itemType == GameplayItemType.Ability)
+                if (gameplayItemInfo.itemType == GameplayItemType.AbilityType)
                 {
                     Tutorial.DynamicTutorial.DynamicTutorialsController.Instance.RaiseSpecificTutorialStep(Tutorial.DynamicTutorial.DynamicTutorialType.UpgradeSkillTutorial, Tutorial.DynamicTutorial.DynamicTutorialStepType.FreeSpeedUpAbilities);
                 }
@@ -372,7 +372,7 @@ namespace UI.UGUI
                 }
                 var gameplayItemInfo = UnlockableItemsManager.GetGameplayItemInfo(selectedItemId);
 
-                if (gameplayItemInfo.itemType == GameplayItemType.Ability)
+                if (gameplayItemInfo.itemType == GameplayItemType.AbilityType)
                 {
                     Tutorial.DynamicTutorial.DynamicTutorialsController.Instance.RaiseSpecificTutorialStep(Tutorial.DynamicTutorial.DynamicTutorialType.UpgradeSkillTutorial, Tutorial.DynamicTutorial.DynamicTutorialStepType.PressBackAbilities);
                 }
@@ -926,7 +926,7 @@ namespace UI.UGUI
             }
             if (show)
             {
-                if (itemType == GameplayItemType.Ability)
+                if (itemType == GameplayItemType.AbilityType)
                 {
                     gamePanel.OnEquipmentToAbilitySlots();
                 }

@@ -112,7 +112,7 @@ namespace UI.UGUI
         /// </summary>
         public void InitWithPlayfabId(string name, string playfabId, string characterTypeParm)
         {
-            if (GameState.activeState == GameState.State.InitBoard)
+            if (GameState.activeState == GameState.State.InMenu)
                 FriendsPanel.HideReportsChatFloatingMessage();
 
             infoWindow.SetActive(true);
@@ -151,7 +151,7 @@ namespace UI.UGUI
         /// </summary>
         public void InitWithPlayerName(string name, string characterTypeParm)
         {
-            if (GameState.activeState == GameState.State.InitBoard)
+            if (GameState.activeState == GameState.State.InMenu)
                 FriendsPanel.HideReportsChatFloatingMessage();
 
             infoWindow.SetActive(true);

@@ -12,5 +12,6 @@ namespace UI.UGUI
         InProduction = 4,
         Produced = 5,
         InProductionReady = 6,
+        Hide = 7,
     }
 }

@@ -3,6 +3,7 @@ using Core.ClientMigration.Math;
 using Core.Helpers;
 using SolleTia.BackEnd;
 using Tutorial.DynamicTutorial;
+using UI.UGUI.Workshop;
 using UnityEngine;
 using UnityEngine.UI;
 

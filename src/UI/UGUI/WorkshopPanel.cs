@@ -115,7 +115,7 @@ namespace UI.UGUI
         }
 
         public static void ShowNoMoneyWarning(int mistmatchedCurrencyCount, string currencyName,
-            Action onClickButtonAction)
+            Action onClickButtonAction = null)
         {
             // Only "GD" shows the details-type window with a button action; any other currency
             // shows the money window and onClickButtonAction goes unused.
@@ -465,7 +465,7 @@ namespace UI.UGUI
                 isLocked = PlayFabWorkshopCtrl.PlayerData.Level < levelOffset;
             }
 
-            var emptyItemState = isLocked ? WorkshopHandlerState.Locked : WorkshopHandlerState.Empty;
+            var emptyItemState = isLocked ? WorkshopHandlerState.SlotLocked : WorkshopHandlerState.Empty;
             var uiInfo = new WorkshopItemUIInfo(emptyItemState, slotIndex, levelOffset);
             CreateWorkshopItem(workShopQueue, uiInfo);
         }

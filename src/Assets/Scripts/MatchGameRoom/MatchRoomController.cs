@@ -43,7 +43,7 @@ namespace Assets.Scripts.MatchGameRoom
             Room.PushPlayer(PlayFabCtrl.PlayFabId,
                 PlayFabCtrl.UserName,
                 EquipmentManager.GetEquipment(),
-                (int)MatchRoomPlayer.MembersStatus.notready,
+                (int)MatchRoomPlayer.MembersStatus.notReady,
                 teamId,
                 PlayFabUserInfoCtrl.rank,
                 PlayFabUserInfoCtrl.currentLevel);
@@ -264,7 +264,7 @@ namespace Assets.Scripts.MatchGameRoom
                 if (member.PlayFabId == PlayFabCtrl.PlayFabId) continue;
                 // Other players count as ready only when loaded, not marked notready and Online in
                 // chat; the local player's own status is ignored.
-                if (!member.IsFullyLoaded || member.MemberStatus == MatchRoomPlayer.MembersStatus.notready ||
+                if (!member.IsFullyLoaded || member.MemberStatus == MatchRoomPlayer.MembersStatus.notReady ||
                     PhotonChatCtrl.GetFriendStatus(member.PlayFabId) != (int)ExitGames.Client.Photon.Chat.ChatUserStatus.Online)
                 {
                     return false;

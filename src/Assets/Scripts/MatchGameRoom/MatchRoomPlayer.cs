@@ -16,6 +16,7 @@ namespace Assets.Scripts.MatchGameRoom
         {
             notReady,
             ready,
+            LeaveParty,
         }
 
         [SerializeField] string name;

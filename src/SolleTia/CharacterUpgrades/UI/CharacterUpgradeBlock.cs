@@ -136,7 +136,7 @@ namespace SolleTia.CharacterUpgrades.UI
                     buyPremiumText.text = string.Format(Localization.Get("characters_menu_choose_hero_at_level", true),
                         PlayFabCharacterCtrl.NextCharacterUnlockLevel() + 1);
                 }
-                else if (state == CharacterState.Locked)
+                else if (state == CharacterState.LockedByNotBought)
                 {
                     buyPremiumText.text = Localization.Get("characters_menu_buy_to_unlock", true);
                 }

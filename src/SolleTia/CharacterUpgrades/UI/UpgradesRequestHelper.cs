@@ -106,9 +106,8 @@ namespace SolleTia.CharacterUpgrades.UI
                     var rez = result.FunctionResult as JsonObject;
                     if (rez != null && rez.ContainsKey("status") && rez["status"].ToString() == "OK")
                     {
-                        // forseUpdate makes sure the refresh really happens, so the finished
-                        // upgrade and the currency spent show at once.
-                        PlayFabUserInfoCtrl.UpdateUserInfo(b => onFinish?.Invoke(), forseUpdate: true);
+                        // The refresh shows the finished upgrade and the currency spent at once.
+                        PlayFabUserInfoCtrl.UpdateUserInfo(b => onFinish?.Invoke());
                     }
                     else
                     {
@@ -259,7 +258,7 @@ namespace SolleTia.CharacterUpgrades.UI
                     var rez = result.FunctionResult as JsonObject;
                     if (rez != null && rez.ContainsKey("status") && rez["status"].ToString() == "OK")
                     {
-                        PlayFabUserInfoCtrl.UpdateUserInfo(b => onFinish?.Invoke(), forseUpdate: true);
+                        PlayFabUserInfoCtrl.UpdateUserInfo(b => onFinish?.Invoke());
                     }
                     else
                     {

@@ -169,7 +169,7 @@ namespace UI.UGUI.Offers
 		        if (OffersPopupCtrl.CanShowAnyOfferInPopupByCooldown())
 		        {
 		            // Пока у нас открыт какой-то окно / меню , нам показывать рекламу попап не нужно!
-		            if (GameState.activeState != GameState.State.Lobby) continue;
+		            if (GameState.activeState != GameState.State.InMenu) continue;
 		            if(!UIPanelsHandler.InLobby) continue; //Если мы в меню, то окно нам показывать не нужно
 
 		            OffersPopupPanel openedOfferPopupPanel = WindowManager.GetWindow<OffersPopupPanel>();

@@ -10,7 +10,7 @@ namespace UI.UGUI.Workshop
 {
 	public static class WorkshopHelper
 	{
-		public static List<WorkshopSlotForLevel> GetSlotsByLevels(WorkshopSettings settings)
+		public static List<WorkshopSlotForLevel> GetSlotsByLevels(this WorkshopSettings settings)
 		{
 			int slotIndex = 0;
 			List<WorkshopSlotForLevel> result = new List<WorkshopSlotForLevel>();
@@ -38,7 +38,7 @@ namespace UI.UGUI.Workshop
 		}
 
 		public static WorkshopHandlerState GetProducedItemState(
-			WorkshopPlayerData.InProductionItemInfo inProductionItem)
+			this WorkshopPlayerData.InProductionItemInfo inProductionItem)
 		{
 			// A missing ready time is treated as queued but not started.
 			if (inProductionItem.ReadyTime != null)

@@ -156,7 +156,7 @@ namespace Assets.Scripts.UI.ResultScreen
         private UIRankHandler CompileRank(int rankValue, bool isCompleted, bool isBigPicture)
         {
             UIRankHandler rankHandler = UITools.AddChild<UIRankHandler>(this.rankPos, this.rankPrefab);
-            rankHandler.SetRank(rankValue, setIndexes: true, isBigPicture: isBigPicture);
+            rankHandler.SetRank(rankValue, withStars: true, animationState: isBigPicture);
             rankHandler.SetCharacterType(Core.Client.Game.Data.Users.GetCurrent().InGameUserModel.SelectedCharacter);
             rankHandler.SetGrayscaleState(isCompleted ? 0 : 1);
             this.rankHandlers.Add(rankHandler);
@@ -184,7 +184,7 @@ namespace Assets.Scripts.UI.ResultScreen
 
         private void OverrideRank(int rankValue, bool isBigPicture, int index, bool isCompleted = true)
         {
-            this.rankHandlers[index].SetRank(rankValue, setIndexes: true, isBigPicture: isBigPicture);
+            this.rankHandlers[index].SetRank(rankValue, withStars: true, animationState: isBigPicture);
             this.rankHandlers[index].SetGrayscaleState(isCompleted ? 0 : 1);
         }
 

@@ -165,7 +165,7 @@ namespace Assets.Scripts.UI.ResultScreen
             death.text = count.ToString();
         }
         
-        public void ShowTeamBkt(bool show, float height)
+        public void ShowTeamBkt(bool show, float height = 0f)
         {
         }
 
@@ -199,7 +199,7 @@ namespace Assets.Scripts.UI.ResultScreen
 
         public void OnTapPlayerName()
         {
-            UserData user = Client.Game.Data.Users.GetUser(UniqueId);
+            var user = Client.Game.Data.Users.GetUser(UniqueId);
             InGameUserModel player = user.InGameUserModel;
             // Bots and missing models open no info panel.
             if (player == null || player.IsBotByDefault)

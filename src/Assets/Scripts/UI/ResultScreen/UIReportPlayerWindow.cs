@@ -87,7 +87,7 @@ namespace Assets.Scripts.UI.ResultScreen
 				Object.Destroy(option.gameObject);
 			}
 			// Chat reports get their own option set whether reporting or endorsing.
-			if (this.reportType == PlayFabFriendsCtrl.ReportType.InChat)
+			if (this.reportType == PlayFabFriendsCtrl.ReportType.ChatReport)
 			{
 				GameObject toxicCheckMarkObj = UITools.AddChild(this.reportOptionsGrid.gameObject, this.checkmarkOptionPrefab);
 				UICheckMarkOption toxicCheckMarkOption = toxicCheckMarkObj.GetComponent<UICheckMarkOption>();
@@ -162,7 +162,7 @@ namespace Assets.Scripts.UI.ResultScreen
 			{
 				// Report type is recomputed from game state here; the type passed in only chose
 				// which options were shown.
-				PlayFabFriendsCtrl.ReportType type = (Core.Client.StatusManager.IsInGameState() || Core.Client.StatusManager.IsInFinishGameState()) ? PlayFabFriendsCtrl.ReportType.InMatch : PlayFabFriendsCtrl.ReportType.InChat;
+				PlayFabFriendsCtrl.ReportType type = (Core.Client.StatusManager.IsInGameState() || Core.Client.StatusManager.IsInFinishGameState()) ? PlayFabFriendsCtrl.ReportType.IngameReport : PlayFabFriendsCtrl.ReportType.ChatReport;
 				PlayFabFriendsCtrl.ReportPlayer(this.userName, numReports, this.isReport, type);
 			}
 		}

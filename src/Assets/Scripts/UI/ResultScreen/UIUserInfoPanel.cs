@@ -133,7 +133,7 @@ namespace Assets.Scripts.UI.ResultScreen
         {
             // Move the popup to the end of its parent so it draws over sibling panels.
             this.rectTransform.SetAsLastSibling();
-            if (GameState.activeState == GameState.State.Menu) FriendsPanel.HideReportsChatFloatingMessage();
+            if (GameState.activeState == GameState.State.InMenu) FriendsPanel.HideReportsChatFloatingMessage();
             this.infoWindow.SetActive(true);
             this.addFriendProgressSprite.SetActive(false);
             this.mutePlayerProgressSprite.SetActive(false);

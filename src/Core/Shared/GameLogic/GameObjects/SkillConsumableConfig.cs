@@ -10,5 +10,9 @@ namespace Core.Shared.GameLogic.GameObjects
     [CreateAssetMenu(fileName = "SkillConsumableConfig", menuName = "Configs/SkillConfigs/SkillConsumableConfig")]
     public class SkillConsumableConfig : SkillConfig
     {
+        public override Core.Shared.GameLogic.Configures.ISkill Create(IGameObject owner)
+        {
+            return new SkillConsumable(this, owner);
+        }
     }
 }
