@@ -1,6 +1,7 @@
 // Stand-in for the PlayFab client SDK (PlayFab.Json): JsonObject, JsonArray and the serializers, handed on to Newtonsoft.Json.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -11,6 +12,12 @@ namespace PlayFab.Json
     /// </summary>
     public class JsonObject : Dictionary<string, object>
     {
+        /// <summary>The value at a position, in the order the members were added.</summary>
+        public object this[int index]
+        {
+            get { return this.ElementAt(index).Value; }
+        }
+
         public override string ToString()
         {
             return PlayFabSimpleJson.SerializeObject(this);

@@ -429,7 +429,7 @@ namespace SolleTia.BackEnd
         /// Mutes or unmutes by name on the server, then reloads friends and invites so mutedList
         /// matches before callers are told.
         /// </summary>
-        public static void MutePlayerWithName(string mutedPlayerName, bool mute, bool showNotification, PlayFabCtrl.CallBackWithError callBack = null)
+        public static void MutePlayerWithName(string mutedPlayerName, bool mute, bool showNotification = false, PlayFabCtrl.CallBackWithError callBack = null)
         {
             ExecuteCloudScriptRequest request = new ExecuteCloudScriptRequest
             {
@@ -958,7 +958,7 @@ namespace SolleTia.BackEnd
         /// unique player id, after rejecting self, existing friends and players who already invited
         /// you.
         /// </summary>
-        public static void SendFriendRequest(string userName, bool checkForPlayerId, Action<bool> callBack = null)
+        public static void SendFriendRequest(string userName, bool checkForPlayerId = true, Action<bool> callBack = null)
         {
             if (string.IsNullOrEmpty(userName) || (userName.ToLower() == PlayFabCtrl.UserName.ToLower()) || ContainsFriendWithName(userName))
             {

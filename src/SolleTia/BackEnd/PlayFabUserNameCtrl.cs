@@ -69,7 +69,7 @@ namespace SolleTia.BackEnd
             PlayFabClientAPI.UpdateUserTitleDisplayName (request, onChangeNameResult, onChangeNameError);
         }
 
-        public static void ChangeDisplayName (string name, PlayFabCtrl.CallBackWithError callBack)
+        public static void ChangeDisplayName (string name, PlayFabCtrl.CallBackWithError callBack = null)
         {
             var changeNamePrice = int.Parse(PlayFabTitleDataCtrl.TitleData["changeNamePrice"]);
             var billsCount = PlayFabUserInfoCtrl.GetCurrency("MO");
