@@ -27,12 +27,11 @@ public class PhotonNet : MonoBehaviour
             string[] v      = clientVersion.Split('.', ',');
             string[] vMin   = minimalVersion.Split('.', ',');
 
-            // Runs over the client's parts only; when the minimum has fewer parts, the index goes
-            // out of range and the code falls back to a string compare.
-            for (int i = 0; i < v.Length; ++i)
+            // Runs over the longer of the two; a part one side lacks counts as 0.
+            for (int i = 0; i < Math.Max(v.Length, vMin.Length); ++i)
             {
-                int v1  = Int32.Parse(v[i]);
-                int v2  = Int32.Parse(vMin[i]);
+                int v1  = i < v.Length ? Int32.Parse(v[i]) : 0;
+                int v2  = i < vMin.Length ? Int32.Parse(vMin[i]) : 0;
                
                 if (v1 < v2)
                     return false;
@@ -47,7 +46,7 @@ public class PhotonNet : MonoBehaviour
             UnityEngine.Debug.LogError("can't compare versions: " + clientVersion + " " + minimalVersion + " " + e);
         }
 
-        // Reached only after a parse or index failure; an ordinal-looking text compare can order
+        // Reached only after a parse failure; an ordinal-looking text compare can order
         // numbers wrongly, so this is a best effort.
         return String.Compare(clientVersion, minimalVersion) >= 0;
     }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Network.Logins;
 using ScenesLoading;
+using SolleTia.BackEnd;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -21,8 +23,9 @@ namespace Start
         public const int DefaultFrames = 600;
 
         /// <summary>
-        /// The root objects of each scene, by class name, in the order the scene holds them. A class
-        /// that is not in the game's build is skipped with a note in the log.
+        /// The root objects of each scene, by class name, in the order the scene holds them; classes
+        /// joined by '+' share one object. A class that is not in the game's build is skipped with a
+        /// note in the log.
         /// </summary>
         private static readonly Dictionary<string, string[]> SceneRoots = new Dictionary<string, string[]>
         {
@@ -31,9 +34,9 @@ namespace Start
                 "Core.Matchmaking.PlayFabSessionController",
                 "Core.CoroutinesController",
                 "Core.Shared.GameLogic.Aspects.Configs.ConfigsContainer",
-                "Core.CustomNetworkManager",
-                "Core.UnityNetworkControllerClient",
+                "Core.CustomNetworkManager+Core.UnityNetworkControllerClient",
                 "PhotonNet",
+                "Core.Shared.Factories.GameObjectsCacheSettings",
                 "Core.ScenesLoading.ScenesManagerClient",
             },
             ["frontend"] = new[]
@@ -41,12 +44,22 @@ namespace Start
                 "UI.UGUI.WindowManager",
                 "SolleTia.BackEnd.PlayFabCtrl",
                 "SolleTia.BackEnd.PlayFabBasicLoader",
+                "SolleTia.BackEnd.Inventory.PlayFabInventoryGunsRefresher",
+                "SolleTia.BackEnd.PlayFabUpgradeCharacteristicsCtrl",
+                "SolleTia.BackEnd.UnlockableItemsManager",
                 "PhotonChatCtrl",
+                "IOSSupprot",
+                "TalentsBuffManager",
                 "UI.UGUI.UserPanel",
             },
         };
 
         private static readonly Assembly Game = typeof(FirstSceneLoader).Assembly;
+
+        /// <summary>
+        /// The components of the scene being loaded, by class name.
+        /// </summary>
+        private static readonly Dictionary<string, Component> SceneObjects = new Dictionary<string, Component>();
 
         public static int Main(string[] args)
         {
@@ -61,14 +74,60 @@ namespace Start
         /// </summary>
         public static void Run(int frames)
         {
-            FrameLoop.SceneActivated -= CreateSceneRoots;
+            savedDeviceId = DeviceIdController.HasCurrentDeviceId() ? DeviceIdController.GetCurrentDeviceId() : null;
+            signedInPlayFabId = null;
+            chatConnected = false;
             FrameLoop.SceneActivated += CreateSceneRoots;
-            new GameObject("FirstSceneLoader").AddComponent<FirstSceneLoader>();
-            FrameLoop.Run(frames);
+            PlayFabCtrl.onChange += LogSignIn;
+            PlayFabCtrl.onLoadBasic += LogProfileLoaded;
+            PhotonChatCtrl.onChange += LogChatConnected;
+            try
+            {
+                new GameObject("FirstSceneLoader").AddComponent<FirstSceneLoader>();
+                FrameLoop.Run(frames);
+            }
+            finally
+            {
+                FrameLoop.SceneActivated -= CreateSceneRoots;
+                PlayFabCtrl.onChange -= LogSignIn;
+                PlayFabCtrl.onLoadBasic -= LogProfileLoaded;
+                PhotonChatCtrl.onChange -= LogChatConnected;
+            }
+        }
+
+        private static string savedDeviceId;
+        private static string signedInPlayFabId;
+        private static bool chatConnected;
+
+        private static void LogSignIn()
+        {
+            if (!PlayFabCtrl.IsLogged || PlayFabCtrl.PlayFabId == signedInPlayFabId)
+            {
+                return;
+            }
+            signedInPlayFabId = PlayFabCtrl.PlayFabId;
+            var deviceId = DeviceIdController.HasCurrentDeviceId() ? DeviceIdController.GetCurrentDeviceId() : null;
+            Console.WriteLine(deviceId == null ? $"start: signed in as {signedInPlayFabId}"
+                : $"start: signed in as {signedInPlayFabId} with the {(deviceId == savedDeviceId ? "saved" : "new")} device id {deviceId}");
+        }
+
+        private static void LogProfileLoaded()
+        {
+            Console.WriteLine($"start: profile loaded for {PlayFabCtrl.PlayFabId}");
+        }
+
+        private static void LogChatConnected()
+        {
+            if (!chatConnected && PhotonChatCtrl.IsReady())
+            {
+                chatConnected = true;
+                Console.WriteLine($"start: chat connected as {PlayFabCtrl.PlayFabId}");
+            }
         }
 
         private static void CreateSceneRoots(Scene scene, LoadSceneMode mode)
         {
+            LogServices();
             if (scene.name == "frontend")
             {
                 var camera = new GameObject("Main Camera");
@@ -81,29 +140,81 @@ namespace Start
                 return;
             }
 
-            foreach (var className in classNames)
+            // As the engine loads a scene: every object is made first, with its fields set; then the
+            // objects wake in the scene's order.
+            SceneObjects.Clear();
+            var gameObjects = new List<GameObject>();
+            foreach (var root in classNames)
             {
-                var type = Game.GetType(className);
-                if (type == null)
+                GameObject gameObject = null;
+                foreach (var className in root.Split('+'))
                 {
-                    Console.WriteLine($"start: scene \"{scene.name}\": {className} is not in the build; not created");
-                    continue;
-                }
+                    var type = Game.GetType(className);
+                    if (type == null)
+                    {
+                        Console.WriteLine($"start: scene \"{scene.name}\": {className} is not in the build; not created");
+                        continue;
+                    }
 
-                var gameObject = new GameObject(type.Name);
-                gameObject.SetActive(false);
-                var component = gameObject.AddComponent(type);
+                    if (gameObject == null)
+                    {
+                        gameObject = new GameObject(type.Name);
+                        gameObject.SetActive(false);
+                        gameObjects.Add(gameObject);
+                    }
+                    SceneObjects[className] = gameObject.AddComponent(type);
+                }
+            }
+
+            foreach (var component in new List<Component>(SceneObjects.Values))
+            {
                 CreateSerializedObjects(component);
                 SetSceneFields(component);
+            }
+
+            foreach (var gameObject in gameObjects)
+            {
                 gameObject.SetActive(true);
             }
+            Console.WriteLine($"start: scene \"{scene.name}\" loaded; root objects: {string.Join(", ", gameObjects.ConvertAll(g => g.name))}");
+        }
+
+        /// <summary>
+        /// Logs the game's services that are set: the static members of Core.Client and
+        /// Core.SharedSingletons, and PhotonNet.This.
+        /// </summary>
+        private static void LogServices()
+        {
+            var set = new List<string>();
+            foreach (var holder in new[] { "Core.Client", "Core.SharedSingletons", "PhotonNet" })
+            {
+                var type = Game.GetType(holder);
+                foreach (var member in type.GetMembers(BindingFlags.Static | BindingFlags.Public))
+                {
+                    object value;
+                    try
+                    {
+                        value = member is PropertyInfo property ? property.GetValue(null)
+                            : member is FieldInfo field ? field.GetValue(null) : null;
+                    }
+                    catch (TargetInvocationException)
+                    {
+                        value = null;
+                    }
+                    if (value != null && !(value is UnityEngine.Object o && o == null))
+                    {
+                        set.Add(type.Name + "." + member.Name);
+                    }
+                }
+            }
+            Console.WriteLine(set.Count == 0 ? "start: no services set" : "start: services set: " + string.Join(", ", set));
         }
 
         /// <summary>
         /// As the engine's serializer does for a scene object: a serialized string, array, list or
         /// field of a plain [Serializable] class is never null.
         /// </summary>
-        private static void CreateSerializedObjects(Component component)
+        private static void CreateSerializedObjects(object component)
         {
             for (var type = component.GetType(); type != null && type.Assembly == Game; type = type.BaseType)
             {
@@ -148,13 +259,40 @@ namespace Start
                     SetField(component, "fadeController", AddChild(component, "Assets.Scripts.RensaNor.Loading.FadeController"));
                     SetField(component, "matchingUiController", AddChild(component, "UI.UGUI.MatchingUIController"));
                     break;
+                case "UI.UGUI.MatchingUIController":
+                    CreateWidgets(component);
+                    SetField(component, "matchingInfoPanel", AddChild(component, "UI.UGUI.MatchingInfoPanel", false));
+                    break;
+                case "UI.UGUI.MatchingInfoPanel":
+                    CreateWidgets(component);
+                    break;
+                case "UI.UGUI.WindowManager":
+                    var panels = (System.Collections.IList)GetField(component, "managedPanels");
+                    var entryType = Game.GetType("UI.UGUI.PanelTypeEntry");
+                    var entry = Activator.CreateInstance(entryType);
+                    entryType.GetField("type").SetValue(entry, Enum.Parse(Game.GetType("UI.UGUI.PanelType"), "UserPanel"));
+                    entryType.GetField("panelGameObject").SetValue(entry, SceneObjects["UI.UGUI.UserPanel"].gameObject);
+                    panels.Add(entry);
+                    break;
+                case "UI.UGUI.UserPanel":
+                    component.gameObject.AddComponent<Animator>();
+                    CreateWidgets(component);
+                    break;
                 case "Core.Matchmaking.PlayFabSessionController":
                     var connectionData = component.GetType().GetProperty("PlayFabConnectionData").GetValue(component);
                     SetField(connectionData, "BuildVersion", Application.version);
                     break;
                 case "Core.CustomNetworkManager":
-                    SetField(component, "networkObjectPrefabsConfig",
-                        ScriptableObject.CreateInstance(Game.GetType("Core.Shared.GameLogic.Configs.NetworkObjectPrefabsConfig")));
+                    SetField(component, "networkObjectPrefabsConfig", Asset("Core.Shared.GameLogic.Configs.NetworkObjectPrefabsConfig"));
+                    break;
+                case "Core.Shared.Factories.GameObjectsCacheSettings":
+                    SetField(component, "GameObjectsClientCacheConfig", Asset("Core.Shared.Factories.GameObjectsCacheConfig"));
+                    SetField(component, "ParticlesCacheConfig", Asset("Core.Shared.Factories.GameObjectsCacheConfig"));
+                    SetField(component, "SkinnedMeshUnitCacheConfig", Asset("Core.Shared.Factories.GameObjectsCacheConfig"));
+                    SetField(component, "SoundEffectsConfig", Asset("Core.Sounds.SoundEffectsFactoryConfig"));
+                    break;
+                case "Core.Shared.GameLogic.Aspects.Configs.ConfigsContainer":
+                    SetField(component, "gameObjectContainerPrefab", Prefab("Core.Shared.GameLogic.Aspects.Configs.GameConfigsContainer").gameObject);
                     break;
             }
         }
@@ -193,7 +331,54 @@ namespace Start
             return table;
         }
 
-        private static Component AddChild(Component parent, string className)
+        /// <summary>
+        /// A config asset that the scene refers to: a blank one, with its serialized lists empty.
+        /// </summary>
+        private static ScriptableObject Asset(string className)
+        {
+            var asset = ScriptableObject.CreateInstance(Game.GetType(className));
+            CreateSerializedObjects(asset);
+            return asset;
+        }
+
+        /// <summary>
+        /// A prefab that the scene refers to, holding one component with its serialized lists empty.
+        /// It is kept under an inactive object, so its scripts don't run until it is instantiated, as
+        /// with the engine's prefab assets.
+        /// </summary>
+        private static Component Prefab(string className)
+        {
+            var assets = new GameObject("Prefabs");
+            assets.SetActive(false);
+            GameObject.DontDestroyOnLoad(assets);
+            return AddChild(assets.transform, className);
+        }
+
+        /// <summary>
+        /// The scene's plain widgets under a panel: each serialized field of the panel that holds a
+        /// game object or an engine component (text, input field, button, ...) gets one, on a child.
+        /// </summary>
+        private static void CreateWidgets(Component panel)
+        {
+            for (var type = panel.GetType(); type != null && type.Assembly == Game; type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var fieldType = field.FieldType;
+                    if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.GetValue(panel) != null
+                        || fieldType.IsAbstract || (fieldType != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(fieldType) || fieldType.Assembly == Game)))
+                    {
+                        continue;
+                    }
+
+                    var child = new GameObject(field.Name);
+                    child.transform.SetParent(panel.transform);
+                    field.SetValue(panel, fieldType == typeof(GameObject) ? child : child.AddComponent(fieldType));
+                }
+            }
+        }
+
+        private static Component AddChild(Component parent, string className, bool active = true)
         {
             var type = Game.GetType(className);
             if (type == null)
@@ -203,8 +388,18 @@ namespace Start
             }
 
             var child = new GameObject(type.Name);
+            child.SetActive(false);
             child.transform.SetParent(parent.transform);
-            return child.AddComponent(type);
+            var component = child.AddComponent(type);
+            CreateSerializedObjects(component);
+            SetSceneFields(component);
+            child.SetActive(active);
+            return component;
+        }
+
+        private static object GetField(object target, string name)
+        {
+            return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
         }
 
         private static void SetField(object target, string name, object value)

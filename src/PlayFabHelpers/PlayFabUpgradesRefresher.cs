@@ -90,6 +90,8 @@ namespace PlayFabHelpers
             // arrived, so any change to the batching below must keep both counts in step.
             int maxRequestCount = PlayFabCharacterCtrl.AllCharacters.Count / MAC_CHARACTERS_IN_REQUEST + (PlayFabCharacterCtrl.AllCharacters.Count % MAC_CHARACTERS_IN_REQUEST > 0 ? 1 : 0);
             int totalRequestsCount = 0;
+            if (maxRequestCount == 0)
+                PlayFabBasicLoader.Instance.RefreshChipsUpgradesResult = true;
 
             List<string> allCharacters = new List<string>();
 
@@ -98,8 +100,7 @@ namespace PlayFabHelpers
                 allCharacters.Add(PlayFabCharacterCtrl.AllCharacters[i]);
 
                 // A batch is sent when it reaches MAC_CHARACTERS_IN_REQUEST or when the last
-                // character is added, so the final batch may be partial. An empty character list
-                // sends no request and never sets RefreshChipsUpgradesResult.
+                // character is added, so the final batch may be partial.
                 if(allCharacters.Count % MAC_CHARACTERS_IN_REQUEST == 0 || PlayFabCharacterCtrl.AllCharacters.Count - 1 == i)
                 {
                     ExecuteCloudScriptRequest request = new ExecuteCloudScriptRequest

@@ -663,17 +663,21 @@ namespace PlayFab
         }
 
         /// <summary>
-        /// The functions are the game server's logic, which is not here: every call answers an empty result.
+        /// The functions are the game server's logic, which is not here: those of the sign-in and profile load answer from
+        /// the store (CloudScript); every other call answers an empty result.
         /// </summary>
         public static void ExecuteCloudScript(ExecuteCloudScriptRequest request, Action<ExecuteCloudScriptResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
-            if (SignedIn(errorCallback, customData) == null)
+            var account = SignedIn(errorCallback, customData);
+            if (account == null)
             {
                 return;
             }
             Answer(resultCallback, new ExecuteCloudScriptResult
             {
-                FunctionName = request.FunctionName, Logs = new List<LogStatement>()
+                FunctionName = request.FunctionName,
+                FunctionResult = CloudScript.Run(account, request.FunctionName, request.FunctionParameter),
+                Logs = new List<LogStatement>()
             }, request, customData);
         }
 

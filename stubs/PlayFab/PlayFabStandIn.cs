@@ -1,6 +1,8 @@
 // Stand-in for the PlayFab back end: the in-memory store that the client calls read and fill, with hooks for tests.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
 using PlayFab.ClientModels;
 
 namespace PlayFab.Internal
@@ -33,6 +35,8 @@ namespace PlayFab.Internal
             public readonly List<ItemInstance> Inventory = new List<ItemInstance>();
             public readonly Dictionary<string, int> VirtualCurrency = new Dictionary<string, int>();
             public readonly List<string> Friends = new List<string>();
+            /// <summary>Set by the cloud-script function grantAllGunsToUser.</summary>
+            public bool GunsRefreshed;
         }
 
         internal static readonly List<Account> Accounts = new List<Account>();
@@ -70,13 +74,22 @@ namespace PlayFab.Internal
         }
 
         /// <summary>
-        /// Empties the store and signs out.
+        /// Empties the store and signs out; title data starts as the title's settings file
+        /// (TitleData.json beside this assembly).
         /// </summary>
         public static void Reset()
         {
             Accounts.Clear();
             Current = null;
             TitleData.Clear();
+            string titleDataFile = Path.Combine(AppContext.BaseDirectory, "PlayFab", "TitleData.json");
+            if (File.Exists(titleDataFile))
+            {
+                foreach (var pair in JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(titleDataFile)))
+                {
+                    TitleData[pair.Key] = pair.Value;
+                }
+            }
             News.Clear();
             Catalog.Clear();
             SharedGroups.Clear();

@@ -40,11 +40,11 @@ namespace Game.Tests.Match
             Assert.Equal(150f, health.CurrentHealth);
 
             // Delta: empty smart mask, then the aspect mask with the health bit.
-            health.OnDeserialize(MatchWorld.Read(w => { w.Write((byte)0); w.Write((byte)1); w.Write(40f); }), false);
+            health.OnDeserialize(Transport.Read(w => { w.Write((byte)0); w.Write((byte)1); w.Write(40f); }), false);
             Assert.Equal(40f, changed);
 
             // Delta without the health bit leaves health alone.
-            health.OnDeserialize(MatchWorld.Read(w => { w.Write((byte)0); w.Write((byte)0); }), false);
+            health.OnDeserialize(Transport.Read(w => { w.Write((byte)0); w.Write((byte)0); }), false);
             Assert.Equal(40f, health.CurrentHealth);
             Assert.Equal(0.2f, health.HealthPercent, 3);
         }
@@ -68,7 +68,7 @@ namespace Game.Tests.Match
             Core.Shared.GameLogic.GameObjects.IGameObject reportedKiller = null;
             death.OnDeath += (dead, by) => reportedKiller = by;
 
-            MatchWorld.Rpc(death, "RpcOnDeathWithKiller", w => w.WritePackedUInt32(22));
+            Transport.Rpc(death, "RpcOnDeathWithKiller", w => w.WritePackedUInt32(22));
 
             Assert.True(death.IsDead);
             Assert.Equal(2, reportedKiller.UserId);

@@ -13,15 +13,15 @@ namespace Game.Tests.Match
             var time = new InGameTime(null);
 
             // Initial state: timer started, not overtime, server time.
-            time.OnDeserialize(MatchWorld.Read(w => { w.Write(true); w.Write(false); w.Write(30f); }), true);
+            time.OnDeserialize(Transport.Read(w => { w.Write(true); w.Write(false); w.Write(30f); }), true);
             Assert.True(time.IsTimerStarted);
             Assert.False(time.IsOvertime);
             Assert.Equal(30f, time.TotalGameTime);
 
             // Deltas carrying only the server time (third variable).
-            time.OnDeserialize(MatchWorld.Read(w => { w.Write((byte)4); w.Write(31.5f); }), false);
+            time.OnDeserialize(Transport.Read(w => { w.Write((byte)4); w.Write(31.5f); }), false);
             Assert.Equal(30f, time.TotalGameTime);
-            time.OnDeserialize(MatchWorld.Read(w => { w.Write((byte)4); w.Write(35f); }), false);
+            time.OnDeserialize(Transport.Read(w => { w.Write((byte)4); w.Write(35f); }), false);
             Assert.Equal(35f, time.TotalGameTime);
             Assert.True(time.IsTimerStarted);
         }

@@ -23,7 +23,7 @@ namespace Game.Tests.Match
             var mode = go.AddComponent<T>();
             var total = ScriptableObject.CreateInstance<InGameModeTotalConfig>();
             total.TeamOptions.Alliances = new TeamMode.TeamModeOptions.AlliedTeams[0];
-            Set(mode, "GameModeTotalConfig", total);
+            Transport.Set(mode, "GameModeTotalConfig", total);
             go.SetActive(true);
             new NetworkClient();
             return mode;
@@ -39,9 +39,9 @@ namespace Game.Tests.Match
                 aspectConfig.name = name + "." + aspectConfig.GetType().Name;
                 containers.Add(new AspectsConfigContainer { IsStarted = true, AspectConfig = aspectConfig });
             }
-            Set(config, "AspectsConfigs", containers.ToArray());
-            Set(config, "ClientAspectsConfigs", new AspectsConfigContainer[0]);
-            Set(config, "ServerAspectsConfigs", new AspectsConfigContainer[0]);
+            Transport.Set(config, "AspectsConfigs", containers.ToArray());
+            Transport.Set(config, "ClientAspectsConfigs", new AspectsConfigContainer[0]);
+            Transport.Set(config, "ServerAspectsConfigs", new AspectsConfigContainer[0]);
             return config;
         }
 
@@ -93,40 +93,6 @@ namespace Game.Tests.Match
                 behaviour.OnDeserialize(reader, true);
             }
             return go;
-        }
-
-        public static NetworkReader Read(Action<NetworkWriter> write)
-        {
-            var writer = new NetworkWriter();
-            write(writer);
-            return new NetworkReader(writer);
-        }
-
-        /// <summary>
-        /// Calls the RPC as the transport does: through the invoker registered for its hash.
-        /// </summary>
-        public static void Rpc(NetworkBehaviour target, string rpcName, Action<NetworkWriter> args)
-        {
-            var type = target.GetType();
-            RuntimeHelpers.RunClassConstructor(type.TypeHandle);
-            var hashField = type.GetField("kRpc" + rpcName, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
-            var hash = (int)hashField.GetValue(null);
-            var table = (System.Collections.IDictionary)typeof(NetworkBehaviour)
-                .GetField("rpcInvokers", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            var entry = (KeyValuePair<Type, NetworkBehaviour.CmdDelegate>)table[hash];
-            entry.Value(target, Read(w => args?.Invoke(w)));
-        }
-
-        public static void Set(object target, string field, object value)
-        {
-            var type = target.GetType();
-            FieldInfo info = null;
-            while (info == null && type != null)
-            {
-                info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                type = type.BaseType;
-            }
-            info.SetValue(target, value);
         }
     }
 }

@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 
 namespace UnityEngine
 {
@@ -20,7 +21,8 @@ namespace UnityEngine
             return Directory.GetFiles(dir).Where(f => !f.EndsWith(".meta")).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == name);
         }
 
-        /// <summary>A file named "x.prefab" gives a GameObject; other files a blank object of the type asked.</summary>
+        /// <summary>A file named "x.prefab" gives a GameObject; other files a blank object of the type asked (a ScriptableObject
+        /// from a .json file gets the file's fields).</summary>
         public static Object Load(string path)
         {
             string file = FindFile(path);
@@ -98,6 +100,11 @@ namespace UnityEngine
             {
                 ScriptableObject so = ScriptableObject.CreateInstance(type);
                 so.name = name;
+                if (Path.GetExtension(file) == ".json")
+                {
+                    // A settings asset shipped as JSON: its serialized fields.
+                    JsonConvert.PopulateObject(File.ReadAllText(file), so);
+                }
                 return so;
             }
             if (typeof(Component).IsAssignableFrom(type))

@@ -1,0 +1,120 @@
+using System.Reflection;
+using Core;
+using Core.Matchmaking;
+using Network.Logins;
+using PlayFab.Internal;
+using SolleTia.BackEnd;
+using UI.UGUI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.Account
+{
+    /// <summary>
+    /// The scenes' sign-in objects as the scene files hold them: the session controller with the
+    /// build version, the shared coroutine runner and the Game Center support (started); the
+    /// back-end controllers and the login panel with its fields.
+    /// </summary>
+    public static class AccountWorld
+    {
+        public static PlayFabSessionController Session(string buildVersion = "1.0")
+        {
+            var go = new GameObject("PlayFabSessionController");
+            go.SetActive(false);
+            var session = go.AddComponent<PlayFabSessionController>();
+            Set(session, "playFabConnectionData", new PlayFabConnectionData { BuildVersion = buildVersion });
+            go.SetActive(true);
+            new GameObject("CoroutinesController").AddComponent<CoroutinesController>();
+            new GameObject("IOSSupprot").AddComponent<IOSSupprot>();
+            FrameLoop.RunFrame();
+            return session;
+        }
+
+        public static UserPanel LoginPanel()
+        {
+            new GameObject("PlayFabCtrl").AddComponent<PlayFabCtrl>();
+            new GameObject("PlayFabBasicLoader").AddComponent<PlayFabBasicLoader>();
+            new GameObject("PlayFabInventoryGunsRefresher").AddComponent<SolleTia.BackEnd.Inventory.PlayFabInventoryGunsRefresher>();
+            new GameObject("PlayFabUpgradeCharacteristicsCtrl").AddComponent<PlayFabUpgradeCharacteristicsCtrl>();
+            new GameObject("UnlockableItemsManager").AddComponent<UnlockableItemsManager>();
+            new GameObject("TalentsBuffManager").AddComponent<TalentsBuffManager>();
+            var go = new GameObject("UserPanel");
+            go.SetActive(false);
+            go.AddComponent<Animator>();
+            var panel = go.AddComponent<UserPanel>();
+            panel.loginProgresLabels = new[] { Child<Text>(go, "Progress") };
+            panel.userNameLogin = Child<InputField>(go, "NameLogin");
+            panel.userPasswordLogin = Child<InputField>(go, "PasswordLogin");
+            panel.userNameCreate = Child<InputField>(go, "NameCreate");
+            panel.userEmailCreate = Child<InputField>(go, "EmailCreate");
+            panel.userPasswordCreate = Child<InputField>(go, "PasswordCreate");
+            panel.userPassword2Create = Child<InputField>(go, "Password2Create");
+            panel.userNameSet = Child<InputField>(go, "NameSet");
+            panel.loginTypesGrid = new GameObject("LoginTypes");
+            panel.loginTypeAndroid = new GameObject("Android");
+            panel.loginTypeGameCenter = new GameObject("GameCenter");
+            var recovery = new GameObject("RecoveryEmailWindow");
+            recovery.SetActive(false);
+            panel.recoveryEmailWindow = recovery.AddComponent<RecoveryEmailWindow>();
+            panel.recoveryEmailWindow.emailInput = Child<InputField>(recovery, "Email");
+            panel.recoveryEmailWindow.sendButton = Child<Button>(recovery, "Send");
+            panel.recoveryEmailWindow.progressSprite = new GameObject("Progress");
+            go.SetActive(true);
+            return panel;
+        }
+
+        /// <summary>
+        /// Signs in as a new guest through the code's device-id login and returns the player id.
+        /// </summary>
+        public static string SignInGuest()
+        {
+            PlayFabLoginCtrl.LogOut();
+            bool? signedIn = null;
+            PlayFabLoginCtrl.LoginWithDeviceId(DeviceIdController.GenerateNewDeviceId(), (result, error, ignore) => signedIn = result);
+            Assert.True(signedIn);
+            return PlayFabCtrl.PlayFabId;
+        }
+
+        /// <summary>
+        /// Registers a player through the code's registration and returns the player id.
+        /// </summary>
+        public static string Register(string name, string email, string password)
+        {
+            bool? registered = null;
+            PlayFabLoginCtrl.RegisterUserToPlayFab(name, email, password, (result, error, ignore) => registered = result);
+            Assert.True(registered);
+            return PlayFabCtrl.PlayFabId;
+        }
+
+        /// <summary>
+        /// The next start of the app: the client's session is gone (the back end keeps the accounts),
+        /// the scene objects are dropped and the saved data stays.
+        /// </summary>
+        public static void Restart()
+        {
+            PlayFabLoginCtrl.LogOut();
+            typeof(PlayFabStandIn).GetField("Current", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            FrameLoop.Reset();
+        }
+
+        public static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform);
+            return child.AddComponent<T>();
+        }
+
+        public static void Set(object target, string name, object value)
+        {
+            var field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            field.SetValue(target, value);
+        }
+
+        public static object Get(object target, string name)
+        {
+            var field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return field.GetValue(target);
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using PlayFab.ClientModels;
+using PlayFab.Internal;
+using SolleTia.BackEnd;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Account
+{
+    public class ProfileLoadTests
+    {
+        [Fact]
+        public void ProfileLoadsAfterSignIn()
+        {
+            TestWorld.Reset();
+            AccountWorld.Session();
+            AccountWorld.LoginPanel();
+            var playerId = AccountWorld.SignInGuest();
+            PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "chest_small", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT });
+            PlayFabStandIn.GrantItem(playerId, "chest_small", PlayFabCatalogsCtrl.CATALOG_DEFAULT);
+            PlayFabStandIn.AddVirtualCurrency(playerId, "MO", 120);
+            PlayFabStandIn.SetStatistic(playerId, PlayFabUserInfoCtrl.STAT_CODE_MATCH_WINS, 7);
+            PlayFabStandIn.News.Add(new TitleNewsItem { NewsId = "n1", Title = "Season 2" });
+
+            bool? loaded = null;
+            PlayFabCtrl.LoadBasic(result => loaded = result);
+            FrameLoop.Run(30);
+
+            Assert.True(loaded);
+            Assert.NotNull(PlayFabCatalogsCtrl.GetCatalogItem(PlayFabCatalogsCtrl.CATALOG_DEFAULT, "chest_small"));
+            Assert.Equal(120, PlayFabUserInfoCtrl.GetCurrency("MO"));
+            Assert.Equal(7, PlayFabUserInfoCtrl.GetStatistic(PlayFabUserInfoCtrl.STAT_CODE_MATCH_WINS));
+            Assert.Equal("Season 2", Assert.Single(PlayFabTitleNewsCtrl.titleNews).Title);
+        }
+    }
+}

@@ -1,0 +1,72 @@
+using PlayFab.Internal;
+using SolleTia.BackEnd;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Account
+{
+    public class VersionCheckTests
+    {
+        [Theory]
+        [InlineData("1.0", true)]
+        [InlineData("2.0", false)]
+        public void SignInGoesOnOnlyWhenTheBuildIsNotTooOld(string minimalVersion, bool goesOn)
+        {
+            TestWorld.Reset();
+            PlayFabStandIn.TitleData["minimalBuildVersionReliase"] = minimalVersion;
+            AccountWorld.Session("1.0");
+            AccountWorld.LoginPanel();
+
+            FrameLoop.Run(3);
+
+            Assert.True(PlayFabCtrl.IsLogged);
+            Assert.Equal(goesOn, PlayFabCtrl.UserName.StartsWith("Guest"));
+        }
+
+        [Theory]
+        [InlineData("1.10", "1.9", true)]
+        [InlineData("1.9", "1.10", false)]
+        [InlineData("2.0.1", "2.0.1", true)]
+        [InlineData("1.1", "1.0.9", true)]
+        [InlineData("1.0", "1.0.1", false)]
+        [InlineData("1.0.0", "1.1", false)]
+        public void BuildIsComparedWithTheMinimalVersionPartByPart(string build, string minimalVersion, bool valid)
+        {
+            TestWorld.Reset();
+            AccountWorld.Session(build);
+            AccountWorld.SignInGuest();
+            PlayFabStandIn.TitleData["minimalBuildVersionReliase"] = minimalVersion;
+
+            bool? result = null;
+            string error = "none";
+            PlayFabCtrl.ValidateVersion((ok, text) =>
+            {
+                result = ok;
+                error = text;
+            });
+
+            Assert.Equal(valid, result);
+            Assert.Null(error);
+        }
+
+        [Fact]
+        public void MissingMinimalVersionIsReportedAsABackEndFault()
+        {
+            TestWorld.Reset();
+            AccountWorld.Session("1.0");
+            AccountWorld.SignInGuest();
+            PlayFabStandIn.TitleData.Remove("minimalBuildVersionReliase");
+
+            bool? result = null;
+            string error = null;
+            PlayFabCtrl.ValidateVersion((ok, text) =>
+            {
+                result = ok;
+                error = text;
+            });
+
+            Assert.False(result);
+            Assert.Equal("backend_internal_issues_error_msg", error);
+        }
+    }
+}

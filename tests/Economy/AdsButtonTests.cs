@@ -1,0 +1,43 @@
+using SolleTia.BackEnd;
+using UI.UGUI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.Economy
+{
+    public class AdsButtonTests
+    {
+        [Fact]
+        public void WithNoAdReadyTheAdsButtonIsOffAndAClickGrantsNothing()
+        {
+            TestWorld.Reset();
+            SignedIn.Player("ads-device-1");
+            PlayFab.Internal.PlayFabStandIn.TitleData["adsSettings"] = "{\"ViewsMaxCount\":5,\"SoftCurrencyAmount\":50}";
+            new GameObject("AdsCtrl").AddComponent<AdsCtrl>();
+            PlayFabTitleDataCtrl.UpdateTitleData(null);
+            FrameLoop.Run(1);
+            var go = new GameObject("AdsButton");
+            go.SetActive(false);
+            var button = go.AddComponent<Button>();
+            var ads = go.AddComponent<AdsButton>();
+            var info = Ui.Child<Text>(go, "Info");
+            Ui.Set(ads, "adsInfoText", info);
+            Ui.Set(ads, "progressionObject", new GameObject("Progress"));
+            go.SetActive(true);
+            bool? shown = null;
+            ads.InitializeAdsButton(AdsCtrl.AdsType.GetSoftCurrencyAds, ok => shown = ok);
+
+            Assert.Equal(ShowAdsAvailability.NotAvailable, AdsCtrl.AdsAvailability);
+            Assert.False(button.interactable);
+            Assert.Equal("advertisement_not_available", info.text);
+
+            button.onClick.Invoke();
+            FrameLoop.Run(2);
+            Assert.Null(shown);
+            Assert.True(ads.LastConditionCheckResult);
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            Assert.Equal(0, PlayFabUserInfoCtrl.GetCurrency("MO"));
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using PlayFab.ClientModels;
+using PlayFab.Internal;
+using SolleTia.BackEnd;
+using Xunit;
+
+namespace Game.Tests.Economy
+{
+    public class PremiumTests
+    {
+        [Fact]
+        public void PremiumFollowsTheSavedExpiryAndAnUnconfirmedActivationLeavesItOff()
+        {
+            TestWorld.Reset();
+            var playFabId = SignedIn.Player("premium-device-1");
+            PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "Premium30", ItemClass = PlayFabPremiumCtrl.CODE_PREMIUM_ITEM_CLASS, CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT });
+            PlayFabStandIn.GrantItem(playFabId, "Premium30", PlayFabCatalogsCtrl.CATALOG_DEFAULT);
+            PlayFabInventoryCtrl.UpdateInventory();
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            Assert.False(PlayFabPremiumCtrl.UserHasPremium());
+
+            // The activation is the server's; its empty answer sets no expiry.
+            PlayFabPremiumCtrl.FindAndApplyPremiums();
+            Assert.False(PlayFabPremiumCtrl.UserHasPremium());
+            Assert.True(PlayFabPremiumCtrl.GetUserPremiumTime().TotalSeconds < 0);
+
+            var inADay = PlayFabUtilities.ToJavaScriptMilliseconds(PlayFabCtrl.ServerTime.AddDays(1));
+            PlayFabStandIn.SetReadOnlyData(playFabId, PlayFabPremiumCtrl.CODE_PREMIUM_TIME, inADay.ToString());
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            Assert.True(PlayFabPremiumCtrl.UserHasPremium());
+            Assert.InRange(PlayFabPremiumCtrl.GetUserPremiumTime().TotalHours, 23.9, 24.1);
+
+            var anHourAgo = PlayFabUtilities.ToJavaScriptMilliseconds(PlayFabCtrl.ServerTime.AddHours(-1));
+            PlayFabStandIn.SetReadOnlyData(playFabId, PlayFabPremiumCtrl.CODE_PREMIUM_TIME, anHourAgo.ToString());
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            Assert.False(PlayFabPremiumCtrl.UserHasPremium());
+        }
+    }
+}

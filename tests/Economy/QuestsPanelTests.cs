@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using PlayFab.Internal;
+using SolleTia.BackEnd;
+using UI.UGUI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.Economy
+{
+    public class QuestsPanelTests
+    {
+        private const string QuestsInfo =
+            "{\"quests\":[{\"id\":\"q_wins\",\"translationTitle\":\"quest_wins_title\",\"translationDesc\":\"quest_wins_desc\"," +
+            "\"levels\":[{\"progressStatus\":{\"wins\":{\"value\":5}},\"reward\":[{\"type\":\"currency\",\"currency\":\"MO\",\"value\":150}]}]," +
+            "\"level\":0,\"progress\":{\"wins\":3}}],\"lastGivenTime\":0,\"maxQuestsCount\":3,\"delayBetweenQuests\":8," +
+            "\"replaceCost\":[0,10],\"lastChange\":0,\"changeCount\":0}";
+
+        private static GameObject QuestRowPrefab()
+        {
+            var go = new GameObject("QuestRow");
+            go.SetActive(false);
+            var row = go.AddComponent<QuestsUIHandler>();
+            foreach (var label in new[] { "titleLabel", "descriptionLabel", "progressLabel", "revardLabel", "swapCostText" })
+            {
+                Ui.Set(row, label, Ui.Child<Text>(go, label));
+            }
+            Ui.Set(row, "progressSprite", Ui.Child<Image>(go, "Progress"));
+            Ui.Set(row, "newChallengeMark", new GameObject("New"));
+            Ui.Set(row, "contentPos", Ui.Child<Image>(go, "Content").transform);
+            Ui.Set(row, "swapButton", Ui.Child<Button>(go, "Swap").gameObject);
+            Ui.Set(row, "swapCostBlock", new GameObject("SwapCost"));
+            Ui.Set(row, "inActiveStars", new GameObject[0]);
+            Ui.Set(row, "activeStars", new GameObject[0]);
+            Ui.Set(row, "claimRewardButton", Ui.Child<Button>(go, "Claim"));
+            Ui.Set(row, "progressObject", new GameObject("Animating"));
+            var ads = new GameObject("Ads");
+            ads.transform.SetParent(go.transform);
+            ads.AddComponent<Button>();
+            Ui.Set(ads.AddComponent<AdsButton>(), "progressionObject", new GameObject("AdsProgress"));
+            Ui.Set(row, "adsButton", ads.GetComponent<AdsButton>());
+            go.SetActive(true);
+            return go;
+        }
+
+        [Fact]
+        public void TheQuestsPanelShowsTheServersQuestsAndAClaimTheServerDoesNotConfirmPaysNothing()
+        {
+            TestWorld.Reset();
+            var playFabId = SignedIn.Player("quests-device-1");
+            new GameObject("PlayFabQuestsCtrl").AddComponent<PlayFabQuestsCtrl>();
+            FrameLoop.Run(1);
+            PlayFabStandIn.SetReadOnlyData(playFabId, "userQuestsInfo", QuestsInfo);
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            Assert.Equal("q_wins", Assert.Single(PlayFabQuestsCtrl.Instance.InGameQuestsInfo.quests).id);
+
+            var go = new GameObject("QuestsPanel");
+            go.SetActive(false);
+            var panel = go.AddComponent<QuestsPanel>();
+            var loading = new GameObject("Loading");
+            Ui.Set(panel, "questPrefab", QuestRowPrefab());
+            Ui.Set(panel, "questLoadingObject", loading);
+            Ui.Set(panel, "positions", new List<Transform> { new GameObject("Slot0").transform, new GameObject("Slot1").transform });
+            panel.Activate();
+
+            var rows = (List<QuestsUIHandler>)Ui.Get(panel, "quests");
+            var row = Assert.Single(rows);
+            Assert.Equal("3/5", ((Text)Ui.Get(row, "progressLabel")).text);
+            Assert.Equal("quest_wins_title", ((Text)Ui.Get(row, "titleLabel")).text);
+            Assert.False(((Button)Ui.Get(row, "claimRewardButton")).gameObject.activeSelf);
+
+            row.ClaimReward();
+            Assert.False(loading.activeSelf);
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            Assert.Equal(0, PlayFabUserInfoCtrl.GetCurrency("MO"));
+            Assert.Equal("q_wins", Assert.Single(PlayFabQuestsCtrl.Instance.InGameQuestsInfo.quests).id);
+        }
+    }
+}

@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using Game.Tests.Economy;
+using PlayFab;
+using PlayFab.ClientModels;
+using PlayFab.Internal;
+using SolleTia.BackEnd;
+using UI.UGUI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.Social
+{
+    public class ReportPlayerWindowTests
+    {
+        private static ReportPlayerWindow Window()
+        {
+            var prefab = new GameObject("CheckMarkOption");
+            prefab.SetActive(false);
+            var option = prefab.AddComponent<CheckMarkOption>();
+            option.checkMarkToggle = Ui.Child<Toggle>(prefab, "Toggle");
+            option.titleText = Ui.Child<Text>(prefab, "Title");
+            prefab.SetActive(true);
+            var go = new GameObject("ReportPlayerWindow");
+            var window = go.AddComponent<ReportPlayerWindow>();
+            window.titleLabel = Ui.Child<Text>(go, "Title");
+            window.sendButton = Ui.Child<Button>(go, "Send");
+            window.progressSpriteObject = new GameObject("Progress");
+            window.reportOptionsContainer = new GameObject("Options");
+            window.checkmarkOptionPrefab = prefab;
+            return window;
+        }
+
+        [Fact]
+        public void ALikeFromTheWindowIsSentAndNotRememberedWhenTheServerDoesNotConfirmIt()
+        {
+            TestWorld.Reset();
+            SignedIn.Player("report-device-rival");
+            PlayFabClientAPI.AddUsernamePassword(new AddUsernamePasswordRequest { Username = "Rival", Email = "rival@example.com", Password = "secret1" }, r => { }, e => { });
+            SignedIn.Player("report-device-me");
+            new GameObject("PlayFabFriendsCtrl").AddComponent<PlayFabFriendsCtrl>();
+            var window = Window();
+
+            window.InitReportWindow("Rival", false, PlayFabFriendsCtrl.ReportType.IngameReport);
+            var options = window.reportOptionsContainer.GetComponentsInChildren<CheckMarkOption>();
+            Assert.Equal("reports_window_endorse_report", Assert.Single(options).titleText.text);
+            options[0].checkMarkToggle.isOn = true;
+            window.OnPressReportPlayerButton();
+
+            Assert.False(window.gameObject.activeSelf);
+            // The like function answers no "OK", so the like may be sent again.
+            bool? liked = null;
+            PlayFabFriendsCtrl.ReportPlayer("Rival", 1, false, PlayFabFriendsCtrl.ReportType.IngameReport, (ok, error, ignore) => liked = ok);
+            Assert.False(liked);
+            var likes = (List<string>)Ui.Get(Object.FindObjectOfType<PlayFabFriendsCtrl>(), "locallySavedLikes");
+            Assert.Empty(likes);
+        }
+
+        [Fact]
+        public void BanStateAndAdminRightsStayOffWhenTheServerAnswersNothing()
+        {
+            TestWorld.Reset();
+            var playFabId = SignedIn.Player("report-device-admin");
+            PlayFabBanCtrl.OnLogOut();
+            Assert.False(PlayFabAdminCtrl.IsAdmin);
+
+            bool? stateRead = null;
+            PlayFabBanCtrl.GetPlayerReportState(PlayFabFriendsCtrl.ReportType.ChatReport, (ok, error, ignore) => stateRead = ok);
+            Assert.False(stateRead);
+            Assert.False(PlayFabBanCtrl.IsChatBanned);
+            Assert.Equal(0, PlayFabBanCtrl.ChatBanDuration);
+
+            PlayFabStandIn.SetReadOnlyData(playFabId, "admin", "1");
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            Assert.True(PlayFabAdminCtrl.IsAdmin);
+            bool? banned = null;
+            PlayFabAdminCtrl.AddBun("someone", ok => banned = ok);
+            Assert.False(banned);
+        }
+    }
+}

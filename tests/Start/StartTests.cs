@@ -1,0 +1,64 @@
+using Core;
+using Core.Matchmaking;
+using Core.ScenesLoading;
+using Core.Shared.GameLogic.Aspects.Configs;
+using Network.Logins;
+using PlayFab;
+using PlayFab.ClientModels;
+using PlayFab.Internal;
+using SolleTia.BackEnd;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests.Start
+{
+    public class StartTests
+    {
+        [Fact]
+        public void InitSceneRegistersTheServices()
+        {
+            TestWorld.Reset();
+            // As in a new process: PhotonNet keeps the first instance it sees.
+            PhotonNet.This = null;
+
+            global::Start.Program.Run(3);
+
+            Assert.Equal("frontend", SceneManager.GetActiveScene().name);
+            Assert.Same(Object.FindObjectOfType<PlayFabSessionController>(), Client.PlayFabSessionController);
+            Assert.Same(Object.FindObjectOfType<ScenesManagerClient>(), Client.ScenesManager);
+            Assert.Same(Object.FindObjectOfType<UnityNetworkControllerClient>(), Client.UnityNetworkController);
+            Assert.Same(Object.FindObjectOfType<CustomNetworkManager>(), Client.UnityNetworkController.CustomNetworkManager);
+            Assert.NotNull(Client.MatchmakingController);
+            Assert.Same(Object.FindObjectOfType<ConfigsContainer>(), SharedSingletons.ConfigsContainer);
+            Assert.NotNull(GameConfigsContainer.Instance);
+            Assert.Same(Object.FindObjectOfType<CoroutinesController>(), SharedSingletons.CoroutinesController);
+            Assert.Same(Object.FindObjectOfType<PhotonNet>(), PhotonNet.This);
+        }
+
+        [Fact]
+        public void GuestSignsInWithANewDeviceIdAndAgainWithTheSavedOne()
+        {
+            TestWorld.Reset();
+
+            global::Start.Program.Run(30);
+
+            Assert.True(PlayFabCtrl.IsLogged);
+            Assert.Equal(PlayFabStandIn.CurrentPlayFabId, PlayFabCtrl.PlayFabId);
+            Assert.True(DeviceIdController.HasCurrentDeviceId());
+            var deviceId = DeviceIdController.GetCurrentDeviceId();
+
+            // A second run: the engine and the in-memory back end start anew; saved data stays.
+            FrameLoop.Reset();
+            PlayFabStandIn.Reset();
+            global::Start.Program.Run(30);
+
+            Assert.True(PlayFabCtrl.IsLogged);
+            Assert.Equal(deviceId, DeviceIdController.GetCurrentDeviceId());
+            string signedInWithDeviceId = null;
+            PlayFabClientAPI.LoginWithAndroidDeviceID(new LoginWithAndroidDeviceIDRequest { AndroidDeviceId = deviceId },
+                result => signedInWithDeviceId = result.PlayFabId, error => { });
+            Assert.Equal(PlayFabCtrl.PlayFabId, signedInWithDeviceId);
+        }
+    }
+}
