@@ -41,6 +41,8 @@ namespace Start
             },
             ["frontend"] = new[]
             {
+                "UI.UGUI.TutorialManager",
+                "Tutorial.DynamicTutorial.DynamicTutorialsController",
                 "UI.UGUI.WindowManager",
                 "SolleTia.BackEnd.PlayFabCtrl",
                 "SolleTia.BackEnd.PlayFabBasicLoader",
@@ -50,8 +52,28 @@ namespace Start
                 "PhotonChatCtrl",
                 "IOSSupprot",
                 "TalentsBuffManager",
+                "UI.UGUI.FriendsOverlayPanel",
+                "UI.UGUI.CharacterSelectionPanel",
                 "UI.UGUI.UserPanel",
             },
+        };
+
+        /// <summary>
+        /// The root objects that the scene holds inactive: panels that the code shows when needed.
+        /// </summary>
+        private static readonly HashSet<string> InactiveRoots = new HashSet<string>
+        {
+            "UI.UGUI.CharacterSelectionPanel",
+        };
+
+        /// <summary>
+        /// The main menu's panels that the scene registers with WindowManager, by PanelType.
+        /// </summary>
+        private static readonly (string PanelType, string ClassName)[] ManagedPanels =
+        {
+            ("UserPanel", "UI.UGUI.UserPanel"),
+            ("FriendsOverlayPanel", "UI.UGUI.FriendsOverlayPanel"),
+            ("CharacterSelectionPanel", "UI.UGUI.CharacterSelectionPanel"),
         };
 
         private static readonly Assembly Game = typeof(FirstSceneLoader).Assembly;
@@ -144,6 +166,7 @@ namespace Start
             // objects wake in the scene's order.
             SceneObjects.Clear();
             var gameObjects = new List<GameObject>();
+            var activeObjects = new List<GameObject>();
             foreach (var root in classNames)
             {
                 GameObject gameObject = null;
@@ -161,6 +184,10 @@ namespace Start
                         gameObject = new GameObject(type.Name);
                         gameObject.SetActive(false);
                         gameObjects.Add(gameObject);
+                        if (!InactiveRoots.Contains(className))
+                        {
+                            activeObjects.Add(gameObject);
+                        }
                     }
                     SceneObjects[className] = gameObject.AddComponent(type);
                 }
@@ -172,7 +199,7 @@ namespace Start
                 SetSceneFields(component);
             }
 
-            foreach (var gameObject in gameObjects)
+            foreach (var gameObject in activeObjects)
             {
                 gameObject.SetActive(true);
             }
@@ -267,15 +294,14 @@ namespace Start
                     CreateWidgets(component);
                     break;
                 case "UI.UGUI.WindowManager":
-                    var panels = (System.Collections.IList)GetField(component, "managedPanels");
-                    var entryType = Game.GetType("UI.UGUI.PanelTypeEntry");
-                    var entry = Activator.CreateInstance(entryType);
-                    entryType.GetField("type").SetValue(entry, Enum.Parse(Game.GetType("UI.UGUI.PanelType"), "UserPanel"));
-                    entryType.GetField("panelGameObject").SetValue(entry, SceneObjects["UI.UGUI.UserPanel"].gameObject);
-                    panels.Add(entry);
+                    RegisterPanels(component);
                     break;
                 case "UI.UGUI.UserPanel":
                     component.gameObject.AddComponent<Animator>();
+                    CreateWidgets(component);
+                    break;
+                case "UI.UGUI.FriendsOverlayPanel":
+                case "UI.UGUI.CharacterSelectionPanel":
                     CreateWidgets(component);
                     break;
                 case "Core.Matchmaking.PlayFabSessionController":
@@ -294,6 +320,22 @@ namespace Start
                 case "Core.Shared.GameLogic.Aspects.Configs.ConfigsContainer":
                     SetField(component, "gameObjectContainerPrefab", Prefab("Core.Shared.GameLogic.Aspects.Configs.GameConfigsContainer").gameObject);
                     break;
+            }
+        }
+
+        /// <summary>
+        /// The main menu's panels in WindowManager's list, as the scene holds them.
+        /// </summary>
+        private static void RegisterPanels(Component windowManager)
+        {
+            var panels = (System.Collections.IList)GetField(windowManager, "managedPanels");
+            var entryType = Game.GetType("UI.UGUI.PanelTypeEntry");
+            foreach (var (panelType, className) in ManagedPanels)
+            {
+                var entry = Activator.CreateInstance(entryType);
+                entryType.GetField("type").SetValue(entry, Enum.Parse(Game.GetType("UI.UGUI.PanelType"), panelType));
+                entryType.GetField("panelGameObject").SetValue(entry, SceneObjects[className].gameObject);
+                panels.Add(entry);
             }
         }
 

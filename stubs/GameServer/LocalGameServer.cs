@@ -178,14 +178,15 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// MatchmakingMessage: MatchType, userPlayfabId, userTeam. Answers with the users models
+        /// MatchmakingMessage: MatchType ("Random" when the client has none), userPlayfabId, userTeam.
+        /// Answers with the users models
         /// (ServerEvent TransferUsersModels); OnMatchmaked follows the client's ready-to-load.
         /// </summary>
         private static void OnMatchmake(NetworkMessage netMsg)
         {
             Player player = PlayerOf(netMsg.conn);
             string matchType = netMsg.reader.ReadString();
-            if (string.IsNullOrEmpty(matchType) || matchType == "Any")
+            if (string.IsNullOrEmpty(matchType) || matchType == "Any" || matchType == "Random")
             {
                 matchType = "WaterDefence";
             }

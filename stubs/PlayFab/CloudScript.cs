@@ -29,6 +29,14 @@ namespace PlayFab.Internal
                     return RecalculateCharactersUpgrades(account, parameter);
                 case "getChestContainersInfo":
                     return GetChestContainersInfo();
+                case "readPlayerUnlockableItemsState":
+                    return ReadPlayerUnlockableItemsState();
+                case "getFriendRequestsList":
+                    return GetFriendRequestsList();
+                case "refreshUserOffers":
+                    return Status("OK");
+                case "createGroup":
+                    return CreateGroup(account);
                 default:
                     return null;
             }
@@ -76,6 +84,46 @@ namespace PlayFab.Internal
             var answer = Status("OK");
             answer["chestContainersList"] = "[]";
             return answer;
+        }
+
+        /// <summary>
+        /// The account's unlocked items and those unlocked by time since the last read: the store keeps no
+        /// unlock state, so none.
+        /// </summary>
+        private static JsonObject ReadPlayerUnlockableItemsState()
+        {
+            var answer = Status("OK");
+            answer["unlockItems"] = "{}";
+            answer["unlockedByTime"] = "[]";
+            return answer;
+        }
+
+        /// <summary>
+        /// Incoming friend requests and muted players: the store keeps neither, so none.
+        /// </summary>
+        private static JsonObject GetFriendRequestsList()
+        {
+            var answer = Status("OK");
+            answer["incomingRequestList"] = "[]";
+            answer["mutedPlayersList"] = "[]";
+            return answer;
+        }
+
+        /// <summary>
+        /// Makes the player's own party group, named as the client names it ("G_" and the owner's id), with the
+        /// owner as its only member, not ready, in team 0.
+        /// </summary>
+        private static JsonObject CreateGroup(PlayFabStandIn.Account account)
+        {
+            PlayFabStandIn.SharedGroups["G_" + account.PlayFabId] = new System.Collections.Generic.Dictionary<string, SharedGroupDataRecord>
+            {
+                ["members"] = new SharedGroupDataRecord { Value = new JArray(account.PlayFabId).ToString(Newtonsoft.Json.Formatting.None) },
+                ["membersStatus"] = new SharedGroupDataRecord { Value = "[0]" },
+                ["teamIds"] = new SharedGroupDataRecord { Value = "[0]" },
+                ["ranks"] = new SharedGroupDataRecord { Value = "[0]" },
+                ["playersLevels"] = new SharedGroupDataRecord { Value = "[0]" },
+            };
+            return Status("OK");
         }
 
         private static JsonObject Status(string status)

@@ -10,7 +10,8 @@ using PlayFab.SharedModels;
 namespace PlayFab
 {
     /// <summary>
-    /// The client calls of the back end. Answers are given at once, before the call returns.
+    /// The client calls of the back end. Answers are given at once, before the call returns, but for calls
+    /// made deep inside other answers (see Deliver).
     /// </summary>
     public static class PlayFabClientAPI
     {
@@ -758,14 +759,58 @@ namespace PlayFab
         {
             result.Request = request;
             result.CustomData = customData;
+            Deliver(() => resultCallback?.Invoke(result));
+        }
+
+        /// <summary>
+        /// Runs a callback at once, or, for a call made deep inside other answers' callbacks (a retry
+        /// loop), on the next frame, as the real back end answers every call later.
+        /// </summary>
+        private static void Deliver(Action callback)
+        {
+            if (nested >= MaxNestedAnswers)
+            {
+                if (pump == null)
+                {
+                    pump = new UnityEngine.GameObject("PlayFabAnswers").AddComponent<AnswerPump>();
+                    UnityEngine.Object.DontDestroyOnLoad(pump.gameObject);
+                }
+                pump.Queued.Enqueue(callback);
+                return;
+            }
+            nested++;
             try
             {
-                resultCallback?.Invoke(result);
+                callback();
             }
             catch (Exception e)
             {
                 // The SDK catches what a callback throws and logs it.
                 Console.Error.WriteLine(e);
+            }
+            finally
+            {
+                nested--;
+            }
+        }
+
+        private const int MaxNestedAnswers = 200;
+        private static int nested;
+        private static AnswerPump pump;
+
+        /// <summary>
+        /// Gives the answers put off to the next frame.
+        /// </summary>
+        private class AnswerPump : UnityEngine.MonoBehaviour
+        {
+            public readonly Queue<Action> Queued = new Queue<Action>();
+
+            private void Update()
+            {
+                for (int count = Queued.Count; count > 0; count--)
+                {
+                    Deliver(Queued.Dequeue());
+                }
             }
         }
 
@@ -780,14 +825,7 @@ namespace PlayFab
                 ErrorDetails = details,
                 CustomData = customData
             };
-            try
-            {
-                errorCallback?.Invoke(error);
-            }
-            catch (Exception e)
-            {
-                Console.Error.WriteLine(e);
-            }
+            Deliver(() => errorCallback?.Invoke(error));
         }
 
         private static PlayFabStandIn.Account SignedIn(Action<PlayFabError> errorCallback, object customData)

@@ -48,6 +48,7 @@ namespace Game.Tests.Economy
         {
             TestWorld.Reset();
             var playFabId = SignedIn.Player("quests-device-1");
+            new GameObject("AdsCtrl").AddComponent<AdsCtrl>();
             new GameObject("PlayFabQuestsCtrl").AddComponent<PlayFabQuestsCtrl>();
             FrameLoop.Run(1);
             PlayFabStandIn.SetReadOnlyData(playFabId, "userQuestsInfo", QuestsInfo);

@@ -16,7 +16,7 @@ namespace Game.Tests.Match
     /// </summary>
     public static class MatchWorld
     {
-        public static T Mode<T>() where T : InGameMode
+        public static T Mode<T>(Action<T> sceneFields = null) where T : InGameMode
         {
             var go = new GameObject("Mode");
             go.SetActive(false);
@@ -24,6 +24,7 @@ namespace Game.Tests.Match
             var total = ScriptableObject.CreateInstance<InGameModeTotalConfig>();
             total.TeamOptions.Alliances = new TeamMode.TeamModeOptions.AlliedTeams[0];
             Transport.Set(mode, "GameModeTotalConfig", total);
+            sceneFields?.Invoke(mode);
             go.SetActive(true);
             new NetworkClient();
             return mode;
@@ -42,22 +43,25 @@ namespace Game.Tests.Match
             Transport.Set(config, "AspectsConfigs", containers.ToArray());
             Transport.Set(config, "ClientAspectsConfigs", new AspectsConfigContainer[0]);
             Transport.Set(config, "ServerAspectsConfigs", new AspectsConfigContainer[0]);
+            var groups = ScriptableObject.CreateInstance<global::Shared.Core.Groups.ObjectGroupsConfig>();
+            groups.Groups = new[] { global::Shared.Core.Groups.ObjectGroup.Player };
+            config.SetGroupConfig = groups;
             return config;
         }
 
         /// <summary>
         /// Loads the configs as the configs scene object does, and returns it.
         /// </summary>
-        public static ConfigsContainer Configs(params GameObjectConfig[] objects)
+        public static ConfigsContainer Configs(params ScriptableObject[] configs)
         {
             var lists = GameConfigsContainer.Instance;
             if (lists == null)
             {
                 lists = new GameObject("GameConfigs").AddComponent<GameConfigsContainer>();
             }
-            lists.GameObjectConfigs = objects;
-            lists.AffectorsConfigs = new Core.Shared.GameLogic.GameObjects.AffectorConfig[0];
-            lists.SkillsConfigs = new Core.Shared.GameLogic.GameObjects.SkillConfig[0];
+            lists.GameObjectConfigs = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<GameObjectConfig>(configs));
+            lists.AffectorsConfigs = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<Core.Shared.GameLogic.GameObjects.AffectorConfig>(configs));
+            lists.SkillsConfigs = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<Core.Shared.GameLogic.GameObjects.SkillConfig>(configs));
             lists.UpgradesConfigs = new Core.Shared.GameLogic.Configures.Upgrades.UpgradesConfig[0];
             lists.GunConfigs = new Core.GameLogic.Guns.GunConfig[0];
             lists.ParticleConfigs = new Core.Shared.Visual.Particles.ParticleConfig[0];

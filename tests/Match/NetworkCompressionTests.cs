@@ -14,6 +14,7 @@ namespace Game.Tests.Match
         [InlineData(0f, 1f)]
         public void DirectionSurvivesPacking(float x, float z)
         {
+            TestWorld.Reset();
             var decoded = new Vector3(x, 0.5f, z).EncodeDirectionVectorXZ().DecodeDirectionVectorXZ();
 
             Assert.Equal(x, decoded.x, 3);

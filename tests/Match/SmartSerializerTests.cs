@@ -52,6 +52,7 @@ namespace Game.Tests.Match
         [InlineData(20)]
         public void DeltaMaskWidthFollowsTheVariableCount(int count)
         {
+            TestWorld.Reset();
             var owner = new Owner(count);
             owner.Read(Transport.Read(w => { for (int i = 0; i < count; i++) w.Write((float)i); }), true);
             int last = count - 1;
@@ -77,6 +78,7 @@ namespace Game.Tests.Match
         [Fact]
         public void EmptyMaskReportsNoChange()
         {
+            TestWorld.Reset();
             var owner = new Owner(2);
             owner.Read(Transport.Read(w => { w.Write(1f); w.Write(2f); }), true);
 

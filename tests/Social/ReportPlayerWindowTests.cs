@@ -57,7 +57,7 @@ namespace Game.Tests.Social
         }
 
         [Fact]
-        public void BanStateAndAdminRightsStayOffWhenTheServerAnswersNothing()
+        public void MuteBanStateAndAdminRightsStayOffWhenTheServerAnswersNothing()
         {
             TestWorld.Reset();
             var playFabId = SignedIn.Player("report-device-admin");
@@ -69,6 +69,13 @@ namespace Game.Tests.Social
             Assert.False(stateRead);
             Assert.False(PlayFabBanCtrl.IsChatBanned);
             Assert.Equal(0, PlayFabBanCtrl.ChatBanDuration);
+
+            bool? muted = null;
+            string refusal = null;
+            PlayFabFriendsCtrl.MutePlayerWithName("Rival", true, false, (ok, message, ignore) => { muted = ok; refusal = message; });
+            Assert.False(muted);
+            Assert.Equal("chat_failed_mute_msg", refusal);
+            Assert.False(PlayFabFriendsCtrl.IsMutedPlayer("Rival"));
 
             PlayFabStandIn.SetReadOnlyData(playFabId, "admin", "1");
             PlayFabUserInfoCtrl.UpdateUserInfo();

@@ -41,11 +41,14 @@ namespace Game.Tests.Start
         {
             TestWorld.Reset();
 
-            global::Start.Program.Run(30);
+            global::Start.Program.Run(60);
 
             Assert.True(PlayFabCtrl.IsLogged);
             Assert.Equal(PlayFabStandIn.CurrentPlayFabId, PlayFabCtrl.PlayFabId);
             Assert.True(DeviceIdController.HasCurrentDeviceId());
+            // The profile loaded (B7) and the chat connected with the token it got.
+            Assert.True(PlayFabBasicLoader.Instance.IsAbleToUpdateUserData());
+            Assert.True(PhotonChatCtrl.IsReady());
             var deviceId = DeviceIdController.GetCurrentDeviceId();
 
             // A second run: the engine and the in-memory back end start anew; saved data stays.

@@ -21,6 +21,16 @@ namespace Game.Tests.Tutorials
             Assert.True(PlayFabClientAPI.IsClientLoggedIn());
         }
 
+        /// <summary>
+        /// As in a new process: a TutorialManager left by an earlier test's frontend scene (the engine reset drops
+        /// objects without destroying them) would stay the instance, and the new one would destroy itself in Awake.
+        /// </summary>
+        private static void ForgetEarlierTutorialManager()
+        {
+            typeof(TutorialManager).GetField("Instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(null, null);
+        }
+
         private static Dictionary<string, UserDataRecord> SavedUserData()
         {
             Dictionary<string, UserDataRecord> data = null;
@@ -41,6 +51,7 @@ namespace Game.Tests.Tutorials
         public void MenuTutorialPartAdvancesOnItsEventFinishesAndIsSavedAsPassed()
         {
             TestWorld.Reset();
+            ForgetEarlierTutorialManager();
             Login();
             var managerObject = new GameObject("TutorialManager");
             try
@@ -111,6 +122,7 @@ namespace Game.Tests.Tutorials
         public void FinishingAPartOnlyMovesItsStateForward(bool firstSkipped, bool thenSkipped, TutorialState expected)
         {
             TestWorld.Reset();
+            ForgetEarlierTutorialManager();
             Login();
             var managerObject = new GameObject("TutorialManager");
             try

@@ -287,7 +287,7 @@ namespace Core.Matchmaking {
         
         private void AddCachedGames(CurrentGamesResult result, ServerStatus serverStatus, bool isFromRequest)
         {
-            var gameServers = matchmakingGamesFilter.FilterByServerStatus(result.Games, serverStatus);
+            var gameServers = matchmakingGamesFilter.FilterByServerStatus(new List<GameInfo>(result.Games), serverStatus);
             Client.CachedGamesHandler.AddCachedGamesList(gameServers, serverStatus, isFromRequest);
         }
         

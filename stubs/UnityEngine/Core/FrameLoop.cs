@@ -17,7 +17,8 @@ namespace UnityEngine
     /// Invoke/InvokeRepeating; pending scene loads; LateUpdate; WaitForEndOfFrame; then Destroy takes effect.</item>
     /// <item><c>static int Run(int frames)</c>: runs up to that many frames, stops early once Application.Quit is called;
     /// returns the frames run.</item>
-    /// <item><c>static void Reset()</c>: drops every object, coroutine, invoke, scene and the time (for tests).</item>
+    /// <item><c>static void Reset()</c>: destroys every object (OnDisable, OnDestroy) and drops every coroutine, invoke,
+    /// scene and the time (for tests).</item>
     /// <item><c>static int FrameCount</c>, <c>static bool QuitRequested</c>, <c>static float FrameStep</c> (1/30 s).</item>
     /// <item><c>static event Action&lt;Scene, LoadSceneMode&gt; SceneActivated</c>: raised when a scene load takes effect,
     /// after old objects are dropped (Single) and the scene is made active, before SceneManager.sceneLoaded. The start
@@ -72,9 +73,21 @@ namespace UnityEngine
             return run;
         }
 
-        /// <summary>Drops all objects and state.</summary>
+        /// <summary>Destroys all objects and drops all state.</summary>
         public static void Reset()
         {
+            // The objects of the run end as at the engine's shutdown: OnDisable and OnDestroy, then they equal null.
+            foreach (GameObject go in objects.ToArray())
+            {
+                if ((object)go.transform.parentValue == null)
+                {
+                    DestroyNow(go);
+                }
+            }
+            foreach (ScriptableObject so in scriptables.ToArray())
+            {
+                DestroyNow(so);
+            }
             objects.Clear();
             objectSet.Clear();
             prefabs.Clear();

@@ -225,7 +225,7 @@ namespace Assets.Scripts.MatchGameRoom
 
             // Expected players are kicked first so that pending invites are cancelled. The local
             // player is skipped in the player loop so the caller stays in the room.
-            foreach (MatchRoomPlayer player in Room.ExpectedPlayers)
+            foreach (MatchRoomPlayer player in Room.ExpectedPlayers.ToArray())
             {
                 KickPlayer(player.PlayFabId);
             }

@@ -42,8 +42,8 @@ namespace UI.UGUI.Offers
 					? currencyOffersRefreshTime : contentOffersRefreshTime;
 
 				
-				// Builds the DateTime from the stored value as ticks, not as milliseconds.
-				var result = new System.DateTime(milli) >= PlayFabCtrl.ServerTime;
+				// The stored refresh time is in Java milliseconds; a refresh is due once it has passed.
+				var result = PlayFabCtrl.ServerTime >= milli.ToDateTimeFromJavaMilliseconds();
 
 				return result;
 			}

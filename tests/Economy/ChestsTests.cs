@@ -1,0 +1,57 @@
+using PlayFab.ClientModels;
+using PlayFab.Internal;
+using SolleTia.BackEnd;
+using UI.UGUI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.Economy
+{
+    public class ChestsTests
+    {
+        private static ChestsPreviewPanelUIHandler PreviewPanel()
+        {
+            var go = new GameObject("ChestsPreviewPanel");
+            var panel = go.AddComponent<ChestsPreviewPanelUIHandler>();
+            foreach (var name in new[] { "defaultPanelBack", "premiumPanelBack", "buyChestsPanel", "buyChestsPanelDefaultAnchor", "buyChestsPanelPremiumAnchor", "freeButtonArrow" })
+            {
+                Ui.Set(panel, name, new GameObject(name));
+            }
+            foreach (var name in new[] { "allInCommonChestBtnPriceLabel", "allInRareChestBtnPriceLabel", "allInEpicChestBtnPriceLabel" })
+            {
+                Ui.Set(panel, name, Ui.Child<Text>(go, name));
+            }
+            return panel;
+        }
+
+        [Fact]
+        public void TheChestShowsItsCatalogPriceAndAnUnconfirmedPurchaseGivesNoChest()
+        {
+            TestWorld.Reset();
+            PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "Chest_AllIn-Common", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS, CustomData = "{\"PurchaseCost\":250}" });
+            PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "Chest_AllIn-Rare", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS, CustomData = "{\"PurchaseCost\":900}" });
+            var playFabId = SignedIn.Player("chests-device-1");
+            PlayFabCatalogsCtrl.UpdateCatalog(PlayFabCatalogsCtrl.CATALOG_CHESTS);
+            PlayFabStandIn.AddVirtualCurrency(playFabId, "MO", 1000);
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            var panel = PreviewPanel();
+
+            panel.UpdateChestButtons();
+
+            Assert.Equal("250", ((Text)Ui.Get(panel, "allInCommonChestBtnPriceLabel")).text);
+            Assert.Equal("900", ((Text)Ui.Get(panel, "allInRareChestBtnPriceLabel")).text);
+            Assert.Equal("0", ((Text)Ui.Get(panel, "allInEpicChestBtnPriceLabel")).text);
+            Assert.True(((GameObject)Ui.Get(panel, "defaultPanelBack")).activeSelf);
+            Assert.False(((GameObject)Ui.Get(panel, "premiumPanelBack")).activeSelf);
+
+            bool? bought = null;
+            PlayFabChestsCtrl.BuyChestContainerWithType(ChestType.Chest_All_In_Common, (ok, error) => bought = ok, false);
+
+            Assert.False(bought);
+            Assert.Empty(PlayFabChestsCtrl.GetAllContainersInfoList());
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            Assert.Equal(1000, PlayFabUserInfoCtrl.GetCurrency("MO"));
+        }
+    }
+}

@@ -1,0 +1,72 @@
+using System.Linq;
+using PlayFab.ClientModels;
+using PlayFab.Internal;
+using SolleTia.BackEnd;
+using UI.UGUI;
+using UnityEngine;
+using Xunit;
+using State = SolleTia.BackEnd.PlayFabDailyRewardsCtrl.Reward.State;
+
+namespace Game.Tests.Economy
+{
+    public class DailyRewardsTests
+    {
+        [Fact]
+        public void TheDayAfterAClaimTheNextRewardIsReadyAndAnUnconfirmedClaimKeepsIt()
+        {
+            TestWorld.Reset();
+            Rewards(daysAgo: 1, claimedIndex: "0");
+
+            Assert.Equal(new[] { State.Geted, State.Ready, State.Closed }, PlayFabDailyRewardsCtrl.Rewards.Select(r => r.state));
+            Assert.True(PlayFabDailyRewardsCtrl.Rewards[2].rare);
+            var panel = new GameObject("DailyRewardsPanel");
+            panel.SetActive(false);
+            Assert.Equal(WindowShowState.ShouldBeShown, panel.AddComponent<DailyRewardsPanel>().ShowState);
+
+            bool? claimed = null;
+            PlayFabDailyRewardsCtrl.GetDailyReward(false, (ok, item) => claimed = ok);
+            Assert.False(claimed);
+            Assert.True(PlayFabDailyRewardsCtrl.SomeRewardIsAvailable());
+            Assert.Equal(State.Ready, PlayFabDailyRewardsCtrl.Rewards[1].state);
+        }
+
+        [Theory]
+        [InlineData(0, "0", false, new[] { State.Geted, State.Closed, State.Closed })]
+        [InlineData(1, "2", false, new[] { State.Ready, State.Closed, State.Closed })]
+        [InlineData(3, "0", false, new[] { State.Geted, State.WillBeReseted, State.Closed })]
+        [InlineData(3, "0", true, new[] { State.Geted, State.Ready, State.Closed })]
+        public void TheRewardTrackWaitsADayRestartsAfterTheLastDayAndResetsAfterAMissedDayWithoutPremium(int daysAgo, string claimedIndex, bool premium, State[] states)
+        {
+            TestWorld.Reset();
+            Rewards(daysAgo, claimedIndex, premium);
+
+            Assert.Equal(states, PlayFabDailyRewardsCtrl.Rewards.Select(r => r.state));
+        }
+
+        private static string Rewards(int daysAgo, string claimedIndex, bool premium = false)
+        {
+            foreach (var id in new[] { "Daily-1", "Daily-2", "Daily-3" })
+            {
+                PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = id, CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS });
+            }
+            PlayFabStandIn.TitleData["DailyRewards"] =
+                "[{\"id\":\"Daily-1\",\"cat\":\"chests\"},{\"id\":\"Daily-2\",\"cat\":\"chests\"},{\"id\":\"Daily-3\",\"cat\":\"chests\",\"rare\":1}]";
+            var playFabId = SignedIn.Player("daily-device-1");
+            new GameObject("NotificationsHandler").AddComponent<NotificationsHandler>();
+            new GameObject("PlayFabDailyRewardsCtrl").AddComponent<PlayFabDailyRewardsCtrl>();
+            FrameLoop.Run(1);
+            PlayFabCatalogsCtrl.UpdateCatalog(PlayFabCatalogsCtrl.CATALOG_CHESTS);
+            PlayFabTitleDataCtrl.UpdateTitleData(null);
+            var claimed = PlayFabUtilities.ToJavaScriptMilliseconds(PlayFabCtrl.ServerTime.AddDays(-daysAgo));
+            PlayFabStandIn.SetReadOnlyData(playFabId, "dailyRevard", claimed.ToString());
+            PlayFabStandIn.SetReadOnlyData(playFabId, "dailyRevardIndex", claimedIndex);
+            if (premium)
+            {
+                var inADay = PlayFabUtilities.ToJavaScriptMilliseconds(PlayFabCtrl.ServerTime.AddDays(1));
+                PlayFabStandIn.SetReadOnlyData(playFabId, PlayFabPremiumCtrl.CODE_PREMIUM_TIME, inADay.ToString());
+            }
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            return playFabId;
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System.Reflection;
+using Core.GameLogic.Aspects;
+using Core.Shared.GameLogic.Aspects;
+using Core.Shared.GameLogic.GameModes;
+using Core.Shared.GameLogic.GameObjects;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Match
+{
+    public class ReceiveAffectorAspectTests
+    {
+        private static void Call(ReceiveAffectorAspect aspect, string rpc, params object[] args)
+        {
+            typeof(ReceiveAffectorAspect).GetMethod(rpc, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(aspect, args);
+        }
+
+        /// <summary>E10: affectors on a unit come with its state and by RPC, stack once per hash, and leave by RPC.</summary>
+        [Fact]
+        public void AffectorsArriveStackByHashAndLeave()
+        {
+            TestWorld.Reset();
+            MatchWorld.Mode<DeathMatchMode>();
+            var blinding = ScriptableObject.CreateInstance<BlindingAffectorConfig>();
+            var unit = MatchWorld.ObjectConfig("Unit", ScriptableObject.CreateInstance<ReceiveAffectorAspectConfig>());
+            var configs = MatchWorld.Configs(unit, blinding);
+            int blindingId = configs.GetConfigNumber(blinding);
+            var go = MatchWorld.Spawn(unit, 61, 1, w =>
+            {
+                w.Write(true);
+                w.Write((byte)1);
+                w.Write(blindingId); w.Write(77); w.Write(0u); w.Write(2);
+            });
+            var affectors = go.GetComponent<ReceiveAffectorAspect>();
+            IAffector added = null;
+            affectors.OnAddAffector += a => added = a;
+
+            Call(affectors, "RpcImposeAffector", blindingId, 77, 0u, 1);
+            Assert.Null(added);
+            Call(affectors, "RpcImposeAffector", blindingId, 78, 0u, 1);
+            Assert.Equal(78, added.AffectorHash);
+            Assert.Equal(2, affectors.CountOfAffectors(blinding));
+
+            Call(affectors, "RpcDisposeAffector", blindingId, 77);
+            Call(affectors, "RpcDisposeAffector", blindingId, 78);
+            Assert.Equal(0, affectors.CountOfAffectors(blinding));
+            Assert.Empty(affectors.AffectorsEnumerable);
+        }
+    }
+}

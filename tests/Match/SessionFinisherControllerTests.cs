@@ -1,0 +1,27 @@
+using Core;
+using Shared.UnityHelpers;
+using Core.Shared.GameLogic.SessionFinisher;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Match
+{
+    public class SessionFinisherControllerTests
+    {
+        /// <summary>E17: the server's finish RPC ends the match on the client and names the winners.</summary>
+        [Fact]
+        public void FinishRpcEndsTheMatchWithTheWinners()
+        {
+            TestWorld.Reset();
+            var finisher = new GameObject("SessionFinisher").AddComponent<SessionFinisherController>();
+            Team winners = Team.NotSetted;
+            finisher.OnGameFinished += team => winners = team;
+
+            finisher.RpcSyncFinishState(Team.Team1);
+
+            Assert.True(finisher.IsGameFinished);
+            Assert.Equal(Team.Team1, winners);
+            Assert.Equal(ClientStatusType.StateGameFinished, Client.StatusManager.Status);
+        }
+    }
+}
