@@ -30,14 +30,6 @@ namespace GameAnalyticsSDK
             Wrapper.GA_Wrapper.AddDesignEvent(eventName, eventValue);
         }
 
-        /// <summary>
-        /// The status is the project's GAProgressionStatus.
-        /// </summary>
-        public static void NewProgressionEvent(Enum progressionStatus, string progression01)
-        {
-            Wrapper.GA_Wrapper.AddProgressionEvent(progressionStatus, progression01, null, null);
-        }
-
         public static void NewProgressionEvent(Enum progressionStatus, string progression01, string progression02)
         {
             Wrapper.GA_Wrapper.AddProgressionEvent(progressionStatus, progression01, progression02, null);
@@ -61,16 +53,6 @@ namespace GameAnalyticsSDK.Setup
         public List<string> Build = new List<string> { "0.1", "0.1" };
         private readonly List<string> gameKey = new List<string> { string.Empty, string.Empty };
         private readonly List<string> secretKey = new List<string> { string.Empty, string.Empty };
-
-        public string GetGameKey(int index)
-        {
-            return gameKey[index];
-        }
-
-        public string GetSecretKey(int index)
-        {
-            return secretKey[index];
-        }
 
         public void UpdateGameKey(int index, string value)
         {

@@ -49,41 +49,13 @@ namespace GooglePlayGames.BasicApi
 
     public enum CommonStatusCodes
     {
-        SuccessCached = -1,
         Success = 0,
-        ServiceMissing = 1,
-        ServiceVersionUpdateRequired = 2,
-        ServiceDisabled = 3,
-        SignInRequired = 4,
-        InvalidAccount = 5,
-        ResolutionRequired = 6,
-        NetworkError = 7,
-        InternalError = 8,
-        ServiceInvalid = 9,
-        DeveloperError = 10,
-        LicenseCheckFailed = 11,
         Error = 13,
-        Interrupted = 14,
-        Timeout = 15,
-        Canceled = 16,
-        ApiNotConnected = 17,
-        AuthApiInvalidCredentials = 3000,
-        AuthApiAccessForbidden = 3001,
-        AuthApiClientError = 3002,
-        AuthApiServerError = 3003,
-        AuthTokenError = 3004,
-        AuthUrlResolution = 3005
     }
 
     public enum ResponseStatus
     {
         Success = 1,
-        SuccessWithStale = 2,
-        LicenseCheckFailed = -1,
-        InternalError = -2,
-        NotAuthorized = -3,
-        VersionUpdateRequired = -4,
-        Timeout = -5
     }
 
     /// <summary>
@@ -91,17 +63,6 @@ namespace GooglePlayGames.BasicApi
     /// </summary>
     public class PlayerStats
     {
-        public bool Valid;
-        public int NumberOfPurchases;
-        public float AvgSessonLength;
-        public int DaysSinceLastPlayed;
-        public int NumberOfSessions;
-        public float SessPercentile;
-        public float SpendPercentile;
-        public float SpendProbability;
-        public float ChurnProbability;
-        public float HighSpenderProbability;
-        public float TotalSpendNext28Days;
     }
 }
 
@@ -112,11 +73,7 @@ namespace GooglePlayGames.BasicApi.Events
     /// </summary>
     public interface IEvent
     {
-        string Id { get; }
         string Name { get; }
-        string Description { get; }
-        string ImageUrl { get; }
-        ulong CurrentCount { get; }
     }
 }
 

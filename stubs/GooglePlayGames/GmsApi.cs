@@ -12,22 +12,13 @@ namespace Com.Google.Android.Gms.Common.Api
         }
 
         public int StatusCode { get; private set; }
-
-        public bool isSuccess()
-        {
-            return StatusCode <= 0;
-        }
     }
 
     /// <summary>
-    /// Client of the Google APIs. There is no Google service here, so it never connects.
+    /// Client of the Google APIs.
     /// </summary>
     public class GoogleApiClient
     {
-        public bool isConnected()
-        {
-            return false;
-        }
     }
 
     /// <summary>

@@ -56,9 +56,5 @@ namespace GooglePlayGames
     /// </summary>
     public interface TokenClient
     {
-        string GetEmail();
-        string GetAuthCode();
-        string GetIdToken();
-        void FetchTokens(System.Action<int> callback);
     }
 }

@@ -104,11 +104,6 @@ namespace ExitGames.Client.Photon.Chat
             ChatService.Disconnect(this);
         }
 
-        public bool Subscribe(string[] channels)
-        {
-            return Subscribe(channels, 0);
-        }
-
         public bool Subscribe(string[] channels, int messagesFromHistory)
         {
             if (!CanChat || channels == null || channels.Length == 0)
@@ -152,11 +147,6 @@ namespace ExitGames.Client.Photon.Chat
             return SetOnlineStatus(status, null, true);
         }
 
-        public bool SetOnlineStatus(int status, object message)
-        {
-            return SetOnlineStatus(status, message, false);
-        }
-
         private bool SetOnlineStatus(int status, object message, bool skipMessage)
         {
             if (!CanChat)
@@ -173,26 +163,11 @@ namespace ExitGames.Client.Photon.Chat
             return true;
         }
 
-        public bool RemoveFriends(string[] friends)
-        {
-            if (!CanChat || friends == null)
-                return false;
-            ChatService.RemoveFriends(this, friends);
-            return true;
-        }
-
         public bool TryGetChannel(string channelName, out ChatChannel channel)
         {
             if (PublicChannels.TryGetValue(channelName, out channel))
                 return true;
             return PrivateChannels.TryGetValue(channelName, out channel);
-        }
-
-        public bool TryGetChannel(string channelName, bool isPrivate, out ChatChannel channel)
-        {
-            return isPrivate
-                ? PrivateChannels.TryGetValue(channelName, out channel)
-                : PublicChannels.TryGetValue(channelName, out channel);
         }
 
         public string GetPrivateChannelNameByUser(string userName)

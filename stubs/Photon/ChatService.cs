@@ -160,18 +160,6 @@ namespace ExitGames.Client.Photon.Chat
             }
         }
 
-        public static void RemoveFriends(ChatClient client, string[] oldFriends)
-        {
-            lock (sync)
-            {
-                HashSet<string> list;
-                if (!friends.TryGetValue(client, out list))
-                    return;
-                foreach (var friend in oldFriends)
-                    list.Remove(friend);
-            }
-        }
-
         private static void SetStatusLocked(ChatClient client, int status, object message, bool skipMessage)
         {
             var user = client.UserId;

@@ -9,15 +9,9 @@ namespace ExitGames.Client.Photon.Chat
     public enum ChatState
     {
         Uninitialized,
-        ConnectingToNameServer,
         ConnectedToNameServer,
-        Authenticating,
-        Authenticated,
-        DisconnectingFromNameServer,
         ConnectingToFrontEnd,
         ConnectedToFrontEnd,
-        DisconnectingFromFrontEnd,
-        QueuedComingFromFrontEnd,
         Disconnecting,
         Disconnected
     }
@@ -28,16 +22,6 @@ namespace ExitGames.Client.Photon.Chat
     public enum ChatDisconnectCause
     {
         None,
-        DisconnectByServerUserLimit,
-        ExceptionOnConnect,
-        DisconnectByServer,
-        TimeoutDisconnect,
-        Exception,
-        InvalidAuthentication,
-        MaxCcuReached,
-        InvalidRegion,
-        OperationNotAllowedInCurrentState,
-        CustomAuthenticationFailed
     }
 
     /// <summary>
@@ -48,9 +32,6 @@ namespace ExitGames.Client.Photon.Chat
         public const int Offline = 0;
         public const int Invisible = 1;
         public const int Online = 2;
-        public const int Away = 3;
-        public const int DND = 4;
-        public const int LFG = 5;
         public const int Playing = 6;
     }
 
@@ -60,13 +41,6 @@ namespace ExitGames.Client.Photon.Chat
     public enum CustomAuthenticationType : byte
     {
         Custom = 0,
-        Steam = 1,
-        Facebook = 2,
-        Oculus = 3,
-        PlayStation = 4,
-        Xbox = 5,
-        Viveport = 10,
-        NintendoSwitch = 11,
         None = byte.MaxValue
     }
 
@@ -158,12 +132,6 @@ namespace ExitGames.Client.Photon.Chat
             var excess = Messages.Count - MessageLimit;
             Senders.RemoveRange(0, excess);
             Messages.RemoveRange(0, excess);
-        }
-
-        public void ClearMessages()
-        {
-            Senders.Clear();
-            Messages.Clear();
         }
     }
 }

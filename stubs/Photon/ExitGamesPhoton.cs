@@ -9,9 +9,6 @@ namespace ExitGames.Client.Photon
     public enum ConnectionProtocol : byte
     {
         Udp = 0,
-        Tcp = 1,
-        WebSocket = 4,
-        WebSocketSecure = 5
     }
 
     /// <summary>
@@ -21,9 +18,6 @@ namespace ExitGames.Client.Photon
     {
         OFF = 0,
         ERROR = 1,
-        WARNING = 2,
-        INFO = 3,
-        ALL = 5
     }
 
     /// <summary>

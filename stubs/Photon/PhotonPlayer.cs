@@ -10,12 +10,7 @@ namespace Photon
         public enum UserState
         {
             offline = 0,
-            invisible = 1,
             online = 2,
-            away = 3,
-            dnd = 4,
-            lfg = 5,
-            playing = 6
         }
     }
 }

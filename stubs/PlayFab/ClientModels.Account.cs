@@ -52,7 +52,6 @@ namespace PlayFab.ClientModels
     /// </summary>
     public class UserGoogleInfo
     {
-
     }
 
     /// <summary>
@@ -417,7 +416,6 @@ namespace PlayFab.ClientModels
     /// </summary>
     public class UpdateUserDataResult : PlayFabResultCommon
     {
-
     }
 
     // ---- combined info ----
@@ -429,7 +427,6 @@ namespace PlayFab.ClientModels
     {
         public string StatisticName;
         public int Value;
-        public uint Version;
     }
 
     /// <summary>
@@ -437,7 +434,6 @@ namespace PlayFab.ClientModels
     /// </summary>
     public class GetPlayerCombinedInfoRequestParams
     {
-
         public bool GetUserVirtualCurrency;
         public bool GetUserData;
         public bool GetUserReadOnlyData;
@@ -451,7 +447,6 @@ namespace PlayFab.ClientModels
     /// </summary>
     public class GetPlayerCombinedInfoResultPayload
     {
-
         public Dictionary<string, int> UserVirtualCurrency;
         public Dictionary<string, UserDataRecord> UserData;
         public Dictionary<string, UserDataRecord> UserReadOnlyData;
@@ -482,7 +477,6 @@ namespace PlayFab.ClientModels
     /// </summary>
     public class GetSegmentResult
     {
-        public string Id;
         public string Name;
     }
 
@@ -645,7 +639,6 @@ namespace PlayFab.ClientModels
     public class SharedGroupDataRecord
     {
         public string Value;
-        public UserDataPermission? Permission;
     }
 
     /// <summary>

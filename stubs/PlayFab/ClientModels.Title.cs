@@ -91,8 +91,6 @@ namespace PlayFab.ClientModels
         Complete,
         Waiting,
         GameNotFound,
-        NoAvailableSlots,
-        SessionClosed
     }
 
     /// <summary>
@@ -151,11 +149,6 @@ namespace PlayFab.ClientModels
     {
         public string LobbyId;
         public string BuildVersion;
-        public string GameMode;
-        public Region? Region;
-        public string CharacterId;
-        public string StatisticName;
-        public CollectionFilter TagFilter;
     }
 
     /// <summary>

@@ -48,11 +48,6 @@ namespace PlayFab.ClientModels
     {
         USCentral,
         USEast,
-        EUWest,
-        Singapore,
-        Japan,
-        Brazil,
-        Australia
     }
 
     /// <summary>
@@ -61,12 +56,7 @@ namespace PlayFab.ClientModels
     public enum ContinentCode
     {
         AF,
-        AN,
-        AS,
         EU,
-        NA,
-        OC,
-        SA
     }
 
     /// <summary>
@@ -81,7 +71,6 @@ namespace PlayFab.ClientModels
     /// </summary>
     public class LocationModel
     {
-
         public ContinentCode? ContinentCode;
         public CountryCode? CountryCode;
     }
@@ -103,7 +92,6 @@ namespace PlayFab.ClientModels
     /// </summary>
     public class PlayerProfileViewConstraints
     {
-
         public bool ShowLocations;
     }
 
@@ -147,7 +135,6 @@ namespace PlayFab.ClientModels
         public string ItemClass;
         public string CatalogVersion;
         public string DisplayName;
-        public string Description;
         public Dictionary<string, uint> VirtualCurrencyPrices;
         public Dictionary<string, uint> RealCurrencyPrices;
         public List<string> Tags;
@@ -217,7 +204,6 @@ namespace PlayFab.ClientModels
         public string VirtualCurrency;
         public int Price;
         public string CatalogVersion;
-        public string CharacterId;
     }
 
     /// <summary>
@@ -235,7 +221,6 @@ namespace PlayFab.ClientModels
     {
         public string ItemInstanceId;
         public int ConsumeCount;
-        public string CharacterId;
     }
 
     /// <summary>
@@ -254,7 +239,6 @@ namespace PlayFab.ClientModels
     {
         public string ContainerItemInstanceId;
         public string CatalogVersion;
-        public string CharacterId;
     }
 
     /// <summary>
@@ -262,7 +246,6 @@ namespace PlayFab.ClientModels
     /// </summary>
     public class UnlockContainerItemResult : PlayFabResultCommon
     {
-
         public List<ItemInstance> GrantedItems;
         public Dictionary<string, uint> VirtualCurrency;
     }
@@ -274,7 +257,6 @@ namespace PlayFab.ClientModels
     {
         public string CouponCode;
         public string CatalogVersion;
-        public string CharacterId;
     }
 
     /// <summary>
@@ -296,7 +278,6 @@ namespace PlayFab.ClientModels
         public string Signature;
         public string CurrencyCode;
         public uint? PurchasePrice;
-        public string CatalogVersion;
     }
 
     /// <summary>
@@ -314,7 +295,6 @@ namespace PlayFab.ClientModels
         public string ReceiptData;
         public string CurrencyCode;
         public int PurchasePrice;
-        public string CatalogVersion;
     }
 
     /// <summary>

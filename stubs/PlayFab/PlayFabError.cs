@@ -9,7 +9,6 @@ namespace PlayFab
     /// </summary>
     public enum PlayFabErrorCode
     {
-        Unknown = 1,
         Success = 0,
         InvalidParams = 1000,
         AccountNotFound = 1001,

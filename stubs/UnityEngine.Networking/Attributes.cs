@@ -29,12 +29,4 @@ namespace UnityEngine.Networking
     {
         public int channel = 0;
     }
-
-    /// <summary>
-    /// Marks a method meant to run on the server only.
-    /// </summary>
-    [AttributeUsage(AttributeTargets.Method)]
-    public class ServerAttribute : Attribute
-    {
-    }
 }

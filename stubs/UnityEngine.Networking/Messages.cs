@@ -59,11 +59,6 @@ namespace UnityEngine.Networking
     {
         private readonly uint value;
 
-        public NetworkInstanceId(uint value)
-        {
-            this.value = value;
-        }
-
         public uint Value
         {
             get { return value; }
@@ -82,16 +77,6 @@ namespace UnityEngine.Networking
         public override int GetHashCode()
         {
             return (int)value;
-        }
-
-        public static bool operator ==(NetworkInstanceId a, NetworkInstanceId b)
-        {
-            return a.value == b.value;
-        }
-
-        public static bool operator !=(NetworkInstanceId a, NetworkInstanceId b)
-        {
-            return a.value != b.value;
         }
 
         public override string ToString()
@@ -116,8 +101,6 @@ namespace UnityEngine.Networking
     public enum ConnectionAcksType
     {
         Acks32 = 1,
-        Acks64 = 2,
-        Acks96 = 3,
         Acks128 = 4,
     }
 

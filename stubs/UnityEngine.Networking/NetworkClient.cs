@@ -26,11 +26,6 @@ namespace UnityEngine.Networking
             isActive = true;
         }
 
-        public NetworkConnection connection
-        {
-            get { return link; }
-        }
-
         public bool isConnected
         {
             get { return link != null && link.isConnected; }
@@ -43,11 +38,6 @@ namespace UnityEngine.Networking
         public void RegisterHandler(short msgType, NetworkMessageDelegate handler)
         {
             handlers[msgType] = handler;
-        }
-
-        public void UnregisterHandler(short msgType)
-        {
-            handlers.Remove(msgType);
         }
 
         public void Connect(string serverIp, int serverPort)
@@ -98,16 +88,6 @@ namespace UnityEngine.Networking
                 return false;
             }
             return link.SendByChannel(msgType, msg, channelId);
-        }
-
-        public bool SendWriter(NetworkWriter writer, int channelId)
-        {
-            if (!isConnected)
-            {
-                Debug.LogError("NetworkClient SendWriter when not connected to a server");
-                return false;
-            }
-            return link.SendWriter(writer, channelId);
         }
 
         /// <summary>

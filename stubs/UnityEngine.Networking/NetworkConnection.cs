@@ -113,16 +113,6 @@ namespace UnityEngine.Networking
             }
         }
 
-        public void RegisterHandler(short msgType, NetworkMessageDelegate handler)
-        {
-            handlers[msgType] = handler;
-        }
-
-        public void UnregisterHandler(short msgType)
-        {
-            handlers.Remove(msgType);
-        }
-
         /// <summary>
         /// Closes this end; the other end gets MsgType.Disconnect on the next frame.
         /// </summary>

@@ -128,17 +128,5 @@ namespace UnityEngine.Networking
         {
             return new Vector3(ReadSingle(), ReadSingle(), ReadSingle());
         }
-
-        public NetworkInstanceId ReadNetworkId()
-        {
-            return new NetworkInstanceId(ReadPackedUInt32());
-        }
-
-        public TMsg ReadMessage<TMsg>() where TMsg : MessageBase, new()
-        {
-            TMsg msg = new TMsg();
-            msg.Deserialize(this);
-            return msg;
-        }
     }
 }

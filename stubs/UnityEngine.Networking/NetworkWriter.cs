@@ -171,10 +171,5 @@ namespace UnityEngine.Networking
         {
             WritePackedUInt32(value.Value);
         }
-
-        public void Write(MessageBase msg)
-        {
-            msg.Serialize(this);
-        }
     }
 }

@@ -32,14 +32,6 @@ namespace UnityEngine.UI
     }
 
     /// <summary>
-    /// Clips children to a Graphic.
-    /// </summary>
-    [RequireComponent(typeof(RectTransform))]
-    public class Mask : UIBehaviour
-    {
-    }
-
-    /// <summary>
     /// Clips children to the rect.
     /// </summary>
     [RequireComponent(typeof(RectTransform))]

@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         public int left { get; set; }
 
-        public int right { get; set; }
-
         public int top { get; set; }
 
         public int bottom { get; set; }

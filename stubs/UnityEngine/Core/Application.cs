@@ -9,13 +9,8 @@ namespace UnityEngine
     {
         OSXEditor = 0,
         OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-        WebGLPlayer = 17
     }
 
     /// <summary>How the device reaches the network.</summary>
@@ -29,11 +24,8 @@ namespace UnityEngine
     /// <summary>The device's language.</summary>
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-        Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
-        Hungarian = 18
+        Afrikaans, Chinese, English, French, German, Japanese, Korean, Portuguese, Russian, Spanish, Thai, Turkish,
+        ChineseSimplified, ChineseTraditional
     }
 
     /// <summary>The running player.</summary>
@@ -60,27 +52,7 @@ namespace UnityEngine
             }
         }
 
-        public static string dataPath
-        {
-            get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); }
-        }
-
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
-        public static bool isFocused
-        {
-            get { return true; }
-        }
 
         /// <summary>The build's version (a setting of the stand-in).</summary>
         public static string version { get; set; } = "1.0";
@@ -88,8 +60,6 @@ namespace UnityEngine
         public static string identifier { get; set; } = "com.company.game";
 
         public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
 
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 
@@ -107,11 +77,6 @@ namespace UnityEngine
         {
             quitting?.Invoke();
             FrameLoop.Quit();
-        }
-
-        public static void Quit(int exitCode)
-        {
-            Quit();
         }
 
         internal static void RaiseLog(string message, string stackTrace, LogType type)

@@ -7,7 +7,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error = 0,
-        Assert = 1,
         Warning = 2,
         Log = 3,
         Exception = 4
@@ -18,19 +17,12 @@ namespace UnityEngine
     {
         None,
         ScriptOnly,
-        Full
     }
 
     /// <summary>Logging to standard output.</summary>
     public static class Debug
     {
-
         public static void Log(object message)
-        {
-            Write(LogType.Log, message, null);
-        }
-
-        public static void Log(object message, Object context)
         {
             Write(LogType.Log, message, null);
         }
@@ -40,17 +32,7 @@ namespace UnityEngine
             Write(LogType.Warning, message, null);
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            Write(LogType.Warning, message, null);
-        }
-
         public static void LogError(object message)
-        {
-            Write(LogType.Error, message, null);
-        }
-
-        public static void LogError(object message, Object context)
         {
             Write(LogType.Error, message, null);
         }
@@ -58,11 +40,6 @@ namespace UnityEngine
         public static void LogException(Exception exception)
         {
             Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace);
-        }
-
-        public static void LogException(Exception exception, Object context)
-        {
-            LogException(exception);
         }
 
         public static void LogFormat(string format, params object[] args)
@@ -80,40 +57,11 @@ namespace UnityEngine
             Write(LogType.Error, string.Format(format, args), null);
         }
 
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-            {
-                Write(LogType.Assert, "Assertion failed", null);
-            }
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-            {
-                Write(LogType.Assert, message, null);
-            }
-        }
-
-        /// <summary>Lines are drawn only in the editor's scene view: nothing to do here.</summary>
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
         public static void DrawLine(Vector3 start, Vector3 end, Color color)
         {
         }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
         {
         }
 

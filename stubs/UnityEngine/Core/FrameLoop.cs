@@ -14,7 +14,7 @@ namespace UnityEngine
     /// <item><c>static void RunFrame()</c>: one frame: time advances <see cref="FrameStep"/> (scaled by Time.timeScale for
     /// scaled time); FixedUpdate (as many as the fixed step asks) and WaitForFixedUpdate; Start of components not yet
     /// started; Update; coroutines (null, WaitForSeconds, CustomYieldInstruction, AsyncOperation, nested IEnumerator);
-    /// Invoke/InvokeRepeating; pending scene loads; LateUpdate; WaitForEndOfFrame; then Destroy takes effect.</item>
+    /// pending scene loads; LateUpdate; WaitForEndOfFrame; then Destroy takes effect.</item>
     /// <item><c>static int Run(int frames)</c>: runs up to that many frames, stops early once Application.Quit is called;
     /// returns the frames run.</item>
     /// <item><c>static void Reset()</c>: destroys every object (OnDisable, OnDestroy) and drops every coroutine, invoke,
@@ -24,8 +24,6 @@ namespace UnityEngine
     /// after old objects are dropped (Single) and the scene is made active, before SceneManager.sceneLoaded. The start
     /// program subscribes to it to create that scene's root objects (scene files are not loaded by this stand-in);
     /// objects created inside the handler belong to that scene.</item>
-    /// <item><c>static List&lt;string&gt; BuildScenes</c>: the scene names in build order (gives Scene.buildIndex and
-    /// lets LoadScene(int) work); a scene not in the list gets buildIndex -1 and still loads.</item>
     /// </list>
     /// Messages (Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit,
     /// OnApplicationPause, OnApplicationFocus) are found by reflection, public or private, as the engine does; an
@@ -45,9 +43,6 @@ namespace UnityEngine
 
         /// <summary>The frame step in seconds.</summary>
         public static float FrameStep = 1f / 30f;
-
-        /// <summary>Scene names in build order.</summary>
-        public static List<string> BuildScenes = new List<string>();
 
         /// <summary>Raised when a loaded scene becomes active, before SceneManager.sceneLoaded.</summary>
         public static event Action<Scene, LoadSceneMode> SceneActivated;
@@ -151,11 +146,6 @@ namespace UnityEngine
             }
             QuitRequested = true;
             ForEachBehaviour(mb => CallIfPresent(mb, "OnApplicationQuit"), true);
-        }
-
-        internal static void SendToAll(string message, object value)
-        {
-            ForEachBehaviour(mb => CallMessage(mb, message, value), true);
         }
 
         internal static IEnumerable<GameObject> AllGameObjects()
@@ -640,19 +630,9 @@ namespace UnityEngine
             public float Repeat;
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
-        {
-            invokes.Add(new InvokeEntry { Owner = owner, Method = method, Time = Time.time + delay, Repeat = repeat });
-        }
-
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             invokes.RemoveAll(i => ReferenceEquals(i.Owner, owner) && (method == null || i.Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => ReferenceEquals(i.Owner, owner) && (method == null || i.Method == method));
         }
 
         private static void RunInvokes()

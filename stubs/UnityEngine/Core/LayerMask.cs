@@ -19,12 +19,5 @@ namespace UnityEngine
         {
             return mask.mask;
         }
-
-        public static implicit operator LayerMask(int intVal)
-        {
-            LayerMask m;
-            m.mask = intVal;
-            return m;
-        }
     }
 }

@@ -33,21 +33,6 @@ namespace UnityEngine
             return FrameLoop.StartCoroutine(this, routine, null);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            IEnumerator routine = FrameLoop.InvokeMethod(this, methodName, value) as IEnumerator;
-            if (routine == null || !isActiveAndEnabled)
-            {
-                return null;
-            }
-            return FrameLoop.StartCoroutine(this, routine, methodName);
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             if (routine != null)
@@ -64,46 +49,10 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(string methodName)
-        {
-            FrameLoop.StopCoroutine(this, c => c.methodName == methodName);
-        }
-
         public void StopAllCoroutines()
         {
             FrameLoop.StopCoroutine(this, c => true);
         }
-
-        public void Invoke(string methodName, float time)
-        {
-            FrameLoop.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            FrameLoop.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            FrameLoop.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            FrameLoop.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return FrameLoop.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return FrameLoop.IsInvoking(this, methodName);
-        }
-
     }
 
     /// <summary>Base of the things a coroutine can yield.</summary>
@@ -213,50 +162,14 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Waits until the predicate is true.</summary>
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !predicate(); }
-        }
-    }
-
-    /// <summary>Waits while the predicate is true.</summary>
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
-        }
-    }
-
     /// <summary>A background operation (scene loads, resource loads).</summary>
     public class AsyncOperation : YieldInstruction
     {
         private bool allowActivation = true;
-        internal Action onActivate;
-        internal bool activated;
 
         public bool isDone { get; internal set; }
 
         public float progress { get; internal set; }
-
-        public int priority { get; set; }
 
         /// <summary>When false the operation stops at progress 0.9 until set true.</summary>
         public bool allowSceneActivation
@@ -273,11 +186,5 @@ namespace UnityEngine
             isDone = true;
             completed?.Invoke(this);
         }
-    }
-
-    /// <summary>The operation of Resources.LoadAsync.</summary>
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
     }
 }

@@ -44,24 +44,6 @@ namespace UnityEngine
             return (T)Load(path, typeof(T));
         }
 
-        public static ResourceRequest LoadAsync(string path)
-        {
-            return LoadAsync(path, typeof(Object));
-        }
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object
-        {
-            return LoadAsync(path, typeof(T));
-        }
-
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            ResourceRequest request = new ResourceRequest();
-            request.asset = type == typeof(Object) ? Load(path) : Load(path, type);
-            request.Complete();
-            return request;
-        }
-
         /// <summary>Loaded objects of the type, inactive ones included.</summary>
         public static T[] FindObjectsOfTypeAll<T>() where T : Object
         {

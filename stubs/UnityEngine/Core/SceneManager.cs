@@ -33,31 +33,6 @@ namespace UnityEngine.SceneManagement
             get { return SceneManager.Info(handleValue)?.Name; }
         }
 
-        public string path
-        {
-            get { return SceneManager.Info(handleValue) == null ? null : "Assets/Scenes/" + name + ".unity"; }
-        }
-
-        public int buildIndex
-        {
-            get { return SceneManager.Info(handleValue)?.BuildIndex ?? -1; }
-        }
-
-        public bool isLoaded
-        {
-            get { return SceneManager.Info(handleValue)?.Loaded ?? false; }
-        }
-
-        public int rootCount
-        {
-            get { return GetRootGameObjects().Length; }
-        }
-
-        public bool IsValid()
-        {
-            return SceneManager.Info(handleValue) != null;
-        }
-
         public GameObject[] GetRootGameObjects()
         {
             int h = handleValue;
@@ -77,7 +52,6 @@ namespace UnityEngine.SceneManagement
         internal sealed class SceneInfo
         {
             public string Name;
-            public int BuildIndex;
             public bool Loaded;
         }
 
@@ -102,11 +76,6 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         internal static Scene DontDestroyScene { get; private set; }
-
-        public static int sceneCountInBuildSettings
-        {
-            get { return FrameLoop.BuildScenes.Count; }
-        }
 
         static SceneManager()
         {
@@ -137,17 +106,8 @@ namespace UnityEngine.SceneManagement
         private static Scene NewScene(string name, bool loaded)
         {
             int h = nextHandle++;
-            scenes[h] = new SceneInfo { Name = name, BuildIndex = FrameLoop.BuildScenes.IndexOf(name), Loaded = loaded };
+            scenes[h] = new SceneInfo { Name = name, Loaded = loaded };
             return new Scene(h);
-        }
-
-        private static string NameOf(int buildIndex)
-        {
-            if (buildIndex < 0 || buildIndex >= FrameLoop.BuildScenes.Count)
-            {
-                throw new ArgumentException("Scene with build index " + buildIndex + " is not in the build settings.");
-            }
-            return FrameLoop.BuildScenes[buildIndex];
         }
 
         public static Scene GetActiveScene()
@@ -155,26 +115,9 @@ namespace UnityEngine.SceneManagement
             return active;
         }
 
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (KeyValuePair<int, SceneInfo> p in scenes)
-            {
-                if (p.Value.Loaded && p.Value.Name == name)
-                {
-                    return new Scene(p.Key);
-                }
-            }
-            return new Scene(0);
-        }
-
         public static void LoadScene(string sceneName)
         {
             LoadScene(sceneName, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single);
         }
 
         /// <summary>Loads the scene at the end of this frame's Update phase, as the engine does.</summary>
@@ -188,27 +131,10 @@ namespace UnityEngine.SceneManagement
             return LoadSceneAsync(sceneName, LoadSceneMode.Single);
         }
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            return LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             AsyncOperation op = new AsyncOperation();
             pending.Add(new PendingLoad { Scene = NewScene(sceneName, false), Mode = mode, Operation = op });
-            return op;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            return UnloadSceneAsync(GetSceneByName(sceneName));
-        }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            AsyncOperation op = new AsyncOperation();
-            pending.Add(new PendingLoad { Scene = scene, Operation = op, Unload = true });
             return op;
         }
 

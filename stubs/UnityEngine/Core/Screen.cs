@@ -8,8 +8,6 @@ namespace UnityEngine
 
         public static int height { get; set; } = 1080;
 
-        public static float dpi { get; set; } = 326f;
-
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 

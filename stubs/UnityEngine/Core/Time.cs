@@ -41,11 +41,6 @@ namespace UnityEngine
             get { return unscaledTime; }
         }
 
-        public static float timeSinceLevelLoad
-        {
-            get { return time - levelLoadTime; }
-        }
-
         internal static void Advance(float step)
         {
             unscaledDeltaTime = step;

@@ -60,7 +60,6 @@ namespace UnityEngine
 
         public float normalizedTime => stateLength > 0f ? time / stateLength : 0f;
 
-        public bool IsName(string name) => Animator.StringToHash(name) == nameHash;
         public bool IsTag(string tag) => Animator.StringToHash(tag) == tagHash;
     }
 
@@ -117,7 +116,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
         public void SetFloat(int id, float value) { floats[id] = value; }
 
-        public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
         public void SetInteger(int id, int value) { ints[id] = value; }
 
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
@@ -176,7 +174,5 @@ namespace UnityEngine
                 ? new[] { new AnimatorClipInfo { clip = new AnimationClip() } }
                 : new AnimatorClipInfo[0];
         }
-
-        public bool IsInTransition(int layerIndex) => false;
     }
 }

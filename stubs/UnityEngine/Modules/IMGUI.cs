@@ -5,7 +5,6 @@ namespace UnityEngine
     public class GUIContent
     {
         public string text;
-        public Texture image;
     }
 
     /// <summary>A layout option such as a fixed height.</summary>

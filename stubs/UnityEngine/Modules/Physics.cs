@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         None = 0,
         Interpolate = 1,
-        Extrapolate = 2
     }
 
     /// <summary>A body moved by physics; position and rotation are its transform's.</summary>
@@ -23,12 +22,6 @@ namespace UnityEngine
         {
             get { return transform.position; }
             set { transform.position = value; }
-        }
-
-        public Quaternion rotation
-        {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
         }
     }
 
@@ -166,9 +159,6 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider { get; internal set; }
-
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     /// <summary>Physics queries. The stand-in has no physics world, so casts and overlaps find nothing.</summary>

@@ -8,23 +8,17 @@ namespace UnityEngine
     {
         Point = 0,
         Bilinear = 1,
-        Trilinear = 2
     }
 
     /// <summary>How a texture repeats outside 0..1.</summary>
     public enum TextureWrapMode
     {
         Repeat = 0,
-        Clamp = 1,
-        Mirror = 2,
-        MirrorOnce = 3
     }
 
     /// <summary>Pixel formats of a Texture2D.</summary>
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        RGB24 = 3,
         RGBA32 = 4,
         ARGB32 = 5
     }
@@ -410,8 +404,6 @@ namespace UnityEngine
         {
             points[index] = position;
         }
-
-        public Vector3 GetPosition(int index) => points[index];
 
         public void SetPositions(Vector3[] positions)
         {
