@@ -1,8 +1,7 @@
 namespace Core.Matchmaking
 {
     /// <summary>
-    /// Server lifecycle: empty, then matched with players, then started. Archive asks the filters
-    /// for every server, whatever its rank.
+    /// Server lifecycle: empty, then matched with players, then started.
     /// </summary>
     public enum ServerStatus
     {

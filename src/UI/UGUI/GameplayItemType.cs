@@ -11,5 +11,6 @@ namespace UI.UGUI
         CharacterType = 3,
         MapType = 4,
         GunType = 5,
+        BasePartType = 6,
     }
 }

@@ -17,7 +17,7 @@ namespace UnityEngine
     /// pending scene loads; LateUpdate; WaitForEndOfFrame; then Destroy takes effect.</item>
     /// <item><c>static int Run(int frames)</c>: runs up to that many frames, stops early once Application.Quit is called;
     /// returns the frames run.</item>
-    /// <item><c>static void Reset()</c>: destroys every object (OnDisable, OnDestroy) and drops every coroutine, invoke,
+    /// <item><c>static void Reset()</c>: destroys every object (OnDisable, OnDestroy) and drops every coroutine,
     /// scene and the time (for tests).</item>
     /// <item><c>static int FrameCount</c>, <c>static bool QuitRequested</c>, <c>static float FrameStep</c> (1/30 s).</item>
     /// <item><c>static event Action&lt;Scene, LoadSceneMode&gt; SceneActivated</c>: raised when a scene load takes effect,
@@ -35,7 +35,6 @@ namespace UnityEngine
         private static readonly HashSet<GameObject> objectSet = new HashSet<GameObject>();
         private static readonly List<ScriptableObject> scriptables = new List<ScriptableObject>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        private static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         private static readonly List<Object> destroyQueue = new List<Object>();
         private static readonly List<KeyValuePair<float, Object>> timedDestroys = new List<KeyValuePair<float, Object>>();
         private static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
@@ -88,7 +87,6 @@ namespace UnityEngine
             prefabs.Clear();
             scriptables.Clear();
             coroutines.Clear();
-            invokes.Clear();
             destroyQueue.Clear();
             timedDestroys.Clear();
             fixedAccumulator = 0f;
@@ -117,7 +115,6 @@ namespace UnityEngine
             CallStarts();
             ForEachBehaviour(mb => CallIfPresent(mb, "Update"));
             StepCoroutines(IsReadyInUpdate);
-            RunInvokes();
             SceneManager.ProcessPending();
             ForEachBehaviour(mb => CallIfPresent(mb, "LateUpdate"));
             StepCoroutines(c => c.waitingFor is WaitForEndOfFrame);
@@ -444,7 +441,6 @@ namespace UnityEngine
                     CallIfPresent(mb, "OnDestroy");
                 }
                 StopCoroutine(mb, x => true);
-                CancelInvoke(mb, null);
             }
             c.OnDestroyInternal();
         }
@@ -620,49 +616,6 @@ namespace UnityEngine
             }
         }
 
-        // ---- Invoke ----
-
-        private sealed class InvokeEntry
-        {
-            public MonoBehaviour Owner;
-            public string Method;
-            public float Time;
-            public float Repeat;
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => ReferenceEquals(i.Owner, owner) && (method == null || i.Method == method));
-        }
-
-        private static void RunInvokes()
-        {
-            foreach (InvokeEntry entry in invokes.ToArray())
-            {
-                if (!invokes.Contains(entry) || Time.time < entry.Time)
-                {
-                    continue;
-                }
-                if (entry.Owner.destroyed)
-                {
-                    invokes.Remove(entry);
-                    continue;
-                }
-                if (entry.Repeat > 0f)
-                {
-                    entry.Time += entry.Repeat;
-                }
-                else
-                {
-                    invokes.Remove(entry);
-                }
-                if (entry.Owner.isActiveAndEnabled || entry.Repeat <= 0f)
-                {
-                    InvokeMethod(entry.Owner, entry.Method, null);
-                }
-            }
-        }
-
         // ---- reflection ----
 
         private static MethodInfo FindMethod(Type type, string name, int args)
@@ -699,25 +652,6 @@ namespace UnityEngine
             try
             {
                 return m.Invoke(target, null);
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException ?? e);
-                return null;
-            }
-        }
-
-        internal static object InvokeMethod(MonoBehaviour target, string name, object value)
-        {
-            MethodInfo m = FindMethod(target.GetType(), name, value == null ? 0 : 1) ?? FindMethod(target.GetType(), name, value == null ? 1 : 0);
-            if (m == null)
-            {
-                Debug.LogError("Trying to Invoke method: " + target.GetType().Name + "." + name + " couldn't be called.");
-                return null;
-            }
-            try
-            {
-                return m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { value });
             }
             catch (TargetInvocationException e)
             {

@@ -2,7 +2,7 @@ namespace Core.GameLogic.Guns
 {
 	using Core.Shared.GameLogic.Aspects.Configs;
 	using Core.Shared.GameLogic.Aspects.FireAspects;
-	using global::Shared.Models;
+    using global::Shared.Models;
 
     /// <summary>
     /// Base for ammo handling; a new module starts full at the gun's ClipSize.

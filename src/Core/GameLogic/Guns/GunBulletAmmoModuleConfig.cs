@@ -1,6 +1,6 @@
 namespace Core.GameLogic.Guns
 {
-using global::Shared.Models;
+	using global::Shared.Models;
 	using UnityEngine;
 
 	[CreateAssetMenu(fileName = "GunBulletAmmoModuleConfig", menuName = "Configs/GunsConfigs/AmmoModules/Bullet Ammo", order = 1)]

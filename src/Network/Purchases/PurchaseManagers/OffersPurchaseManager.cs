@@ -46,7 +46,7 @@ namespace Network.Purchases.PurchaseManagers
         private static IEnumerator PurchaseCoroutine(Action<bool, OfferUIInfo, PlayFabError> buyCallBack)
         {
             // Loops until stopped, at most one pass per frame, and only while the game state is
-            // Playing.
+            // InGame.
             while (true)
             {
                 yield return null;

@@ -126,10 +126,11 @@ namespace Network.Purchases.PurchaseManagers
         private void TryAddPurchasableItemInfoFromBuyableCustomData(GameplayItemInfo itemInfo)
         {
             if (string.IsNullOrEmpty(itemInfo?.CustomData)) return;
-            // Only tower and reinforcement items read custom data of the form
+            // Only tower, base-part and reinforcement items read custom data of the form
             // "currency:price", for example "HC:150" if IsHardCurrency accepts "HC". Anything else
             // removes the entry.
-            if (itemInfo.itemType is GameplayItemType.TowerType or GameplayItemType.ReinforcementType)
+            if (itemInfo.itemType is GameplayItemType.TowerType or GameplayItemType.BasePartType
+                or GameplayItemType.ReinforcementType)
             {
                 string[] strings = itemInfo.CustomData.Split(':');
                 if (strings.Length == 2)

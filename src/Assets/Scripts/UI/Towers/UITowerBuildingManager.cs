@@ -6,14 +6,12 @@ using UnityEngine;
 namespace Assets.Scripts.UI.Towers
 {
     /// <summary>
-    /// Tower-building panel of the battle HUD. Knows whether the game field is being pressed and
-    /// rebuilds the local player's tower buttons when the player's character changes.
+    /// Tower-building panel of the battle HUD. Rebuilds the local player's tower buttons when the
+    /// player's character changes.
     /// </summary>
     public class UITowerBuildingManager : MonoBehaviour
     {
         public static UITowerBuildingManager instance;
-
-        public bool IsGameLayerTouched { get; private set; }
 
         private void Awake()
         {
@@ -34,13 +32,14 @@ namespace Assets.Scripts.UI.Towers
         public void ForceStart()
         {
             instance = this;
-            IsGameLayerTouched = false;
             RecreateTowersButtons();
         }
 
+        /// <summary>
+        /// Told of presses on the game field; the panel keeps nothing of them.
+        /// </summary>
         public void TouchedGameLayer(bool isDown)
         {
-            IsGameLayerTouched = isDown;
         }
 
         /// <summary>
