@@ -1,3 +1,4 @@
+// Stand-in for the GameAnalytics SDK (GA_Debug): keeps whether the SDK's warning messages are shown.
 namespace GameAnalyticsSDK.Events
 {
     /// <summary>
