@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using GameServerStandIn;
 using PlayFab.Internal;
 using UnityEngine;
@@ -20,6 +21,42 @@ namespace Game.Tests
             PlayFabStandIn.Reset();
             LocalGameServer.Stop();
             PlayerPrefs.DeleteAll();
+        }
+
+        /// <summary>
+        /// A child object with a component, as a scene file holds it.
+        /// </summary>
+        public static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform);
+            return child.AddComponent<T>();
+        }
+
+        /// <summary>
+        /// Sets a serialized field, as a scene file sets it.
+        /// </summary>
+        public static void Set(object target, string name, object value)
+        {
+            Field(target, name).SetValue(target, value);
+        }
+
+        public static object Get(object target, string name)
+        {
+            return Field(target, name).GetValue(target);
+        }
+
+        private static FieldInfo Field(object target, string name)
+        {
+            for (var type = target.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (field != null)
+                {
+                    return field;
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
         }
     }
 }

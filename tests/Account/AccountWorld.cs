@@ -23,7 +23,7 @@ namespace Game.Tests.Account
             var go = new GameObject("PlayFabSessionController");
             go.SetActive(false);
             var session = go.AddComponent<PlayFabSessionController>();
-            Set(session, "playFabConnectionData", new PlayFabConnectionData { BuildVersion = buildVersion });
+            TestWorld.Set(session, "playFabConnectionData", new PlayFabConnectionData { BuildVersion = buildVersion });
             go.SetActive(true);
             new GameObject("CoroutinesController").AddComponent<CoroutinesController>();
             new GameObject("IOSSupprot").AddComponent<IOSSupprot>();
@@ -43,22 +43,22 @@ namespace Game.Tests.Account
             go.SetActive(false);
             go.AddComponent<Animator>();
             var panel = go.AddComponent<UserPanel>();
-            panel.loginProgresLabels = new[] { Child<Text>(go, "Progress") };
-            panel.userNameLogin = Child<InputField>(go, "NameLogin");
-            panel.userPasswordLogin = Child<InputField>(go, "PasswordLogin");
-            panel.userNameCreate = Child<InputField>(go, "NameCreate");
-            panel.userEmailCreate = Child<InputField>(go, "EmailCreate");
-            panel.userPasswordCreate = Child<InputField>(go, "PasswordCreate");
-            panel.userPassword2Create = Child<InputField>(go, "Password2Create");
-            panel.userNameSet = Child<InputField>(go, "NameSet");
+            panel.loginProgresLabels = new[] { TestWorld.Child<Text>(go, "Progress") };
+            panel.userNameLogin = TestWorld.Child<InputField>(go, "NameLogin");
+            panel.userPasswordLogin = TestWorld.Child<InputField>(go, "PasswordLogin");
+            panel.userNameCreate = TestWorld.Child<InputField>(go, "NameCreate");
+            panel.userEmailCreate = TestWorld.Child<InputField>(go, "EmailCreate");
+            panel.userPasswordCreate = TestWorld.Child<InputField>(go, "PasswordCreate");
+            panel.userPassword2Create = TestWorld.Child<InputField>(go, "Password2Create");
+            panel.userNameSet = TestWorld.Child<InputField>(go, "NameSet");
             panel.loginTypesGrid = new GameObject("LoginTypes");
             panel.loginTypeAndroid = new GameObject("Android");
             panel.loginTypeGameCenter = new GameObject("GameCenter");
             var recovery = new GameObject("RecoveryEmailWindow");
             recovery.SetActive(false);
             panel.recoveryEmailWindow = recovery.AddComponent<RecoveryEmailWindow>();
-            panel.recoveryEmailWindow.emailInput = Child<InputField>(recovery, "Email");
-            panel.recoveryEmailWindow.sendButton = Child<Button>(recovery, "Send");
+            panel.recoveryEmailWindow.emailInput = TestWorld.Child<InputField>(recovery, "Email");
+            panel.recoveryEmailWindow.sendButton = TestWorld.Child<Button>(recovery, "Send");
             panel.recoveryEmailWindow.progressSprite = new GameObject("Progress");
             go.SetActive(true);
             return panel;
@@ -96,25 +96,6 @@ namespace Game.Tests.Account
             PlayFabLoginCtrl.LogOut();
             typeof(PlayFabStandIn).GetField("Current", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             FrameLoop.Reset();
-        }
-
-        public static T Child<T>(GameObject parent, string name) where T : Component
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform);
-            return child.AddComponent<T>();
-        }
-
-        public static void Set(object target, string name, object value)
-        {
-            var field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            field.SetValue(target, value);
-        }
-
-        public static object Get(object target, string name)
-        {
-            var field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            return field.GetValue(target);
         }
     }
 }

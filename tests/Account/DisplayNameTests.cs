@@ -12,12 +12,12 @@ namespace Game.Tests.Account
         {
             var go = new GameObject("ChangeNameTabPanel");
             var tab = go.AddComponent<ChangeNameTabPanel>();
-            AccountWorld.Set(tab, "userNameInput", AccountWorld.Child<InputField>(go, "Name"));
-            AccountWorld.Set(tab, "progressAnimation", new GameObject("Progress"));
-            AccountWorld.Set(tab, "changeNameButton", AccountWorld.Child<Button>(go, "Change"));
-            AccountWorld.Set(tab, "priceInfoHolder", new GameObject("Price"));
-            AccountWorld.Set(tab, "priceLabel", AccountWorld.Child<Text>(go, "PriceLabel"));
-            AccountWorld.Set(tab, "freePriceLabel", new GameObject("Free"));
+            TestWorld.Set(tab, "userNameInput", TestWorld.Child<InputField>(go, "Name"));
+            TestWorld.Set(tab, "progressAnimation", new GameObject("Progress"));
+            TestWorld.Set(tab, "changeNameButton", TestWorld.Child<Button>(go, "Change"));
+            TestWorld.Set(tab, "priceInfoHolder", new GameObject("Price"));
+            TestWorld.Set(tab, "priceLabel", TestWorld.Child<Text>(go, "PriceLabel"));
+            TestWorld.Set(tab, "freePriceLabel", new GameObject("Free"));
             return tab;
         }
 
@@ -42,7 +42,7 @@ namespace Game.Tests.Account
 
             var tab = ChangeNameTab();
             tab.Initialize();
-            ((InputField)AccountWorld.Get(tab, "userNameInput")).text = "Wolf";
+            ((InputField)TestWorld.Get(tab, "userNameInput")).text = "Wolf";
             tab.OnPressChangeNameButton();
 
             Assert.Equal("Wolf", PlayFabCtrl.UserName);

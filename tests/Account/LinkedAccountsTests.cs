@@ -63,11 +63,11 @@ namespace Game.Tests.Account
             var panel = go.AddComponent<CreateSolleTiaAccPanel>();
             panel.addUsernamePasswordPanel = new GameObject("AddUsernamePassword");
             panel.progressSprite = new GameObject("Progress");
-            panel.emailInput = AccountWorld.Child<InputField>(go, "Email");
-            panel.passwordInput = AccountWorld.Child<InputField>(go, "Password");
-            panel.confirmPasswordInput = AccountWorld.Child<InputField>(go, "Confirm");
-            panel.wrongDataLabel = AccountWorld.Child<Text>(go, "Wrong");
-            panel.createButton = AccountWorld.Child<Button>(go, "Create");
+            panel.emailInput = TestWorld.Child<InputField>(go, "Email");
+            panel.passwordInput = TestWorld.Child<InputField>(go, "Password");
+            panel.confirmPasswordInput = TestWorld.Child<InputField>(go, "Confirm");
+            panel.wrongDataLabel = TestWorld.Child<Text>(go, "Wrong");
+            panel.createButton = TestWorld.Child<Button>(go, "Create");
             go.SetActive(true);
             bool? created = null;
             panel.onAccountCreateDelegate = (result, error) => created = result;

@@ -122,8 +122,8 @@ namespace Game.Tests.Account
             var go = new GameObject("RecoveryEmailWindow");
             go.SetActive(false);
             var window = go.AddComponent<RecoveryEmailWindow>();
-            window.emailInput = AccountWorld.Child<UnityEngine.UI.InputField>(go, "Email");
-            window.sendButton = AccountWorld.Child<UnityEngine.UI.Button>(go, "Send");
+            window.emailInput = TestWorld.Child<UnityEngine.UI.InputField>(go, "Email");
+            window.sendButton = TestWorld.Child<UnityEngine.UI.Button>(go, "Send");
             window.progressSprite = new GameObject("Progress");
 
             window.InitWithEmail(email);

@@ -21,9 +21,9 @@ namespace Game.Tests.Economy
             go.SetActive(false);
             var button = go.AddComponent<Button>();
             var ads = go.AddComponent<AdsButton>();
-            var info = Ui.Child<Text>(go, "Info");
-            Ui.Set(ads, "adsInfoText", info);
-            Ui.Set(ads, "progressionObject", new GameObject("Progress"));
+            var info = TestWorld.Child<Text>(go, "Info");
+            TestWorld.Set(ads, "adsInfoText", info);
+            TestWorld.Set(ads, "progressionObject", new GameObject("Progress"));
             go.SetActive(true);
             bool? shown = null;
             ads.InitializeAdsButton(AdsCtrl.AdsType.GetSoftCurrencyAds, ok => shown = ok);

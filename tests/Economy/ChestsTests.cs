@@ -16,11 +16,11 @@ namespace Game.Tests.Economy
             var panel = go.AddComponent<ChestsPreviewPanelUIHandler>();
             foreach (var name in new[] { "defaultPanelBack", "premiumPanelBack", "buyChestsPanel", "buyChestsPanelDefaultAnchor", "buyChestsPanelPremiumAnchor", "freeButtonArrow" })
             {
-                Ui.Set(panel, name, new GameObject(name));
+                TestWorld.Set(panel, name, new GameObject(name));
             }
             foreach (var name in new[] { "allInCommonChestBtnPriceLabel", "allInRareChestBtnPriceLabel", "allInEpicChestBtnPriceLabel" })
             {
-                Ui.Set(panel, name, Ui.Child<Text>(go, name));
+                TestWorld.Set(panel, name, TestWorld.Child<Text>(go, name));
             }
             return panel;
         }
@@ -39,11 +39,11 @@ namespace Game.Tests.Economy
 
             panel.UpdateChestButtons();
 
-            Assert.Equal("250", ((Text)Ui.Get(panel, "allInCommonChestBtnPriceLabel")).text);
-            Assert.Equal("900", ((Text)Ui.Get(panel, "allInRareChestBtnPriceLabel")).text);
-            Assert.Equal("0", ((Text)Ui.Get(panel, "allInEpicChestBtnPriceLabel")).text);
-            Assert.True(((GameObject)Ui.Get(panel, "defaultPanelBack")).activeSelf);
-            Assert.False(((GameObject)Ui.Get(panel, "premiumPanelBack")).activeSelf);
+            Assert.Equal("250", ((Text)TestWorld.Get(panel, "allInCommonChestBtnPriceLabel")).text);
+            Assert.Equal("900", ((Text)TestWorld.Get(panel, "allInRareChestBtnPriceLabel")).text);
+            Assert.Equal("0", ((Text)TestWorld.Get(panel, "allInEpicChestBtnPriceLabel")).text);
+            Assert.True(((GameObject)TestWorld.Get(panel, "defaultPanelBack")).activeSelf);
+            Assert.False(((GameObject)TestWorld.Get(panel, "premiumPanelBack")).activeSelf);
 
             bool? bought = null;
             PlayFabChestsCtrl.BuyChestContainerWithType(ChestType.Chest_All_In_Common, (ok, error) => bought = ok, false);

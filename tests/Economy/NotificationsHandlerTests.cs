@@ -31,8 +31,8 @@ namespace Game.Tests.Economy
                 handler.ScheduleChestNotification(TimeSpan.Zero, 1);
                 handler.ScheduleDailyRewardNotification(TimeSpan.FromHours(1));
 
-                var device = (Notification)Ui.Get(handler, "deviceNotification");
-                var pending = (List<NotificationElement>)Ui.Get(device, "notifications");
+                var device = (Notification)TestWorld.Get(handler, "deviceNotification");
+                var pending = (List<NotificationElement>)TestWorld.Get(device, "notifications");
                 Assert.Equal(new[] { NotificationTypes.DailyReward, NotificationTypes.ForgetAboutGame },
                     pending.Select(n => n.NotificationType));
                 Assert.Empty(posted);

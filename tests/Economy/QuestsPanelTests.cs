@@ -23,22 +23,22 @@ namespace Game.Tests.Economy
             var row = go.AddComponent<QuestsUIHandler>();
             foreach (var label in new[] { "titleLabel", "descriptionLabel", "progressLabel", "revardLabel", "swapCostText" })
             {
-                Ui.Set(row, label, Ui.Child<Text>(go, label));
+                TestWorld.Set(row, label, TestWorld.Child<Text>(go, label));
             }
-            Ui.Set(row, "progressSprite", Ui.Child<Image>(go, "Progress"));
-            Ui.Set(row, "newChallengeMark", new GameObject("New"));
-            Ui.Set(row, "contentPos", Ui.Child<Image>(go, "Content").transform);
-            Ui.Set(row, "swapButton", Ui.Child<Button>(go, "Swap").gameObject);
-            Ui.Set(row, "swapCostBlock", new GameObject("SwapCost"));
-            Ui.Set(row, "inActiveStars", new GameObject[0]);
-            Ui.Set(row, "activeStars", new GameObject[0]);
-            Ui.Set(row, "claimRewardButton", Ui.Child<Button>(go, "Claim"));
-            Ui.Set(row, "progressObject", new GameObject("Animating"));
+            TestWorld.Set(row, "progressSprite", TestWorld.Child<Image>(go, "Progress"));
+            TestWorld.Set(row, "newChallengeMark", new GameObject("New"));
+            TestWorld.Set(row, "contentPos", TestWorld.Child<Image>(go, "Content").transform);
+            TestWorld.Set(row, "swapButton", TestWorld.Child<Button>(go, "Swap").gameObject);
+            TestWorld.Set(row, "swapCostBlock", new GameObject("SwapCost"));
+            TestWorld.Set(row, "inActiveStars", new GameObject[0]);
+            TestWorld.Set(row, "activeStars", new GameObject[0]);
+            TestWorld.Set(row, "claimRewardButton", TestWorld.Child<Button>(go, "Claim"));
+            TestWorld.Set(row, "progressObject", new GameObject("Animating"));
             var ads = new GameObject("Ads");
             ads.transform.SetParent(go.transform);
             ads.AddComponent<Button>();
-            Ui.Set(ads.AddComponent<AdsButton>(), "progressionObject", new GameObject("AdsProgress"));
-            Ui.Set(row, "adsButton", ads.GetComponent<AdsButton>());
+            TestWorld.Set(ads.AddComponent<AdsButton>(), "progressionObject", new GameObject("AdsProgress"));
+            TestWorld.Set(row, "adsButton", ads.GetComponent<AdsButton>());
             go.SetActive(true);
             return go;
         }
@@ -59,16 +59,16 @@ namespace Game.Tests.Economy
             go.SetActive(false);
             var panel = go.AddComponent<QuestsPanel>();
             var loading = new GameObject("Loading");
-            Ui.Set(panel, "questPrefab", QuestRowPrefab());
-            Ui.Set(panel, "questLoadingObject", loading);
-            Ui.Set(panel, "positions", new List<Transform> { new GameObject("Slot0").transform, new GameObject("Slot1").transform });
+            TestWorld.Set(panel, "questPrefab", QuestRowPrefab());
+            TestWorld.Set(panel, "questLoadingObject", loading);
+            TestWorld.Set(panel, "positions", new List<Transform> { new GameObject("Slot0").transform, new GameObject("Slot1").transform });
             panel.Activate();
 
-            var rows = (List<QuestsUIHandler>)Ui.Get(panel, "quests");
+            var rows = (List<QuestsUIHandler>)TestWorld.Get(panel, "quests");
             var row = Assert.Single(rows);
-            Assert.Equal("3/5", ((Text)Ui.Get(row, "progressLabel")).text);
-            Assert.Equal("quest_wins_title", ((Text)Ui.Get(row, "titleLabel")).text);
-            Assert.False(((Button)Ui.Get(row, "claimRewardButton")).gameObject.activeSelf);
+            Assert.Equal("3/5", ((Text)TestWorld.Get(row, "progressLabel")).text);
+            Assert.Equal("quest_wins_title", ((Text)TestWorld.Get(row, "titleLabel")).text);
+            Assert.False(((Button)TestWorld.Get(row, "claimRewardButton")).gameObject.activeSelf);
 
             row.ClaimReward();
             Assert.False(loading.activeSelf);

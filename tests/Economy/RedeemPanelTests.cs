@@ -15,9 +15,9 @@ namespace Game.Tests.Economy
             var hud = go.AddComponent<CurrencyDisplay>();
             foreach (var name in new[] { "moneyCounter", "detailsCounter", "externalMoneyCounter", "externalDetailsCounter" })
             {
-                var counter = Ui.Child<CurrencyCounter>(go, name);
-                counter.label = Ui.Child<Text>(counter.gameObject, "Label");
-                Ui.Set(hud, name, counter);
+                var counter = TestWorld.Child<CurrencyCounter>(go, name);
+                counter.label = TestWorld.Child<Text>(counter.gameObject, "Label");
+                TestWorld.Set(hud, name, counter);
             }
             go.SetActive(true);
         }
@@ -33,22 +33,22 @@ namespace Game.Tests.Economy
             var panel = go.AddComponent<RedeemPanel>();
             foreach (var name in new[] { "backButton", "inputBlock", "cardsBlock", "loadingProgressBlock", "cardsGrid", "errorsBlock" })
             {
-                Ui.Set(panel, name, new GameObject(name));
+                TestWorld.Set(panel, name, new GameObject(name));
             }
-            var code = Ui.Child<Text>(go, "CodeLabel");
-            var error = Ui.Child<Text>(go, "Error");
-            Ui.Set(panel, "couponeCodeLabel", code);
-            Ui.Set(panel, "couponeInput", Ui.Child<InputField>(go, "CodeInput"));
-            Ui.Set(panel, "errorDescriptionLabel", error);
+            var code = TestWorld.Child<Text>(go, "CodeLabel");
+            var error = TestWorld.Child<Text>(go, "Error");
+            TestWorld.Set(panel, "couponeCodeLabel", code);
+            TestWorld.Set(panel, "couponeInput", TestWorld.Child<InputField>(go, "CodeInput"));
+            TestWorld.Set(panel, "errorDescriptionLabel", error);
             go.SetActive(true);
             Assert.False(CurrencyDisplay.This.automaticUpdate);
 
             code.text = "SPRING2024#2";
             panel.SendCoupon();
 
-            Assert.True(((GameObject)Ui.Get(panel, "errorsBlock")).activeSelf);
-            Assert.False(((GameObject)Ui.Get(panel, "cardsBlock")).activeSelf);
-            Assert.True(((GameObject)Ui.Get(panel, "backButton")).activeSelf);
+            Assert.True(((GameObject)TestWorld.Get(panel, "errorsBlock")).activeSelf);
+            Assert.False(((GameObject)TestWorld.Get(panel, "cardsBlock")).activeSelf);
+            Assert.True(((GameObject)TestWorld.Get(panel, "backButton")).activeSelf);
             Assert.Equal("coupon_code_not_found", error.text);
             PlayFabInventoryCtrl.UpdateInventory();
             Assert.Empty(PlayFabInventoryCtrl.InventorySnapshot);

@@ -22,29 +22,29 @@ namespace Game.Tests.Economy
         private static StatisticsPanel Panel()
         {
             var entry = new GameObject("Entry");
-            entry.AddComponent<RankRatingEntryUIHandler>().nameLabel = Ui.Child<Text>(entry, "Name");
+            entry.AddComponent<RankRatingEntryUIHandler>().nameLabel = TestWorld.Child<Text>(entry, "Name");
             var go = new GameObject("StatisticsPanel");
             go.SetActive(false);
             var panel = go.AddComponent<StatisticsPanel>();
             panel.rankPrefab = new GameObject("RankPrefab");
             panel.rankHolder = new GameObject("RankHolder");
-            panel.seasonTitleLabel = Ui.Child<Text>(go, "SeasonTitle");
-            panel.seasonPeriodLabel = Ui.Child<Text>(go, "SeasonPeriod");
-            panel.seasonMaxrankLabel = Ui.Child<Text>(go, "SeasonMaxRank");
+            panel.seasonTitleLabel = TestWorld.Child<Text>(go, "SeasonTitle");
+            panel.seasonPeriodLabel = TestWorld.Child<Text>(go, "SeasonPeriod");
+            panel.seasonMaxrankLabel = TestWorld.Child<Text>(go, "SeasonMaxRank");
             foreach (var label in new[] { "matchCountLabel", "matchWinsLabel", "matchWinRatioLabel", "rankNumberLabel", "rankLabel" })
             {
-                Ui.Set(panel, label, Ui.Child<Text>(go, label));
+                TestWorld.Set(panel, label, TestWorld.Child<Text>(go, label));
             }
             panel.seasonRewardWindow = new GameObject("SeasonReward");
             panel.rankRatingEntryPrefab = entry;
-            panel.ratingTableGrid = Ui.Child<RectTransform>(go, "Grid").gameObject;
+            panel.ratingTableGrid = TestWorld.Child<RectTransform>(go, "Grid").gameObject;
             panel.friendsRatingTableGrid = new GameObject("FriendsGrid");
             panel.waitingTableSprite = new GameObject("Waiting");
             panel.waitingFriendsTableSprite = new GameObject("WaitingFriends");
             panel.globalTable = new GameObject("Global");
             panel.friendsTable = new GameObject("Friends");
-            panel.globalTableIndicator = Ui.Child<Text>(go, "GlobalTab");
-            panel.friendsTableIndicator = Ui.Child<Text>(go, "FriendsTab");
+            panel.globalTableIndicator = TestWorld.Child<Text>(go, "GlobalTab");
+            panel.friendsTableIndicator = TestWorld.Child<Text>(go, "FriendsTab");
             panel.countPlayersInTable = 4;
             panel.countPlayersInTop = 2;
             return panel;
@@ -70,8 +70,8 @@ namespace Game.Tests.Economy
             panel.gameObject.SetActive(true);
             FrameLoop.Run(2);
 
-            Assert.Equal("10", ((Text)Ui.Get(panel, "matchCountLabel")).text);
-            Assert.Equal("40%", ((Text)Ui.Get(panel, "matchWinRatioLabel")).text);
+            Assert.Equal("10", ((Text)TestWorld.Get(panel, "matchCountLabel")).text);
+            Assert.Equal("40%", ((Text)TestWorld.Get(panel, "matchWinRatioLabel")).text);
             Assert.False(panel.waitingTableSprite.activeSelf);
             var rows = panel.ratingTableGrid.GetComponentsInChildren<RankRatingEntryUIHandler>()
                 .OrderBy(r => r.transform.GetSiblingIndex()).Select(r => r.nameLabel.text);

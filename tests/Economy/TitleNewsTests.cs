@@ -16,8 +16,8 @@ namespace Game.Tests.Economy
         {
             var prefab = new GameObject("TitleNewsUnit");
             var unit = prefab.AddComponent<TitleNewsUnit>();
-            unit.titleLabel = Ui.Child<Text>(prefab, "Title");
-            unit.dataLabel = Ui.Child<Text>(prefab, "Data");
+            unit.titleLabel = TestWorld.Child<Text>(prefab, "Title");
+            unit.dataLabel = TestWorld.Child<Text>(prefab, "Data");
             var go = new GameObject("TitleNewsPanel");
             go.SetActive(false);
             var panel = go.AddComponent<TitleNewsPanel>();

@@ -18,7 +18,7 @@ namespace Game.Tests.Match
             go.SetActive(false);
             var label = go.AddComponent<Text>();
             var text = go.AddComponent<UIEventText>();
-            Transport.Set(text, "label", label);
+            TestWorld.Set(text, "label", label);
             return text;
         }
 
@@ -43,12 +43,12 @@ namespace Game.Tests.Match
             var texts = new GameObject("Texts");
             texts.transform.SetParent(hud.transform, false);
             var textManager = texts.AddComponent<UITextManager>();
-            Transport.Set(textManager, "textPrefab", EventTextPrefab("EventText"));
-            Transport.Set(textManager, "textPicPrefab", EventTextPrefab("EventTextPic"));
-            Transport.Set(textManager, "bonusInfoTextSettings", new UITextSettings());
-            Transport.Set(textManager, "collectWaterMessageSettings", new UITextSettings());
-            Transport.Set(textManager, "canvas", hud.GetComponent<Canvas>());
-            Transport.Set(battle, "textManager", textManager);
+            TestWorld.Set(textManager, "textPrefab", EventTextPrefab("EventText"));
+            TestWorld.Set(textManager, "textPicPrefab", EventTextPrefab("EventTextPic"));
+            TestWorld.Set(textManager, "bonusInfoTextSettings", new UITextSettings());
+            TestWorld.Set(textManager, "collectWaterMessageSettings", new UITextSettings());
+            TestWorld.Set(textManager, "canvas", hud.GetComponent<Canvas>());
+            TestWorld.Set(battle, "textManager", textManager);
             hud.SetActive(true);
             GameState.OnStartGame();
 

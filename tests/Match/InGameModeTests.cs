@@ -16,7 +16,7 @@ namespace Game.Tests.Match
             var wall = MatchWorld.ObjectConfig("Wall");
             var mode = MatchWorld.Mode<CapturedPointsMode>(m =>
             {
-                Transport.Set(m, "limitiveItemsByType", new List<LimitiveObjectsMaxCountInfo>
+                TestWorld.Set(m, "limitiveItemsByType", new List<LimitiveObjectsMaxCountInfo>
                 {
                     new LimitiveObjectsMaxCountInfo { BuyableObjectConfig = tower, MaxBuyableObjectCount = 2 },
                 });

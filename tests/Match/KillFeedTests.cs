@@ -33,7 +33,7 @@ namespace Game.Tests.Match
         private static Text Label(UIKillMessage message, string field)
         {
             var label = new GameObject(field).AddComponent<Text>();
-            Transport.Set(message, field, label);
+            TestWorld.Set(message, field, label);
             return label;
         }
 
@@ -60,20 +60,20 @@ namespace Game.Tests.Match
             var killPrefab = Prefab<UIKillMessage>("KillMessage");
             Label(killPrefab, "whoLabel");
             Label(killPrefab, "deadLabel");
-            Transport.Set(killPrefab, "playerSprite", new GameObject("Player").AddComponent<Image>());
-            Transport.Set(killPrefab, "canvasGroup", killPrefab.gameObject.AddComponent<CanvasGroup>());
+            TestWorld.Set(killPrefab, "playerSprite", new GameObject("Player").AddComponent<Image>());
+            TestWorld.Set(killPrefab, "canvasGroup", killPrefab.gameObject.AddComponent<CanvasGroup>());
             var chatObject = new GameObject("BattleChat");
             chatObject.SetActive(false);
             var chat = chatObject.AddComponent<UIBattleChat>();
-            Transport.Set(chat, "killMessagePrefab", killPrefab);
-            Transport.Set(chat, "connectionMessagePrefab", Prefab<UIConnectionMessage>("ConnectionMessage"));
-            Transport.Set(chat, "notificationMessagePrefab", Prefab<UIKillNotificationMessage>("KillNotification"));
+            TestWorld.Set(chat, "killMessagePrefab", killPrefab);
+            TestWorld.Set(chat, "connectionMessagePrefab", Prefab<UIConnectionMessage>("ConnectionMessage"));
+            TestWorld.Set(chat, "notificationMessagePrefab", Prefab<UIKillNotificationMessage>("KillNotification"));
             var messages = new GameObject("Messages");
-            Transport.Set(chat, "messagesParent", messages);
-            Transport.Set(chat, "emoticonesGrid", new GameObject("Grid"));
-            Transport.Set(chat, "emoticonesRoot", new GameObject("EmoticonesRoot"));
-            Transport.Set(chat, "emoticonesBtn", new GameObject("EmoticonesButton"));
-            Transport.Set(chat, "emoticonesBackSprite", new GameObject("Back").AddComponent<Image>());
+            TestWorld.Set(chat, "messagesParent", messages);
+            TestWorld.Set(chat, "emoticonesGrid", new GameObject("Grid"));
+            TestWorld.Set(chat, "emoticonesRoot", new GameObject("EmoticonesRoot"));
+            TestWorld.Set(chat, "emoticonesBtn", new GameObject("EmoticonesButton"));
+            TestWorld.Set(chat, "emoticonesBackSprite", new GameObject("Back").AddComponent<Image>());
             chatObject.SetActive(true);
             new GameObject("InGameMessages").AddComponent<InGameMessagesController>();
             FrameLoop.Run(1);

@@ -108,9 +108,9 @@ namespace Game.Tests.Match
             typeof(GameTypeHandler).GetField("currentGame", BindingFlags.NonPublic | BindingFlags.Instance)
                 .SetValue(SharedSingletons.GameTypeHandler, null);
             var infoSetter = new GameObject("MatchingPanelInfoSetter").AddComponent<MatchingPanelInfoSetter>();
-            Transport.Set(infoSetter, "infoText", new GameObject("Info").AddComponent<Text>());
-            Transport.Set(infoSetter, "dotsText", new GameObject("Dots").AddComponent<Text>());
-            Transport.Set(MatchingUIController.MatchingInfoPanel, "matchingPanelInfoSetter", infoSetter);
+            TestWorld.Set(infoSetter, "infoText", new GameObject("Info").AddComponent<Text>());
+            TestWorld.Set(infoSetter, "dotsText", new GameObject("Dots").AddComponent<Text>());
+            TestWorld.Set(MatchingUIController.MatchingInfoPanel, "matchingPanelInfoSetter", infoSetter);
             typeof(global::Start.Program).GetMethod("CreateWidgets", BindingFlags.NonPublic | BindingFlags.Static)
                 .Invoke(null, new object[] { Object.FindObjectOfType<FadeController>() });
             PhotonNet.JoinOrCreateRoom(GroupNetCtrl.GroupRoom, 2, false);

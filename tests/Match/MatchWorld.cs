@@ -23,7 +23,7 @@ namespace Game.Tests.Match
             var mode = go.AddComponent<T>();
             var total = ScriptableObject.CreateInstance<InGameModeTotalConfig>();
             total.TeamOptions.Alliances = new TeamMode.TeamModeOptions.AlliedTeams[0];
-            Transport.Set(mode, "GameModeTotalConfig", total);
+            TestWorld.Set(mode, "GameModeTotalConfig", total);
             sceneFields?.Invoke(mode);
             go.SetActive(true);
             new NetworkClient();
@@ -40,9 +40,9 @@ namespace Game.Tests.Match
                 aspectConfig.name = name + "." + aspectConfig.GetType().Name;
                 containers.Add(new AspectsConfigContainer { IsStarted = true, AspectConfig = aspectConfig });
             }
-            Transport.Set(config, "AspectsConfigs", containers.ToArray());
-            Transport.Set(config, "ClientAspectsConfigs", new AspectsConfigContainer[0]);
-            Transport.Set(config, "ServerAspectsConfigs", new AspectsConfigContainer[0]);
+            TestWorld.Set(config, "AspectsConfigs", containers.ToArray());
+            TestWorld.Set(config, "ClientAspectsConfigs", new AspectsConfigContainer[0]);
+            TestWorld.Set(config, "ServerAspectsConfigs", new AspectsConfigContainer[0]);
             var groups = ScriptableObject.CreateInstance<global::Shared.Core.Groups.ObjectGroupsConfig>();
             groups.Groups = new[] { global::Shared.Core.Groups.ObjectGroup.Player };
             config.SetGroupConfig = groups;

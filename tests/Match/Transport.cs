@@ -33,17 +33,5 @@ namespace Game.Tests.Match
             var entry = (KeyValuePair<Type, NetworkBehaviour.CmdDelegate>)table[hash];
             entry.Value(target, Read(w => args?.Invoke(w)));
         }
-
-        public static void Set(object target, string field, object value)
-        {
-            var type = target.GetType();
-            FieldInfo info = null;
-            while (info == null && type != null)
-            {
-                info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                type = type.BaseType;
-            }
-            info.SetValue(target, value);
-        }
     }
 }

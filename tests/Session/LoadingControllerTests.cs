@@ -25,19 +25,19 @@ namespace Game.Tests.Session
             var cache = new GameObject("GameObjectsCacheSettings");
             cache.SetActive(false);
             var settings = cache.AddComponent<GameObjectsCacheSettings>();
-            Set(settings, "GameObjectsClientCacheConfig", ScriptableObject.CreateInstance<GameObjectsCacheConfig>());
-            Set(settings, "ParticlesCacheConfig", ScriptableObject.CreateInstance<GameObjectsCacheConfig>());
-            Set(settings, "SkinnedMeshUnitCacheConfig", ScriptableObject.CreateInstance<GameObjectsCacheConfig>());
-            Set(settings, "SoundEffectsConfig", ScriptableObject.CreateInstance<Core.Sounds.SoundEffectsFactoryConfig>());
+            TestWorld.Set(settings, "GameObjectsClientCacheConfig", ScriptableObject.CreateInstance<GameObjectsCacheConfig>());
+            TestWorld.Set(settings, "ParticlesCacheConfig", ScriptableObject.CreateInstance<GameObjectsCacheConfig>());
+            TestWorld.Set(settings, "SkinnedMeshUnitCacheConfig", ScriptableObject.CreateInstance<GameObjectsCacheConfig>());
+            TestWorld.Set(settings, "SoundEffectsConfig", ScriptableObject.CreateInstance<Core.Sounds.SoundEffectsFactoryConfig>());
             cache.SetActive(true);
             Object.DontDestroyOnLoad(cache);
             var fade = Object.FindObjectOfType<FadeController>();
             var go = fade.gameObject;
-            Set(fade, "canvas", go.AddComponent<Canvas>());
-            Set(fade, "canvasGroup", go.AddComponent<CanvasGroup>());
-            Set(fade, "fadeImage", Child<RawImage>(go, "FadeImage"));
-            Set(fade, "backgroundImage", Child<Image>(go, "Background"));
-            Set(fade, "selfAnimator", go.AddComponent<Animator>());
+            TestWorld.Set(fade, "canvas", go.AddComponent<Canvas>());
+            TestWorld.Set(fade, "canvasGroup", go.AddComponent<CanvasGroup>());
+            TestWorld.Set(fade, "fadeImage", Child<RawImage>(go, "FadeImage"));
+            TestWorld.Set(fade, "backgroundImage", Child<Image>(go, "Background"));
+            TestWorld.Set(fade, "selfAnimator", go.AddComponent<Animator>());
             return fade;
         }
 
@@ -124,11 +124,6 @@ namespace Game.Tests.Session
             var child = new GameObject(name);
             child.transform.SetParent(parent.transform);
             return child.AddComponent<T>();
-        }
-
-        private static void Set(object target, string name, object value)
-        {
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
     }
 }

@@ -28,14 +28,14 @@ namespace Game.Tests.Session
             var go = new GameObject("SettingsPanel");
             go.SetActive(false);
             var panel = go.AddComponent<SettingsPanel>();
-            AccountWorld.Set(panel, "signOutButton", new GameObject("SignOut"));
-            panel.memorySizeLabel = AccountWorld.Child<Text>(go, "Memory");
+            TestWorld.Set(panel, "signOutButton", new GameObject("SignOut"));
+            panel.memorySizeLabel = TestWorld.Child<Text>(go, "Memory");
             panel.linkAccountWindowObject = new GameObject("LinkAccount");
-            panel.shadowToggle = AccountWorld.Child<Toggle>(go, "Shadows");
-            panel.fogToggle = AccountWorld.Child<Toggle>(go, "Fog");
-            panel.autoaimingToggle = AccountWorld.Child<Toggle>(go, "AutoAim");
-            panel.graphicsQuality = AccountWorld.Child<Slider>(go, "Quality");
-            AccountWorld.Set(panel.graphicsQuality, "m_MaxValue", (float)(QualitySettings.names.Length - 1));
+            panel.shadowToggle = TestWorld.Child<Toggle>(go, "Shadows");
+            panel.fogToggle = TestWorld.Child<Toggle>(go, "Fog");
+            panel.autoaimingToggle = TestWorld.Child<Toggle>(go, "AutoAim");
+            panel.graphicsQuality = TestWorld.Child<Slider>(go, "Quality");
+            TestWorld.Set(panel.graphicsQuality, "m_MaxValue", (float)(QualitySettings.names.Length - 1));
             return panel;
         }
 

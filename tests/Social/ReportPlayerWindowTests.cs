@@ -18,13 +18,13 @@ namespace Game.Tests.Social
             var prefab = new GameObject("CheckMarkOption");
             prefab.SetActive(false);
             var option = prefab.AddComponent<CheckMarkOption>();
-            option.checkMarkToggle = Ui.Child<Toggle>(prefab, "Toggle");
-            option.titleText = Ui.Child<Text>(prefab, "Title");
+            option.checkMarkToggle = TestWorld.Child<Toggle>(prefab, "Toggle");
+            option.titleText = TestWorld.Child<Text>(prefab, "Title");
             prefab.SetActive(true);
             var go = new GameObject("ReportPlayerWindow");
             var window = go.AddComponent<ReportPlayerWindow>();
-            window.titleLabel = Ui.Child<Text>(go, "Title");
-            window.sendButton = Ui.Child<Button>(go, "Send");
+            window.titleLabel = TestWorld.Child<Text>(go, "Title");
+            window.sendButton = TestWorld.Child<Button>(go, "Send");
             window.progressSpriteObject = new GameObject("Progress");
             window.reportOptionsContainer = new GameObject("Options");
             window.checkmarkOptionPrefab = prefab;
@@ -52,7 +52,7 @@ namespace Game.Tests.Social
             bool? liked = null;
             PlayFabFriendsCtrl.ReportPlayer("Rival", 1, false, PlayFabFriendsCtrl.ReportType.IngameReport, (ok, error, ignore) => liked = ok);
             Assert.False(liked);
-            var likes = (List<string>)Ui.Get(Object.FindObjectOfType<PlayFabFriendsCtrl>(), "locallySavedLikes");
+            var likes = (List<string>)TestWorld.Get(Object.FindObjectOfType<PlayFabFriendsCtrl>(), "locallySavedLikes");
             Assert.Empty(likes);
         }
 

@@ -24,22 +24,12 @@ namespace Game.Tests.Tutorials
             public Text CloudText;
         }
 
-        private static void Set(object target, string field, object value)
-        {
-            FieldInfo info = null;
-            for (var type = target.GetType(); info == null && type != null; type = type.BaseType)
-            {
-                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            }
-            info.SetValue(target, value);
-        }
-
         private static DynamicTutorialStep TeacherStep(Transform parent, DynamicTutorialStepType id, string text)
         {
             var step = new GameObject(id.ToString()).AddComponent<ShowTeacherWithTextDynamicTutorialStep>();
             step.transform.parent = parent;
-            Set(step, "stepId", id);
-            Set(step, "localization", text);
+            TestWorld.Set(step, "stepId", id);
+            TestWorld.Set(step, "localization", text);
             return step;
         }
 
@@ -47,8 +37,8 @@ namespace Game.Tests.Tutorials
         {
             var tutorial = new GameObject("WorkshopTutorial").AddComponent<DynamicTutorial>();
             tutorial.transform.parent = parent;
-            Set(tutorial, "tutorialType", DynamicTutorialType.OpenFirstChestTutorial);
-            Set(tutorial, "steps", new[]
+            TestWorld.Set(tutorial, "tutorialType", DynamicTutorialType.OpenFirstChestTutorial);
+            TestWorld.Set(tutorial, "steps", new[]
             {
                 TeacherStep(tutorial.transform, DynamicTutorialStepType.SelectWorkshopButton, "tutor_workshop"),
                 TeacherStep(tutorial.transform, DynamicTutorialStepType.SetWorkshopItem, "tutor_item"),
@@ -70,8 +60,8 @@ namespace Game.Tests.Tutorials
             scene.CloudText = new GameObject("Cloud").AddComponent<Text>();
             scene.Tutorial = NewTutorial(scene.Root.transform);
             scene.Controller = scene.Root.AddComponent<DynamicTutorialsController>();
-            Set(scene.Controller, "tutorials", new System.Collections.Generic.List<DynamicTutorial> { scene.Tutorial });
-            Set(scene.Controller, "teachers", new[]
+            TestWorld.Set(scene.Controller, "tutorials", new System.Collections.Generic.List<DynamicTutorial> { scene.Tutorial });
+            TestWorld.Set(scene.Controller, "teachers", new[]
             {
                 new UITeacher { Name = "Colonel", TeacherObject = scene.Teacher, TeacherCloudText = scene.CloudText },
             });

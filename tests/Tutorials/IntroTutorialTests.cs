@@ -23,15 +23,6 @@ namespace Game.Tests.Tutorials
     /// </summary>
     public class IntroTutorialTests
     {
-        private static void Set(object target, string field, object value)
-        {
-            FieldInfo info = null;
-            for (var type = target.GetType(); info == null && type != null; type = type.BaseType)
-            {
-                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            }
-            info.SetValue(target, value);
-        }
 
         private static AspectsConfigContainer Started(AspectConfig config)
         {
@@ -52,7 +43,7 @@ namespace Game.Tests.Tutorials
             var bot = ScriptableObject.CreateInstance<GameObjectConfig>();
             bot.name = "Tutorial-Wolf";
             bot.GameObjectType = GameObjectType.Unit;
-            Set(bot, "ClientAspectsConfigs", new[]
+            TestWorld.Set(bot, "ClientAspectsConfigs", new[]
             {
                 Started(team), Started(health),
                 Started(ScriptableObject.CreateInstance<TutorialDeathAspectConfig>()), Started(ai),
@@ -92,21 +83,21 @@ namespace Game.Tests.Tutorials
 
                 var configure = wave.gameObject.AddComponent<ConfigureTutorialControlAction>();
                 var spawn = wave.gameObject.AddComponent<TutorialActionSpawnWaves>();
-                Set(spawn, "successWaveEvent", "WaveKilled");
-                Set(spawn, "enemies", new List<GameObjectConfig> { BotConfig(), BotConfig() });
-                Set(spawn, "transforms", new List<Transform> { spawnPoint });
+                TestWorld.Set(spawn, "successWaveEvent", "WaveKilled");
+                TestWorld.Set(spawn, "enemies", new List<GameObjectConfig> { BotConfig(), BotConfig() });
+                TestWorld.Set(spawn, "transforms", new List<Transform> { spawnPoint });
                 var toWon = new TutorialTransition();
                 toWon.Events.Add(new TutorialStep.TransitionEvent { eventName = "WaveKilled", requiredValue = true });
-                Set(toWon, "nextStep", won);
-                Set(wave, "Actions", new List<TutorialAction> { configure, spawn });
-                Set(wave, "Transitions", new List<TutorialTransition> { toWon });
+                TestWorld.Set(toWon, "nextStep", won);
+                TestWorld.Set(wave, "Actions", new List<TutorialAction> { configure, spawn });
+                TestWorld.Set(wave, "Transitions", new List<TutorialTransition> { toWon });
 
                 var showVictory = won.gameObject.AddComponent<TutorialAction_GameObjects>();
                 showVictory.objects = new[]
                 {
                     new TutorialAction_GameObjects.GameObjectActions { targetGameObject = victory, activate = true },
                 };
-                Set(won, "Actions", new List<TutorialAction> { showVictory });
+                TestWorld.Set(won, "Actions", new List<TutorialAction> { showVictory });
 
                 steps.SetActive(true);
                 FrameLoop.Run(3);
@@ -158,14 +149,14 @@ namespace Game.Tests.Tutorials
             var transition = new TutorialTransition();
             transition.Events.Add(new TutorialStep.TransitionEvent { eventName = "DoorOpened", requiredValue = true });
             transition.Events.Add(new TutorialStep.TransitionEvent { eventName = "KeyTaken", requiredValue = true });
-            Set(transition, "nextStep", next);
-            Set(wait, "Transitions", new List<TutorialTransition> { transition });
+            TestWorld.Set(transition, "nextStep", next);
+            TestWorld.Set(wait, "Transitions", new List<TutorialTransition> { transition });
             var show = next.gameObject.AddComponent<TutorialAction_GameObjects>();
             show.objects = new[]
             {
                 new TutorialAction_GameObjects.GameObjectActions { targetGameObject = marker, activate = true },
             };
-            Set(next, "Actions", new List<TutorialAction> { show });
+            TestWorld.Set(next, "Actions", new List<TutorialAction> { show });
 
             steps.SetActive(true);
             TutorialEventsCtrl.SetEvent("DoorOpened", first);

@@ -62,8 +62,8 @@ namespace Game.Tests.Tutorials
 
                 var finish = new GameObject("Finish").AddComponent<TutorialAction_GameState>();
                 finish.setFrontendState = true;
-                Set(finish, "finishTutorialPart", true);
-                Set(finish, "finishTutorialType", TutorialType.TutorialAbilitiesAndWeapons);
+                TestWorld.Set(finish, "finishTutorialPart", true);
+                TestWorld.Set(finish, "finishTutorialType", TutorialType.TutorialAbilitiesAndWeapons);
                 var hint = new GameObject("Hint");
                 hint.SetActive(false);
                 var showHint = new GameObject("ShowHint").AddComponent<TutorialAction_GameObjects>();
@@ -142,12 +142,6 @@ namespace Game.Tests.Tutorials
             {
                 Object.DestroyImmediate(managerObject);
             }
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .SetValue(target, value);
         }
     }
 }

@@ -25,16 +25,6 @@ namespace Game.Tests.Tutorials
             public Text GameOverText;
         }
 
-        private static void Set(object target, string field, object value)
-        {
-            FieldInfo info = null;
-            for (var type = target.GetType(); info == null && type != null; type = type.BaseType)
-            {
-                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            }
-            info.SetValue(target, value);
-        }
-
         private static MiniGameScene Build()
         {
             var scene = new MiniGameScene();
@@ -47,7 +37,7 @@ namespace Game.Tests.Tutorials
 
             scene.Controller = new GameObject("Controller").AddComponent<MiniGameController>();
             scene.Controller.transform.parent = scene.Field.transform;
-            Set(scene.Controller, "accelerationChangeWithScores", 10);
+            TestWorld.Set(scene.Controller, "accelerationChangeWithScores", 10);
 
             var playerObject = new GameObject("Player", typeof(RectTransform));
             playerObject.transform.parent = scene.Field.transform;
@@ -55,16 +45,16 @@ namespace Game.Tests.Tutorials
             playerObject.AddComponent<RawImage>().texture = new Texture2D(60, 60);
             playerObject.AddComponent<UIRawImageAnimation>();
             scene.Player = playerObject.AddComponent<MiniGamePlayer>();
-            Set(scene.Player, "miniGameController", scene.Controller);
-            Set(scene.Player, "gravity", 1f);
-            Set(scene.Player, "jumpSpeed", 5f);
-            Set(scene.Player, "gravityChangeSpeed", 3f);
+            TestWorld.Set(scene.Player, "miniGameController", scene.Controller);
+            TestWorld.Set(scene.Player, "gravity", 1f);
+            TestWorld.Set(scene.Player, "jumpSpeed", 5f);
+            TestWorld.Set(scene.Player, "gravityChangeSpeed", 3f);
 
             var manager = scene.Field.AddComponent<PlatformsManager>();
-            Set(manager, "platformPrefab", platformPrefab);
-            Set(manager, "player", scene.Player);
-            Set(manager, "platformStartSpeed", 300f);
-            Set(manager, "platformAcceleration", 30f);
+            TestWorld.Set(manager, "platformPrefab", platformPrefab);
+            TestWorld.Set(manager, "player", scene.Player);
+            TestWorld.Set(manager, "platformStartSpeed", 300f);
+            TestWorld.Set(manager, "platformAcceleration", 30f);
 
             var uiObject = new GameObject("UI");
             uiObject.SetActive(false);
@@ -74,12 +64,12 @@ namespace Game.Tests.Tutorials
             scene.JumpButton = new GameObject("Jump");
             scene.Score = new GameObject("Score").AddComponent<Text>();
             scene.GameOverText = new GameObject("GameOver").AddComponent<Text>();
-            Set(ui, "miniGameController", scene.Controller);
-            Set(ui, "playButton", scene.PlayButton);
-            Set(ui, "resetButton", scene.ResetButton);
-            Set(ui, "jumpButton", scene.JumpButton);
-            Set(ui, "scorePointsText", scene.Score);
-            Set(ui, "gameOverText", scene.GameOverText);
+            TestWorld.Set(ui, "miniGameController", scene.Controller);
+            TestWorld.Set(ui, "playButton", scene.PlayButton);
+            TestWorld.Set(ui, "resetButton", scene.ResetButton);
+            TestWorld.Set(ui, "jumpButton", scene.JumpButton);
+            TestWorld.Set(ui, "scorePointsText", scene.Score);
+            TestWorld.Set(ui, "gameOverText", scene.GameOverText);
             uiObject.SetActive(true);
 
             FrameLoop.RunFrame();
