@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using PlayFab;
 using PlayFab.ClientModels;
+using SolleTia.Matching;
 using UI.UGUI;
 using UnityEngine;
 using Xunit;
@@ -22,13 +23,15 @@ namespace Game.Tests.Tutorials
         }
 
         /// <summary>
-        /// As in a new process: a TutorialManager left by an earlier test's frontend scene (the engine reset drops
-        /// objects without destroying them) would stay the instance, and the new one would destroy itself in Awake.
+        /// As in a new process: a TutorialManager of an earlier test would stay the instance (the new one would
+        /// destroy itself in Awake), and earlier managers stay subscribed to the match state, where they would
+        /// start further tutorial parts on the new instance.
         /// </summary>
         private static void ForgetEarlierTutorialManager()
         {
             typeof(TutorialManager).GetField("Instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
                 .SetValue(null, null);
+            PhotonMatchCtrl.onStateChanged = null;
         }
 
         private static Dictionary<string, UserDataRecord> SavedUserData()
