@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using PlayFab;
 using PlayFab.ClientModels;
+using SolleTia.BackEnd;
 using SolleTia.Matching;
 using UI.UGUI;
 using UnityEngine;
@@ -24,14 +25,16 @@ namespace Game.Tests.Tutorials
 
         /// <summary>
         /// As in a new process: a TutorialManager of an earlier test would stay the instance (the new one would
-        /// destroy itself in Awake), and earlier managers stay subscribed to the match state, where they would
-        /// start further tutorial parts on the new instance.
+        /// destroy itself in Awake), and what earlier tests subscribed to the match state, the game state and
+        /// equipment updates would start further tutorial parts on the new instance.
         /// </summary>
         private static void ForgetEarlierTutorialManager()
         {
             typeof(TutorialManager).GetField("Instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
                 .SetValue(null, null);
             PhotonMatchCtrl.onStateChanged = null;
+            GameState.onStateChanged = null;
+            PlayFabEquipmentCtrl.onUpdateEquipment = null;
         }
 
         private static Dictionary<string, UserDataRecord> SavedUserData()
