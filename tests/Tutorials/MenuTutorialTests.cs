@@ -93,6 +93,9 @@ namespace Game.Tests.Tutorials
 
                 TutorialManager.LoadTutorialState(new Dictionary<string, UserDataRecord>());
                 Assert.True(TutorialManager.IsTutorialPartNotPassed(TutorialType.TutorialAbilitiesAndWeapons));
+                // A player past the intro and the first battle, whom configuring would otherwise send to the intro.
+                TutorialManager.FinishTutorialPart(TutorialType.TutorialIntro);
+                TutorialManager.FinishTutorialPart(TutorialType.TutorialCombat);
                 TutorialManager.ConfigureTutorialManager(system, null);
                 TutorialManager.StartTutorialPart(TutorialType.TutorialAbilitiesAndWeapons);
                 FrameLoop.Run(3);
@@ -111,7 +114,7 @@ namespace Game.Tests.Tutorials
 
                 TutorialManager.LoadTutorialState(SavedUserData());
                 Assert.True(TutorialManager.IsTutorialPartAlreadyPassed(TutorialType.TutorialAbilitiesAndWeapons));
-                Assert.True(TutorialManager.IsTutorialPartNotPassed(TutorialType.TutorialIntro));
+                Assert.True(TutorialManager.IsTutorialPartNotPassed(TutorialType.TutorialCharacterUpgrade));
             }
             finally
             {
