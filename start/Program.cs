@@ -15,7 +15,7 @@ namespace Start
     /// scene, creates that scene's root objects (the classes that the code expects there), as the
     /// engine would from the scene file.
     /// </summary>
-    public static class Program
+    public static partial class Program
     {
         /// <summary>
         /// Frames run when no count is given on the command line.
@@ -157,7 +157,7 @@ namespace Start
                 camera.AddComponent<Camera>();
             }
 
-            if (!SceneRoots.TryGetValue(scene.name, out var classNames))
+            if (!SceneRoots.TryGetValue(scene.name, out var classNames) && !MatchSceneRoots.TryGetValue(scene.name, out classNames))
             {
                 return;
             }
@@ -319,6 +319,9 @@ namespace Start
                     break;
                 case "Core.Shared.GameLogic.Aspects.Configs.ConfigsContainer":
                     SetField(component, "gameObjectContainerPrefab", Prefab("Core.Shared.GameLogic.Aspects.Configs.GameConfigsContainer").gameObject);
+                    break;
+                default:
+                    SetMatchSceneFields(component);
                     break;
             }
         }
