@@ -46,6 +46,7 @@ namespace UnityEngine.Networking
     public class MsgType
     {
         public const short Rpc = 2;
+        public const short Command = 5;
         public const short Connect = 32;
         public const short Disconnect = 33;
         public const short Error = 34;

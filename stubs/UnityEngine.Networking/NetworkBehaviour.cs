@@ -78,6 +78,14 @@ namespace UnityEngine.Networking
             writer.FinishMessage();
         }
 
+        /// <summary>
+        /// Sends a Command to the server over the client's connection.
+        /// </summary>
+        protected void SendCommandInternal(NetworkWriter writer, int channelId, string cmdName)
+        {
+            // Filled by the client scene (networking stand-in).
+        }
+
         public virtual bool OnSerialize(NetworkWriter writer, bool initialState)
         {
             return false;
