@@ -35,7 +35,7 @@ namespace Start
                 "Core.CoroutinesController",
                 "Core.Shared.GameLogic.Aspects.Configs.ConfigsContainer",
                 "Core.CustomNetworkManager+Core.UnityNetworkControllerClient",
-                "PhotonNet",
+                "PhotonNet+SolleTia.BackEnd.PlayFabCharacterCtrl",
                 "Core.Shared.Factories.GameObjectsCacheSettings",
                 "Core.ScenesLoading.ScenesManagerClient",
             },
@@ -49,9 +49,31 @@ namespace Start
                 "SolleTia.BackEnd.Inventory.PlayFabInventoryGunsRefresher",
                 "SolleTia.BackEnd.PlayFabUpgradeCharacteristicsCtrl",
                 "SolleTia.BackEnd.UnlockableItemsManager",
+                "SettingsCtrl+SolleTia.InGameAnalytics.GameAnalyticInitializer",
+                "SolleTia.BackEnd.PlayFabFriendsCtrl",
+                "SolleTia.BackEnd.PlayFabHeroRotationCtrl",
+                "SolleTia.BackEnd.PlayFabMinerCtrl",
+                "GunManager",
+                "Network.Purchases.PurchaseManagers.PurchasableItemsManager",
+                "Network.Purchases.PurchaseTicketsManager",
+                "UI.UGUI.Offers.PlayFabOffersCtrl",
+                "SolleTia.BackEnd.PlayFabChestsCtrl",
+                "SolleTia.BackEnd.PlayFabDailyRewardsCtrl",
+                "SolleTia.BackEnd.PlayFabQuestsCtrl",
+                "SolleTia.BackEnd.AdsCtrl",
+                "NotificationsHandler",
+                "RateUs.RateUsManager",
+                "Assets.Scripts.MatchGameRoom.MatchRoomNet",
+                "UI.UGUI.UIFactory",
+                "UI.UGUI.GameButtonPrefabs",
+                "UI.UGUI.UIInfoContainer",
                 "PhotonChatCtrl",
                 "IOSSupprot",
                 "TalentsBuffManager",
+                "UI.UGUI.NotificationViewManager",
+                "UI.UGUI.CurrencyDisplay",
+                "UI.UGUI.InvitationsPanel",
+                "UI.UGUI.CharactersPanel+UI.UGUI.MatchGamePanel",
                 "UI.UGUI.FriendsOverlayPanel",
                 "UI.UGUI.CharacterSelectionPanel",
                 "UI.UGUI.UserPanel",
@@ -64,16 +86,19 @@ namespace Start
         private static readonly HashSet<string> InactiveRoots = new HashSet<string>
         {
             "UI.UGUI.CharacterSelectionPanel",
+            "UI.UGUI.CharactersPanel",
         };
 
         /// <summary>
-        /// The main menu's panels that the scene registers with WindowManager, by PanelType.
+        /// The popup windows that the scene registers with WindowManager for its queue.
         /// </summary>
-        private static readonly (string PanelType, string ClassName)[] ManagedPanels =
+        private static readonly string[] ManagedWindows =
         {
-            ("UserPanel", "UI.UGUI.UserPanel"),
-            ("FriendsOverlayPanel", "UI.UGUI.FriendsOverlayPanel"),
-            ("CharacterSelectionPanel", "UI.UGUI.CharacterSelectionPanel"),
+            "UI.UGUI.DailyRewardsPanel",
+            "UI.UGUI.ChooseChestPanel",
+            "UI.UGUI.ClaimSeasonRewardsPanel",
+            "RateUs.RateUsPanel",
+            "UI.UGUI.MinerInfoPanel",
         };
 
         private static readonly Assembly Game = typeof(FirstSceneLoader).Assembly;
@@ -197,6 +222,7 @@ namespace Start
             {
                 CreateSerializedObjects(component);
                 SetSceneFields(component);
+                CreateWidgets(component);
             }
 
             foreach (var gameObject in activeObjects)
@@ -279,34 +305,84 @@ namespace Start
         /// </summary>
         private static void SetSceneFields(Component component)
         {
+            if (Game.GetType("UI.UGUI.ChatPanelBase").IsInstanceOfType(component))
+            {
+                // The chat panels find their message input among their children.
+                Child(component, "MessageInput").AddComponent<UnityEngine.UI.InputField>();
+            }
             switch (component.GetType().FullName)
             {
                 case "Core.ScenesLoading.ScenesManagerClient":
                     SetField(component, "editorScenesManagers", SceneNameTable());
-                    SetField(component, "fadeController", AddChild(component, "Assets.Scripts.RensaNor.Loading.FadeController"));
-                    SetField(component, "matchingUiController", AddChild(component, "UI.UGUI.MatchingUIController"));
+                    var fadeController = AddChild(component, "Assets.Scripts.RensaNor.Loading.FadeController");
+                    SetField(component, "fadeController", fadeController);
+                    SetField(component, "matchingUiController", AddChild(fadeController, "UI.UGUI.MatchingUIController"));
+                    break;
+                case "Assets.Scripts.RensaNor.Loading.FadeController":
+                    // The loading screen's root canvas, which the matching screen shares, is off until shown.
+                    SetField(component, "canvas", Child(component, "Canvas").AddComponent<Canvas>());
+                    ((Canvas)GetField(component, "canvas")).enabled = false;
                     break;
                 case "UI.UGUI.MatchingUIController":
-                    CreateWidgets(component);
+                    SetField(component, "parentCanvas", GetField(component.transform.parent.gameObject.GetComponent(Game.GetType("Assets.Scripts.RensaNor.Loading.FadeController")), "canvas"));
                     SetField(component, "matchingInfoPanel", AddChild(component, "UI.UGUI.MatchingInfoPanel", false));
                     break;
                 case "UI.UGUI.MatchingInfoPanel":
-                    CreateWidgets(component);
+                    // The mini game played while the match is searched for.
+                    AddChild(component, "MiniGame.MiniGameCreator");
+                    break;
+                case "MiniGame.MiniGameCreator":
+                    var miniGame = Prefab("MiniGame.MiniGameController").gameObject;
+                    AddComponent(miniGame, "MiniGame.PlatformsManager");
+                    AddComponent(miniGame, "MiniGame.MiniGameUI");
+                    SetField(component, "miniGamePrefab", miniGame);
                     break;
                 case "UI.UGUI.WindowManager":
                     RegisterPanels(component);
                     break;
                 case "UI.UGUI.UserPanel":
                     component.gameObject.AddComponent<Animator>();
-                    CreateWidgets(component);
                     break;
-                case "UI.UGUI.FriendsOverlayPanel":
-                case "UI.UGUI.CharacterSelectionPanel":
-                    CreateWidgets(component);
+                case "SettingsCtrl":
+                    SetField(component, "loadSettings", true);
+                    SetField(component, "loadBasicSettings", true);
+                    var buildSettings = Array.CreateInstance(component.GetType().GetField("buildSettings").FieldType.GetElementType(), 1);
+                    var bundle = buildSettings.GetValue(0);
+                    SetField(bundle, "bundleId", Application.identifier);
+                    buildSettings.SetValue(bundle, 0);
+                    SetField(component, "buildSettings", buildSettings);
+                    break;
+                case "UI.UGUI.MatchGamePanel":
+                    SetField(component, "notWorkshopObjectsToDisable", new[] { Child(component, "NotWorkshopObjects") });
+                    break;
+                case "UI.UGUI.MatchTypeUISelector":
+                    // A page for each match type, in the enum's order.
+                    var scrollSnap = Child(component, "Pages").AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
+                    var pages = (System.Collections.IList)GetField(component, "matchTypeInfo");
+                    var infoType = Game.GetType("UI.UGUI.MatchTypeInfo");
+                    foreach (var matchType in Enum.GetValues(Game.GetType("Core.Matchmaking.MatchType")))
+                    {
+                        var info = Activator.CreateInstance(infoType);
+                        infoType.GetField("page").SetValue(info, Child(scrollSnap, matchType.ToString()));
+                        infoType.GetField("MatchType").SetValue(info, matchType);
+                        pages.Add(info);
+                    }
+                    SetField(component, "scrollSnap", scrollSnap);
                     break;
                 case "Core.Matchmaking.PlayFabSessionController":
                     var connectionData = component.GetType().GetProperty("PlayFabConnectionData").GetValue(component);
                     SetField(connectionData, "BuildVersion", Application.version);
+                    // Matchmade play, with one cohort for every level.
+                    SetField(component, "GameType", Enum.Parse(Game.GetType("Core.GameType.GameTypes"), "MatchMakedGame"));
+                    var cohortsConfig = Asset("CohortsConfig");
+                    var cohorts = Array.CreateInstance(Game.GetType("Core.Shared.CohortsSettings.Cohort"), 1);
+                    var cohort = Activator.CreateInstance(cohorts.GetType().GetElementType());
+                    SetField(cohort, "Name", "All");
+                    SetField(cohort, "MaxLevel", int.MaxValue);
+                    SetField(cohort, "MaxRank", int.MaxValue);
+                    cohorts.SetValue(cohort, 0);
+                    SetField(cohortsConfig, "Cohorts", cohorts);
+                    SetField(component, "CohortsConfig", cohortsConfig);
                     break;
                 case "Core.CustomNetworkManager":
                     SetField(component, "networkObjectPrefabsConfig", Asset("Core.Shared.GameLogic.Configs.NetworkObjectPrefabsConfig"));
@@ -327,19 +403,43 @@ namespace Start
         }
 
         /// <summary>
-        /// The main menu's panels in WindowManager's list, as the scene holds them.
+        /// WindowManager's lists as the scene holds them: a panel for each PanelType, of the class
+        /// that WindowsContainer finds on it (the object made for another panel's field, else a root
+        /// of its own that the code shows), and the popup windows that the code queues.
         /// </summary>
         private static void RegisterPanels(Component windowManager)
         {
             var panels = (System.Collections.IList)GetField(windowManager, "managedPanels");
             var entryType = Game.GetType("UI.UGUI.PanelTypeEntry");
-            foreach (var (panelType, className) in ManagedPanels)
+            var windowType = Game.GetType("UI.UGUI.WindowsContainer").GetMethod("GetWindowTypeByEntryType", BindingFlags.Static | BindingFlags.NonPublic);
+            foreach (var panelType in Enum.GetValues(Game.GetType("UI.UGUI.PanelType")))
             {
                 var entry = Activator.CreateInstance(entryType);
-                entryType.GetField("type").SetValue(entry, Enum.Parse(Game.GetType("UI.UGUI.PanelType"), panelType));
-                entryType.GetField("panelGameObject").SetValue(entry, SceneObjects[className].gameObject);
+                entryType.GetField("type").SetValue(entry, panelType);
+                entryType.GetField("panelGameObject").SetValue(entry, SceneObjectOrRoot((Type)windowType.Invoke(null, new[] { panelType })).gameObject);
                 panels.Add(entry);
             }
+
+            var windows = (List<GameObject>)GetField(windowManager, "managedWindows");
+            foreach (var className in ManagedWindows)
+            {
+                windows.Add(SceneObjectOrRoot(Game.GetType(className)).gameObject);
+            }
+        }
+
+        /// <summary>
+        /// The scene's object of a class, else a new root holding it, inactive until the code shows it.
+        /// </summary>
+        private static Component SceneObjectOrRoot(Type type)
+        {
+            foreach (Component component in Resources.FindObjectsOfTypeAll(type))
+            {
+                if (component.transform.root != Assets())
+                {
+                    return component;
+                }
+            }
+            return AddChild(null, type, false);
         }
 
         /// <summary>
@@ -393,35 +493,82 @@ namespace Start
         /// </summary>
         private static Component Prefab(string className)
         {
-            var assets = new GameObject("Prefabs");
-            assets.SetActive(false);
-            GameObject.DontDestroyOnLoad(assets);
-            return AddChild(assets.transform, className);
+            return AddChild(Assets(), Game.GetType(className));
         }
 
         /// <summary>
-        /// The scene's plain widgets under a panel: each serialized field of the panel that holds a
-        /// game object or an engine component (text, input field, button, ...) gets one, on a child.
+        /// The scene's objects under a component, by one rule for every serialized field that is
+        /// still empty: a game object or an engine component (text, input field, button, ...) gets a
+        /// child holding it; one of the game's own components is the one of that class above it or
+        /// among the scene's roots, else a child holding it, made the same way. A field named as a prefab gets its object kept inactive, as the engine keeps prefab
+        /// assets, until the code instantiates it.
         /// </summary>
-        private static void CreateWidgets(Component panel)
+        private static void CreateWidgets(Component owner)
         {
-            for (var type = panel.GetType(); type != null && type.Assembly == Game; type = type.BaseType)
+            for (var type = owner.GetType(); type != null && type.Assembly == Game; type = type.BaseType)
             {
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     var fieldType = field.FieldType;
-                    if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.GetValue(panel) != null
-                        || fieldType.IsAbstract || (fieldType != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(fieldType) || fieldType.Assembly == Game)))
+                    if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsNotSerialized
+                        || field.GetValue(owner) != null || fieldType.IsAbstract
+                        || (fieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(fieldType)))
                     {
                         continue;
                     }
 
-                    var child = new GameObject(field.Name);
-                    child.transform.SetParent(panel.transform);
-                    field.SetValue(panel, fieldType == typeof(GameObject) ? child : child.AddComponent(fieldType));
+                    field.SetValue(owner, Widget(owner, fieldType, field.Name));
                 }
             }
         }
+
+        private static object Widget(Component owner, Type type, string name)
+        {
+            var prefab = name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+            var parent = prefab ? Assets() : owner.transform;
+            if (type.Assembly == Game)
+            {
+                return (prefab ? null : SceneObject(owner, type)) ?? AddChild(parent, type);
+            }
+            var child = Child(parent, name);
+            return type == typeof(GameObject) ? child : (object)child.AddComponent(type);
+        }
+
+        /// <summary>
+        /// The scene's component of a class that an object refers to: the one on the object or above
+        /// it, else one of the scene's objects.
+        /// </summary>
+        private static Component SceneObject(Component owner, Type type)
+        {
+            foreach (var component in owner.gameObject.GetComponentsInParent(type, true))
+            {
+                return component;
+            }
+            foreach (var component in SceneObjects.Values)
+            {
+                if (type.IsInstanceOfType(component))
+                {
+                    return component;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The inactive object that holds the prefab assets, as the engine keeps them out of the scene.
+        /// </summary>
+        private static Transform Assets()
+        {
+            if (assets == null)
+            {
+                assets = new GameObject("Prefabs");
+                assets.SetActive(false);
+                GameObject.DontDestroyOnLoad(assets);
+            }
+            return assets.transform;
+        }
+
+        private static GameObject assets;
 
         private static Component AddChild(Component parent, string className, bool active = true)
         {
@@ -431,15 +578,44 @@ namespace Start
                 Console.WriteLine($"start: {className} is not in the build; not created");
                 return null;
             }
+            var child = AddChild(parent.transform, type);
+            child.gameObject.SetActive(active);
+            return child;
+        }
 
+        /// <summary>
+        /// A child object holding one of the game's components, with its serialized fields as the
+        /// scene holds them. It is made inactive and woken, if its parents are active, once it is whole.
+        /// </summary>
+        private static Component AddChild(Transform parent, Type type, bool active = true)
+        {
             var child = new GameObject(type.Name);
             child.SetActive(false);
-            child.transform.SetParent(parent.transform);
+            child.transform.SetParent(parent);
             var component = child.AddComponent(type);
+            if (parent == null)
+            {
+                SceneObjects[type.FullName] = component;
+            }
             CreateSerializedObjects(component);
             SetSceneFields(component);
+            CreateWidgets(component);
             child.SetActive(active);
             return component;
+        }
+
+        private static void AddComponent(GameObject gameObject, string className)
+        {
+            var component = gameObject.AddComponent(Game.GetType(className));
+            CreateSerializedObjects(component);
+            CreateWidgets(component);
+        }
+
+        private static GameObject Child(Component parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform);
+            return child;
         }
 
         private static object GetField(object target, string name)
