@@ -352,6 +352,27 @@ namespace Start
                     buildSettings.SetValue(bundle, 0);
                     SetField(component, "buildSettings", buildSettings);
                     break;
+                case "UI.UGUI.SettingsPanel":
+                    SetField(component, "accountTabPanel", AddChild(component, "UI.UGUI.LinkAccountPanel").gameObject);
+                    SetField(component, "changeNameTabPanel", AddChild(component, "ChangeNameTabPanel").gameObject);
+                    // The quality slider runs over the quality levels.
+                    var quality = Child(component, "graphicsQuality").AddComponent<UnityEngine.UI.Slider>();
+                    SetField(quality, "m_MaxValue", (float)(QualitySettings.names.Length - 1));
+                    SetField(component, "graphicsQuality", quality);
+                    break;
+                case "UI.UGUI.LinkAccountPanel":
+                    // A row for each kind of account.
+                    var rowType = Game.GetType("UI.UGUI.LinkedAccountUIHandler");
+                    var accountTypes = Enum.GetValues(rowType.GetNestedType("LinkedAccountType"));
+                    var rows = Array.CreateInstance(rowType, accountTypes.Length);
+                    for (var i = 0; i < rows.Length; i++)
+                    {
+                        var row = AddChild(component, rowType.FullName);
+                        SetField(row, "accountType", accountTypes.GetValue(i));
+                        rows.SetValue(row, i);
+                    }
+                    SetField(component, "linkedAccountHandlers", rows);
+                    break;
                 case "UI.UGUI.MatchGamePanel":
                     SetField(component, "notWorkshopObjectsToDisable", new[] { Child(component, "NotWorkshopObjects") });
                     break;

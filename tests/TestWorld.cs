@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.Reflection;
 using GameServerStandIn;
+using SolleTia.BackEnd;
 using PlayFab.Internal;
+using UI.UGUI;
 using UnityEngine;
 
 namespace Game.Tests
@@ -21,6 +23,36 @@ namespace Game.Tests
             PlayFabStandIn.Reset();
             LocalGameServer.Stop();
             PlayerPrefs.DeleteAll();
+        }
+
+        /// <summary>
+        /// The program started as a player starts it, in an empty world: the guest signs in, the
+        /// profile loads and the menu shows.
+        /// </summary>
+        public static void Menu()
+        {
+            Reset();
+            global::Start.Program.Run(60);
+        }
+
+        /// <summary>
+        /// Opens a menu panel as its button does, and returns the panel's component.
+        /// </summary>
+        public static T Open<T>(PanelType type) where T : MonoBehaviour
+        {
+            WindowManager.PushPanel(type);
+            FrameLoop.Run(2);
+            return WindowManager.GetWindow<T>();
+        }
+
+        /// <summary>
+        /// Back to the login panel, as the settings' sign-out does once confirmed.
+        /// </summary>
+        public static UserPanel SignOut()
+        {
+            WindowManager.SetRootPanel(PanelType.UserPanel, false, panel => PlayFabLoginCtrl.LogOut(true));
+            FrameLoop.Run(2);
+            return WindowManager.GetWindow<UserPanel>();
         }
 
         /// <summary>

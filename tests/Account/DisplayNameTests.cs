@@ -1,5 +1,6 @@
 using PlayFab.Internal;
 using SolleTia.BackEnd;
+using UI.UGUI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -8,42 +9,26 @@ namespace Game.Tests.Account
 {
     public class DisplayNameTests
     {
-        private static ChangeNameTabPanel ChangeNameTab()
-        {
-            var go = new GameObject("ChangeNameTabPanel");
-            var tab = go.AddComponent<ChangeNameTabPanel>();
-            TestWorld.Set(tab, "userNameInput", TestWorld.Child<InputField>(go, "Name"));
-            TestWorld.Set(tab, "progressAnimation", new GameObject("Progress"));
-            TestWorld.Set(tab, "changeNameButton", TestWorld.Child<Button>(go, "Change"));
-            TestWorld.Set(tab, "priceInfoHolder", new GameObject("Price"));
-            TestWorld.Set(tab, "priceLabel", TestWorld.Child<Text>(go, "PriceLabel"));
-            TestWorld.Set(tab, "freePriceLabel", new GameObject("Free"));
-            return tab;
-        }
-
         private static void LoadTitleData(string changeNamePrice)
         {
             PlayFabStandIn.TitleData["changeNamePrice"] = changeNamePrice;
             PlayFabTitleDataCtrl.UpdateTitleData(null);
+            FrameLoop.Run(3);
         }
 
         [Fact]
-        public void PlayerSetsANameAndChangesItOnceForFree()
+        public void GuestChangesItsNameOnceForFree()
         {
-            TestWorld.Reset();
-            AccountWorld.Session();
-            var panel = AccountWorld.LoginPanel();
-            AccountWorld.SignInGuest();
+            TestWorld.Menu();
             LoadTitleData("100");
+            Assert.StartsWith("Guest", PlayFabCtrl.UserName);
 
-            panel.userNameSet.text = "Fox_1";
-            panel.OnSetName();
-            Assert.Equal("Fox_1", PlayFabCtrl.UserName);
-
-            var tab = ChangeNameTab();
-            tab.Initialize();
-            ((InputField)TestWorld.Get(tab, "userNameInput")).text = "Wolf";
+            var settings = TestWorld.Open<SettingsPanel>(PanelType.SettingsPanel);
+            settings.OnChangeNameTabPressed();
+            var tab = settings.changeNameTabPanel.GetComponent<ChangeNameTabPanel>();
+            tab.GetComponentInChildren<InputField>().text = "Wolf";
             tab.OnPressChangeNameButton();
+            FrameLoop.Run(3);
 
             Assert.Equal("Wolf", PlayFabCtrl.UserName);
             Assert.Equal(1, PlayFabUserNameCtrl.ChangeNameCount);
@@ -52,11 +37,13 @@ namespace Game.Tests.Account
         [Fact]
         public void NameOfAnotherPlayerIsRefused()
         {
-            TestWorld.Reset();
-            AccountWorld.Session();
-            AccountWorld.SignInGuest();
+            TestWorld.Menu();
             PlayFabUserNameCtrl.AddNameToAccount("Taken", null);
-            AccountWorld.SignInGuest();
+            FrameLoop.Run(3);
+            var firstPlayer = PlayFabCtrl.PlayFabId;
+            TestWorld.SignOut().OnNewDeviceIdLogin();
+            FrameLoop.Run(3);
+            Assert.NotEqual(firstPlayer, PlayFabCtrl.PlayFabId);
 
             bool? changed = null;
             string error = null;
@@ -65,6 +52,7 @@ namespace Game.Tests.Account
                 changed = result;
                 error = text;
             });
+            FrameLoop.Run(3);
 
             Assert.False(changed);
             Assert.Equal("playfab_error_display_name_not_available", error);
@@ -76,16 +64,17 @@ namespace Game.Tests.Account
         [InlineData(49, false)]
         public void SecondChangeNeedsThePriceInBills(int bills, bool changed)
         {
-            TestWorld.Reset();
-            AccountWorld.Session();
-            var playerId = AccountWorld.SignInGuest();
+            TestWorld.Menu();
             LoadTitleData("50");
-            PlayFabStandIn.AddVirtualCurrency(playerId, "MO", bills);
+            PlayFabStandIn.AddVirtualCurrency(PlayFabCtrl.PlayFabId, "MO", bills);
             PlayFabUserInfoCtrl.UpdateUserInfo(null);
+            FrameLoop.Run(3);
             PlayFabUserNameCtrl.ChangeDisplayName("First");
+            FrameLoop.Run(3);
 
             bool? result = null;
             PlayFabUserNameCtrl.ChangeDisplayName("Second", (ok, text, ignore) => result = ok);
+            FrameLoop.Run(3);
 
             Assert.Equal(changed, result);
             Assert.Equal(changed ? "Second" : "First", PlayFabCtrl.UserName);

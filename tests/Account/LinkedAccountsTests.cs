@@ -1,8 +1,8 @@
+using System.Linq;
 using Network.Logins;
 using SolleTia.BackEnd;
 using UI.UGUI;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Account
@@ -13,15 +13,15 @@ namespace Game.Tests.Account
         {
             bool? answer = null;
             action((result, error, ignore) => answer = result);
+            FrameLoop.Run(3);
             return answer;
         }
 
         [Fact]
         public void DeviceIsUnlinkedAndLinkedAgainThenThePlayerLogsOut()
         {
-            TestWorld.Reset();
-            AccountWorld.Session();
-            var playerId = AccountWorld.SignInGuest();
+            TestWorld.Menu();
+            var playerId = PlayFabCtrl.PlayFabId;
             var oldDeviceId = DeviceIdController.GetCurrentDeviceId();
 
             Assert.True(Call(cb => PlayFabAccountCtrl.UnlinkAccount(LinkedAccountUIHandler.LinkedAccountType.AndroidDeviceAccount, cb)));
@@ -31,7 +31,7 @@ namespace Game.Tests.Account
             var newDeviceId = DeviceIdController.GetCurrentDeviceId();
             Assert.NotEqual(oldDeviceId, newDeviceId);
 
-            PlayFabLoginCtrl.LogOut(true);
+            TestWorld.SignOut();
             Assert.Equal(string.Empty, PlayFabCtrl.PlayFabId);
             Assert.Null(PlayFabAccountCtrl.accountInfo);
 
@@ -43,50 +43,45 @@ namespace Game.Tests.Account
         [Fact]
         public void GoogleLinkFailsWhilePlayGamesIsNotSignedIn()
         {
-            TestWorld.Reset();
-            AccountWorld.Session();
-            AccountWorld.SignInGuest();
+            TestWorld.Menu();
 
             Assert.False(Call(cb => PlayFabAccountCtrl.LinkAccount(LinkedAccountUIHandler.LinkedAccountType.GoogleAccount, cb)));
             PlayFabAccountCtrl.UpdateAccountInfo((result, error, ignore) => { }, false);
+            FrameLoop.Run(3);
             Assert.Null(PlayFabAccountCtrl.accountInfo.GoogleInfo);
         }
 
         [Fact]
         public void GuestStopsBeingGuestOnceItHasANameAndPassword()
         {
-            TestWorld.Reset();
-            AccountWorld.Session();
-            AccountWorld.SignInGuest();
-            var go = new GameObject("CreateSolleTiaAccPanel");
-            go.SetActive(false);
-            var panel = go.AddComponent<CreateSolleTiaAccPanel>();
-            panel.addUsernamePasswordPanel = new GameObject("AddUsernamePassword");
-            panel.progressSprite = new GameObject("Progress");
-            panel.emailInput = TestWorld.Child<InputField>(go, "Email");
-            panel.passwordInput = TestWorld.Child<InputField>(go, "Password");
-            panel.confirmPasswordInput = TestWorld.Child<InputField>(go, "Confirm");
-            panel.wrongDataLabel = TestWorld.Child<Text>(go, "Wrong");
-            panel.createButton = TestWorld.Child<Button>(go, "Create");
-            go.SetActive(true);
-            bool? created = null;
-            panel.onAccountCreateDelegate = (result, error) => created = result;
+            TestWorld.Menu();
+            var settings = TestWorld.Open<SettingsPanel>(PanelType.SettingsPanel);
+            settings.OnAccountTabPressed();
+            FrameLoop.Run(3);
+            var links = settings.accountTabPanel.GetComponent<LinkAccountPanel>();
+            links.linkedAccountHandlers.Single(row => row.accountType == LinkedAccountUIHandler.LinkedAccountType.SolletiaAccount)
+                .LinkActionPressed();
+            var panel = links.createAccPanel;
+            Assert.True(panel.gameObject.activeInHierarchy);
             Assert.True(PlayFabAccountCtrl.IsGuestOnlyAccount());
 
             panel.emailInput.text = "fox@mail.test";
             panel.passwordInput.text = "secret1";
             panel.confirmPasswordInput.text = "secret2";
             panel.OnConfirmUsernameBtnPressed();
-            Assert.Null(created);
+            FrameLoop.Run(3);
             Assert.Equal("account_creation_different_password_error_msg", panel.wrongDataLabel.text);
+            Assert.True(PlayFabAccountCtrl.IsGuestOnlyAccount());
 
             panel.confirmPasswordInput.text = "secret1";
             panel.OnConfirmUsernameBtnPressed();
+            FrameLoop.Run(3);
             PlayFabAccountCtrl.UpdateAccountInfo((result, error, ignore) => { }, false);
+            FrameLoop.Run(3);
 
-            Assert.True(created);
             Assert.False(PlayFabAccountCtrl.IsGuestOnlyAccount());
             Assert.True(panel.createButton.interactable);
+            Assert.False(panel.gameObject.activeSelf);
         }
     }
 }

@@ -11,10 +11,8 @@ namespace Game.Tests.Account
         [Fact]
         public void ProfileLoadsAfterSignIn()
         {
-            TestWorld.Reset();
-            AccountWorld.Session();
-            AccountWorld.LoginPanel();
-            var playerId = AccountWorld.SignInGuest();
+            TestWorld.Menu();
+            var playerId = PlayFabCtrl.PlayFabId;
             PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "chest_small", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT });
             PlayFabStandIn.GrantItem(playerId, "chest_small", PlayFabCatalogsCtrl.CATALOG_DEFAULT);
             PlayFabStandIn.AddVirtualCurrency(playerId, "MO", 120);

@@ -9,31 +9,40 @@ namespace Game.Tests.Account
 {
     public class SignInTests
     {
-        [Fact]
-        public void GooglePlayRefusedFallsBackToANewGuestAccount()
+        /// <summary>
+        /// Registers a player through the code's registration and returns the player id.
+        /// </summary>
+        private static string Register(string name, string email, string password)
         {
-            TestWorld.Reset();
-            AccountWorld.Session();
-            AccountWorld.LoginPanel();
-
+            bool? registered = null;
+            PlayFabLoginCtrl.RegisterUserToPlayFab(name, email, password, (result, error, ignore) => registered = result);
             FrameLoop.Run(3);
+            Assert.True(registered);
+            return PlayFabCtrl.PlayFabId;
+        }
+
+        [Fact]
+        public void GooglePlayRefusedFallsBackToANewGuestAccountAndTheMatchPanelShows()
+        {
+            TestWorld.Menu();
 
             Assert.True(PlayFabCtrl.IsLogged);
-            Assert.False(string.IsNullOrEmpty(PlayFabCtrl.PlayFabId));
             Assert.True(DeviceIdController.HasCurrentDeviceId());
             Assert.StartsWith("Guest", PlayFabCtrl.UserName);
+            Assert.True(WindowManager.GetWindow<MatchGamePanel>().gameObject.activeInHierarchy);
+            Assert.False(WindowManager.GetWindow<UserPanel>().gameObject.activeSelf);
         }
 
         [Fact]
         public void GameCenterSignInFailsBackToTheLoginChoice()
         {
-            TestWorld.Reset();
-            AccountWorld.Session();
-            var panel = AccountWorld.LoginPanel();
+            TestWorld.Menu();
+            var panel = TestWorld.SignOut();
 
             panel.OnLoginTypeGameCenter();
+            FrameLoop.Run(3);
 
-            Assert.False(PlayFabCtrl.IsLogged);
+            Assert.Equal(string.Empty, PlayFabCtrl.PlayFabId);
             Assert.True(panel.GetComponent<Animator>().GetBool("Panel-LoginType"));
             Assert.False(panel.GetComponent<Animator>().GetBool("Panel-GameCenter"));
         }
@@ -43,12 +52,9 @@ namespace Game.Tests.Account
         [InlineData("hunter@mail.test")]
         public void RegisteredPlayerSignsInByNameOrEmail(string login)
         {
-            TestWorld.Reset();
-            AccountWorld.Session();
-            var playerId = AccountWorld.Register("Hunter", "hunter@mail.test", "secret1");
-            AccountWorld.Restart();
-            AccountWorld.Session();
-            var panel = AccountWorld.LoginPanel();
+            TestWorld.Menu();
+            var playerId = Register("Hunter", "hunter@mail.test", "secret1");
+            var panel = TestWorld.SignOut();
 
             panel.userNameLogin.text = login;
             panel.userPasswordLogin.text = "secret1";
@@ -64,12 +70,9 @@ namespace Game.Tests.Account
         [InlineData("Nobody", "secret1", "playfab_error_account_not_found")]
         public void SignInWithBadCredentialsIsRefused(string login, string password, string message)
         {
-            TestWorld.Reset();
-            AccountWorld.Session();
-            AccountWorld.Register("Hunter", "hunter@mail.test", "secret1");
-            AccountWorld.Restart();
-            AccountWorld.Session();
-            var panel = AccountWorld.LoginPanel();
+            TestWorld.Menu();
+            Register("Hunter", "hunter@mail.test", "secret1");
+            var panel = TestWorld.SignOut();
             var errors = new List<string>();
             Application.LogCallback onLog = (text, stack, type) => errors.Add(text);
             Application.logMessageReceived += onLog;
@@ -78,13 +81,14 @@ namespace Game.Tests.Account
                 panel.userNameLogin.text = login;
                 panel.userPasswordLogin.text = password;
                 panel.OnSignIn(true);
+                FrameLoop.Run(3);
             }
             finally
             {
                 Application.logMessageReceived -= onLog;
             }
 
-            Assert.False(PlayFabCtrl.IsLogged);
+            Assert.Equal(string.Empty, PlayFabCtrl.PlayFabId);
             Assert.Contains(errors, e => e.Contains("Login Error: " + message));
         }
 
@@ -93,10 +97,9 @@ namespace Game.Tests.Account
         [InlineData("Other", "hunter@mail.test")]
         public void RegistrationWithATakenNameOrEmailIsRefused(string name, string email)
         {
-            TestWorld.Reset();
-            AccountWorld.Session();
-            AccountWorld.Register("Hunter", "hunter@mail.test", "secret1");
-            AccountWorld.Restart();
+            TestWorld.Menu();
+            Register("Hunter", "hunter@mail.test", "secret1");
+            TestWorld.SignOut();
 
             bool? registered = null;
             string error = null;
@@ -105,10 +108,11 @@ namespace Game.Tests.Account
                 registered = result;
                 error = text;
             });
+            FrameLoop.Run(3);
 
             Assert.False(registered);
             Assert.False(string.IsNullOrEmpty(error));
-            Assert.False(PlayFabCtrl.IsLogged);
+            Assert.Equal(string.Empty, PlayFabCtrl.PlayFabId);
         }
 
         [Theory]
@@ -116,21 +120,17 @@ namespace Game.Tests.Account
         [InlineData("nobody@mail.test", true)]
         public void RecoveryEmailClosesOnlyForAKnownAddress(string email, bool staysOpen)
         {
-            TestWorld.Reset();
-            global::Start.Program.Run(30);
-            AccountWorld.Register("Hunter", "hunter@mail.test", "secret1");
-            var go = new GameObject("RecoveryEmailWindow");
-            go.SetActive(false);
-            var window = go.AddComponent<RecoveryEmailWindow>();
-            window.emailInput = TestWorld.Child<UnityEngine.UI.InputField>(go, "Email");
-            window.sendButton = TestWorld.Child<UnityEngine.UI.Button>(go, "Send");
-            window.progressSprite = new GameObject("Progress");
+            TestWorld.Menu();
+            Register("Hunter", "hunter@mail.test", "secret1");
+            var panel = TestWorld.SignOut();
 
-            window.InitWithEmail(email);
-            window.OnPressSend();
+            panel.userNameLogin.text = email;
+            panel.OnRecoverPasswordButtonPressed();
+            panel.recoveryEmailWindow.OnPressSend();
+            FrameLoop.Run(3);
 
-            Assert.Equal(staysOpen, go.activeSelf);
-            Assert.True(window.sendButton.interactable);
+            Assert.Equal(staysOpen, panel.recoveryEmailWindow.gameObject.activeSelf);
+            Assert.True(panel.recoveryEmailWindow.sendButton.interactable);
         }
     }
 }

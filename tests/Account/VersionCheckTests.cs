@@ -14,10 +14,8 @@ namespace Game.Tests.Account
         {
             TestWorld.Reset();
             PlayFabStandIn.TitleData["minimalBuildVersionReliase"] = minimalVersion;
-            AccountWorld.Session("1.0");
-            AccountWorld.LoginPanel();
 
-            FrameLoop.Run(3);
+            global::Start.Program.Run(60);
 
             Assert.True(PlayFabCtrl.IsLogged);
             Assert.Equal(goesOn, PlayFabCtrl.UserName.StartsWith("Guest"));
@@ -33,8 +31,16 @@ namespace Game.Tests.Account
         public void BuildIsComparedWithTheMinimalVersionPartByPart(string build, string minimalVersion, bool valid)
         {
             TestWorld.Reset();
-            AccountWorld.Session(build);
-            AccountWorld.SignInGuest();
+            // The build's version, which the start hands to the session as the scene does.
+            Application.version = build;
+            try
+            {
+                global::Start.Program.Run(60);
+            }
+            finally
+            {
+                Application.version = "1.0";
+            }
             PlayFabStandIn.TitleData["minimalBuildVersionReliase"] = minimalVersion;
 
             bool? result = null;
@@ -44,6 +50,7 @@ namespace Game.Tests.Account
                 result = ok;
                 error = text;
             });
+            FrameLoop.Run(3);
 
             Assert.Equal(valid, result);
             Assert.Null(error);
@@ -52,9 +59,7 @@ namespace Game.Tests.Account
         [Fact]
         public void MissingMinimalVersionIsReportedAsABackEndFault()
         {
-            TestWorld.Reset();
-            AccountWorld.Session("1.0");
-            AccountWorld.SignInGuest();
+            TestWorld.Menu();
             PlayFabStandIn.TitleData.Remove("minimalBuildVersionReliase");
 
             bool? result = null;
@@ -64,6 +69,7 @@ namespace Game.Tests.Account
                 result = ok;
                 error = text;
             });
+            FrameLoop.Run(3);
 
             Assert.False(result);
             Assert.Equal("backend_internal_issues_error_msg", error);
