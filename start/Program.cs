@@ -101,6 +101,25 @@ namespace Start
             "UI.UGUI.MinerInfoPanel",
         };
 
+        /// <summary>
+        /// The prefabs that the scene refers to by game object and whose component the code reads,
+        /// by field name.
+        /// </summary>
+        private static readonly Dictionary<string, string> PrefabComponents = new Dictionary<string, string>
+        {
+            ["infoPanelPrefab"] = "UI.UGUI.CharacterInfoPanel",
+            ["checkmarkOptionPrefab"] = "UI.UGUI.CheckMarkOption",
+            ["rankRatingEntryPrefab"] = "UI.UGUI.RankRatingEntryUIHandler",
+        };
+
+        /// <summary>
+        /// The components that the code finds on the same object as one of the game's components.
+        /// </summary>
+        private static readonly Dictionary<string, Type> Companions = new Dictionary<string, Type>
+        {
+            ["UI.UGUI.AdsButton"] = typeof(UnityEngine.UI.Button),
+        };
+
         private static readonly Assembly Game = typeof(FirstSceneLoader).Assembly;
 
         /// <summary>
@@ -308,7 +327,7 @@ namespace Start
             if (Game.GetType("UI.UGUI.ChatPanelBase").IsInstanceOfType(component))
             {
                 // The chat panels find their message input among their children.
-                Child(component, "MessageInput").AddComponent<UnityEngine.UI.InputField>();
+                Child(component.transform, "MessageInput").AddComponent<UnityEngine.UI.InputField>();
             }
             switch (component.GetType().FullName)
             {
@@ -320,7 +339,7 @@ namespace Start
                     break;
                 case "Assets.Scripts.RensaNor.Loading.FadeController":
                     // The loading screen's root canvas, which the matching screen shares, is off until shown.
-                    SetField(component, "canvas", Child(component, "Canvas").AddComponent<Canvas>());
+                    SetField(component, "canvas", Child(component.transform, "Canvas").AddComponent<Canvas>());
                     ((Canvas)GetField(component, "canvas")).enabled = false;
                     break;
                 case "UI.UGUI.MatchingUIController":
@@ -356,7 +375,7 @@ namespace Start
                     SetField(component, "accountTabPanel", AddChild(component, "UI.UGUI.LinkAccountPanel").gameObject);
                     SetField(component, "changeNameTabPanel", AddChild(component, "ChangeNameTabPanel").gameObject);
                     // The quality slider runs over the quality levels.
-                    var quality = Child(component, "graphicsQuality").AddComponent<UnityEngine.UI.Slider>();
+                    var quality = Child(component.transform, "graphicsQuality").AddComponent<UnityEngine.UI.Slider>();
                     SetField(quality, "m_MaxValue", (float)(QualitySettings.names.Length - 1));
                     SetField(component, "graphicsQuality", quality);
                     break;
@@ -374,17 +393,17 @@ namespace Start
                     SetField(component, "linkedAccountHandlers", rows);
                     break;
                 case "UI.UGUI.MatchGamePanel":
-                    SetField(component, "notWorkshopObjectsToDisable", new[] { Child(component, "NotWorkshopObjects") });
+                    SetField(component, "notWorkshopObjectsToDisable", new[] { Child(component.transform, "NotWorkshopObjects") });
                     break;
                 case "UI.UGUI.MatchTypeUISelector":
                     // A page for each match type, in the enum's order.
-                    var scrollSnap = Child(component, "Pages").AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
+                    var scrollSnap = Child(component.transform, "Pages").AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
                     var pages = (System.Collections.IList)GetField(component, "matchTypeInfo");
                     var infoType = Game.GetType("UI.UGUI.MatchTypeInfo");
                     foreach (var matchType in Enum.GetValues(Game.GetType("Core.Matchmaking.MatchType")))
                     {
                         var info = Activator.CreateInstance(infoType);
-                        infoType.GetField("page").SetValue(info, Child(scrollSnap, matchType.ToString()));
+                        infoType.GetField("page").SetValue(info, Child(scrollSnap.transform, matchType.ToString()));
                         infoType.GetField("MatchType").SetValue(info, matchType);
                         pages.Add(info);
                     }
@@ -551,6 +570,10 @@ namespace Start
             {
                 return (prefab ? null : SceneObject(owner, type)) ?? AddChild(parent, type);
             }
+            if (prefab && PrefabComponents.TryGetValue(name, out var className))
+            {
+                return Prefab(className).gameObject;
+            }
             var child = Child(parent, name);
             return type == typeof(GameObject) ? child : (object)child.AddComponent(type);
         }
@@ -613,6 +636,10 @@ namespace Start
             var child = new GameObject(type.Name);
             child.SetActive(false);
             child.transform.SetParent(parent);
+            if (Companions.TryGetValue(type.FullName, out var companion))
+            {
+                child.AddComponent(companion);
+            }
             var component = child.AddComponent(type);
             if (parent == null)
             {
@@ -632,10 +659,10 @@ namespace Start
             CreateWidgets(component);
         }
 
-        private static GameObject Child(Component parent, string name)
+        private static GameObject Child(Transform parent, string name)
         {
             var child = new GameObject(name);
-            child.transform.SetParent(parent.transform);
+            child.transform.SetParent(parent);
             return child;
         }
 

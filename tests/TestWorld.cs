@@ -32,7 +32,16 @@ namespace Game.Tests
         public static void Menu()
         {
             Reset();
+            SignIn();
+        }
+
+        /// <summary>
+        /// Runs the program until the guest has signed in and the menu shows; returns the player id.
+        /// </summary>
+        public static string SignIn()
+        {
             global::Start.Program.Run(60);
+            return PlayFabCtrl.PlayFabId;
         }
 
         /// <summary>
@@ -43,6 +52,16 @@ namespace Game.Tests
             WindowManager.PushPanel(type);
             FrameLoop.Run(2);
             return WindowManager.GetWindow<T>();
+        }
+
+        /// <summary>
+        /// Signs out and, from the login panel, in again as a new guest; returns the player id.
+        /// </summary>
+        public static string NewGuest()
+        {
+            SignOut().OnNewDeviceIdLogin();
+            FrameLoop.Run(30);
+            return PlayFabCtrl.PlayFabId;
         }
 
         /// <summary>

@@ -12,9 +12,8 @@ namespace Game.Tests.Economy
         public void WithNoAdReadyTheAdsButtonIsOffAndAClickGrantsNothing()
         {
             TestWorld.Reset();
-            SignedIn.Player("ads-device-1");
+            TestWorld.SignIn();
             PlayFab.Internal.PlayFabStandIn.TitleData["adsSettings"] = "{\"ViewsMaxCount\":5,\"SoftCurrencyAmount\":50}";
-            new GameObject("AdsCtrl").AddComponent<AdsCtrl>();
             PlayFabTitleDataCtrl.UpdateTitleData(null);
             FrameLoop.Run(1);
             var go = new GameObject("AdsButton");

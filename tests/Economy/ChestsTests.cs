@@ -31,7 +31,7 @@ namespace Game.Tests.Economy
             TestWorld.Reset();
             PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "Chest_AllIn-Common", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS, CustomData = "{\"PurchaseCost\":250}" });
             PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "Chest_AllIn-Rare", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS, CustomData = "{\"PurchaseCost\":900}" });
-            var playFabId = SignedIn.Player("chests-device-1");
+            var playFabId = TestWorld.SignIn();
             PlayFabCatalogsCtrl.UpdateCatalog(PlayFabCatalogsCtrl.CATALOG_CHESTS);
             PlayFabStandIn.AddVirtualCurrency(playFabId, "MO", 1000);
             PlayFabUserInfoCtrl.UpdateUserInfo();

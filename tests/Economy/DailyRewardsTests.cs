@@ -51,9 +51,7 @@ namespace Game.Tests.Economy
             }
             PlayFabStandIn.TitleData["DailyRewards"] =
                 "[{\"id\":\"Daily-1\",\"cat\":\"chests\"},{\"id\":\"Daily-2\",\"cat\":\"chests\"},{\"id\":\"Daily-3\",\"cat\":\"chests\",\"rare\":1}]";
-            var playFabId = SignedIn.Player("daily-device-1");
-            new GameObject("NotificationsHandler").AddComponent<NotificationsHandler>();
-            new GameObject("PlayFabDailyRewardsCtrl").AddComponent<PlayFabDailyRewardsCtrl>();
+            var playFabId = TestWorld.SignIn();
             FrameLoop.Run(1);
             PlayFabCatalogsCtrl.UpdateCatalog(PlayFabCatalogsCtrl.CATALOG_CHESTS);
             PlayFabTitleDataCtrl.UpdateTitleData(null);

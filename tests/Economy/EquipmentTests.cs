@@ -9,25 +9,24 @@ namespace Game.Tests.Economy
         [Fact]
         public void ASavedLoadoutComesBackFromTheBackEndAfterSigningInAgain()
         {
-            TestWorld.Reset();
-            PlayFabEquipmentCtrl.OnLogOut();
-            EquipmentManager.OnLogOut();
-            SignedIn.Player("equipment-device-1");
-            new GameObject("TalentsBuffManager").AddComponent<TalentsBuffManager>();
+            TestWorld.Menu();
             var none = new string[0];
             EquipmentManager.SetNewEquipments(new Equipment("Hero-Tank", "map-1", new[] { "Tower-1" }, none,
                 none, none, none, none, new[] { "CI-Heal" }, none));
 
             bool? saved = null;
             EquipmentManager.Save(ok => saved = ok);
+            FrameLoop.Run(3);
             Assert.True(saved);
 
-            PlayFabEquipmentCtrl.OnLogOut();
-            EquipmentManager.OnLogOut();
+            var panel = TestWorld.SignOut();
             Assert.True(string.IsNullOrEmpty(EquipmentManager.SelectedCharacterId));
-            SignedIn.Player("equipment-device-1");
+            panel.OnExistDeviceIdLogin();
+            FrameLoop.Run(30);
+            // The hero the player picks; its loadout is read from what was saved.
             PlayFabEquipmentCtrl.SelectedCharacter = "Hero-Tank";
             EquipmentManager.Load();
+            FrameLoop.Run(3);
 
             Assert.True(PlayFabEquipmentCtrl.Loaded);
             Assert.Equal("Hero-Tank", EquipmentManager.SelectedCharacterId);

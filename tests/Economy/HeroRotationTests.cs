@@ -11,8 +11,8 @@ namespace Game.Tests.Economy
         public void TheFreeHeroRotationComesFromTheSavedInfoAndIsNotAnnouncedOnceExpired()
         {
             TestWorld.Reset();
-            var playFabId = SignedIn.Player("rotation-device-1");
-            var rotation = new GameObject("PlayFabHeroRotationCtrl").AddComponent<PlayFabHeroRotationCtrl>();
+            var playFabId = TestWorld.SignIn();
+            var rotation = PlayFabHeroRotationCtrl.Instance;
             FrameLoop.Run(1);
             var announced = 0;
             rotation.OnHeroRotationGetted += () => announced++;

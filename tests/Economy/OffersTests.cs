@@ -12,8 +12,7 @@ namespace Game.Tests.Economy
         public void OnlyEnabledActiveOffersAreListedAndAnUnconfirmedPurchaseFails()
         {
             TestWorld.Reset();
-            var playFabId = SignedIn.Player("offers-device-1");
-            new GameObject("PlayFabOffersCtrl").AddComponent<PlayFabOffersCtrl>();
+            var playFabId = TestWorld.SignIn();
             PlayFabStandIn.SetReadOnlyData(playFabId, "offersInfo",
                 "{\"offers\":[" +
                 "{\"id\":\"offer-1\",\"type\":\"special\",\"enable\":true,\"run\":{\"state\":\"active\"},\"pay\":{\"currency\":\"MO\",\"count\":1,\"price\":100}}," +

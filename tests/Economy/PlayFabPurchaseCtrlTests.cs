@@ -13,7 +13,7 @@ namespace Game.Tests.Economy
         public void ASoftCurrencyPurchaseIsRefusedWithTooLittleMoneyAndBoughtWithEnough()
         {
             TestWorld.Reset();
-            SignedIn.Player("shop-device-1");
+            TestWorld.SignIn();
             PlayFabStandIn.Catalog.Add(new CatalogItem
             {
                 ItemId = "BoxOfParts", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT,
@@ -47,7 +47,7 @@ namespace Game.Tests.Economy
         public void AnItemWithoutAVirtualCurrencyPriceIsRefusedWithoutCharging()
         {
             TestWorld.Reset();
-            var playFabId = SignedIn.Player("shop-device-2");
+            var playFabId = TestWorld.SignIn();
             PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "FreeGift", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT });
             PlayFabStandIn.AddVirtualCurrency(playFabId, "MO", 50);
             PlayFabCatalogsCtrl.UpdateCatalog();

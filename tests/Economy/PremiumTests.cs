@@ -11,7 +11,7 @@ namespace Game.Tests.Economy
         public void PremiumFollowsTheSavedExpiryAndAnUnconfirmedActivationLeavesItOff()
         {
             TestWorld.Reset();
-            var playFabId = SignedIn.Player("premium-device-1");
+            var playFabId = TestWorld.SignIn();
             PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "Premium30", ItemClass = PlayFabPremiumCtrl.CODE_PREMIUM_ITEM_CLASS, CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT });
             PlayFabStandIn.GrantItem(playFabId, "Premium30", PlayFabCatalogsCtrl.CATALOG_DEFAULT);
             PlayFabInventoryCtrl.UpdateInventory();

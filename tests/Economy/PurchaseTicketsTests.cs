@@ -15,7 +15,7 @@ namespace Game.Tests.Economy
         public void ARealMoneyShopTicketGoesThroughTheStoreAndEndsUnpaid()
         {
             TestWorld.Reset();
-            var playFabId = SignedIn.Player("iap-device-1");
+            var playFabId = TestWorld.SignIn();
             var gems = PlayFabCatalogsCtrl.ANDROID_PURCHASE_ITEM_ID_PATTERN + "gems100";
             PlayFabStandIn.Catalog.Add(new CatalogItem
             {
@@ -24,8 +24,6 @@ namespace Game.Tests.Economy
                 Bundle = new CatalogItemBundleInfo { BundledVirtualCurrencies = new Dictionary<string, uint> { { "GD", 100 } } }
             });
             PlayFabCatalogsCtrl.UpdateCatalog();
-            new GameObject("PurchasableItemsManager").AddComponent<PurchasableItemsManager>();
-            new GameObject("PurchaseTicketsManager").AddComponent<PurchaseTicketsManager>();
             // The end of the profile load: tickets of this player, then the store starts.
             PurchaseTicketsContainer.OnLogIn(playFabId);
             PlayFabCtrl.GetPhotonToken(ok => { });

@@ -47,8 +47,7 @@ namespace Game.Tests.Economy
         public void TheQuestsPanelShowsTheServersQuestsAndAClaimTheServerDoesNotConfirmPaysNothing()
         {
             TestWorld.Reset();
-            var playFabId = SignedIn.Player("quests-device-1");
-            new GameObject("AdsCtrl").AddComponent<AdsCtrl>();
+            var playFabId = TestWorld.SignIn();
             new GameObject("PlayFabQuestsCtrl").AddComponent<PlayFabQuestsCtrl>();
             FrameLoop.Run(1);
             PlayFabStandIn.SetReadOnlyData(playFabId, "userQuestsInfo", QuestsInfo);

@@ -26,7 +26,7 @@ namespace Game.Tests.Economy
         public void AnUnknownCouponShowsTheTranslatedErrorAndGrantsNothing()
         {
             TestWorld.Reset();
-            SignedIn.Player("coupon-device-1");
+            TestWorld.SignIn();
             CurrencyHud();
             var go = new GameObject("RedeemPanel");
             go.SetActive(false);

@@ -36,11 +36,9 @@ namespace Game.Tests.Economy
         {
             TestWorld.Reset();
             PlayFabStandIn.TitleData["LevelsExperience"] = "[\"0\",\"100\",\"300\",\"600\",\"1000\"]";
-            SignedIn.Player("analytics-device-1");
-            PlayFabTitleDataCtrl.UpdateTitleData(null);
+            var firstStart = Analytics(() => TestWorld.SignIn());
             Assert.Equal(new[] { 0, 100, 300, 600, 1000 }, LevelingSystem.Levels);
 
-            var firstStart = Analytics(StatisticCtrl.AccauntInitScene);
             var nextStart = Analytics(StatisticCtrl.AccauntInitScene);
             Assert.Contains("design Account:FirstLaunch", firstStart);
             Assert.DoesNotContain("design Account:FirstLaunch", nextStart);

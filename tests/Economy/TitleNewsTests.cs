@@ -33,7 +33,7 @@ namespace Game.Tests.Economy
             TestWorld.Reset();
             PlayFabStandIn.News.Add(new TitleNewsItem { NewsId = "n1", Title = "Patch 2", Body = "New map", Timestamp = DateTime.UtcNow.AddDays(-1) });
             PlayFabStandIn.News.Add(new TitleNewsItem { NewsId = "t1", Title = PlayFabTitleNewsCtrl.TAG_TOURNAMENT, Body = "Cup", Timestamp = DateTime.UtcNow });
-            SignedIn.Player("news-device-1");
+            TestWorld.SignIn();
             PlayFabTitleNewsCtrl.UpdateTitleNews();
             // The library panel's indicator asks first.
             Assert.True(PlayFabTitleNewsCtrl.HasUnreadedNews());

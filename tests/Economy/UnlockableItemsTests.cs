@@ -15,9 +15,7 @@ namespace Game.Tests.Economy
             TestWorld.Reset();
             PlayFabStandIn.TitleData["unlockableItemsInfo"] =
                 "{\"towers\":[[\"Tower-Free\",\"0\",\"0\",\"0\",\"info\",\"0\"],[\"Tower-Tesla\",\"0\",\"50\",\"3600\",\"info\",\"0\"],[\"Tower-Rocket\",\"99\",\"50\",\"3600\",\"info\",\"0\"]]}";
-            SignedIn.Player("unlock-device-1");
-            new GameObject("PurchasableItemsManager").AddComponent<PurchasableItemsManager>();
-            new GameObject("UnlockableItemsManager").AddComponent<UnlockableItemsManager>();
+            TestWorld.SignIn();
             UnlockableItemsManager.OnLogout();
             PlayFabTitleDataCtrl.UpdateTitleData(null);
             UnlockableItemsManager.LoadGameplayItemsData();

@@ -14,7 +14,7 @@ namespace Game.Tests.Economy
         public void AnUpgradeTheServerDoesNotConfirmShowsTheErrorAndReleasesTheCaller()
         {
             TestWorld.Reset();
-            SignedIn.Player("upgrades-device-1");
+            TestWorld.SignIn();
             var errorBlock = new GameObject("ErrorBlock");
             errorBlock.SetActive(false);
             var errorText = new GameObject("ErrorText").AddComponent<Text>();

@@ -12,7 +12,7 @@ namespace Game.Tests.Economy
             TestWorld.Reset();
             PlayFabStandIn.TitleData["workshopSettings"] =
                 "{\"Enabled\":1,\"BaseSlots\":2,\"PremiumSlots\":1,\"Levels\":[{\"Level\":1,\"SlotsUnlocked\":1,\"Experience\":100},{\"Level\":3,\"SlotsUnlocked\":2,\"Experience\":300}]}";
-            var playFabId = SignedIn.Player("workshop-device-1");
+            var playFabId = TestWorld.SignIn();
             var anHourAgo = PlayFabUtilities.ToJavaScriptMilliseconds(PlayFabCtrl.ServerTime.AddHours(-1));
             PlayFabStandIn.SetReadOnlyData(playFabId, "workshopInfo",
                 "{\"Level\":1,\"Experience\":40,\"Progress\":[{\"ItemId\":\"Part-1\",\"CatalogName\":\"5\",\"Amount\":1,\"ReadyTime\":" + anHourAgo + "}," +

@@ -44,25 +44,17 @@ namespace Game.Tests.Social
         private static (string me, FriendDevice friend, string friendId) PartyOwnerWithFriendOnline()
         {
             PhotonChatCtrl.LogOut();
-            var friendId = SignedIn.Player("party-device-friend");
-            var me = SignedIn.Player("party-device-owner");
-            ChatSettings.Instance.AppId = "chat-app";
-            PlayFabCtrl.GetPhotonToken(ok => { });
-            new GameObject("Chat").AddComponent<PhotonChatCtrl>();
-            FrameLoop.Run(1);
-            PhotonChatCtrl.Connect();
-            FrameLoop.Run(3);
+            TestWorld.Menu();
+            var friendId = PlayFabCtrl.PlayFabId;
+            var me = TestWorld.NewGuest();
             Assert.True(PhotonChatCtrl.IsReady());
             var friend = new FriendDevice(friendId);
-            new GameObject("MatchRoomNet").AddComponent<MatchRoomNet>();
-            MatchRoomController.CreateRoom(MatchRoom.ChangeOwnerIdToGroupName(me), 4, false, me);
             return (me, friend, friendId);
         }
 
         [Fact]
         public void AnInvitedFriendGetsTheInviteAndAKickCancelsIt()
         {
-            TestWorld.Reset();
             var (me, friend, friendId) = PartyOwnerWithFriendOnline();
             Assert.True(MatchRoomController.IsMasterOfRoom);
             Assert.False(MatchRoomController.IsInGroup);
@@ -87,7 +79,6 @@ namespace Game.Tests.Social
         [Fact]
         public void KickingEveryoneFromTheGroupCancelsEveryPendingInvite()
         {
-            TestWorld.Reset();
             var (me, friend, friendId) = PartyOwnerWithFriendOnline();
             MatchRoomNet.InvitePlayer(friendId, "Friend", 0, 1);
             MatchRoomNet.InvitePlayer("other-player-id", "Other", 1, 1);

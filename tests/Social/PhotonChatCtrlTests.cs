@@ -10,28 +10,11 @@ namespace Game.Tests.Social
 {
     public class PhotonChatCtrlTests
     {
-        private static void SignInWithChatToken(string deviceId)
-        {
-            SignedIn.Player(deviceId);
-            // The chat app id is the ChatSettings asset's field.
-            ChatSettings.Instance.AppId = "chat-app";
-            var gotToken = false;
-            PlayFabCtrl.GetPhotonToken(ok => gotToken = ok);
-            Assert.True(gotToken);
-        }
-
         [Fact]
         public void ConnectsWithThePlayFabTokenAndAPublishedMessageReachesTheRegionChannel()
         {
-            TestWorld.Reset();
             PhotonChatCtrl.LogOut();
-            GameState.OnLaunchFrontend();
-            SignInWithChatToken("chat-device-1");
-            new GameObject("Chat").AddComponent<PhotonChatCtrl>();
-            FrameLoop.Run(1);
-
-            PhotonChatCtrl.Connect();
-            FrameLoop.Run(3);
+            TestWorld.Menu();
 
             Assert.True(PhotonChatCtrl.IsReady());
             Assert.True(PhotonChatCtrl.publicChatChanel.InChanel());

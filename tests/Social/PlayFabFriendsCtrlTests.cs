@@ -3,6 +3,7 @@ using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
 using SolleTia.BackEnd;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Social
@@ -12,13 +13,15 @@ namespace Game.Tests.Social
         [Fact]
         public void AnAcceptedFriendShowsInTheFriendListByName()
         {
-            TestWorld.Reset();
-            var buddyId = SignedIn.Player("friends-device-buddy");
+            TestWorld.Menu();
+            var buddyId = PlayFabCtrl.PlayFabId;
             PlayFabClientAPI.UpdateUserTitleDisplayName(new UpdateUserTitleDisplayNameRequest { DisplayName = "Buddy" }, r => { }, e => { });
-            var myId = SignedIn.Player("friends-device-me");
+            FrameLoop.Run(3);
+            var myId = TestWorld.NewGuest();
             PlayFabStandIn.AddFriend(myId, buddyId);
 
             PlayFabFriendsCtrl.UpdateFriendList(false);
+            FrameLoop.Run(3);
 
             Assert.True(PlayFabFriendsCtrl.ContainsFriend(buddyId));
             Assert.True(PlayFabFriendsCtrl.ContainsFriendWithName("buddy"));

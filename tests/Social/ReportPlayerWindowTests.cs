@@ -13,44 +13,30 @@ namespace Game.Tests.Social
 {
     public class ReportPlayerWindowTests
     {
-        private static ReportPlayerWindow Window()
-        {
-            var prefab = new GameObject("CheckMarkOption");
-            prefab.SetActive(false);
-            var option = prefab.AddComponent<CheckMarkOption>();
-            option.checkMarkToggle = TestWorld.Child<Toggle>(prefab, "Toggle");
-            option.titleText = TestWorld.Child<Text>(prefab, "Title");
-            prefab.SetActive(true);
-            var go = new GameObject("ReportPlayerWindow");
-            var window = go.AddComponent<ReportPlayerWindow>();
-            window.titleLabel = TestWorld.Child<Text>(go, "Title");
-            window.sendButton = TestWorld.Child<Button>(go, "Send");
-            window.progressSpriteObject = new GameObject("Progress");
-            window.reportOptionsContainer = new GameObject("Options");
-            window.checkmarkOptionPrefab = prefab;
-            return window;
-        }
-
         [Fact]
         public void ALikeFromTheWindowIsSentAndNotRememberedWhenTheServerDoesNotConfirmIt()
         {
-            TestWorld.Reset();
-            SignedIn.Player("report-device-rival");
+            TestWorld.Menu();
             PlayFabClientAPI.AddUsernamePassword(new AddUsernamePasswordRequest { Username = "Rival", Email = "rival@example.com", Password = "secret1" }, r => { }, e => { });
-            SignedIn.Player("report-device-me");
-            new GameObject("PlayFabFriendsCtrl").AddComponent<PlayFabFriendsCtrl>();
-            var window = Window();
-
-            window.InitReportWindow("Rival", false, PlayFabFriendsCtrl.ReportType.IngameReport);
+            FrameLoop.Run(3);
+            TestWorld.NewGuest();
+            // The card of the rival, as the matching screen shows it, and its like button.
+            var card = MatchingUIController.UserInfoPanel;
+            card.InitWithPlayerName("Rival", string.Empty);
+            FrameLoop.Run(3);
+            card.OnPressLikePlayerButton();
+            var window = card.reportWindow;
             var options = window.reportOptionsContainer.GetComponentsInChildren<CheckMarkOption>();
             Assert.Equal("reports_window_endorse_report", Assert.Single(options).titleText.text);
             options[0].checkMarkToggle.isOn = true;
             window.OnPressReportPlayerButton();
+            FrameLoop.Run(3);
 
             Assert.False(window.gameObject.activeSelf);
             // The like function answers no "OK", so the like may be sent again.
             bool? liked = null;
             PlayFabFriendsCtrl.ReportPlayer("Rival", 1, false, PlayFabFriendsCtrl.ReportType.IngameReport, (ok, error, ignore) => liked = ok);
+            FrameLoop.Run(3);
             Assert.False(liked);
             var likes = (List<string>)TestWorld.Get(Object.FindObjectOfType<PlayFabFriendsCtrl>(), "locallySavedLikes");
             Assert.Empty(likes);
@@ -59,8 +45,8 @@ namespace Game.Tests.Social
         [Fact]
         public void MuteBanStateAndAdminRightsStayOffWhenTheServerAnswersNothing()
         {
-            TestWorld.Reset();
-            var playFabId = SignedIn.Player("report-device-admin");
+            TestWorld.Menu();
+            var playFabId = PlayFabCtrl.PlayFabId;
             PlayFabBanCtrl.OnLogOut();
             Assert.False(PlayFabAdminCtrl.IsAdmin);
 
