@@ -286,6 +286,11 @@ namespace Start
                     SetField(component, "fadeController", AddChild(component, "Assets.Scripts.RensaNor.Loading.FadeController"));
                     SetField(component, "matchingUiController", AddChild(component, "UI.UGUI.MatchingUIController"));
                     break;
+                case "Assets.Scripts.RensaNor.Loading.FadeController":
+                    var fadeAnimator = component.gameObject.AddComponent<Animator>();
+                    fadeAnimator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("AnimatorControllers/Fade");
+                    SetField(component, "selfAnimator", fadeAnimator);
+                    break;
                 case "UI.UGUI.MatchingUIController":
                     CreateWidgets(component);
                     SetField(component, "matchingInfoPanel", AddChild(component, "UI.UGUI.MatchingInfoPanel", false));
@@ -297,7 +302,7 @@ namespace Start
                     RegisterPanels(component);
                     break;
                 case "UI.UGUI.UserPanel":
-                    component.gameObject.AddComponent<Animator>();
+                    component.gameObject.AddComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("AnimatorControllers/UserPanel");
                     CreateWidgets(component);
                     break;
                 case "UI.UGUI.FriendsOverlayPanel":

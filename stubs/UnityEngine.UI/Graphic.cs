@@ -12,6 +12,7 @@ namespace UnityEngine.UI
         private Color m_Color = Color.white;
         private bool m_RaycastTarget = true;
         private Material m_Material;
+        private static Material s_DefaultUI;
 
         /// <summary>
         /// Tint of the element.
@@ -40,11 +41,11 @@ namespace UnityEngine.UI
         }
 
         /// <summary>
-        /// Material used to draw the element.
+        /// Material used to draw the element; the engine's default UI material when none is set.
         /// </summary>
         public virtual Material material
         {
-            get { return m_Material; }
+            get { return m_Material != null ? m_Material : s_DefaultUI ?? (s_DefaultUI = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" }); }
             set
             {
                 if (m_Material == value)

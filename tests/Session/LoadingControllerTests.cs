@@ -15,7 +15,7 @@ namespace Game.Tests.Session
     {
         /// <summary>
         /// Starts the program up to the main menu and adds the scene parts that the start does not
-        /// make yet: the object caches' settings and the fade's canvas, images and animator.
+        /// make yet: the object caches' settings and the fade's canvas and images.
         /// </summary>
         private static FadeController StartInMainMenu()
         {
@@ -37,23 +37,17 @@ namespace Game.Tests.Session
             TestWorld.Set(fade, "canvasGroup", go.AddComponent<CanvasGroup>());
             TestWorld.Set(fade, "fadeImage", Child<RawImage>(go, "FadeImage"));
             TestWorld.Set(fade, "backgroundImage", Child<Image>(go, "Background"));
-            TestWorld.Set(fade, "selfAnimator", go.AddComponent<Animator>());
             return fade;
         }
 
         /// <summary>
-        /// Runs frames until the load reports; the end of the "Fade" clip stops the fade animator
-        /// through its animation event, as the engine would.
+        /// Runs frames until the load reports.
         /// </summary>
         private static void RunUntil(FadeController fade, System.Func<bool> done, int frames = 300)
         {
             for (var i = 0; i < frames && !done(); i++)
             {
                 FrameLoop.RunFrame();
-                if (fade.IsAnimatorPlaying())
-                {
-                    fade.StopAnimator();
-                }
             }
         }
 

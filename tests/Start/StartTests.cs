@@ -22,7 +22,7 @@ namespace Game.Tests.Start
             // As in a new process: PhotonNet keeps the first instance it sees.
             PhotonNet.This = null;
 
-            global::Start.Program.Run(3);
+            global::Start.Program.Run(4);
 
             Assert.Equal("frontend", SceneManager.GetActiveScene().name);
             Assert.Same(Object.FindObjectOfType<PlayFabSessionController>(), Client.PlayFabSessionController);

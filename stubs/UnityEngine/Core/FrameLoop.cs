@@ -12,8 +12,8 @@ namespace UnityEngine
     /// Runs frames as the engine would. Public API:
     /// <list type="bullet">
     /// <item><c>static void RunFrame()</c>: one frame: time advances <see cref="FrameStep"/> (scaled by Time.timeScale for
-    /// scaled time); FixedUpdate (as many as the fixed step asks) and WaitForFixedUpdate; Start of components not yet
-    /// started; Update; coroutines (null, WaitForSeconds, CustomYieldInstruction, AsyncOperation, nested IEnumerator);
+    /// scaled time); FixedUpdate (as many as the fixed step asks), bodies moved by their velocity, and WaitForFixedUpdate; Start of components not yet
+    /// started; Update; coroutines (null, WaitForSeconds, CustomYieldInstruction, AsyncOperation, nested IEnumerator); animators;
     /// pending scene loads; LateUpdate; WaitForEndOfFrame; then Destroy takes effect.</item>
     /// <item><c>static int Run(int frames)</c>: runs up to that many frames, stops early once Application.Quit is called;
     /// returns the frames run.</item>
@@ -109,12 +109,23 @@ namespace UnityEngine
                 fixedAccumulator -= Time.fixedDeltaTime;
                 Time.inFixedStep = true;
                 ForEachBehaviour(mb => CallIfPresent(mb, "FixedUpdate"));
+                MoveBodies();
                 Time.inFixedStep = false;
                 StepCoroutines(c => c.waitingFor is WaitForFixedUpdate);
             }
             CallStarts();
             ForEachBehaviour(mb => CallIfPresent(mb, "Update"));
             StepCoroutines(IsReadyInUpdate);
+            foreach (GameObject go in objects.ToArray())
+            {
+                foreach (Animator animator in go.activeInHierarchy ? go.GetComponents<Animator>() : new Animator[0])
+                {
+                    if (animator.enabled)
+                    {
+                        animator.Step(Time.deltaTime);
+                    }
+                }
+            }
             SceneManager.ProcessPending();
             ForEachBehaviour(mb => CallIfPresent(mb, "LateUpdate"));
             StepCoroutines(c => c.waitingFor is WaitForEndOfFrame);
@@ -131,6 +142,19 @@ namespace UnityEngine
             foreach (Object o in toDestroy)
             {
                 DestroyNow(o);
+            }
+        }
+
+        /// <summary>The physics step: each non-kinematic body moves by its velocity (there is no world to collide with).</summary>
+        private static void MoveBodies()
+        {
+            foreach (GameObject go in objects.ToArray())
+            {
+                Rigidbody body = go.activeInHierarchy ? go.GetComponent<Rigidbody>() : null;
+                if ((object)body != null && !body.isKinematic)
+                {
+                    body.position += body.velocity * Time.fixedDeltaTime;
+                }
             }
         }
 
@@ -534,6 +558,11 @@ namespace UnityEngine
             {
                 return op.isDone;
             }
+            if (w is CustomYieldInstruction custom)
+            {
+                // As the engine does: keepWaiting is asked from the frame after the yield on.
+                return !custom.keepWaiting;
+            }
             return !(w is WaitForEndOfFrame) && !(w is WaitForFixedUpdate);
         }
 
@@ -587,9 +616,8 @@ namespace UnityEngine
                     continue;
                 }
                 object y = top.Current;
-                if (y is IEnumerator nested)
+                if (y is IEnumerator nested && !(y is CustomYieldInstruction))
                 {
-                    // A CustomYieldInstruction is an IEnumerator too: it "moves next" while keepWaiting.
                     c.stack.Push(nested);
                     continue;
                 }

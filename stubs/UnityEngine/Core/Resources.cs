@@ -89,6 +89,12 @@ namespace UnityEngine
                 }
                 return so;
             }
+            if (typeof(RuntimeAnimatorController).IsAssignableFrom(type) && Path.GetExtension(file) == ".json")
+            {
+                RuntimeAnimatorController controller = RuntimeAnimatorController.FromJson(File.ReadAllText(file));
+                controller.name = name;
+                return controller;
+            }
             if (typeof(Component).IsAssignableFrom(type))
             {
                 GameObject prefab = FrameLoop.LoadPrefab(file, name);

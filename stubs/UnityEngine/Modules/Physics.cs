@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (physics: Rigidbody, colliders, Physics, RaycastHit, Collision): keeps what is set; the scene has no physics world, so Physics queries find no hits.
+// Stand-in for the Unity engine (physics: Rigidbody, colliders, Physics, RaycastHit, Collision): keeps what is set; the scene has no physics world, so Physics queries find no hits; non-kinematic bodies move by their velocity each fixed step.
 namespace UnityEngine
 {
     /// <summary>How a rigidbody's drawn position follows the physics steps.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (Social, UnityEngine.SocialPlatforms, AndroidJavaObject/AndroidJavaClass): no platform services; sign-in answers false and Java calls are logged.
+// Stand-in for the Unity engine (Social, UnityEngine.SocialPlatforms, AndroidJavaObject/AndroidJavaClass): no platform services; sign-in answers false, Java calls are logged and a memory field answers this machine's memory.
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -41,7 +41,8 @@ namespace UnityEngine
         public static ILocalUser localUser { get; } = new LocalUser();
     }
 
-    /// <summary>A Java object. There is no Java VM here: each call is logged and answers the default (an object result is a blank Java object).</summary>
+    /// <summary>A Java object. There is no Java VM here: each call is logged and answers the default (an object result is a blank
+    /// Java object), but a field that names the device's memory answers this machine's memory in bytes.</summary>
     public class AndroidJavaObject
     {
         private readonly string className;
@@ -63,7 +64,14 @@ namespace UnityEngine
         }
 
         public void Call(string methodName, params object[] args) => Answer<object>($"{className}.{methodName}");
-        public T Get<T>(string fieldName) => Answer<T>($"{className}.{fieldName}");
+        public T Get<T>(string fieldName)
+        {
+            if (fieldName.IndexOf("memory", StringComparison.OrdinalIgnoreCase) >= 0 && typeof(T) != typeof(AndroidJavaObject))
+            {
+                return (T)Convert.ChangeType(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes, typeof(T));
+            }
+            return Answer<T>($"{className}.{fieldName}");
+        }
         public void CallStatic(string methodName, params object[] args) => Answer<object>($"{className}.{methodName}");
         public T CallStatic<T>(string methodName, params object[] args) => Answer<T>($"{className}.{methodName}");
         public T GetStatic<T>(string fieldName) => Answer<T>($"{className}.{fieldName}");
