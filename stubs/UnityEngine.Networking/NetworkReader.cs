@@ -128,5 +128,10 @@ namespace UnityEngine.Networking
         {
             return new Vector3(ReadSingle(), ReadSingle(), ReadSingle());
         }
+
+        public Quaternion ReadQuaternion()
+        {
+            return new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
+        }
     }
 }

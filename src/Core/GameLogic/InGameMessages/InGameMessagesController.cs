@@ -80,5 +80,38 @@ namespace Core.GameLogic.InGameMessages
                 instance.CallBacks[message.Type]?.Invoke(message);
             }
         }
+
+        #region Network
+
+        protected static void InvokeRpcTargetSendMessage(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC TargetSendMessage called on server.");
+                return;
+            }
+            ((InGameMessagesController)obj).TargetSendMessage(null, reader.ReadBytesAndSize());
+        }
+
+        protected static void InvokeRpcRpcSendMessage(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcSendMessage called on server.");
+                return;
+            }
+            ((InGameMessagesController)obj).RpcSendMessage(reader.ReadBytesAndSize());
+        }
+
+        static int kTargetRpcTargetSendMessage = 830772752;
+        static int kRpcRpcSendMessage = -1194130358;
+        static InGameMessagesController()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(InGameMessagesController), kTargetRpcTargetSendMessage, InvokeRpcTargetSendMessage);
+            NetworkBehaviour.RegisterRpcDelegate(typeof(InGameMessagesController), kRpcRpcSendMessage, InvokeRpcRpcSendMessage);
+            NetworkCRC.RegisterBehaviour("InGameMessagesController", 0);
+        }
+
+        #endregion Network
     }
 }

@@ -57,5 +57,38 @@ namespace Core.Shared.ScenesManagment
         {
             Client.Game.SoundFactory.GetCommentator().PlayAudioClipById(sourceId);
         }
+
+        #region Network
+
+        protected static void InvokeRpcRpcPlaceSpawnParticle(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcPlaceSpawnParticle called on server.");
+                return;
+            }
+            ((SpawnParticleManager)obj).RpcPlaceSpawnParticle((int)reader.ReadPackedUInt32(), reader.ReadQuaternion(), reader.ReadVector3(), reader.ReadBoolean());
+        }
+
+        protected static void InvokeRpcTargetSendClientPlayAudioSource(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC TargetSendClientPlayAudioSource called on server.");
+                return;
+            }
+            ((SpawnParticleManager)obj).TargetSendClientPlayAudioSource(null, reader.ReadString());
+        }
+
+        static int kRpcRpcPlaceSpawnParticle = 1226777166;
+        static int kTargetRpcTargetSendClientPlayAudioSource = -1590201288;
+        static SpawnParticleManager()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(SpawnParticleManager), kRpcRpcPlaceSpawnParticle, InvokeRpcRpcPlaceSpawnParticle);
+            NetworkBehaviour.RegisterRpcDelegate(typeof(SpawnParticleManager), kTargetRpcTargetSendClientPlayAudioSource, InvokeRpcTargetSendClientPlayAudioSource);
+            NetworkCRC.RegisterBehaviour("SpawnParticleManager", 0);
+        }
+
+        #endregion Network
     }
 }

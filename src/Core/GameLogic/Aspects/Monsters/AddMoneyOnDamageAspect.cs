@@ -41,5 +41,26 @@ namespace Core.GameLogic.Aspects.Monsters
             // amount.
             Owner.GetActiveAspect<IGoldVisualAspect>().ShowGold(Config.MoneysCount);
         }
+
+        #region Network
+
+        protected static void InvokeRpcTargetSyncMoney(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC TargetSyncMoney called on server.");
+                return;
+            }
+            ((AddMoneyOnDamageAspect)obj).TargetSyncMoney(null);
+        }
+
+        static int kTargetRpcTargetSyncMoney = -966453872;
+        static AddMoneyOnDamageAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(AddMoneyOnDamageAspect), kTargetRpcTargetSyncMoney, InvokeRpcTargetSyncMoney);
+            NetworkCRC.RegisterBehaviour("AddMoneyOnDamageAspect", 0);
+        }
+
+        #endregion Network
     }
 }

@@ -30,5 +30,26 @@ namespace Core.GameLogic.Aspects.Monsters
             }
             Owner.GetActiveAspect<IGoldVisualAspect>().ShowGold(moneysCount);
         }
+
+        #region Network
+
+        protected static void InvokeRpcTargetSyncMoney(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC TargetSyncMoney called on server.");
+                return;
+            }
+            ((MoneyAdderOnDeathAspect)obj).TargetSyncMoney(null, (int)reader.ReadPackedUInt32());
+        }
+
+        static int kTargetRpcTargetSyncMoney = 407523635;
+        static MoneyAdderOnDeathAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(MoneyAdderOnDeathAspect), kTargetRpcTargetSyncMoney, InvokeRpcTargetSyncMoney);
+            NetworkCRC.RegisterBehaviour("MoneyAdderOnDeathAspect", 0);
+        }
+
+        #endregion Network
     }
 }

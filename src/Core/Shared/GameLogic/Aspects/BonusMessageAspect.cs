@@ -35,5 +35,26 @@ namespace Core.Shared.GameLogic.Aspects
         {
 
         }
+
+        #region Network
+
+        protected static void InvokeRpcRpcBonusMessage(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcBonusMessage called on server.");
+                return;
+            }
+            ((BonusMessageAspect)obj).RpcBonusMessage();
+        }
+
+        static int kRpcRpcBonusMessage = 1033822157;
+        static BonusMessageAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(BonusMessageAspect), kRpcRpcBonusMessage, InvokeRpcRpcBonusMessage);
+            NetworkCRC.RegisterBehaviour("BonusMessageAspect", 0);
+        }
+
+        #endregion Network
     }
 }

@@ -102,6 +102,27 @@ namespace Core.Shared.GameLogic.Aspects
         {
 
         }
+
+        #region Network
+
+        protected static void InvokeRpcRpcSyncStartRespawn(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcSyncStartRespawn called on server.");
+                return;
+            }
+            ((CapturePointsBossSpawnerAspect)obj).RpcSyncStartRespawn(reader.ReadSingle());
+        }
+
+        static int kRpcRpcSyncStartRespawn = 1510629134;
+        static CapturePointsBossSpawnerAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(CapturePointsBossSpawnerAspect), kRpcRpcSyncStartRespawn, InvokeRpcRpcSyncStartRespawn);
+            NetworkCRC.RegisterBehaviour("CapturePointsBossSpawnerAspect", 0);
+        }
+
+        #endregion Network
     }
 
     [System.Serializable]

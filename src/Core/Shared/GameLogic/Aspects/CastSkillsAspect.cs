@@ -180,5 +180,26 @@ namespace Core.Shared.GameLogic.Aspects
         }
 
         #endregion
+
+        #region Network
+
+        protected static void InvokeRpcRpcOnSkillStateChange(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcOnSkillStateChange called on server.");
+                return;
+            }
+            ((CastSkillsAspect)obj).RpcOnSkillStateChange(reader.ReadString(), (SkillState)reader.ReadInt32());
+        }
+
+        static int kRpcRpcOnSkillStateChange = -155706495;
+        static CastSkillsAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(CastSkillsAspect), kRpcRpcOnSkillStateChange, InvokeRpcRpcOnSkillStateChange);
+            NetworkCRC.RegisterBehaviour("CastSkillsAspect", 0);
+        }
+
+        #endregion Network
     }
 }

@@ -30,13 +30,13 @@ namespace Core.Shared.GameLogic.Aspects
 
 		public ClassicMovableAspectConfig Config => GetConfig<ClassicMovableAspectConfig>();
 
-		public ComplexFloatValue MoveModificator { get; }
-		public ComplexBoolValue StopModificator { get; }
-		public ComplexBoolValue IsGhost { get; }
-		public ComplexBoolValue FixedInputDirectionModificator { get; }
-		public ComplexBoolValue FixedDirectionModificator { get; }
-		public ComplexFloatValue MovementSpeed { get; }
-		public ComplexBoolValue IsFlyMode { get; }
+		public ComplexFloatValue MoveModificator { get; } = new ComplexFloatValue();
+		public ComplexBoolValue StopModificator { get; } = new ComplexBoolValue();
+		public ComplexBoolValue IsGhost { get; } = new ComplexBoolValue();
+		public ComplexBoolValue FixedInputDirectionModificator { get; } = new ComplexBoolValue();
+		public ComplexBoolValue FixedDirectionModificator { get; } = new ComplexBoolValue();
+		public ComplexFloatValue MovementSpeed { get; } = new ComplexFloatValue();
+		public ComplexBoolValue IsFlyMode { get; } = new ComplexBoolValue();
 
 
 		public override void StartAspect()
@@ -901,5 +901,110 @@ namespace Core.Shared.GameLogic.Aspects
 		}
 
 		#endregion
+
+		#region Network
+
+		protected static void InvokeRpcRpcSynhMorphState(NetworkBehaviour obj, NetworkReader reader)
+		{
+			if (!NetworkClient.active)
+			{
+				Debug.LogError("RPC RpcSynhMorphState called on server.");
+				return;
+			}
+			((ClassicMovableAspect)obj).RpcSynhMorphState(reader.ReadVector3(), reader.ReadVector3());
+		}
+
+		protected static void InvokeRpcRpcMovementPosition(NetworkBehaviour obj, NetworkReader reader)
+		{
+			if (!NetworkClient.active)
+			{
+				Debug.LogError("RPC RpcMovementPosition called on server.");
+				return;
+			}
+			((ClassicMovableAspect)obj).RpcMovementPosition(reader.ReadVector3(), reader.ReadSingle());
+		}
+
+		protected static void InvokeRpcTargetMovementPosition(NetworkBehaviour obj, NetworkReader reader)
+		{
+			if (!NetworkClient.active)
+			{
+				Debug.LogError("RPC TargetMovementPosition called on server.");
+				return;
+			}
+			((ClassicMovableAspect)obj).TargetMovementPosition(null, reader.ReadVector3(), reader.ReadSingle());
+		}
+
+		protected static void InvokeRpcRpcForce(NetworkBehaviour obj, NetworkReader reader)
+		{
+			if (!NetworkClient.active)
+			{
+				Debug.LogError("RPC RpcForce called on server.");
+				return;
+			}
+			((ClassicMovableAspect)obj).RpcForce(reader.ReadVector3(), reader.ReadSingle());
+		}
+
+		protected static void InvokeRpcRpcBezierAction(NetworkBehaviour obj, NetworkReader reader)
+		{
+			if (!NetworkClient.active)
+			{
+				Debug.LogError("RPC RpcBezierAction called on server.");
+				return;
+			}
+			((ClassicMovableAspect)obj).RpcBezierAction(Unity.GeneratedNetworkCode._ReadBazierEffector_None(reader));
+		}
+
+		protected static void InvokeRpcRpcGravityTarget(NetworkBehaviour obj, NetworkReader reader)
+		{
+			if (!NetworkClient.active)
+			{
+				Debug.LogError("RPC RpcGravityTarget called on server.");
+				return;
+			}
+			((ClassicMovableAspect)obj).RpcGravityTarget(Unity.GeneratedNetworkCode._ReadTarget_GravityEffector(reader));
+		}
+
+		protected static void InvokeRpcRpcPhisicAffector(NetworkBehaviour obj, NetworkReader reader)
+		{
+			if (!NetworkClient.active)
+			{
+				Debug.LogError("RPC RpcPhisicAffector called on server.");
+				return;
+			}
+			((ClassicMovableAspect)obj).RpcPhisicAffector(Unity.GeneratedNetworkCode._ReadPhisycEffector_None(reader));
+		}
+
+		protected static void InvokeRpcRpcWasTeleported(NetworkBehaviour obj, NetworkReader reader)
+		{
+			if (!NetworkClient.active)
+			{
+				Debug.LogError("RPC RpcWasTeleported called on server.");
+				return;
+			}
+			((ClassicMovableAspect)obj).RpcWasTeleported(reader.ReadVector3(), Unity.GeneratedNetworkCode._ReadTimeRange_None(reader), (byte)reader.ReadPackedUInt32());
+		}
+
+		static int kRpcRpcSynhMorphState = 420221575;
+		static int kRpcRpcMovementPosition = -1152174007;
+		static int kTargetRpcTargetMovementPosition = 1769698872;
+		static int kRpcRpcForce = 327268830;
+		static int kRpcRpcBezierAction = 2021311516;
+		static int kRpcRpcGravityTarget = -812043259;
+		static int kRpcRpcPhisicAffector = -1278205087;
+		static int kRpcRpcWasTeleported = 1961154568;
+		static ClassicMovableAspect()
+		{
+			NetworkBehaviour.RegisterRpcDelegate(typeof(ClassicMovableAspect), kRpcRpcSynhMorphState, InvokeRpcRpcSynhMorphState);
+			NetworkBehaviour.RegisterRpcDelegate(typeof(ClassicMovableAspect), kRpcRpcMovementPosition, InvokeRpcRpcMovementPosition);
+			NetworkBehaviour.RegisterRpcDelegate(typeof(ClassicMovableAspect), kTargetRpcTargetMovementPosition, InvokeRpcTargetMovementPosition);
+			NetworkBehaviour.RegisterRpcDelegate(typeof(ClassicMovableAspect), kRpcRpcForce, InvokeRpcRpcForce);
+			NetworkBehaviour.RegisterRpcDelegate(typeof(ClassicMovableAspect), kRpcRpcBezierAction, InvokeRpcRpcBezierAction);
+			NetworkBehaviour.RegisterRpcDelegate(typeof(ClassicMovableAspect), kRpcRpcGravityTarget, InvokeRpcRpcGravityTarget);
+			NetworkBehaviour.RegisterRpcDelegate(typeof(ClassicMovableAspect), kRpcRpcPhisicAffector, InvokeRpcRpcPhisicAffector);
+			NetworkBehaviour.RegisterRpcDelegate(typeof(ClassicMovableAspect), kRpcRpcWasTeleported, InvokeRpcRpcWasTeleported);
+			NetworkCRC.RegisterBehaviour("ClassicMovableAspect", 0);
+		}
+
+		#endregion Network
 	}
 }

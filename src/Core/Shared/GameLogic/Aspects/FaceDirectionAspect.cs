@@ -273,5 +273,26 @@ namespace Core.Shared.GameLogic.Aspects
         }
 
         #endregion
+
+        #region Network
+
+        protected static void InvokeRpcRpcSetFaceDirection(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcSetFaceDirection called on server.");
+                return;
+            }
+            ((FaceDirectionAspect)obj).RpcSetFaceDirection(reader.ReadVector3());
+        }
+
+        static int kRpcRpcSetFaceDirection = -1149247958;
+        static FaceDirectionAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(FaceDirectionAspect), kRpcRpcSetFaceDirection, InvokeRpcRpcSetFaceDirection);
+            NetworkCRC.RegisterBehaviour("FaceDirectionAspect", 0);
+        }
+
+        #endregion Network
     }
 }

@@ -112,5 +112,26 @@ namespace Core.Shared.GameLogic.Aspects
         {
             CurrentHealth = currentSetHealth;
         }
+
+        #region Network
+
+        protected static void InvokeRpcRpcCurrentHealth(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcCurrentHealth called on server.");
+                return;
+            }
+            ((HealthAspect)obj).RpcCurrentHealth(reader.ReadSingle());
+        }
+
+        static int kRpcRpcCurrentHealth = -1128728586;
+        static HealthAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(HealthAspect), kRpcRpcCurrentHealth, InvokeRpcRpcCurrentHealth);
+            NetworkCRC.RegisterBehaviour("HealthAspect", 0);
+        }
+
+        #endregion Network
     }
 }

@@ -227,5 +227,38 @@ namespace Core.Shared.GameLogic.Aspects
                 ClientImposeAffector(affectorConfigId, affectorHash, casterId, countStackAffectors);
             }
         }
+
+        #region Network
+
+        protected static void InvokeRpcRpcImposeAffector(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcImposeAffector called on server.");
+                return;
+            }
+            ((ReceiveAffectorAspect)obj).RpcImposeAffector((int)reader.ReadPackedUInt32(), (int)reader.ReadPackedUInt32(), reader.ReadPackedUInt32(), (int)reader.ReadPackedUInt32());
+        }
+
+        protected static void InvokeRpcRpcDisposeAffector(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcDisposeAffector called on server.");
+                return;
+            }
+            ((ReceiveAffectorAspect)obj).RpcDisposeAffector((int)reader.ReadPackedUInt32(), (int)reader.ReadPackedUInt32());
+        }
+
+        static int kRpcRpcImposeAffector = -834231976;
+        static int kRpcRpcDisposeAffector = -1503374264;
+        static ReceiveAffectorAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(ReceiveAffectorAspect), kRpcRpcImposeAffector, InvokeRpcRpcImposeAffector);
+            NetworkBehaviour.RegisterRpcDelegate(typeof(ReceiveAffectorAspect), kRpcRpcDisposeAffector, InvokeRpcRpcDisposeAffector);
+            NetworkCRC.RegisterBehaviour("ReceiveAffectorAspect", 0);
+        }
+
+        #endregion Network
     }
 }

@@ -270,5 +270,26 @@ namespace Core.Shared.GameLogic.Aspects
             availeablesSkills = null;
             currentSkillConfig = null;
         }
+
+        #region Network
+
+        protected static void InvokeRpcRpcChangeSkill(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcChangeSkill called on server.");
+                return;
+            }
+            ((UserEquipmentAspect)obj).RpcChangeSkill(reader.ReadString(), reader.ReadString());
+        }
+
+        static int kRpcRpcChangeSkill = 426251696;
+        static UserEquipmentAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(UserEquipmentAspect), kRpcRpcChangeSkill, InvokeRpcRpcChangeSkill);
+            NetworkCRC.RegisterBehaviour("UserEquipmentAspect", 0);
+        }
+
+        #endregion Network
     }
 }

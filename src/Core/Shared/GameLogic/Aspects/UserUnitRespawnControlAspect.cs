@@ -139,7 +139,7 @@ namespace Core.Shared.GameLogic.Aspects
         {
             // The payment event fires locally right after the command is sent, before any server
             // answer.
-            CmdRespawnUserByMoney(characterId);
+            CallCmdRespawnUserByMoney(characterId);
             OnRespawnByMoney?.Invoke(characterId);
         }
 
@@ -173,7 +173,7 @@ namespace Core.Shared.GameLogic.Aspects
 
         public void SwitchCharacter(string id)
         {
-            CmdChangeCharacter(id);
+            CallCmdChangeCharacter(id);
         }
 
         /// <summary>
@@ -300,8 +300,89 @@ namespace Core.Shared.GameLogic.Aspects
             }
         }
 
+        #region Network
+
         private void UNetVersion()
         {
         }
+
+        protected static void InvokeRpcRpcSetUnitNetworkId(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcSetUnitNetworkId called on server.");
+                return;
+            }
+            ((UserUnitRespawnControlAspect)obj).RpcSetUnitNetworkId(reader.ReadPackedUInt32());
+        }
+
+        protected static void InvokeRpcRpcStartRespawn(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcStartRespawn called on server.");
+                return;
+            }
+            ((UserUnitRespawnControlAspect)obj).RpcStartRespawn(reader.ReadSingle());
+        }
+
+        protected static void InvokeRpcRpcChangeCharacter(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcChangeCharacter called on server.");
+                return;
+            }
+            ((UserUnitRespawnControlAspect)obj).RpcChangeCharacter(reader.ReadString());
+        }
+
+        public void CallCmdChangeCharacter(string characterName)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("Command function CmdChangeCharacter called on server.");
+                return;
+            }
+
+            NetworkWriter writer = new NetworkWriter();
+            writer.Write((short)0);
+            writer.Write((short)5);
+            writer.WritePackedUInt32((uint)kCmdCmdChangeCharacter);
+            writer.Write(GetComponent<NetworkIdentity>().netId);
+            writer.Write(characterName);
+            SendCommandInternal(writer, 0, "CmdChangeCharacter");
+        }
+
+        public void CallCmdRespawnUserByMoney(string characterId)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("Command function CmdRespawnUserByMoney called on server.");
+                return;
+            }
+
+            NetworkWriter writer = new NetworkWriter();
+            writer.Write((short)0);
+            writer.Write((short)5);
+            writer.WritePackedUInt32((uint)kCmdCmdRespawnUserByMoney);
+            writer.Write(GetComponent<NetworkIdentity>().netId);
+            writer.Write(characterId);
+            SendCommandInternal(writer, 0, "CmdRespawnUserByMoney");
+        }
+
+        static int kRpcRpcSetUnitNetworkId = -326329650;
+        static int kRpcRpcStartRespawn = 1542839789;
+        static int kRpcRpcChangeCharacter = 1733577241;
+        static int kCmdCmdChangeCharacter = 8879173;
+        static int kCmdCmdRespawnUserByMoney = -953887294;
+        static UserUnitRespawnControlAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(UserUnitRespawnControlAspect), kRpcRpcSetUnitNetworkId, InvokeRpcRpcSetUnitNetworkId);
+            NetworkBehaviour.RegisterRpcDelegate(typeof(UserUnitRespawnControlAspect), kRpcRpcStartRespawn, InvokeRpcRpcStartRespawn);
+            NetworkBehaviour.RegisterRpcDelegate(typeof(UserUnitRespawnControlAspect), kRpcRpcChangeCharacter, InvokeRpcRpcChangeCharacter);
+            NetworkCRC.RegisterBehaviour("UserUnitRespawnControlAspect", 0);
+        }
+
+        #endregion Network
     }
 }

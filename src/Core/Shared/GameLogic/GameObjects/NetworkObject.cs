@@ -1196,5 +1196,98 @@ namespace Core.Shared.GameLogic.GameObjects
     }
     #endregion
     #endregion
+
+    #region Network
+
+    protected static void InvokeRpcRpcInitializeCache(NetworkBehaviour obj, NetworkReader reader)
+    {
+      if (!NetworkClient.active)
+      {
+        Debug.LogError("RPC RpcInitializeCache called on server.");
+        return;
+      }
+      ((NetworkObject)obj).RpcInitializeCache(reader.ReadVector3(), reader.ReadVector3());
+    }
+
+    protected static void InvokeRpcRpcReleaseCache(NetworkBehaviour obj, NetworkReader reader)
+    {
+      if (!NetworkClient.active)
+      {
+        Debug.LogError("RPC RpcReleaseCache called on server.");
+        return;
+      }
+      ((NetworkObject)obj).RpcReleaseCache(reader.ReadVector3(), reader.ReadVector3());
+    }
+
+    protected static void InvokeRpcRpcInitialize(NetworkBehaviour obj, NetworkReader reader)
+    {
+      if (!NetworkClient.active)
+      {
+        Debug.LogError("RPC RpcInitialize called on server.");
+        return;
+      }
+      ((NetworkObject)obj).RpcInitialize();
+    }
+
+    protected static void InvokeRpcRpcSyncUserId(NetworkBehaviour obj, NetworkReader reader)
+    {
+      if (!NetworkClient.active)
+      {
+        Debug.LogError("RPC RpcSyncUserId called on server.");
+        return;
+      }
+      ((NetworkObject)obj).RpcSyncUserId((short)reader.ReadPackedUInt32());
+    }
+
+    protected static void InvokeRpcRpcSyncActiveAspect(NetworkBehaviour obj, NetworkReader reader)
+    {
+      if (!NetworkClient.active)
+      {
+        Debug.LogError("RPC RpcSyncActiveAspect called on server.");
+        return;
+      }
+      ((NetworkObject)obj).RpcSyncActiveAspect((byte)reader.ReadPackedUInt32());
+    }
+
+    protected static void InvokeRpcRpcOnPreMorph(NetworkBehaviour obj, NetworkReader reader)
+    {
+      if (!NetworkClient.active)
+      {
+        Debug.LogError("RPC RpcOnPreMorph called on server.");
+        return;
+      }
+      ((NetworkObject)obj).RpcOnPreMorph(reader.ReadBoolean());
+    }
+
+    protected static void InvokeRpcRpcOnMorphedTo(NetworkBehaviour obj, NetworkReader reader)
+    {
+      if (!NetworkClient.active)
+      {
+        Debug.LogError("RPC RpcOnMorphedTo called on server.");
+        return;
+      }
+      ((NetworkObject)obj).RpcOnMorphedTo(reader.ReadPackedUInt32(), reader.ReadBoolean());
+    }
+
+    static int kRpcRpcInitializeCache = 917373434;
+    static int kRpcRpcReleaseCache = 2142070272;
+    static int kRpcRpcInitialize = -212457924;
+    static int kRpcRpcSyncUserId = 608757365;
+    static int kRpcRpcSyncActiveAspect = -683960105;
+    static int kRpcRpcOnPreMorph = -227451359;
+    static int kRpcRpcOnMorphedTo = -200670002;
+    static NetworkObject()
+    {
+      NetworkBehaviour.RegisterRpcDelegate(typeof(NetworkObject), kRpcRpcInitializeCache, InvokeRpcRpcInitializeCache);
+      NetworkBehaviour.RegisterRpcDelegate(typeof(NetworkObject), kRpcRpcReleaseCache, InvokeRpcRpcReleaseCache);
+      NetworkBehaviour.RegisterRpcDelegate(typeof(NetworkObject), kRpcRpcInitialize, InvokeRpcRpcInitialize);
+      NetworkBehaviour.RegisterRpcDelegate(typeof(NetworkObject), kRpcRpcSyncUserId, InvokeRpcRpcSyncUserId);
+      NetworkBehaviour.RegisterRpcDelegate(typeof(NetworkObject), kRpcRpcSyncActiveAspect, InvokeRpcRpcSyncActiveAspect);
+      NetworkBehaviour.RegisterRpcDelegate(typeof(NetworkObject), kRpcRpcOnPreMorph, InvokeRpcRpcOnPreMorph);
+      NetworkBehaviour.RegisterRpcDelegate(typeof(NetworkObject), kRpcRpcOnMorphedTo, InvokeRpcRpcOnMorphedTo);
+      NetworkCRC.RegisterBehaviour("NetworkObject", 0);
+    }
+
+    #endregion Network
   }
 }

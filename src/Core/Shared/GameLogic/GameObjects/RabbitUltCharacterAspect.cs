@@ -69,8 +69,27 @@ namespace Core.Shared.GameLogic.GameObjects
       }
     }
 
+    #region Network
+
     private void UNetVersion()
     {
+    }
+
+    protected static void InvokeRpcRpcAttractPoints(NetworkBehaviour obj, NetworkReader reader)
+    {
+      if (!NetworkClient.active)
+      {
+        Debug.LogError("RPC RpcAttractPoints called on server.");
+        return;
+      }
+      ((RabbitUltCharacterAspect)obj).RpcAttractPoints(reader.ReadPackedUInt32(), reader.ReadPackedUInt32());
+    }
+
+    static int kRpcRpcAttractPoints = -1140732195;
+    static RabbitUltCharacterAspect()
+    {
+      NetworkBehaviour.RegisterRpcDelegate(typeof(RabbitUltCharacterAspect), kRpcRpcAttractPoints, InvokeRpcRpcAttractPoints);
+      NetworkCRC.RegisterBehaviour("RabbitUltCharacterAspect", 0);
     }
 
     /// <summary>
@@ -88,5 +107,6 @@ namespace Core.Shared.GameLogic.GameObjects
       base.OnDeserialize(reader, initialState);
     }
 
+    #endregion Network
   }
 }

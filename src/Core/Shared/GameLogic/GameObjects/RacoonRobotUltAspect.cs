@@ -116,8 +116,39 @@ namespace Core.Shared.GameLogic.GameObjects
       gameObject.layer = value ? Config.GhostLayerIndex : initialLayer;
     }
 
+    #region Network
+
     private void UNetVersion()
     {
+    }
+
+    protected static void InvokeRpcRpcHookWasCreated(NetworkBehaviour obj, NetworkReader reader)
+    {
+      if (!NetworkClient.active)
+      {
+        Debug.LogError("RPC RpcHookWasCreated called on server.");
+        return;
+      }
+      ((RacoonRobotUltAspect)obj).RpcHookWasCreated(reader.ReadPackedUInt32());
+    }
+
+    protected static void InvokeRpcRpcToGhostMode(NetworkBehaviour obj, NetworkReader reader)
+    {
+      if (!NetworkClient.active)
+      {
+        Debug.LogError("RPC RpcToGhostMode called on server.");
+        return;
+      }
+      ((RacoonRobotUltAspect)obj).RpcToGhostMode(reader.ReadBoolean());
+    }
+
+    static int kRpcRpcHookWasCreated = 82982823;
+    static int kRpcRpcToGhostMode = 1851069073;
+    static RacoonRobotUltAspect()
+    {
+      NetworkBehaviour.RegisterRpcDelegate(typeof(RacoonRobotUltAspect), kRpcRpcHookWasCreated, InvokeRpcRpcHookWasCreated);
+      NetworkBehaviour.RegisterRpcDelegate(typeof(RacoonRobotUltAspect), kRpcRpcToGhostMode, InvokeRpcRpcToGhostMode);
+      NetworkCRC.RegisterBehaviour("RacoonRobotUltAspect", 0);
     }
 
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
@@ -131,5 +162,7 @@ namespace Core.Shared.GameLogic.GameObjects
     {
       base.OnDeserialize(reader, initialState);
     }
+
+    #endregion Network
   }
 }

@@ -286,5 +286,26 @@ namespace Core.Shared.GameLogic.GameObjects
             throw new NotSupportedException();
         }
         #endregion
+
+        #region Network
+
+        protected static void InvokeRpcRpcSubmitTask(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcSubmitTask called on server.");
+                return;
+            }
+            ((SimpleMovableAspect)obj).RpcSubmitTask(Unity.GeneratedNetworkCode._ReadSimpleMovableTask_None(reader), reader.ReadBoolean());
+        }
+
+        static int kRpcRpcSubmitTask = -510017057;
+        static SimpleMovableAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(SimpleMovableAspect), kRpcRpcSubmitTask, InvokeRpcRpcSubmitTask);
+            NetworkCRC.RegisterBehaviour("SimpleMovableAspect", 0);
+        }
+
+        #endregion Network
     }
 }

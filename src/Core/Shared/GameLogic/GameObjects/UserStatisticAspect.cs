@@ -85,5 +85,38 @@ namespace Core.Shared.GameLogic.GameObjects
         {
             BattleFinish?.SetDamage(damage, sessionFinishType);
         }
+
+        #region Network
+
+        protected static void InvokeRpcRpcGameStatistic(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcGameStatistic called on server.");
+                return;
+            }
+            ((UserStatisticAspect)obj).RpcGameStatistic((int)reader.ReadPackedUInt32(), (int)reader.ReadPackedUInt32(), reader.ReadString());
+        }
+
+        protected static void InvokeRpcRpcGameStatisticBattleFinish(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcGameStatisticBattleFinish called on server.");
+                return;
+            }
+            ((UserStatisticAspect)obj).RpcGameStatisticBattleFinish((int)reader.ReadPackedUInt32(), reader.ReadString());
+        }
+
+        static int kRpcRpcGameStatistic = 120569142;
+        static int kRpcRpcGameStatisticBattleFinish = 426450188;
+        static UserStatisticAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(UserStatisticAspect), kRpcRpcGameStatistic, InvokeRpcRpcGameStatistic);
+            NetworkBehaviour.RegisterRpcDelegate(typeof(UserStatisticAspect), kRpcRpcGameStatisticBattleFinish, InvokeRpcRpcGameStatisticBattleFinish);
+            NetworkCRC.RegisterBehaviour("UserStatisticAspect", 0);
+        }
+
+        #endregion Network
     }
 }

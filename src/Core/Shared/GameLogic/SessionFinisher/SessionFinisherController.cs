@@ -307,5 +307,26 @@ namespace Core.Shared.GameLogic.SessionFinisher
             StatusManager.SetStatus(ClientStatusType.StateGameFinished);
             FinishGameControl.FinishGame(teamOfWinners);
         }
+
+        #region Network
+
+        protected static void InvokeRpcRpcSyncFinishState(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcSyncFinishState called on server.");
+                return;
+            }
+            ((SessionFinisherController)obj).RpcSyncFinishState((Team)reader.ReadInt32());
+        }
+
+        static int kRpcRpcSyncFinishState = 990269658;
+        static SessionFinisherController()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(SessionFinisherController), kRpcRpcSyncFinishState, InvokeRpcRpcSyncFinishState);
+            NetworkCRC.RegisterBehaviour("SessionFinisherController", 0);
+        }
+
+        #endregion Network
     }
 }

@@ -125,5 +125,26 @@ namespace Scripts.Core.GameLogic.Aspects
 
             IsVisible = hashSetInt.SerializedVisibleDictionaryHasTeam(userTeam);
         }
+
+        #region Network
+
+        protected static void InvokeRpcRpcForceSynch(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                UnityEngine.Debug.LogError("RPC RpcForceSynch called on server.");
+                return;
+            }
+            ((FogOfWarActorAspect)obj).RpcForceSynch((int)reader.ReadPackedUInt32());
+        }
+
+        static int kRpcRpcForceSynch = 1893272505;
+        static FogOfWarActorAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(FogOfWarActorAspect), kRpcRpcForceSynch, InvokeRpcRpcForceSynch);
+            NetworkCRC.RegisterBehaviour("FogOfWarActorAspect", 0);
+        }
+
+        #endregion Network
     }
 }

@@ -46,8 +46,29 @@ namespace Scripts.Core.GameLogic.Aspects
             }
         }
 
+        #region Network
+
         private void UNetVersion()
         {
         }
+
+        protected static void InvokeRpcRpcSetCurrentTimerValue(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcSetCurrentTimerValue called on server.");
+                return;
+            }
+            ((SpawnTimerAspect)obj).RpcSetCurrentTimerValue((int)reader.ReadPackedUInt32());
+        }
+
+        static int kRpcRpcSetCurrentTimerValue = -926862625;
+        static SpawnTimerAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(SpawnTimerAspect), kRpcRpcSetCurrentTimerValue, InvokeRpcRpcSetCurrentTimerValue);
+            NetworkCRC.RegisterBehaviour("SpawnTimerAspect", 0);
+        }
+
+        #endregion Network
     }
 }

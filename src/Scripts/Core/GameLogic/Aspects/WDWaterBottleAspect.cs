@@ -64,5 +64,38 @@ namespace Scripts.Core.GameLogic.Aspects
         {
             WaterBottleState = (WaterBottleState)newState;
         }
+
+        #region Network
+
+        protected static void InvokeRpcTargetSyncWaterCollected(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                UnityEngine.Debug.LogError("RPC TargetSyncWaterCollected called on server.");
+                return;
+            }
+            ((WDWaterBottleAspect)obj).TargetSyncWaterCollected(null, (int)reader.ReadPackedUInt32());
+        }
+
+        protected static void InvokeRpcRpcSynchWaterState(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                UnityEngine.Debug.LogError("RPC RpcSynchWaterState called on server.");
+                return;
+            }
+            ((WDWaterBottleAspect)obj).RpcSynchWaterState((byte)reader.ReadPackedUInt32());
+        }
+
+        static int kTargetRpcTargetSyncWaterCollected = 804799493;
+        static int kRpcRpcSynchWaterState = 418190480;
+        static WDWaterBottleAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(WDWaterBottleAspect), kTargetRpcTargetSyncWaterCollected, InvokeRpcTargetSyncWaterCollected);
+            NetworkBehaviour.RegisterRpcDelegate(typeof(WDWaterBottleAspect), kRpcRpcSynchWaterState, InvokeRpcRpcSynchWaterState);
+            NetworkCRC.RegisterBehaviour("WDWaterBottleAspect", 0);
+        }
+
+        #endregion Network
     }
 }

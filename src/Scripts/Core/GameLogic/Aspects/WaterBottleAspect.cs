@@ -36,5 +36,26 @@ namespace Scripts.Core.GameLogic.Aspects
         {
             RpcSynchWaterState(newState);
         }
+
+        #region Network
+
+        protected static void InvokeRpcRpcSynchWaterState(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                UnityEngine.Debug.LogError("RPC RpcSynchWaterState called on server.");
+                return;
+            }
+            ((WaterBottleAspect)obj).RpcSynchWaterState((byte)reader.ReadPackedUInt32());
+        }
+
+        static int kRpcRpcSynchWaterState = -1569561488;
+        static WaterBottleAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(WaterBottleAspect), kRpcRpcSynchWaterState, InvokeRpcRpcSynchWaterState);
+            NetworkCRC.RegisterBehaviour("WaterBottleAspect", 0);
+        }
+
+        #endregion Network
     }
 }

@@ -181,5 +181,50 @@ namespace Core.Shared.GameLogic.Aspects.CaptureAspects
                 }
             }
         }
+
+        #region Network
+
+        protected static void InvokeRpcRpcChangeCaptureState(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcChangeCaptureState called on server.");
+                return;
+            }
+            ((CapturableBridgeAspect)obj).RpcChangeCaptureState(reader.ReadBoolean());
+        }
+
+        protected static void InvokeRpcRpcChangeElementState(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcChangeElementState called on server.");
+                return;
+            }
+            ((CapturableBridgeAspect)obj).RpcChangeElementState((byte)reader.ReadPackedUInt32());
+        }
+
+        protected static void InvokeRpcRpcCapturePower(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcCapturePower called on server.");
+                return;
+            }
+            ((CapturableBridgeAspect)obj).RpcCapturePower(reader.ReadSingle());
+        }
+
+        static int kRpcRpcChangeCaptureState = -2012307292;
+        static int kRpcRpcChangeElementState = 2030887018;
+        static int kRpcRpcCapturePower = -757854652;
+        static CapturableBridgeAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(CapturableBridgeAspect), kRpcRpcChangeCaptureState, InvokeRpcRpcChangeCaptureState);
+            NetworkBehaviour.RegisterRpcDelegate(typeof(CapturableBridgeAspect), kRpcRpcChangeElementState, InvokeRpcRpcChangeElementState);
+            NetworkBehaviour.RegisterRpcDelegate(typeof(CapturableBridgeAspect), kRpcRpcCapturePower, InvokeRpcRpcCapturePower);
+            NetworkCRC.RegisterBehaviour("CapturableBridgeAspect", 0);
+        }
+
+        #endregion Network
     }
 }

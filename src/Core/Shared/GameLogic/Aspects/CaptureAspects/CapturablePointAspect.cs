@@ -284,5 +284,74 @@ namespace Core.Shared.GameLogic.Aspects.CaptureAspects
                 OnCaptured?.Invoke(PointTeam, this);
             }
         }
+
+        #region Network
+
+        protected static void InvokeRpcRpcChangeElementState(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcChangeElementState called on server.");
+                return;
+            }
+            ((CapturablePointAspect)obj).RpcChangeElementState((byte)reader.ReadPackedUInt32());
+        }
+
+        protected static void InvokeRpcRpcTeamOwnerChanged(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcTeamOwnerChanged called on server.");
+                return;
+            }
+            ((CapturablePointAspect)obj).RpcTeamOwnerChanged((byte)reader.ReadPackedUInt32(), (byte)reader.ReadPackedUInt32());
+        }
+
+        protected static void InvokeRpcRpcPointCaptured(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcPointCaptured called on server.");
+                return;
+            }
+            ((CapturablePointAspect)obj).RpcPointCaptured();
+        }
+
+        protected static void InvokeRpcRpcCapturePower(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcCapturePower called on server.");
+                return;
+            }
+            ((CapturablePointAspect)obj).RpcCapturePower(reader.ReadSingle());
+        }
+
+        protected static void InvokeRpcRpcLockState(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcLockState called on server.");
+                return;
+            }
+            ((CapturablePointAspect)obj).RpcLockState(reader.ReadBoolean());
+        }
+
+        static int kRpcRpcChangeElementState = 2127650079;
+        static int kRpcRpcTeamOwnerChanged = -1255454199;
+        static int kRpcRpcPointCaptured = 1253030321;
+        static int kRpcRpcCapturePower = 787558442;
+        static int kRpcRpcLockState = 9063202;
+        static CapturablePointAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(CapturablePointAspect), kRpcRpcChangeElementState, InvokeRpcRpcChangeElementState);
+            NetworkBehaviour.RegisterRpcDelegate(typeof(CapturablePointAspect), kRpcRpcTeamOwnerChanged, InvokeRpcRpcTeamOwnerChanged);
+            NetworkBehaviour.RegisterRpcDelegate(typeof(CapturablePointAspect), kRpcRpcPointCaptured, InvokeRpcRpcPointCaptured);
+            NetworkBehaviour.RegisterRpcDelegate(typeof(CapturablePointAspect), kRpcRpcCapturePower, InvokeRpcRpcCapturePower);
+            NetworkBehaviour.RegisterRpcDelegate(typeof(CapturablePointAspect), kRpcRpcLockState, InvokeRpcRpcLockState);
+            NetworkCRC.RegisterBehaviour("CapturablePointAspect", 0);
+        }
+
+        #endregion Network
     }
 }

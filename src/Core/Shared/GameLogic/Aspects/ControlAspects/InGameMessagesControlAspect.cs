@@ -11,7 +11,7 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
         /// </summary>
         public void TransferMessageToServer(InGameMessage message)
         {
-            CmdSendMessageToServer(message.Serialize());
+            CallCmdSendMessageToServer(message.Serialize());
         }
 
         /// <summary>
@@ -28,5 +28,32 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
         public override void Release()
         {
         }
+
+        #region Network
+
+        public void CallCmdSendMessageToServer(byte[] bytes)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("Command function CmdSendMessageToServer called on server.");
+                return;
+            }
+
+            NetworkWriter writer = new NetworkWriter();
+            writer.Write((short)0);
+            writer.Write((short)5);
+            writer.WritePackedUInt32((uint)kCmdCmdSendMessageToServer);
+            writer.Write(GetComponent<NetworkIdentity>().netId);
+            writer.WriteBytesFull(bytes);
+            SendCommandInternal(writer, 0, "CmdSendMessageToServer");
+        }
+
+        static int kCmdCmdSendMessageToServer = -61247272;
+        static InGameMessagesControlAspect()
+        {
+            NetworkCRC.RegisterBehaviour("InGameMessagesControlAspect", 0);
+        }
+
+        #endregion Network
     }
 }

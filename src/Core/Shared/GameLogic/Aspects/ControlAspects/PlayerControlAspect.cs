@@ -304,7 +304,7 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
             if (gunIndex != -1)
             {
                 LastSelectedGunIndex = (byte) gunIndex;
-                CmdSyncSelectedWeapon(LastSelectedGunIndex);
+                CallCmdSyncSelectedWeapon(LastSelectedGunIndex);
                 Tutorial.UGUI.UGUIEquipHandler.Instance.EquipmentController.WeaponController.ChangeGunFromClient(gunId);
             }
         }
@@ -414,7 +414,7 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
                 fireDirectionSyncInterval = 0.05f;
                 if (previousFiringDirection != fireFacingDirection)
                 {
-                    CmdSyncFireDirection(fireFacingDirection);
+                    CallCmdSyncFireDirection(fireFacingDirection);
                     previousFiringDirection = fireFacingDirection;
                 }
             }
@@ -423,13 +423,13 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
         private void OnDownAttackJoystic()
         {
             HasFireInput = true;
-            CmdSetFireInput(true);
+            CallCmdSetFireInput(true);
         }
 
         private void OnUpAttackJoystic()
         {
             HasFireInput = false;
-            CmdSetFireInput(false);
+            CallCmdSetFireInput(false);
         }
 
         private void OnMoveAttackJoystic(Vector3 dir)
@@ -455,7 +455,7 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
         private void OnBeginMovementMethod()
         {
             HasMoveInput = true;
-            CmdSetMoveInput(true);
+            CallCmdSetMoveInput(true);
         }
 
         private void OnStopMovementMethod()
@@ -464,10 +464,10 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
             OnChangeMovementDirection?.Invoke(movementDirection, -1);
             // Stopping sends a zero direction at once instead of waiting for the next Update, so
             // the halt reaches the server before the move-input flag is cleared below.
-            CmdSyncMovementDirection(movementDirection.EncodeDirectionVectorXZ(), SynhStatic.Timestamp);
+            CallCmdSyncMovementDirection(movementDirection.EncodeDirectionVectorXZ(), SynhStatic.Timestamp);
             
             HasMoveInput = false;
-            CmdSetMoveInput(false);
+            CallCmdSetMoveInput(false);
         }
 
         private UpdateTimeout moveInpuSendTimeout;
@@ -485,7 +485,7 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
             if (moveInpuSendTimeout.CheckAndReset() || previousMovementDirection != movementDirection)
             {
                 previousMovementDirection = movementDirection;
-                CmdSyncMovementDirection(movementDirection.EncodeDirectionVectorXZ(), SynhStatic.Timestamp);
+                CallCmdSyncMovementDirection(movementDirection.EncodeDirectionVectorXZ(), SynhStatic.Timestamp);
             }
         }
 
@@ -585,7 +585,7 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
             // Skills are sent as their numeric position in the configs container, so client and
             // server must load the same config set in the same order.
             var skillNumber = SharedSingletons.ConfigsContainer.GetConfigNumber(skillConfig);
-            CmdCastSkill(skillNumber, BinaryFormatHelper.FromDictionaryToByteArray(skillConfig.GenerateDictionary(data)));
+            CallCmdCastSkill(skillNumber, BinaryFormatHelper.FromDictionaryToByteArray(skillConfig.GenerateDictionary(data)));
         }
 
         [Command]
@@ -623,7 +623,7 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
                 
                 // Only the first entry of the history buffer is sent each frame, stamped with the
                 // current synchronised time rather than the entry's own time.
-                CmdClientMoveHistory(classicMoveAspect.ForServerHistoryBuffer[0].Value, SynhStatic.Timestamp);
+                CallCmdClientMoveHistory(classicMoveAspect.ForServerHistoryBuffer[0].Value, SynhStatic.Timestamp);
             }
         }
 
@@ -647,5 +647,143 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
             // Returns -1 when the gun is not in the current user's equipment.
             return -1;
         }
+
+        #region Network
+
+        public void CallCmdSetFireInput(bool state)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("Command function CmdSetFireInput called on server.");
+                return;
+            }
+
+            NetworkWriter writer = new NetworkWriter();
+            writer.Write((short)0);
+            writer.Write((short)5);
+            writer.WritePackedUInt32((uint)kCmdCmdSetFireInput);
+            writer.Write(GetComponent<NetworkIdentity>().netId);
+            writer.Write(state);
+            SendCommandInternal(writer, 0, "CmdSetFireInput");
+        }
+
+        public void CallCmdSyncFireDirection(Vector3 direction)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("Command function CmdSyncFireDirection called on server.");
+                return;
+            }
+
+            NetworkWriter writer = new NetworkWriter();
+            writer.Write((short)0);
+            writer.Write((short)5);
+            writer.WritePackedUInt32((uint)kCmdCmdSyncFireDirection);
+            writer.Write(GetComponent<NetworkIdentity>().netId);
+            writer.Write(direction);
+            SendCommandInternal(writer, 0, "CmdSyncFireDirection");
+        }
+
+        public void CallCmdSyncMovementDirection(int directionCompresed, float timestamp)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("Command function CmdSyncMovementDirection called on server.");
+                return;
+            }
+
+            NetworkWriter writer = new NetworkWriter();
+            writer.Write((short)0);
+            writer.Write((short)5);
+            writer.WritePackedUInt32((uint)kCmdCmdSyncMovementDirection);
+            writer.Write(GetComponent<NetworkIdentity>().netId);
+            writer.WritePackedUInt32((uint)directionCompresed);
+            writer.Write(timestamp);
+            SendCommandInternal(writer, 0, "CmdSyncMovementDirection");
+        }
+
+        public void CallCmdSetMoveInput(bool state)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("Command function CmdSetMoveInput called on server.");
+                return;
+            }
+
+            NetworkWriter writer = new NetworkWriter();
+            writer.Write((short)0);
+            writer.Write((short)5);
+            writer.WritePackedUInt32((uint)kCmdCmdSetMoveInput);
+            writer.Write(GetComponent<NetworkIdentity>().netId);
+            writer.Write(state);
+            SendCommandInternal(writer, 0, "CmdSetMoveInput");
+        }
+
+        public void CallCmdSyncSelectedWeapon(byte gunIndex)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("Command function CmdSyncSelectedWeapon called on server.");
+                return;
+            }
+
+            NetworkWriter writer = new NetworkWriter();
+            writer.Write((short)0);
+            writer.Write((short)5);
+            writer.WritePackedUInt32((uint)kCmdCmdSyncSelectedWeapon);
+            writer.Write(GetComponent<NetworkIdentity>().netId);
+            writer.WritePackedUInt32(gunIndex);
+            SendCommandInternal(writer, 0, "CmdSyncSelectedWeapon");
+        }
+
+        public void CallCmdCastSkill(int skillNumber, byte[] data)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("Command function CmdCastSkill called on server.");
+                return;
+            }
+
+            NetworkWriter writer = new NetworkWriter();
+            writer.Write((short)0);
+            writer.Write((short)5);
+            writer.WritePackedUInt32((uint)kCmdCmdCastSkill);
+            writer.Write(GetComponent<NetworkIdentity>().netId);
+            writer.WritePackedUInt32((uint)skillNumber);
+            writer.WriteBytesFull(data);
+            SendCommandInternal(writer, 0, "CmdCastSkill");
+        }
+
+        public void CallCmdClientMoveHistory(Vector3 position, float time)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("Command function CmdClientMoveHistory called on server.");
+                return;
+            }
+
+            NetworkWriter writer = new NetworkWriter();
+            writer.Write((short)0);
+            writer.Write((short)5);
+            writer.WritePackedUInt32((uint)kCmdCmdClientMoveHistory);
+            writer.Write(GetComponent<NetworkIdentity>().netId);
+            writer.Write(position);
+            writer.Write(time);
+            SendCommandInternal(writer, 0, "CmdClientMoveHistory");
+        }
+
+        static int kCmdCmdSetFireInput = -704065270;
+        static int kCmdCmdSyncFireDirection = -1758674244;
+        static int kCmdCmdSyncMovementDirection = 1415557538;
+        static int kCmdCmdSetMoveInput = 1719493187;
+        static int kCmdCmdSyncSelectedWeapon = 242429388;
+        static int kCmdCmdCastSkill = 1092150083;
+        static int kCmdCmdClientMoveHistory = -1663999253;
+        static PlayerControlAspect()
+        {
+            NetworkCRC.RegisterBehaviour("PlayerControlAspect", 0);
+        }
+
+        #endregion Network
     }
 }

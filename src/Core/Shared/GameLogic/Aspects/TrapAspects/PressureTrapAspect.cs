@@ -131,5 +131,38 @@ namespace Core.Shared.GameLogic.Aspects.TrapAspects
         {
             IsPressed = state;
         }
+
+        #region Network
+
+        protected static void InvokeRpcRpcSyncNextActivateTime(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcSyncNextActivateTime called on server.");
+                return;
+            }
+            ((PressureTrapAspect)obj).RpcSyncNextActivateTime(reader.ReadSingle());
+        }
+
+        protected static void InvokeRpcRpcSyncPressState(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcSyncPressState called on server.");
+                return;
+            }
+            ((PressureTrapAspect)obj).RpcSyncPressState(reader.ReadBoolean());
+        }
+
+        static int kRpcRpcSyncNextActivateTime = 1124901244;
+        static int kRpcRpcSyncPressState = 1465360511;
+        static PressureTrapAspect()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(PressureTrapAspect), kRpcRpcSyncNextActivateTime, InvokeRpcRpcSyncNextActivateTime);
+            NetworkBehaviour.RegisterRpcDelegate(typeof(PressureTrapAspect), kRpcRpcSyncPressState, InvokeRpcRpcSyncPressState);
+            NetworkCRC.RegisterBehaviour("PressureTrapAspect", 0);
+        }
+
+        #endregion Network
     }
 }

@@ -216,5 +216,26 @@ namespace Core.Shared.GameLogic.GameModes.DeathMatch
             string text = "+1" + BottleIconString;
             SingletonMonobehaviour<UIBattleManager>.Instance.TextManager.ShowCollectWaterInfo(text, targetPosition + waterMessageOffcet, teamId);
         }
+
+        #region Network
+
+        protected static void InvokeRpcRpcWaterMessage(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcWaterMessage called on server.");
+                return;
+            }
+            ((CollectedWaterController)obj).RpcWaterMessage((int)reader.ReadPackedUInt32(), reader.ReadVector3(), (Team)reader.ReadInt32());
+        }
+
+        static int kRpcRpcWaterMessage = -1347069721;
+        static CollectedWaterController()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(CollectedWaterController), kRpcRpcWaterMessage, InvokeRpcRpcWaterMessage);
+            NetworkCRC.RegisterBehaviour("CollectedWaterController", 0);
+        }
+
+        #endregion Network
     }
 }

@@ -207,5 +207,50 @@ namespace Core.Shared.GameLogic.GameModes.WaterDefence
                 OnWaterCountChanged?.Invoke(this, true);
             }
         }
+
+        #region Network
+
+        protected static void InvokeRpcRpcSyncModificator(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcSyncModificator called on server.");
+                return;
+            }
+            ((WaterTicksController)obj).RpcSyncModificator((Team)reader.ReadInt32(), reader.ReadSingle(), (int)reader.ReadPackedUInt32());
+        }
+
+        protected static void InvokeRpcRpcSyncWatersCount(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcSyncWatersCount called on server.");
+                return;
+            }
+            ((WaterTicksController)obj).RpcSyncWatersCount(Unity.GeneratedNetworkCode._ReadArrayInt32_None(reader));
+        }
+
+        protected static void InvokeRpcRpcSyncWatersCountWithoutAnimation(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcSyncWatersCountWithoutAnimation called on server.");
+                return;
+            }
+            ((WaterTicksController)obj).RpcSyncWatersCountWithoutAnimation(Unity.GeneratedNetworkCode._ReadArrayInt32_None(reader));
+        }
+
+        static int kRpcRpcSyncModificator = 2132202089;
+        static int kRpcRpcSyncWatersCount = 932255487;
+        static int kRpcRpcSyncWatersCountWithoutAnimation = -520974917;
+        static WaterTicksController()
+        {
+            NetworkBehaviour.RegisterRpcDelegate(typeof(WaterTicksController), kRpcRpcSyncModificator, InvokeRpcRpcSyncModificator);
+            NetworkBehaviour.RegisterRpcDelegate(typeof(WaterTicksController), kRpcRpcSyncWatersCount, InvokeRpcRpcSyncWatersCount);
+            NetworkBehaviour.RegisterRpcDelegate(typeof(WaterTicksController), kRpcRpcSyncWatersCountWithoutAnimation, InvokeRpcRpcSyncWatersCountWithoutAnimation);
+            NetworkCRC.RegisterBehaviour("WaterTicksController", 0);
+        }
+
+        #endregion Network
     }
 }
