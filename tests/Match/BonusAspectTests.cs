@@ -1,4 +1,3 @@
-using System.Reflection;
 using Assets.Scripts.UI.Common;
 using Assets.Scripts.UI.EventText;
 using Core.Shared.GameLogic.Aspects;
@@ -55,8 +54,7 @@ namespace Game.Tests.Match
             var go = MatchWorld.Spawn(config, 61, 0, w => w.Write(false));
             Assert.IsType<BaseBonusAspect>(mode.ObjectsContainer.GetObject(61).GetActiveAspect<IBonusAspect>());
 
-            typeof(BonusMessageAspect).GetMethod("RpcBonusMessage", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(go.GetComponent<BonusMessageAspect>(), null);
+            Transport.Rpc(go.GetComponent<BonusMessageAspect>(), "RpcBonusMessage", null);
 
             var shown = Assert.Single(texts.GetComponentsInChildren<UIEventText>());
             Assert.Equal("bonus_heal", shown.GetComponent<Text>().text);

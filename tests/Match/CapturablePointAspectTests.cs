@@ -34,7 +34,7 @@ namespace Game.Tests.Match
             Team lost = Team.NotSetted;
             aspect.OnLoosed += team => lost = team;
 
-            aspect.RpcTeamOwnerChanged((byte)Team.Team0, (byte)Team.Team1);
+            Transport.Rpc(aspect, "RpcTeamOwnerChanged", w => { w.WritePackedUInt32((byte)Team.Team0); w.WritePackedUInt32((byte)Team.Team1); });
 
             Assert.Equal(Team.Team0, lost);
             Assert.Equal(Team.Team1, aspect.PointTeam);

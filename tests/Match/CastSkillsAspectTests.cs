@@ -1,4 +1,3 @@
-using System.Reflection;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Configures;
@@ -31,8 +30,7 @@ namespace Game.Tests.Match
             SkillState reportedState = SkillState.Ready;
             skills.OnSkillStateChange += (skill, state) => { reported = skill; reportedState = state; };
 
-            typeof(CastSkillsAspect).GetMethod("RpcOnSkillStateChange", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(skills, new object[] { "Dash", SkillState.InCoolDown });
+            Transport.Rpc(skills, "RpcOnSkillStateChange", w => { w.Write("Dash"); w.Write((int)SkillState.InCoolDown); });
 
             Assert.Same(skills.GetSkill("Dash"), reported);
             Assert.Equal(SkillState.InCoolDown, reportedState);

@@ -1,4 +1,3 @@
-using System.Reflection;
 using Core.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.GameModes;
@@ -10,9 +9,9 @@ namespace Game.Tests.Match
 {
     public class ReceiveAffectorAspectTests
     {
-        private static void Call(ReceiveAffectorAspect aspect, string rpc, params object[] args)
+        private static void Call(ReceiveAffectorAspect aspect, string rpc, params uint[] args)
         {
-            typeof(ReceiveAffectorAspect).GetMethod(rpc, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(aspect, args);
+            Transport.Rpc(aspect, rpc, w => { foreach (var arg in args) w.WritePackedUInt32(arg); });
         }
 
         /// <summary>E10: affectors on a unit come with its state and by RPC, stack once per hash, and leave by RPC.</summary>
@@ -35,14 +34,14 @@ namespace Game.Tests.Match
             IAffector added = null;
             affectors.OnAddAffector += a => added = a;
 
-            Call(affectors, "RpcImposeAffector", blindingId, 77, 0u, 1);
+            Call(affectors, "RpcImposeAffector", (uint)blindingId, 77, 0, 1);
             Assert.Null(added);
-            Call(affectors, "RpcImposeAffector", blindingId, 78, 0u, 1);
+            Call(affectors, "RpcImposeAffector", (uint)blindingId, 78, 0, 1);
             Assert.Equal(78, added.AffectorHash);
             Assert.Equal(2, affectors.CountOfAffectors(blinding));
 
-            Call(affectors, "RpcDisposeAffector", blindingId, 77);
-            Call(affectors, "RpcDisposeAffector", blindingId, 78);
+            Call(affectors, "RpcDisposeAffector", (uint)blindingId, 77);
+            Call(affectors, "RpcDisposeAffector", (uint)blindingId, 78);
             Assert.Equal(0, affectors.CountOfAffectors(blinding));
             Assert.Empty(affectors.AffectorsEnumerable);
         }

@@ -13,11 +13,12 @@ namespace Game.Tests.Match
         public void FinishRpcEndsTheMatchWithTheWinners()
         {
             TestWorld.Reset();
+            new UnityEngine.Networking.NetworkClient();
             var finisher = new GameObject("SessionFinisher").AddComponent<SessionFinisherController>();
             Team winners = Team.NotSetted;
             finisher.OnGameFinished += team => winners = team;
 
-            finisher.RpcSyncFinishState(Team.Team1);
+            Transport.Rpc(finisher, "RpcSyncFinishState", w => w.Write((int)Team.Team1));
 
             Assert.True(finisher.IsGameFinished);
             Assert.Equal(Team.Team1, winners);

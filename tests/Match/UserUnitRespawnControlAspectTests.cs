@@ -34,8 +34,7 @@ namespace Game.Tests.Match
             bool created = false;
             respawn.OnUnitCreated += () => created = true;
             MatchWorld.Spawn(hero, 42, 1, null);
-            typeof(UserUnitRespawnControlAspect).GetMethod("RpcSetUnitNetworkId",
-                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(respawn, new object[] { 42u });
+            Transport.Rpc(respawn, "RpcSetUnitNetworkId", w => w.WritePackedUInt32(42));
 
             Assert.True(created);
             Assert.False(respawn.IsRespawning);
