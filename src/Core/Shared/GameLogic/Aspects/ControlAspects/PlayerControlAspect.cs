@@ -699,7 +699,7 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
             writer.Write(GetComponent<NetworkIdentity>().netId);
             writer.WritePackedUInt32((uint)directionCompresed);
             writer.Write(timestamp);
-            SendCommandInternal(writer, 0, "CmdSyncMovementDirection");
+            SendCommandInternal(writer, 1, "CmdSyncMovementDirection");
         }
 
         public void CallCmdSetMoveInput(bool state)
@@ -769,7 +769,7 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
             writer.Write(GetComponent<NetworkIdentity>().netId);
             writer.Write(position);
             writer.Write(time);
-            SendCommandInternal(writer, 0, "CmdClientMoveHistory");
+            SendCommandInternal(writer, 1, "CmdClientMoveHistory");
         }
 
         static int kCmdCmdSetFireInput = -704065270;
