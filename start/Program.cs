@@ -341,6 +341,9 @@ namespace Start
                     // The loading screen's root canvas, which the matching screen shares, is off until shown.
                     SetField(component, "canvas", Child(component.transform, "Canvas").AddComponent<Canvas>());
                     ((Canvas)GetField(component, "canvas")).enabled = false;
+                    var fadeAnimator = component.gameObject.AddComponent<Animator>();
+                    fadeAnimator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("AnimatorControllers/Fade");
+                    SetField(component, "selfAnimator", fadeAnimator);
                     break;
                 case "UI.UGUI.MatchingUIController":
                     SetField(component, "parentCanvas", GetField(component.transform.parent.gameObject.GetComponent(Game.GetType("Assets.Scripts.RensaNor.Loading.FadeController")), "canvas"));
@@ -360,7 +363,7 @@ namespace Start
                     RegisterPanels(component);
                     break;
                 case "UI.UGUI.UserPanel":
-                    component.gameObject.AddComponent<Animator>();
+                    component.gameObject.AddComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("AnimatorControllers/UserPanel");
                     break;
                 case "SettingsCtrl":
                     SetField(component, "loadSettings", true);
