@@ -23,6 +23,9 @@ namespace Game.Tests
             PlayFabStandIn.Reset();
             LocalGameServer.Stop();
             PlayerPrefs.DeleteAll();
+            // As in a new process: no hero chosen yet (one chosen would send a new player to the intro).
+            PlayFabEquipmentCtrl.OnLogOut();
+            EquipmentManager.OnLogOut();
         }
 
         /// <summary>
