@@ -110,6 +110,8 @@ namespace Start
             ["infoPanelPrefab"] = "UI.UGUI.CharacterInfoPanel",
             ["checkmarkOptionPrefab"] = "UI.UGUI.CheckMarkOption",
             ["rankRatingEntryPrefab"] = "UI.UGUI.RankRatingEntryUIHandler",
+            ["newsPrefab"] = "UI.UGUI.TitleNewsUnit",
+            ["questPrefab"] = "UI.UGUI.QuestsUIHandler",
         };
 
         /// <summary>
@@ -118,6 +120,7 @@ namespace Start
         private static readonly Dictionary<string, Type> Companions = new Dictionary<string, Type>
         {
             ["UI.UGUI.AdsButton"] = typeof(UnityEngine.UI.Button),
+            ["SolleTia.CharacterUpgrades.UI.CharacterUpgradeBlock"] = typeof(CanvasGroup),
         };
 
         private static readonly Assembly Game = typeof(FirstSceneLoader).Assembly;
@@ -394,6 +397,17 @@ namespace Start
                         rows.SetValue(row, i);
                     }
                     SetField(component, "linkedAccountHandlers", rows);
+                    break;
+                case "UI.UGUI.QuestsPanel":
+                    // The places of the quests on the panel.
+                    var positions = (List<Transform>)GetField(component, "positions");
+                    for (var i = 0; i < 3; i++)
+                    {
+                        positions.Add(Child(component.transform, "Position" + i).transform);
+                    }
+                    break;
+                case "UI.UGUI.LibraryPanel":
+                    SetField(component, "newsPanel", AddChild(component, "UI.UGUI.TitleNewsPanel", false).gameObject);
                     break;
                 case "UI.UGUI.MatchGamePanel":
                     SetField(component, "notWorkshopObjectsToDisable", new[] { Child(component.transform, "NotWorkshopObjects") });

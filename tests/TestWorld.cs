@@ -58,6 +58,14 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// A panel's widget, found by the name that the start gives it (its field's name).
+        /// </summary>
+        public static T Widget<T>(Component panel, string name) where T : Component
+        {
+            return panel.transform.Find(name).GetComponent<T>();
+        }
+
+        /// <summary>
         /// Signs out and, from the login panel, in again as a new guest; returns the player id.
         /// </summary>
         public static string NewGuest()

@@ -12,20 +12,13 @@ namespace Game.Tests.Economy
         public void WithNoAdReadyTheAdsButtonIsOffAndAClickGrantsNothing()
         {
             TestWorld.Reset();
-            TestWorld.SignIn();
             PlayFab.Internal.PlayFabStandIn.TitleData["adsSettings"] = "{\"ViewsMaxCount\":5,\"SoftCurrencyAmount\":50}";
-            PlayFabTitleDataCtrl.UpdateTitleData(null);
-            FrameLoop.Run(1);
-            var go = new GameObject("AdsButton");
-            go.SetActive(false);
-            var button = go.AddComponent<Button>();
-            var ads = go.AddComponent<AdsButton>();
-            var info = TestWorld.Child<Text>(go, "Info");
-            TestWorld.Set(ads, "adsInfoText", info);
-            TestWorld.Set(ads, "progressionObject", new GameObject("Progress"));
-            go.SetActive(true);
-            bool? shown = null;
-            ads.InitializeAdsButton(AdsCtrl.AdsType.GetSoftCurrencyAds, ok => shown = ok);
+            TestWorld.SignIn();
+            WindowManager.GetWindow<MatchGamePanel>().OnShop();
+            FrameLoop.Run(2);
+            var ads = WindowManager.GetWindow<ShopPanel>().freeSoftAdsButton;
+            var button = ads.GetComponent<Button>();
+            var info = TestWorld.Widget<Text>(ads, "adsInfoText");
 
             Assert.Equal(ShowAdsAvailability.NotAvailable, AdsCtrl.AdsAvailability);
             Assert.False(button.interactable);
@@ -33,9 +26,9 @@ namespace Game.Tests.Economy
 
             button.onClick.Invoke();
             FrameLoop.Run(2);
-            Assert.Null(shown);
             Assert.True(ads.LastConditionCheckResult);
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(3);
             Assert.Equal(0, PlayFabUserInfoCtrl.GetCurrency("MO"));
         }
     }

@@ -10,21 +10,6 @@ namespace Game.Tests.Economy
 {
     public class ChestsTests
     {
-        private static ChestsPreviewPanelUIHandler PreviewPanel()
-        {
-            var go = new GameObject("ChestsPreviewPanel");
-            var panel = go.AddComponent<ChestsPreviewPanelUIHandler>();
-            foreach (var name in new[] { "defaultPanelBack", "premiumPanelBack", "buyChestsPanel", "buyChestsPanelDefaultAnchor", "buyChestsPanelPremiumAnchor", "freeButtonArrow" })
-            {
-                TestWorld.Set(panel, name, new GameObject(name));
-            }
-            foreach (var name in new[] { "allInCommonChestBtnPriceLabel", "allInRareChestBtnPriceLabel", "allInEpicChestBtnPriceLabel" })
-            {
-                TestWorld.Set(panel, name, TestWorld.Child<Text>(go, name));
-            }
-            return panel;
-        }
-
         [Fact]
         public void TheChestShowsItsCatalogPriceAndAnUnconfirmedPurchaseGivesNoChest()
         {
@@ -35,22 +20,26 @@ namespace Game.Tests.Economy
             PlayFabCatalogsCtrl.UpdateCatalog(PlayFabCatalogsCtrl.CATALOG_CHESTS);
             PlayFabStandIn.AddVirtualCurrency(playFabId, "MO", 1000);
             PlayFabUserInfoCtrl.UpdateUserInfo();
-            var panel = PreviewPanel();
+            FrameLoop.Run(3);
+            // The chests' preview on the lobby's chest panel, as the lobby refreshes it.
+            var panel = WindowManager.GetWindow<MatchPanelChestsUIHandler>().GetComponentInChildren<ChestsPreviewPanelUIHandler>(true);
 
             panel.UpdateChestButtons();
 
-            Assert.Equal("250", ((Text)TestWorld.Get(panel, "allInCommonChestBtnPriceLabel")).text);
-            Assert.Equal("900", ((Text)TestWorld.Get(panel, "allInRareChestBtnPriceLabel")).text);
-            Assert.Equal("0", ((Text)TestWorld.Get(panel, "allInEpicChestBtnPriceLabel")).text);
-            Assert.True(((GameObject)TestWorld.Get(panel, "defaultPanelBack")).activeSelf);
-            Assert.False(((GameObject)TestWorld.Get(panel, "premiumPanelBack")).activeSelf);
+            Assert.Equal("250", TestWorld.Widget<Text>(panel, "allInCommonChestBtnPriceLabel").text);
+            Assert.Equal("900", TestWorld.Widget<Text>(panel, "allInRareChestBtnPriceLabel").text);
+            Assert.Equal("0", TestWorld.Widget<Text>(panel, "allInEpicChestBtnPriceLabel").text);
+            Assert.True(TestWorld.Widget<Transform>(panel, "defaultPanelBack").gameObject.activeSelf);
+            Assert.False(TestWorld.Widget<Transform>(panel, "premiumPanelBack").gameObject.activeSelf);
 
             bool? bought = null;
             PlayFabChestsCtrl.BuyChestContainerWithType(ChestType.Chest_All_In_Common, (ok, error) => bought = ok, false);
+            FrameLoop.Run(3);
 
             Assert.False(bought);
             Assert.Empty(PlayFabChestsCtrl.GetAllContainersInfoList());
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(3);
             Assert.Equal(1000, PlayFabUserInfoCtrl.GetCurrency("MO"));
         }
     }

@@ -19,12 +19,11 @@ namespace Game.Tests.Economy
 
             Assert.Equal(new[] { State.Geted, State.Ready, State.Closed }, PlayFabDailyRewardsCtrl.Rewards.Select(r => r.state));
             Assert.True(PlayFabDailyRewardsCtrl.Rewards[2].rare);
-            var panel = new GameObject("DailyRewardsPanel");
-            panel.SetActive(false);
-            Assert.Equal(WindowShowState.ShouldBeShown, panel.AddComponent<DailyRewardsPanel>().ShowState);
+            Assert.Equal(WindowShowState.ShouldBeShown, WindowManager.GetWindow<DailyRewardsPanel>().ShowState);
 
             bool? claimed = null;
             PlayFabDailyRewardsCtrl.GetDailyReward(false, (ok, item) => claimed = ok);
+            FrameLoop.Run(3);
             Assert.False(claimed);
             Assert.True(PlayFabDailyRewardsCtrl.SomeRewardIsAvailable());
             Assert.Equal(State.Ready, PlayFabDailyRewardsCtrl.Rewards[1].state);
@@ -52,9 +51,6 @@ namespace Game.Tests.Economy
             PlayFabStandIn.TitleData["DailyRewards"] =
                 "[{\"id\":\"Daily-1\",\"cat\":\"chests\"},{\"id\":\"Daily-2\",\"cat\":\"chests\"},{\"id\":\"Daily-3\",\"cat\":\"chests\",\"rare\":1}]";
             var playFabId = TestWorld.SignIn();
-            FrameLoop.Run(1);
-            PlayFabCatalogsCtrl.UpdateCatalog(PlayFabCatalogsCtrl.CATALOG_CHESTS);
-            PlayFabTitleDataCtrl.UpdateTitleData(null);
             var claimed = PlayFabUtilities.ToJavaScriptMilliseconds(PlayFabCtrl.ServerTime.AddDays(-daysAgo));
             PlayFabStandIn.SetReadOnlyData(playFabId, "dailyRevard", claimed.ToString());
             PlayFabStandIn.SetReadOnlyData(playFabId, "dailyRevardIndex", claimedIndex);
@@ -64,6 +60,7 @@ namespace Game.Tests.Economy
                 PlayFabStandIn.SetReadOnlyData(playFabId, PlayFabPremiumCtrl.CODE_PREMIUM_TIME, inADay.ToString());
             }
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(3);
             return playFabId;
         }
     }

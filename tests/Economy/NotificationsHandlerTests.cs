@@ -12,9 +12,8 @@ namespace Game.Tests.Economy
         [Fact]
         public void RemindersWaitWhileTheGameIsOpenAndArePostedOnPause()
         {
-            TestWorld.Reset();
-            var handler = new GameObject("NotificationsHandler").AddComponent<NotificationsHandler>();
-            FrameLoop.Run(1);
+            TestWorld.Menu();
+            var handler = UnityEngine.Object.FindObjectOfType<NotificationsHandler>();
             var posted = new List<string>();
             Application.LogCallback onLog = (text, stack, type) =>
             {

@@ -16,62 +16,29 @@ namespace Game.Tests.Economy
             "\"level\":0,\"progress\":{\"wins\":3}}],\"lastGivenTime\":0,\"maxQuestsCount\":3,\"delayBetweenQuests\":8," +
             "\"replaceCost\":[0,10],\"lastChange\":0,\"changeCount\":0}";
 
-        private static GameObject QuestRowPrefab()
-        {
-            var go = new GameObject("QuestRow");
-            go.SetActive(false);
-            var row = go.AddComponent<QuestsUIHandler>();
-            foreach (var label in new[] { "titleLabel", "descriptionLabel", "progressLabel", "revardLabel", "swapCostText" })
-            {
-                TestWorld.Set(row, label, TestWorld.Child<Text>(go, label));
-            }
-            TestWorld.Set(row, "progressSprite", TestWorld.Child<Image>(go, "Progress"));
-            TestWorld.Set(row, "newChallengeMark", new GameObject("New"));
-            TestWorld.Set(row, "contentPos", TestWorld.Child<Image>(go, "Content").transform);
-            TestWorld.Set(row, "swapButton", TestWorld.Child<Button>(go, "Swap").gameObject);
-            TestWorld.Set(row, "swapCostBlock", new GameObject("SwapCost"));
-            TestWorld.Set(row, "inActiveStars", new GameObject[0]);
-            TestWorld.Set(row, "activeStars", new GameObject[0]);
-            TestWorld.Set(row, "claimRewardButton", TestWorld.Child<Button>(go, "Claim"));
-            TestWorld.Set(row, "progressObject", new GameObject("Animating"));
-            var ads = new GameObject("Ads");
-            ads.transform.SetParent(go.transform);
-            ads.AddComponent<Button>();
-            TestWorld.Set(ads.AddComponent<AdsButton>(), "progressionObject", new GameObject("AdsProgress"));
-            TestWorld.Set(row, "adsButton", ads.GetComponent<AdsButton>());
-            go.SetActive(true);
-            return go;
-        }
-
         [Fact]
         public void TheQuestsPanelShowsTheServersQuestsAndAClaimTheServerDoesNotConfirmPaysNothing()
         {
-            TestWorld.Reset();
-            var playFabId = TestWorld.SignIn();
-            new GameObject("PlayFabQuestsCtrl").AddComponent<PlayFabQuestsCtrl>();
-            FrameLoop.Run(1);
-            PlayFabStandIn.SetReadOnlyData(playFabId, "userQuestsInfo", QuestsInfo);
+            TestWorld.Menu();
+            PlayFabStandIn.SetReadOnlyData(PlayFabCtrl.PlayFabId, "userQuestsInfo", QuestsInfo);
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(3);
             Assert.Equal("q_wins", Assert.Single(PlayFabQuestsCtrl.Instance.InGameQuestsInfo.quests).id);
 
-            var go = new GameObject("QuestsPanel");
-            go.SetActive(false);
-            var panel = go.AddComponent<QuestsPanel>();
-            var loading = new GameObject("Loading");
-            TestWorld.Set(panel, "questPrefab", QuestRowPrefab());
-            TestWorld.Set(panel, "questLoadingObject", loading);
-            TestWorld.Set(panel, "positions", new List<Transform> { new GameObject("Slot0").transform, new GameObject("Slot1").transform });
-            panel.Activate();
+            WindowManager.GetWindow<MatchGamePanel>().OnChallenge();
+            FrameLoop.Run(2);
+            var panel = WindowManager.GetWindow<QuestsPanel>();
 
-            var rows = (List<QuestsUIHandler>)TestWorld.Get(panel, "quests");
-            var row = Assert.Single(rows);
-            Assert.Equal("3/5", ((Text)TestWorld.Get(row, "progressLabel")).text);
-            Assert.Equal("quest_wins_title", ((Text)TestWorld.Get(row, "titleLabel")).text);
-            Assert.False(((Button)TestWorld.Get(row, "claimRewardButton")).gameObject.activeSelf);
+            var row = Assert.Single(panel.GetComponentsInChildren<QuestsUIHandler>());
+            Assert.Equal("3/5", TestWorld.Widget<Text>(row, "progressLabel").text);
+            Assert.Equal("quest_wins_title", TestWorld.Widget<Text>(row, "titleLabel").text);
+            Assert.False(TestWorld.Widget<Button>(row, "claimRewardButton").gameObject.activeSelf);
 
             row.ClaimReward();
-            Assert.False(loading.activeSelf);
+            FrameLoop.Run(3);
+            Assert.False(TestWorld.Widget<Transform>(panel, "questLoadingObject").gameObject.activeSelf);
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(3);
             Assert.Equal(0, PlayFabUserInfoCtrl.GetCurrency("MO"));
             Assert.Equal("q_wins", Assert.Single(PlayFabQuestsCtrl.Instance.InGameQuestsInfo.quests).id);
         }

@@ -8,52 +8,30 @@ namespace Game.Tests.Economy
 {
     public class RedeemPanelTests
     {
-        private static void CurrencyHud()
-        {
-            var go = new GameObject("CurrencyDisplay");
-            go.SetActive(false);
-            var hud = go.AddComponent<CurrencyDisplay>();
-            foreach (var name in new[] { "moneyCounter", "detailsCounter", "externalMoneyCounter", "externalDetailsCounter" })
-            {
-                var counter = TestWorld.Child<CurrencyCounter>(go, name);
-                counter.label = TestWorld.Child<Text>(counter.gameObject, "Label");
-                TestWorld.Set(hud, name, counter);
-            }
-            go.SetActive(true);
-        }
-
         [Fact]
         public void AnUnknownCouponShowsTheTranslatedErrorAndGrantsNothing()
         {
-            TestWorld.Reset();
-            TestWorld.SignIn();
-            CurrencyHud();
-            var go = new GameObject("RedeemPanel");
-            go.SetActive(false);
-            var panel = go.AddComponent<RedeemPanel>();
-            foreach (var name in new[] { "backButton", "inputBlock", "cardsBlock", "loadingProgressBlock", "cardsGrid", "errorsBlock" })
-            {
-                TestWorld.Set(panel, name, new GameObject(name));
-            }
-            var code = TestWorld.Child<Text>(go, "CodeLabel");
-            var error = TestWorld.Child<Text>(go, "Error");
-            TestWorld.Set(panel, "couponeCodeLabel", code);
-            TestWorld.Set(panel, "couponeInput", TestWorld.Child<InputField>(go, "CodeInput"));
-            TestWorld.Set(panel, "errorDescriptionLabel", error);
-            go.SetActive(true);
+            TestWorld.Menu();
+            WindowManager.GetWindow<MatchGamePanel>().OnRedeemPanel();
+            FrameLoop.Run(2);
+            var panel = WindowManager.GetWindow<RedeemPanel>();
             Assert.False(CurrencyDisplay.This.automaticUpdate);
 
-            code.text = "SPRING2024#2";
+            TestWorld.Widget<Text>(panel, "couponeCodeLabel").text = "SPRING2024#2";
             panel.SendCoupon();
+            FrameLoop.Run(3);
 
-            Assert.True(((GameObject)TestWorld.Get(panel, "errorsBlock")).activeSelf);
-            Assert.False(((GameObject)TestWorld.Get(panel, "cardsBlock")).activeSelf);
-            Assert.True(((GameObject)TestWorld.Get(panel, "backButton")).activeSelf);
-            Assert.Equal("coupon_code_not_found", error.text);
+            Assert.True(TestWorld.Widget<Transform>(panel, "errorsBlock").gameObject.activeSelf);
+            Assert.False(TestWorld.Widget<Transform>(panel, "cardsBlock").gameObject.activeSelf);
+            Assert.True(TestWorld.Widget<Transform>(panel, "backButton").gameObject.activeSelf);
+            Assert.Equal("coupon_code_not_found", TestWorld.Widget<Text>(panel, "errorDescriptionLabel").text);
             PlayFabInventoryCtrl.UpdateInventory();
+            FrameLoop.Run(3);
             Assert.Empty(PlayFabInventoryCtrl.InventorySnapshot);
 
-            go.SetActive(false);
+            panel.OnBack();
+            FrameLoop.Run(2);
+            Assert.False(panel.gameObject.activeSelf);
             Assert.True(CurrencyDisplay.This.automaticUpdate);
         }
     }

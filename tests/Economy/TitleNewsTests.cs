@@ -12,21 +12,6 @@ namespace Game.Tests.Economy
 {
     public class TitleNewsTests
     {
-        private static TitleNewsPanel NewsPanel()
-        {
-            var prefab = new GameObject("TitleNewsUnit");
-            var unit = prefab.AddComponent<TitleNewsUnit>();
-            unit.titleLabel = TestWorld.Child<Text>(prefab, "Title");
-            unit.dataLabel = TestWorld.Child<Text>(prefab, "Data");
-            var go = new GameObject("TitleNewsPanel");
-            go.SetActive(false);
-            var panel = go.AddComponent<TitleNewsPanel>();
-            panel.newsPrefab = prefab;
-            panel.nesContainer = new GameObject("Container");
-            go.SetActive(true);
-            return panel;
-        }
-
         [Fact]
         public void TheNewsPanelShowsTheTitleNewsButTheTournamentAndMarksThemRead()
         {
@@ -35,10 +20,16 @@ namespace Game.Tests.Economy
             PlayFabStandIn.News.Add(new TitleNewsItem { NewsId = "t1", Title = PlayFabTitleNewsCtrl.TAG_TOURNAMENT, Body = "Cup", Timestamp = DateTime.UtcNow });
             TestWorld.SignIn();
             PlayFabTitleNewsCtrl.UpdateTitleNews();
+            FrameLoop.Run(3);
             // The library panel's indicator asks first.
             Assert.True(PlayFabTitleNewsCtrl.HasUnreadedNews());
 
-            var panel = NewsPanel();
+            WindowManager.GetWindow<MatchGamePanel>().OnLibrary();
+            FrameLoop.Run(2);
+            var library = WindowManager.GetWindow<LibraryPanel>();
+            library.OnNews();
+            FrameLoop.Run(2);
+            var panel = library.newsPanel.GetComponent<TitleNewsPanel>();
 
             var rows = panel.nesContainer.GetComponentsInChildren<TitleNewsUnit>();
             Assert.Equal(new[] { "Patch 2" }, rows.Select(r => r.titleLabel.text));

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Core.Upgrades;
 using SolleTia.CharacterUpgrades.UI;
+using UI.UGUI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -15,18 +16,19 @@ namespace Game.Tests.Economy
         {
             TestWorld.Reset();
             TestWorld.SignIn();
-            var errorBlock = new GameObject("ErrorBlock");
-            errorBlock.SetActive(false);
-            var errorText = new GameObject("ErrorText").AddComponent<Text>();
-            var helper = new UpgradesRequestHelper();
-            helper.Initialize(errorBlock, errorText);
+            // The hero's upgrade window, as the lobby opens it.
+            var block = WindowManager.GetWindow<CharacterUpgradeBlock>();
+            block.SetWindowActive(true, "Hero-Tank");
+            FrameLoop.Run(2);
+            var helper = block.RequestHelper;
 
             var finished = 0;
             helper.BeginLearnCharacteristics("Life", "Hero-Tank", () => finished++);
+            FrameLoop.Run(3);
 
             Assert.Equal(1, finished);
-            Assert.True(errorBlock.activeSelf);
-            Assert.Equal("ErrorOnUpgrade", errorText.text);
+            Assert.True(TestWorld.Widget<Transform>(block, "playFabErrorBlock").gameObject.activeSelf);
+            Assert.Equal("ErrorOnUpgrade", TestWorld.Widget<Text>(block, "playFabErrorText").text);
         }
 
         [Fact]
