@@ -4,6 +4,7 @@ namespace UnityEngine
     /// <summary>
     /// Offsets of the four edges of a rectangle.
     /// </summary>
+    [System.Serializable]
     public class RectOffset
     {
         public int left { get; set; }

@@ -188,7 +188,7 @@ namespace UnityEngine
         private static bool makingAsset;
 
         /// <summary>A prefab asset: a GameObject outside every scene whose scripts do not run.</summary>
-        internal static GameObject LoadPrefab(string file, string name)
+        internal static GameObject LoadPrefab(string file, string name, Action<GameObject> fill = null)
         {
             if (prefabs.TryGetValue(file, out GameObject cached) && !cached.destroyed)
             {
@@ -200,6 +200,7 @@ namespace UnityEngine
                 GameObject go = new GameObject(name);
                 go.isAsset = true;
                 prefabs[file] = go;
+                fill?.Invoke(go);
                 return go;
             }
             finally
@@ -709,52 +710,6 @@ namespace UnityEngine
                 Debug.LogException(e.InnerException ?? e);
             }
             return true;
-        }
-
-        /// <summary>After Instantiate: fields of copied components that pointed into the original now point at the copies.</summary>
-        internal static void RemapFields(Component comp, Dictionary<object, object> map)
-        {
-            for (Type t = comp.GetType(); t != null && t != typeof(Component); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.DeclaringType == typeof(Object) || f.DeclaringType == typeof(Behaviour) || f.DeclaringType == typeof(MonoBehaviour))
-                    {
-                        continue;
-                    }
-                    object v = f.GetValue(comp);
-                    if (v == null)
-                    {
-                        continue;
-                    }
-                    if (map.TryGetValue(v, out object mapped))
-                    {
-                        f.SetValue(comp, mapped);
-                    }
-                    else if (v is Array arr && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
-                    {
-                        Array copy = (Array)arr.Clone();
-                        for (int i = 0; i < copy.Length; i++)
-                        {
-                            object e = copy.GetValue(i);
-                            if (e != null && map.TryGetValue(e, out object me))
-                            {
-                                copy.SetValue(me, i);
-                            }
-                        }
-                        f.SetValue(comp, copy);
-                    }
-                    else if (v is IList list && f.FieldType.IsGenericType && typeof(Object).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
-                    {
-                        IList copy = (IList)Activator.CreateInstance(f.FieldType);
-                        foreach (object e in list)
-                        {
-                            copy.Add(e != null && map.TryGetValue(e, out object me) ? me : e);
-                        }
-                        f.SetValue(comp, copy);
-                    }
-                }
-            }
         }
 
         internal static void RaiseSceneActivated(Scene scene, LoadSceneMode mode)

@@ -120,6 +120,7 @@ namespace UnityEngine
         {
             Object copy = (Object)MemberwiseClone();
             copy.SetNewId();
+            SerializedCopy.CopyFields(this, copy, null);
             return copy;
         }
 
@@ -571,12 +572,12 @@ namespace UnityEngine
             }
             if (ReferenceEquals(map.Keys.First(), this))
             {
-                // Point fields of the copied components that refer to the original's objects at the copies.
+                // The copied components get their own serialized values; references into the original point at the copies.
                 foreach (KeyValuePair<object, object> pair in map.ToArray())
                 {
                     if (pair.Value is Component comp && !(comp is Transform))
                     {
-                        FrameLoop.RemapFields(comp, map);
+                        SerializedCopy.CopyFields(pair.Key, comp, map);
                     }
                 }
                 if ((object)parent != null)
