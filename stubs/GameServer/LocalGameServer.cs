@@ -42,14 +42,13 @@ namespace GameServerStandIn
         private const byte Team0 = 1;
         private const byte Team1 = 2;
 
-        private static NetworkServerSimple server;
         private static readonly Dictionary<NetworkConnection, Player> players = new Dictionary<NetworkConnection, Player>();
         private static readonly Dictionary<string, Player> matchedPlayers = new Dictionary<string, Player>();
         private static short nextUserId = 1;
 
         public static bool IsRunning
         {
-            get { return server != null; }
+            get { return NetworkServer.active; }
         }
 
         /// <summary>
@@ -57,25 +56,24 @@ namespace GameServerStandIn
         /// </summary>
         public static void Start()
         {
-            if (server != null)
+            if (NetworkServer.active)
             {
                 return;
             }
-            NetworkServerSimple listener = new NetworkServerSimple();
-            listener.RegisterHandler(MsgType.Connect, OnConnect);
-            listener.RegisterHandler(MsgType.Disconnect, OnDisconnect);
-            listener.RegisterHandler(OnCustomServerConnect, OnServerConnect);
-            listener.RegisterHandler(Authenticate, OnAuthenticate);
-            listener.RegisterHandler(Matchmake, OnMatchmake);
-            listener.RegisterHandler(OnPlayerReadyToLoad, OnReadyToLoad);
-            listener.RegisterHandler(OnPlayerLoaded, OnLoaded);
-            listener.RegisterHandler(OnCustomSceneReady, OnSceneReady);
-            listener.RegisterHandler(OnTimeSynch, OnTimeSync);
-            if (!listener.Listen(Address, Port))
+            NetworkServer.RegisterHandler(MsgType.Connect, OnConnect);
+            NetworkServer.RegisterHandler(MsgType.Disconnect, OnDisconnect);
+            NetworkServer.RegisterHandler(OnCustomServerConnect, OnServerConnect);
+            NetworkServer.RegisterHandler(Authenticate, OnAuthenticate);
+            NetworkServer.RegisterHandler(Matchmake, OnMatchmake);
+            NetworkServer.RegisterHandler(OnPlayerReadyToLoad, OnReadyToLoad);
+            NetworkServer.RegisterHandler(OnPlayerLoaded, OnLoaded);
+            NetworkServer.RegisterHandler(OnCustomSceneReady, OnSceneReady);
+            NetworkServer.RegisterHandler(OnTimeSynch, OnTimeSync);
+            if (!NetworkServer.Listen(Address, Port))
             {
+                NetworkServer.Shutdown();
                 return;
             }
-            server = listener;
             Debug.Log("[GameServer stand-in] listening on " + Address + ":" + Port);
         }
 
@@ -84,12 +82,7 @@ namespace GameServerStandIn
         /// </summary>
         public static void Stop()
         {
-            if (server == null)
-            {
-                return;
-            }
-            server.Stop();
-            server = null;
+            NetworkServer.Shutdown();
             players.Clear();
             matchedPlayers.Clear();
             nextUserId = 1;

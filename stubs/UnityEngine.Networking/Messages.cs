@@ -45,8 +45,13 @@ namespace UnityEngine.Networking
     /// </summary>
     public class MsgType
     {
+        public const short ObjectDestroy = 1;
         public const short Rpc = 2;
+        public const short ObjectSpawn = 3;
+        public const short Owner = 4;
         public const short Command = 5;
+        public const short UpdateVars = 8;
+        public const short ObjectSpawnScene = 10;
         public const short Connect = 32;
         public const short Disconnect = 33;
         public const short Error = 34;
@@ -59,6 +64,11 @@ namespace UnityEngine.Networking
     public struct NetworkInstanceId : IEquatable<NetworkInstanceId>
     {
         private readonly uint value;
+
+        public NetworkInstanceId(uint value)
+        {
+            this.value = value;
+        }
 
         public uint Value
         {
@@ -83,6 +93,70 @@ namespace UnityEngine.Networking
         public override string ToString()
         {
             return value.ToString();
+        }
+    }
+
+    /// <summary>
+    /// The asset id of a spawnable prefab: 16 bytes, written as they are.
+    /// </summary>
+    [Serializable]
+    public struct NetworkHash128 : IEquatable<NetworkHash128>
+    {
+        private readonly ulong low;
+        private readonly ulong high;
+
+        internal NetworkHash128(ulong low, ulong high)
+        {
+            this.low = low;
+            this.high = high;
+        }
+
+        internal ulong Low
+        {
+            get { return low; }
+        }
+
+        internal ulong High
+        {
+            get { return high; }
+        }
+
+        public bool IsValid()
+        {
+            return low != 0 || high != 0;
+        }
+
+        /// <summary>
+        /// Reads up to 32 hex digits, the first pair giving the first byte.
+        /// </summary>
+        public static NetworkHash128 Parse(string text)
+        {
+            byte[] bytes = new byte[16];
+            for (int i = 0; i < 16 && 2 * i + 1 < text.Length; i++)
+            {
+                bytes[i] = Convert.ToByte(text.Substring(2 * i, 2), 16);
+            }
+            return new NetworkHash128(BitConverter.ToUInt64(bytes, 0), BitConverter.ToUInt64(bytes, 8));
+        }
+
+        public bool Equals(NetworkHash128 other)
+        {
+            return low == other.low && high == other.high;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is NetworkHash128 other && Equals(other);
+        }
+
+        public override int GetHashCode()
+        {
+            return low.GetHashCode() ^ high.GetHashCode();
+        }
+
+        public override string ToString()
+        {
+            return BitConverter.ToString(BitConverter.GetBytes(low)).Replace("-", "") + BitConverter.ToString(BitConverter.GetBytes(high)).Replace("-", "");
         }
     }
 

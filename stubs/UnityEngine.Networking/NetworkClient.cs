@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace UnityEngine.Networking
 {
     /// <summary>
-    /// Connects to a listener of the in-process transport. The attempt is made on the next frame:
+    /// Connects to a listener of the in-process transport, with the client scene's handlers of
+    /// the server's object messages registered. The attempt is made on the next frame:
     /// on success the MsgType.Connect handler runs; where nothing listens the MsgType.Error handler
     /// gets NetworkError.Timeout and then the MsgType.Disconnect handler runs.
     /// </summary>
@@ -31,6 +32,11 @@ namespace UnityEngine.Networking
             get { return link != null && link.isConnected; }
         }
 
+        public NetworkConnection connection
+        {
+            get { return link; }
+        }
+
         public string serverIp { get; private set; }
 
         public int serverPort { get; private set; }
@@ -44,6 +50,7 @@ namespace UnityEngine.Networking
         {
             this.serverIp = serverIp;
             this.serverPort = serverPort;
+            ClientScene.RegisterSystemHandlers(this);
             NetworkConnection clientEnd = new NetworkConnection(serverIp, handlers)
             {
                 connectionId = LocalTransport.NextConnectionId()

@@ -1,16 +1,20 @@
 // Stand-in for the Unity engine (UnityEngine.Networking.NetworkManager): starts and stops the client and raises the client callbacks.
+using System.Collections.Generic;
+
 namespace UnityEngine.Networking
 {
     /// <summary>
-    /// Owns the NetworkClient. StartClient makes a client, registers the manager's own handlers,
-    /// connects to networkAddress:networkPort and calls OnStartClient, where the game adds or
-    /// replaces handlers.
+    /// Owns the NetworkClient. StartClient makes a client, registers the manager's own handlers
+    /// and the spawnable prefabs, connects to networkAddress:networkPort and calls OnStartClient,
+    /// where the game adds or replaces handlers. StopClient also destroys the client's spawned
+    /// objects.
     /// </summary>
     public class NetworkManager : MonoBehaviour
     {
         public string networkAddress = "localhost";
         public int networkPort = 7777;
         public NetworkClient client;
+        public List<GameObject> spawnPrefabs = new List<GameObject>();
 
         private readonly ConnectionConfig config = new ConnectionConfig();
 
@@ -35,6 +39,10 @@ namespace UnityEngine.Networking
             client.RegisterHandler(MsgType.Connect, OnClientConnectInternal);
             client.RegisterHandler(MsgType.Disconnect, OnClientDisconnectInternal);
             client.RegisterHandler(MsgType.Error, OnClientErrorInternal);
+            foreach (GameObject prefab in spawnPrefabs)
+            {
+                ClientScene.RegisterPrefab(prefab);
+            }
             client.Connect(networkAddress, networkPort);
             OnStartClient(client);
             return client;
@@ -49,6 +57,7 @@ namespace UnityEngine.Networking
                 client.Shutdown();
                 client = null;
             }
+            ClientScene.DestroyAllClientObjects();
         }
 
         private void OnClientConnectInternal(NetworkMessage netMsg)

@@ -36,6 +36,11 @@ namespace UnityEngine.Networking
             get { return (uint)position; }
         }
 
+        public int Length
+        {
+            get { return length; }
+        }
+
         private ulong ReadRaw(int count)
         {
             if (position + count > length)
@@ -127,6 +132,21 @@ namespace UnityEngine.Networking
         public Vector3 ReadVector3()
         {
             return new Vector3(ReadSingle(), ReadSingle(), ReadSingle());
+        }
+
+        public Quaternion ReadQuaternion()
+        {
+            return new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
+        }
+
+        public NetworkInstanceId ReadNetworkId()
+        {
+            return new NetworkInstanceId(ReadPackedUInt32());
+        }
+
+        public NetworkHash128 ReadNetworkHash128()
+        {
+            return new NetworkHash128(ReadUInt64(), ReadUInt64());
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Networking.NetworkServerSimple / NetworkServer): a listener on the in-process transport.
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 
 namespace UnityEngine.Networking
 {
@@ -12,6 +13,11 @@ namespace UnityEngine.Networking
     {
         private readonly Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
         private readonly List<NetworkConnection> connectionList = new List<NetworkConnection>();
+
+        public ReadOnlyCollection<NetworkConnection> connections
+        {
+            get { return connectionList.AsReadOnly(); }
+        }
 
         public bool Listen(string ipAddress, int serverListenPort)
         {
@@ -60,14 +66,85 @@ namespace UnityEngine.Networking
     }
 
     /// <summary>
-    /// The engine's process-wide server. This process is only ever a client, so it is never
-    /// active.
+    /// The engine's process-wide server: active while it listens in this process (the game-server
+    /// stand-in, or a test's server). It sends the object messages that the client scene reads.
     /// </summary>
     public class NetworkServer
     {
+        private static NetworkServerSimple server;
+        private static bool listening;
+
         public static bool active
         {
-            get { return false; }
+            get { return listening; }
+        }
+
+        public static ReadOnlyCollection<NetworkConnection> connections
+        {
+            get { return (server ?? new NetworkServerSimple()).connections; }
+        }
+
+        public static bool Listen(int serverPort)
+        {
+            return Listen("0.0.0.0", serverPort);
+        }
+
+        public static bool Listen(string ipAddress, int serverPort)
+        {
+            NetworkServerSimple listener = server ?? new NetworkServerSimple();
+            if (!listener.Listen(ipAddress, serverPort))
+            {
+                return false;
+            }
+            server = listener;
+            listening = true;
+            return true;
+        }
+
+        public static void RegisterHandler(short msgType, NetworkMessageDelegate handler)
+        {
+            if (server == null)
+            {
+                server = new NetworkServerSimple();
+            }
+            server.RegisterHandler(msgType, handler);
+        }
+
+        public static bool SendToAll(short msgType, MessageBase msg)
+        {
+            bool sent = true;
+            foreach (NetworkConnection conn in connections)
+            {
+                sent &= conn.Send(msgType, msg);
+            }
+            return sent;
+        }
+
+        /// <summary>
+        /// Sends a finished message to every ready connection.
+        /// </summary>
+        public static void SendWriterToReady(GameObject contextObj, NetworkWriter writer, int channelId)
+        {
+            foreach (NetworkConnection conn in connections)
+            {
+                if (conn.isReady)
+                {
+                    conn.SendWriter(writer, channelId);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Stops listening, drops every client and forgets the handlers.
+        /// </summary>
+        public static void Shutdown()
+        {
+            if (server != null)
+            {
+                server.Stop();
+                server = null;
+            }
+            listening = false;
         }
     }
 }

@@ -167,9 +167,23 @@ namespace UnityEngine.Networking
             Write(value.z);
         }
 
+        public void Write(Quaternion value)
+        {
+            Write(value.x);
+            Write(value.y);
+            Write(value.z);
+            Write(value.w);
+        }
+
         public void Write(NetworkInstanceId value)
         {
             WritePackedUInt32(value.Value);
+        }
+
+        public void Write(NetworkHash128 value)
+        {
+            Write(value.Low);
+            Write(value.High);
         }
     }
 }

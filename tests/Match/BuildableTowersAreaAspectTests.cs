@@ -1,5 +1,6 @@
 using Core.Aspects.Configs.CaptureConfigs.Towers;
 using Core.Shared.GameLogic.Aspects.BuildableObjects.Towers;
+using Core.Shared.GameLogic.GameModes;
 using UnityEngine;
 using Xunit;
 
@@ -19,19 +20,21 @@ namespace Game.Tests.Match
         public void OccupiedNodesFollowStateDeltaAndRpc()
         {
             TestWorld.Reset();
-            new UnityEngine.Networking.NetworkClient();
-            var area = Area();
-
-            area.OnDeserialize(Transport.Read(w =>
+            MatchWorld.Mode<DeathMatchMode>();
+            var config = MatchWorld.ObjectConfig("TowersArea", ScriptableObject.CreateInstance<BuildableTowersAreaAspectConfig>());
+            MatchWorld.Configs(config);
+            var go = MatchWorld.Spawn(config, 35, 0, w =>
             {
                 w.Write(true);          // aspect data follows
                 w.Write((byte)2); w.Write(3); w.Write(5);
-            }), true);
-            area.OnDeserialize(Transport.Read(w =>
+            });
+            var area = go.GetComponent<BuildableTowersAreaAspect>();
+
+            MatchWorld.Update(go, w =>
             {
                 w.Write((byte)1);       // occupied-nodes bit
                 w.Write((byte)2); w.Write(5); w.Write(9);
-            }), false);
+            });
             Transport.Rpc(area, "RpcRemoveOccupiedNode", w => w.WritePackedUInt32(3));
 
             Assert.Equal(new[] { 5, 9 }, area.OccupiedNodesIndexes);

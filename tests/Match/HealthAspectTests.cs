@@ -40,7 +40,7 @@ namespace Game.Tests.Match
             Assert.Equal(150f, health.CurrentHealth);
 
             // Delta: empty smart mask, then the aspect mask with the health bit.
-            health.OnDeserialize(Transport.Read(w => { w.Write((byte)0); w.Write((byte)1); w.Write(40f); }), false);
+            MatchWorld.Update(go, w => { w.Write((byte)0); w.Write((byte)1); w.Write(40f); });
             Assert.Equal(40f, changed);
 
             // Delta without the health bit leaves health alone.

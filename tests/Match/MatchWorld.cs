@@ -12,10 +12,13 @@ namespace Game.Tests.Match
 {
     /// <summary>
     /// The scene a match would hold: the configs container, the mode, and the network client that
-    /// the client code runs as; plus what the transport does with snapshots and RPCs.
+    /// the client code runs as, connected to the game-server stand-in; plus the server's side:
+    /// the spawn, state-update and owner messages it sends over the transport.
     /// </summary>
     public static class MatchWorld
     {
+        private static readonly Dictionary<GameObjectConfig, GameObject> prefabs = new Dictionary<GameObjectConfig, GameObject>();
+
         public static T Mode<T>(Action<T> sceneFields = null) where T : InGameMode
         {
             var go = new GameObject("Mode");
@@ -26,7 +29,9 @@ namespace Game.Tests.Match
             TestWorld.Set(mode, "GameModeTotalConfig", total);
             sceneFields?.Invoke(mode);
             go.SetActive(true);
-            new NetworkClient();
+            GameServerStandIn.LocalGameServer.Start();
+            new NetworkClient().Connect(GameServerStandIn.LocalGameServer.Address, GameServerStandIn.LocalGameServer.Port);
+            FrameLoop.RunFrame();
             return mode;
         }
 
@@ -70,33 +75,89 @@ namespace Game.Tests.Match
         }
 
         /// <summary>
-        /// A spawned network object as the server sends it: the object and its aspects, read from
-        /// the initial snapshot in component order.
+        /// A spawned network object as the server sends it: a spawn message for the config's prefab
+        /// (the object and its aspects) with the initial snapshot, read by the client scene.
         /// </summary>
         public static GameObject Spawn(GameObjectConfig config, uint netId, short userId, Action<NetworkWriter> aspectsState)
         {
-            var go = new GameObject("Spawned");
-            go.AddComponent<NetworkIdentity>();
-            var networkObject = go.AddComponent<Core.Shared.GameLogic.GameObjects.NetworkObject>();
-            foreach (var container in config.GetAspects())
-            {
-                go.AddComponent(container.AspectConfig.ObjectType);
-            }
+            var payload = new NetworkWriter();
+            payload.Write(false);
+            payload.Write(netId);
+            payload.Write(Core.SharedSingletons.ConfigsContainer.GetConfigNumber(config));
+            payload.Write(userId);
+            payload.Write(new Vector3(1, 0, 2));
+            payload.Write(Vector3.zero);
+            aspectsState?.Invoke(payload);
 
             var writer = new NetworkWriter();
-            writer.Write(false);
-            writer.Write(netId);
-            writer.Write(Core.SharedSingletons.ConfigsContainer.GetConfigNumber(config));
-            writer.Write(userId);
+            writer.StartMessage(MsgType.ObjectSpawn);
+            writer.Write(new NetworkInstanceId(netId));
+            writer.Write(Prefab(config).GetComponent<NetworkIdentity>().assetId);
             writer.Write(new Vector3(1, 0, 2));
-            writer.Write(Vector3.zero);
-            aspectsState?.Invoke(writer);
-            var reader = new NetworkReader(writer);
-            foreach (var behaviour in go.GetComponents<NetworkBehaviour>())
+            writer.WriteBytesFull(payload.ToArray());
+            writer.Write(Quaternion.identity);
+            Send(writer);
+            return ClientScene.FindLocalObject(new NetworkInstanceId(netId));
+        }
+
+        /// <summary>
+        /// A state update as the server sends it: each behaviour's changed state in component order.
+        /// </summary>
+        public static void Update(GameObject spawned, Action<NetworkWriter> state)
+        {
+            var writer = new NetworkWriter();
+            writer.StartMessage(MsgType.UpdateVars);
+            writer.Write(spawned.GetComponent<NetworkIdentity>().netId);
+            state(writer);
+            Send(writer);
+        }
+
+        /// <summary>
+        /// The owner message: the object becomes this client's player.
+        /// </summary>
+        public static void Own(GameObject spawned)
+        {
+            var writer = new NetworkWriter();
+            writer.StartMessage(MsgType.Owner);
+            writer.Write(spawned.GetComponent<NetworkIdentity>().netId);
+            writer.WritePackedUInt32(0);
+            Send(writer);
+        }
+
+        /// <summary>
+        /// Sends a message to every client of the server and lets the transport deliver it.
+        /// </summary>
+        public static void Send(NetworkWriter writer)
+        {
+            writer.FinishMessage();
+            foreach (var connection in NetworkServer.connections)
             {
-                behaviour.OnDeserialize(reader, true);
+                connection.SendWriter(writer, 0);
             }
-            return go;
+            FrameLoop.RunFrame();
+        }
+
+        /// <summary>
+        /// The config's prefab, as the game's prefab holds it: the network identity, the object and
+        /// its network aspects; registered as spawnable.
+        /// </summary>
+        private static GameObject Prefab(GameObjectConfig config)
+        {
+            if (prefabs.TryGetValue(config, out var cached) && cached != null)
+            {
+                return cached;
+            }
+            var prefab = new GameObject(config.name);
+            prefabs[config] = prefab;
+            prefab.SetActive(false);
+            prefab.AddComponent<NetworkIdentity>().localPlayerAuthority = true;
+            prefab.AddComponent<Core.Shared.GameLogic.GameObjects.NetworkObject>();
+            foreach (var container in config.GetAspects())
+            {
+                prefab.AddComponent(container.AspectConfig.ObjectType);
+            }
+            ClientScene.RegisterPrefab(prefab);
+            return prefab;
         }
     }
 }

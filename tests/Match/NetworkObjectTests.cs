@@ -33,5 +33,30 @@ namespace Game.Tests.Match
             Assert.Equal(new Vector3(1, 0, 2), go.transform.position);
             Assert.Equal(250f, registered.GetActiveAspect<IHealthAspect>().CurrentHealth);
         }
+
+        /// <summary>E3: the owner message makes the user's object this client's player, with authority; others stay the server's.</summary>
+        [Fact]
+        public void OwnerMessageGivesTheLocalPlayerAndAuthority()
+        {
+            TestWorld.Reset();
+            var mode = MatchWorld.Mode<DeathMatchMode>();
+            var user = MatchWorld.ObjectConfig("User", ScriptableObject.CreateInstance<UserUnitRespawnControlConfig>());
+            MatchWorld.Configs(user);
+            System.Action<UnityEngine.Networking.NetworkWriter> state = w =>
+            {
+                w.Write(true); w.Write("Hero"); w.Write(0); w.Write(false); w.Write(false);
+            };
+            var mine = MatchWorld.Spawn(user, 43, 1, state);
+            var other = MatchWorld.Spawn(user, 44, 2, state);
+
+            MatchWorld.Own(mine);
+
+            var identity = mine.GetComponent<UnityEngine.Networking.NetworkIdentity>();
+            Assert.True(identity.isLocalPlayer);
+            Assert.True(identity.hasAuthority);
+            Assert.True(mode.ObjectsContainer.GetObject(43).BelongsToUser);
+            Assert.False(other.GetComponent<UnityEngine.Networking.NetworkIdentity>().hasAuthority);
+            Assert.False(mode.ObjectsContainer.GetObject(44).BelongsToUser);
+        }
     }
 }

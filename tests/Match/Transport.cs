@@ -1,14 +1,12 @@
 using System;
-using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine.Networking;
 
 namespace Game.Tests.Match
 {
     /// <summary>
-    /// What the transport does on the client: hands a reader over what the server wrote, and calls
-    /// a ClientRpc through the invoker the generated code registered for its hash.
+    /// What the server sends: a reader over what it wrote, and an RPC message for a call of a
+    /// [ClientRpc] or [TargetRpc] method of a spawned object.
     /// </summary>
     public static class Transport
     {
@@ -20,18 +18,23 @@ namespace Game.Tests.Match
         }
 
         /// <summary>
-        /// Calls the RPC as the transport does: through the invoker registered for its hash.
+        /// Sends the RPC as the server does: the method's hash (the kRpc or kTargetRpc constant the
+        /// server compiles in), the object's net id and the arguments.
         /// </summary>
         public static void Rpc(NetworkBehaviour target, string rpcName, Action<NetworkWriter> args)
         {
-            var type = target.GetType();
-            RuntimeHelpers.RunClassConstructor(type.TypeHandle);
-            var hashField = type.GetField("kRpc" + rpcName, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
-            var hash = (int)hashField.GetValue(null);
-            var table = (System.Collections.IDictionary)typeof(NetworkBehaviour)
-                .GetField("rpcInvokers", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            var entry = (KeyValuePair<Type, NetworkBehaviour.CmdDelegate>)table[hash];
-            entry.Value(target, Read(w => args?.Invoke(w)));
+            FieldInfo hashField = null;
+            for (var type = target.GetType(); hashField == null; type = type.BaseType)
+            {
+                const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly;
+                hashField = type.GetField("kRpc" + rpcName, flags) ?? type.GetField("kTargetRpc" + rpcName, flags);
+            }
+            var writer = new NetworkWriter();
+            writer.StartMessage(MsgType.Rpc);
+            writer.WritePackedUInt32((uint)(int)hashField.GetValue(null));
+            writer.Write(target.netId);
+            args?.Invoke(writer);
+            MatchWorld.Send(writer);
         }
     }
 }

@@ -645,7 +645,29 @@ namespace UnityEngine
             Component c = (Component)MemberwiseClone();
             c.SetNewId();
             c.OnCloned();
+            c.ResetUnserializedFields();
             return c;
+        }
+
+        /// <summary>
+        /// The engine copies serialized fields only: the project's fields that it does not
+        /// serialize (readonly, NonSerialized, private without SerializeField) get a new instance's values.
+        /// </summary>
+        private void ResetUnserializedFields()
+        {
+            Type type = GetType();
+            object fresh = null;
+            for (Type t = type; t.Assembly != typeof(Component).Assembly; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null))
+                    {
+                        fresh = fresh ?? Activator.CreateInstance(type, true);
+                        f.SetValue(this, f.GetValue(fresh));
+                    }
+                }
+            }
         }
 
         internal virtual void OnCloned()
