@@ -11,7 +11,8 @@ namespace GameServerStandIn
     /// the client sent: connect (100) -> 101, authenticate (200) -> 201, matchmake (300) -> the
     /// users models event (901), ready-to-load (400) -> matchmade (301), loaded (500) -> all
     /// loaded (501); scene-ready (109) is taken; time sync (1000) is echoed with the server time.
-    /// A client that says it is in a game the server does not know is kicked (ServerNotInGame).
+    /// A client that says it is in a game the server does not know is kicked (ServerNotInGame); one
+    /// returning to its match gets reconnect-scene-ready (307), and all loaded once it had loaded.
     /// It reads and writes the message fields in the order the client's message classes do.
     /// </summary>
     public static class LocalGameServer
@@ -143,7 +144,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// AuthTicketMessage: PlayFabId, AuthTicket, MatchMakedTicket. A client returning to a match
-        /// this server made gets OnReconnectSceneReady after OnAuthenticated.
+        /// this server made gets OnReconnectSceneReady after OnAuthenticated; one that had loaded
+        /// the match is back in the started game, so OnAllPlayersLoaded follows.
         /// </summary>
         private static void OnAuthenticate(NetworkMessage netMsg)
         {
@@ -167,6 +169,10 @@ namespace GameServerStandIn
                 player.CopyMatch(known);
                 matchedPlayers[player.PlayFabId] = player;
                 netMsg.conn.Send(OnReconnectSceneReady, MatchmakingReply(player));
+                if (player.Loaded)
+                {
+                    netMsg.conn.Send(OnAllPlayersLoaded, new Empty());
+                }
             }
         }
 
@@ -218,6 +224,7 @@ namespace GameServerStandIn
         /// </summary>
         private static void OnLoaded(NetworkMessage netMsg)
         {
+            PlayerOf(netMsg.conn).Loaded = true;
             netMsg.conn.Send(OnAllPlayersLoaded, new Empty());
         }
 
@@ -313,9 +320,11 @@ namespace GameServerStandIn
             public bool Connected;
             public short UserId;
             public string MatchType;
+            public bool Loaded;
 
             public void CopyMatch(Player other)
             {
+                Loaded = other.Loaded;
                 UserId = other.UserId;
                 MatchType = other.MatchType;
                 Team = other.Team;

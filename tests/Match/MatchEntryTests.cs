@@ -1,13 +1,16 @@
 using System.Reflection;
+using Assets.Scripts.MatchGameRoom;
 using Assets.Scripts.RensaNor.Loading;
 using Core;
 using Core.GameType;
 using Core.Matchmaking;
 using GameServerStandIn;
 using PlayFab.Internal;
+using SolleTia.BackEnd;
 using Shared.UnityHelpers;
 using UI.UGUI;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
 
@@ -66,6 +69,34 @@ namespace Game.Tests.Match
             Assert.Equal(MatchType.WaterDefence, Client.MatchmakingController.MatchmakingData.ServerData.MatchType);
         }
 
+        /// <summary>E2: a link dropped during the match is opened again once, and the game goes on.</summary>
+        [Fact]
+        public void ADroppedLinkReconnectsIntoTheStartedGame()
+        {
+            TestWorld.Reset();
+            SignedInMenu();
+            // The player leads his own group: a member's abort would go to the menu's match button,
+            // which the match scene does not hold.
+            MatchRoomController.CreateRoom(MatchRoom.ChangeOwnerIdToGroupName(PlayFabCtrl.PlayFabId), 4, false, PlayFabCtrl.PlayFabId);
+            LocalGameServer.Start();
+            Client.MatchmakingController.ConnectToGameServer(ServerData());
+            FrameLoop.Run(30);
+            Assert.Equal(ClientStatusType.StateGameStarted, Client.StatusManager.Status);
+            var connects = 0;
+            Client.UnityNetworkController.OnConnected += () => connects++;
+
+            // The link drops.
+            foreach (var connection in System.Linq.Enumerable.ToArray(NetworkServer.connections))
+            {
+                connection.Disconnect();
+            }
+            FrameLoop.Run(600);
+
+            Assert.Equal(1, connects);
+            Assert.True(Client.UnityNetworkController.IsConnected);
+            Assert.Equal(ClientStatusType.StateGameStarted, Client.StatusManager.Status);
+        }
+
         [Fact]
         public void AGameAlreadyStartedWithFreePlacesIsJoined()
         {
@@ -103,8 +134,9 @@ namespace Game.Tests.Match
         {
             global::Start.Program.Run(60);
             Client.PlayFabSessionController.GameType = GameTypes.MatchMakedGame;
-            // As in a new process: no games cached yet, and the game type is picked on first use.
+            // As in a new process: no games cached yet, no match status, and the game type is picked on first use.
             Client.CachedGamesHandler.CachedServers.Clear();
+            Client.StatusManager.SetStatus(ClientStatusType.StateUndefined);
             typeof(GameTypeHandler).GetField("currentGame", BindingFlags.NonPublic | BindingFlags.Instance)
                 .SetValue(SharedSingletons.GameTypeHandler, null);
             var infoSetter = new GameObject("MatchingPanelInfoSetter").AddComponent<MatchingPanelInfoSetter>();
