@@ -307,6 +307,7 @@ namespace Start
                 case "Core.Matchmaking.PlayFabSessionController":
                     var connectionData = component.GetType().GetProperty("PlayFabConnectionData").GetValue(component);
                     SetField(connectionData, "BuildVersion", Application.version);
+                    SetField(connectionData, "ServerVersion", Application.version);
                     break;
                 case "Core.CustomNetworkManager":
                     SetField(component, "networkObjectPrefabsConfig", Asset("Core.Shared.GameLogic.Configs.NetworkObjectPrefabsConfig"));

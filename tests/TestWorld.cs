@@ -24,6 +24,17 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// Runs frames until the condition holds, as the back end answers on later frames (at most 100).
+        /// </summary>
+        public static void RunUntil(Func<bool> condition)
+        {
+            for (var frame = 0; frame < 100 && !condition(); frame++)
+            {
+                FrameLoop.RunFrame();
+            }
+        }
+
+        /// <summary>
         /// A child object with a component, as a scene file holds it.
         /// </summary>
         public static T Child<T>(GameObject parent, string name) where T : Component

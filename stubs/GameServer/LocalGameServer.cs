@@ -14,7 +14,7 @@ namespace GameServerStandIn
     /// A client that says it is in a game the server does not know is kicked (ServerNotInGame).
     /// It reads and writes the message fields in the order the client's message classes do.
     /// </summary>
-    public static class LocalGameServer
+    public static partial class LocalGameServer
     {
         public static string Address = "127.0.0.1";
         public static int Port = 7777;

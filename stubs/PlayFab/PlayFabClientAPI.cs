@@ -1,4 +1,4 @@
-// Stand-in for the PlayFab client SDK (PlayFab.PlayFabClientAPI): each call answers through its callbacks from the in-memory store (PlayFab.Internal.PlayFabStandIn).
+// Stand-in for the PlayFab client SDK (PlayFab.PlayFabClientAPI): each call answers through its callbacks on a later frame, from the store (PlayFab.Internal.PlayFabStandIn).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,8 +10,8 @@ using PlayFab.SharedModels;
 namespace PlayFab
 {
     /// <summary>
-    /// The client calls of the back end. Answers are given at once, before the call returns, but for calls
-    /// made deep inside other answers (see Deliver).
+    /// The client calls of the back end. Each call is done on the store when it is made; its answer
+    /// comes on the next frame, as the SDK's web requests answer (see Deliver).
     /// </summary>
     public static class PlayFabClientAPI
     {
@@ -593,15 +593,29 @@ namespace PlayFab
         }
 
         /// <summary>
-        /// The stand-in holds no coupons, so every code is unknown.
+        /// A known code not yet redeemed grants its catalog items once; an unknown or used code is refused.
         /// </summary>
         public static void RedeemCoupon(RedeemCouponRequest request, Action<RedeemCouponResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
-            if (SignedIn(errorCallback, customData) == null)
+            var account = SignedIn(errorCallback, customData);
+            if (account == null)
             {
                 return;
             }
-            Fail(errorCallback, PlayFabErrorCode.CouponCodeNotFound, "Coupon code not found", customData);
+            if (string.IsNullOrEmpty(request.CouponCode) || !PlayFabStandIn.Coupons.TryGetValue(request.CouponCode, out var coupon))
+            {
+                Fail(errorCallback, PlayFabErrorCode.CouponCodeNotFound, "Coupon code not found", customData);
+                return;
+            }
+            if (coupon.RedeemedBy != null)
+            {
+                Fail(errorCallback, PlayFabErrorCode.CouponAlreadyRedeemed, "Coupon already redeemed", customData);
+                return;
+            }
+            coupon.RedeemedBy = account.PlayFabId;
+            var granted = new List<ItemInstance>();
+            GrantContents(account, coupon.ItemIds, null, request.CatalogVersion, granted);
+            Answer(resultCallback, new RedeemCouponResult { GrantedItems = granted }, request, customData);
         }
 
         // ---- receipts: no payment happens here, so none is valid ----
@@ -664,8 +678,8 @@ namespace PlayFab
         }
 
         /// <summary>
-        /// The functions are the game server's logic, which is not here: those of the sign-in and profile load answer from
-        /// the store (CloudScript); every other call answers an empty result.
+        /// The functions are the game server's logic, which is not here: plain store operations are done on
+        /// the store; the others answer as not done (CloudScript).
         /// </summary>
         public static void ExecuteCloudScript(ExecuteCloudScriptRequest request, Action<ExecuteCloudScriptResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
@@ -674,18 +688,16 @@ namespace PlayFab
             {
                 return;
             }
-            Answer(resultCallback, new ExecuteCloudScriptResult
-            {
-                FunctionName = request.FunctionName,
-                FunctionResult = CloudScript.Run(account, request.FunctionName, request.FunctionParameter),
-                Logs = new List<LogStatement>()
-            }, request, customData);
+            var result = new ExecuteCloudScriptResult { FunctionName = request.FunctionName, Logs = new List<LogStatement>() };
+            CloudScript.Run(account, request.FunctionName, request.FunctionParameter, result);
+            Answer(resultCallback, result, request, customData);
         }
 
-        // ---- matchmaking: the one game is the game-server stand-in's ----
+        // ---- matchmaking: the games are those the game-server stand-in runs ----
 
         /// <summary>
-        /// Lists the game the game-server stand-in holds when it has every tag of one of the filter's includes.
+        /// Lists the game-server stand-in's game (started when none runs) when it has the asked build and
+        /// every tag of one of the filter's includes.
         /// </summary>
         public static void GetCurrentGames(CurrentGamesRequest request, Action<CurrentGamesResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
@@ -694,32 +706,30 @@ namespace PlayFab
                 return;
             }
             StartGameServer();
-            var tags = new Dictionary<string, string>(PlayFabStandIn.GameTags);
+            var tags = LocalGameServer.Tags();
             var includes = request.TagFilter?.Includes;
-            if (includes != null && includes.Count > 0 && includes[0].Data != null)
+            var games = new List<GameInfo>();
+            if ((string.IsNullOrEmpty(request.BuildVersion) || request.BuildVersion == LocalGameServer.Version)
+                && (includes == null || includes.Count == 0 || includes.Any(i => i.Data == null || i.Data.All(t => tags.TryGetValue(t.Key, out var value) && value == t.Value))))
             {
-                foreach (var pair in includes[0].Data)
+                games.Add(new GameInfo
                 {
-                    tags[pair.Key] = pair.Value;
-                }
+                    LobbyID = LocalGameServer.LobbyId,
+                    BuildVersion = LocalGameServer.Version,
+                    GameMode = tags.TryGetValue("ServerGameMode", out var mode) ? mode : null,
+                    MaxPlayers = 2 * LocalGameServer.TeamSize,
+                    PlayerUserIds = LocalGameServer.PlayerIds(),
+                    GameServerStateEnum = GameInstanceState.Open,
+                    Tags = tags,
+                    LastHeartbeat = DateTime.UtcNow
+                });
             }
-            var game = new GameInfo
-            {
-                Region = request.Region,
-                LobbyID = PlayFabStandIn.LobbyId,
-                BuildVersion = request.BuildVersion,
-                GameMode = request.GameMode,
-                StatisticName = request.StatisticName,
-                PlayerUserIds = new List<string>(),
-                GameServerStateEnum = GameInstanceState.Open,
-                Tags = tags,
-                LastHeartbeat = DateTime.UtcNow
-            };
-            Answer(resultCallback, new CurrentGamesResult { Games = new List<GameInfo> { game }, GameCount = 1 }, request, customData);
+            Answer(resultCallback, new CurrentGamesResult { Games = games, GameCount = games.Count }, request, customData);
         }
 
         /// <summary>
-        /// Joins the game-server stand-in's lobby (the one GetCurrentGames lists); another lobby id is not found.
+        /// Joins the game-server stand-in's lobby (the one GetCurrentGames lists); another lobby id is not
+        /// found, and a game with no free place is full.
         /// </summary>
         public static void Matchmake(MatchmakeRequest request, Action<MatchmakeResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
@@ -727,15 +737,21 @@ namespace PlayFab
             {
                 return;
             }
-            if (!string.IsNullOrEmpty(request.LobbyId) && request.LobbyId != PlayFabStandIn.LobbyId)
+            if (!string.IsNullOrEmpty(request.LobbyId) && request.LobbyId != LocalGameServer.LobbyId)
             {
                 Answer(resultCallback, new MatchmakeResult { LobbyID = request.LobbyId, Status = MatchmakeStatus.GameNotFound }, request, customData);
                 return;
             }
             StartGameServer();
+            var tags = LocalGameServer.Tags();
+            if (tags["Team0"] == "0" && tags["Team1"] == "0")
+            {
+                Fail(errorCallback, PlayFabErrorCode.GameFull, "The game is full", customData);
+                return;
+            }
             Answer(resultCallback, new MatchmakeResult
             {
-                LobbyID = PlayFabStandIn.LobbyId,
+                LobbyID = LocalGameServer.LobbyId,
                 ServerHostname = LocalGameServer.Address,
                 ServerPort = LocalGameServer.Port,
                 Ticket = Guid.NewGuid().ToString("N"),
@@ -759,60 +775,51 @@ namespace PlayFab
         {
             result.Request = request;
             result.CustomData = customData;
+            PlayFabStandIn.Save();
             Deliver(() => resultCallback?.Invoke(result));
         }
 
         /// <summary>
-        /// Runs a callback at once, or, for a call made deep inside other answers' callbacks (a retry
-        /// loop), on the next frame, as the real back end answers every call later.
+        /// Queues a callback for the next frame, as the real back end answers every call later.
         /// </summary>
         private static void Deliver(Action callback)
         {
-            if (nested >= MaxNestedAnswers)
+            if (!pumping)
             {
-                if (pump == null)
-                {
-                    pump = new UnityEngine.GameObject("PlayFabAnswers").AddComponent<AnswerPump>();
-                    UnityEngine.Object.DontDestroyOnLoad(pump.gameObject);
-                }
-                pump.Queued.Enqueue(callback);
-                return;
+                pumping = true;
+                UnityEngine.FrameLoop.FrameStarted += DeliverQueued;
             }
-            nested++;
-            try
-            {
-                callback();
-            }
-            catch (Exception e)
-            {
-                // The SDK catches what a callback throws and logs it.
-                Console.Error.WriteLine(e);
-            }
-            finally
-            {
-                nested--;
-            }
+            queued.Enqueue(callback);
         }
-
-        private const int MaxNestedAnswers = 200;
-        private static int nested;
-        private static AnswerPump pump;
 
         /// <summary>
-        /// Gives the answers put off to the next frame.
+        /// Gives the answers queued before this frame; the SDK catches and logs what a callback throws.
         /// </summary>
-        private class AnswerPump : UnityEngine.MonoBehaviour
+        private static void DeliverQueued()
         {
-            public readonly Queue<Action> Queued = new Queue<Action>();
-
-            private void Update()
+            for (int count = queued.Count; count > 0; count--)
             {
-                for (int count = Queued.Count; count > 0; count--)
+                try
                 {
-                    Deliver(Queued.Dequeue());
+                    queued.Dequeue()();
+                }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine(e);
                 }
             }
         }
+
+        /// <summary>
+        /// Drops the answers not yet given (the back end starts again).
+        /// </summary>
+        internal static void DropAnswers()
+        {
+            queued.Clear();
+        }
+
+        private static readonly Queue<Action> queued = new Queue<Action>();
+        private static bool pumping;
 
         private static void Fail(Action<PlayFabError> errorCallback, PlayFabErrorCode code, string message, object customData, Dictionary<string, List<string>> details = null)
         {

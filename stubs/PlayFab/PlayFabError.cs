@@ -33,6 +33,7 @@ namespace PlayFab
         NoRemainingUses = 1077,
         InvalidSharedGroupId = 1088,
         CouponCodeNotFound = 1110,
+        CouponAlreadyRedeemed = 1111,
         DeviceAlreadyLinked = 1116,
         DeviceNotLinked = 1117,
         ServiceUnavailable = 1123,
@@ -83,6 +84,14 @@ namespace PlayFab
                 }
             }
             return report.ToString();
+        }
+
+        /// <summary>
+        /// The error report, as it is logged and shown.
+        /// </summary>
+        public override string ToString()
+        {
+            return GenerateErrorReport();
         }
     }
 }

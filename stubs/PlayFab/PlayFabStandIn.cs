@@ -1,15 +1,17 @@
-// Stand-in for the PlayFab back end: the in-memory store that the client calls read and fill, with hooks for tests.
+// Stand-in for the PlayFab back end: the store that the client calls read and fill, kept in a file beside PlayerPrefs', with hooks for tests.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
 using PlayFab.ClientModels;
+using UnityEngine;
 
 namespace PlayFab.Internal
 {
     /// <summary>
-    /// The back end's state: accounts, title data, news, catalog, shared groups and the tags of the one game
-    /// the game-server stand-in holds. Tests may fill it and call Reset() between runs.
+    /// The back end's state: accounts, shared groups and coupons, kept in playfab-store.json under
+    /// Application.persistentDataPath; title data, news, catalog and coupons from the title's settings
+    /// file. Tests may fill it; Reset() starts it again from its files, as a new process would.
     /// </summary>
     public static class PlayFabStandIn
     {
@@ -29,14 +31,56 @@ namespace PlayFab.Internal
             public string CustomId;
             public string GoogleId;
             public string GameCenterId;
-            public readonly Dictionary<string, UserDataRecord> Data = new Dictionary<string, UserDataRecord>();
-            public readonly Dictionary<string, UserDataRecord> ReadOnlyData = new Dictionary<string, UserDataRecord>();
-            public readonly Dictionary<string, int> Statistics = new Dictionary<string, int>();
-            public readonly List<ItemInstance> Inventory = new List<ItemInstance>();
-            public readonly Dictionary<string, int> VirtualCurrency = new Dictionary<string, int>();
-            public readonly List<string> Friends = new List<string>();
+            public Dictionary<string, UserDataRecord> Data = new Dictionary<string, UserDataRecord>();
+            public Dictionary<string, UserDataRecord> ReadOnlyData = new Dictionary<string, UserDataRecord>();
+            public Dictionary<string, int> Statistics = new Dictionary<string, int>();
+            public List<ItemInstance> Inventory = new List<ItemInstance>();
+            public Dictionary<string, int> VirtualCurrency = new Dictionary<string, int>();
+            public List<string> Friends = new List<string>();
+            /// <summary>Incoming friend requests: the sender's id and name.</summary>
+            public List<List<string>> FriendRequests = new List<List<string>>();
+            /// <summary>Names of the players this player muted.</summary>
+            public List<string> MutedPlayers = new List<string>();
+            /// <summary>The state of the follower clean-up ("2" when done), as the client set it.</summary>
+            public string FollowersSendStatus = "0";
+            /// <summary>Unlocked items by id, with the unlock's start as the client reads it.</summary>
+            public Dictionary<string, string> UnlockedItems = new Dictionary<string, string>();
+            /// <summary>Items unlocked by time since the last read.</summary>
+            public List<string> UnlockedByTime = new List<string>();
+            /// <summary>Chest containers being opened: instance id and start (milliseconds since 1970).</summary>
+            public Dictionary<string, long> ChestOpenings = new Dictionary<string, long>();
             /// <summary>Set by the cloud-script function grantAllGunsToUser.</summary>
             public bool GunsRefreshed;
+        }
+
+        /// <summary>
+        /// A coupon code: the catalog items it grants, and who redeemed it.
+        /// </summary>
+        internal class Coupon
+        {
+            public List<string> ItemIds = new List<string>();
+            public string RedeemedBy;
+        }
+
+        /// <summary>
+        /// The title's settings file: title data, catalog, news and coupons.
+        /// </summary>
+        private class TitleSettings
+        {
+            public Dictionary<string, string> TitleData;
+            public List<CatalogItem> Catalog;
+            public List<TitleNewsItem> News;
+            public Dictionary<string, List<string>> Coupons;
+        }
+
+        /// <summary>
+        /// What the store file keeps.
+        /// </summary>
+        private class StoreFile
+        {
+            public List<Account> Accounts;
+            public Dictionary<string, Dictionary<string, SharedGroupDataRecord>> SharedGroups;
+            public Dictionary<string, Coupon> Coupons;
         }
 
         internal static readonly List<Account> Accounts = new List<Account>();
@@ -57,16 +101,15 @@ namespace PlayFab.Internal
         public static readonly Dictionary<string, Dictionary<string, SharedGroupDataRecord>> SharedGroups =
             new Dictionary<string, Dictionary<string, SharedGroupDataRecord>>();
 
-        /// <summary>
-        /// Tags of the game the game-server stand-in holds, as a fresh, empty server would register them;
-        /// tags that a GetCurrentGames filter asks for are the server's own settings and are answered as asked.
-        /// </summary>
-        public static readonly Dictionary<string, string> GameTags = new Dictionary<string, string>();
-
-        /// <summary>Lobby id of the game the game-server stand-in holds.</summary>
-        public static string LobbyId { get; private set; }
+        /// <summary>Coupons by code.</summary>
+        internal static readonly Dictionary<string, Coupon> Coupons = new Dictionary<string, Coupon>();
 
         private static long nextId;
+
+        private static string StorePath
+        {
+            get { return Path.Combine(Application.persistentDataPath, "playfab-store.json"); }
+        }
 
         static PlayFabStandIn()
         {
@@ -74,34 +117,64 @@ namespace PlayFab.Internal
         }
 
         /// <summary>
-        /// Empties the store and signs out; title data starts as the title's settings file
-        /// (TitleData.json beside this assembly).
+        /// Starts the back end again, as a new process: signs out, reads the title's settings file
+        /// (TitleData.json beside this assembly), then the store file of the current persistentDataPath.
         /// </summary>
         public static void Reset()
         {
+            PlayFabClientAPI.DropAnswers();
             Accounts.Clear();
             Current = null;
             TitleData.Clear();
-            string titleDataFile = Path.Combine(AppContext.BaseDirectory, "PlayFab", "TitleData.json");
-            if (File.Exists(titleDataFile))
-            {
-                foreach (var pair in JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(titleDataFile)))
-                {
-                    TitleData[pair.Key] = pair.Value;
-                }
-            }
             News.Clear();
             Catalog.Clear();
             SharedGroups.Clear();
-            GameTags.Clear();
-            GameTags["ServerStatus"] = "Empty";
-            GameTags["CloseConnection"] = false.ToString();
-            GameTags["Team0"] = "0";
-            GameTags["Team1"] = "0";
-            GameTags["RankTag"] = "0_" + int.MaxValue;
-            GameTags["LevelIndex"] = "0_" + int.MaxValue;
+            Coupons.Clear();
             nextId = 0;
-            LobbyId = NewId();
+            string titleDataFile = Path.Combine(AppContext.BaseDirectory, "PlayFab", "TitleData.json");
+            if (File.Exists(titleDataFile))
+            {
+                var settings = JsonConvert.DeserializeObject<TitleSettings>(File.ReadAllText(titleDataFile));
+                foreach (var pair in settings.TitleData ?? new Dictionary<string, string>())
+                {
+                    TitleData[pair.Key] = pair.Value;
+                }
+                Catalog.AddRange(settings.Catalog ?? new List<CatalogItem>());
+                News.AddRange(settings.News ?? new List<TitleNewsItem>());
+                foreach (var pair in settings.Coupons ?? new Dictionary<string, List<string>>())
+                {
+                    Coupons[pair.Key] = new Coupon { ItemIds = pair.Value };
+                }
+            }
+            if (File.Exists(StorePath))
+            {
+                var store = JsonConvert.DeserializeObject<StoreFile>(File.ReadAllText(StorePath));
+                Accounts.AddRange(store.Accounts);
+                foreach (var pair in store.SharedGroups)
+                {
+                    SharedGroups[pair.Key] = pair.Value;
+                }
+                foreach (var pair in store.Coupons)
+                {
+                    Coupons[pair.Key] = pair.Value;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes the store to its file, as each call that the back end answers leaves it.
+        /// </summary>
+        public static void Save()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(StorePath));
+            File.WriteAllText(StorePath, JsonConvert.SerializeObject(new StoreFile { Accounts = Accounts, SharedGroups = SharedGroups, Coupons = Coupons }));
+        }
+
+        /// <summary>Adds a coupon code that grants the given catalog items once, as the title's admin does.</summary>
+        public static void AddCoupon(string code, params string[] itemIds)
+        {
+            Coupons[code] = new Coupon { ItemIds = new List<string>(itemIds) };
+            Save();
         }
 
         /// <summary>The signed-in player's id, or null.</summary>
@@ -113,18 +186,21 @@ namespace PlayFab.Internal
             var account = FindOrThrow(playFabId);
             account.VirtualCurrency.TryGetValue(currencyCode, out var balance);
             account.VirtualCurrency[currencyCode] = balance + amount;
+            Save();
         }
 
         /// <summary>Sets a statistic of a player, as the game server does after a match.</summary>
         public static void SetStatistic(string playFabId, string statisticName, int value)
         {
             FindOrThrow(playFabId).Statistics[statisticName] = value;
+            Save();
         }
 
         /// <summary>Sets a read-only data value of a player, as the game server does.</summary>
         public static void SetReadOnlyData(string playFabId, string key, string value, UserDataPermission permission = UserDataPermission.Private)
         {
             FindOrThrow(playFabId).ReadOnlyData[key] = new UserDataRecord { Value = value, Permission = permission };
+            Save();
         }
 
         /// <summary>Makes two players friends, as an accepted friend request does.</summary>
@@ -140,6 +216,7 @@ namespace PlayFab.Internal
             {
                 friend.Friends.Add(account.PlayFabId);
             }
+            Save();
         }
 
         /// <summary>Grants a catalog item to a player; answers the new instance.</summary>
@@ -151,7 +228,9 @@ namespace PlayFab.Internal
             {
                 throw new ArgumentException("No catalog item " + itemId);
             }
-            return Grant(account, item);
+            var instance = Grant(account, item);
+            Save();
+            return instance;
         }
 
         internal static string NewId()

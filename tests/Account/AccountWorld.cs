@@ -1,4 +1,3 @@
-using System.Reflection;
 using Core;
 using Core.Matchmaking;
 using Network.Logins;
@@ -72,6 +71,7 @@ namespace Game.Tests.Account
             PlayFabLoginCtrl.LogOut();
             bool? signedIn = null;
             PlayFabLoginCtrl.LoginWithDeviceId(DeviceIdController.GenerateNewDeviceId(), (result, error, ignore) => signedIn = result);
+            TestWorld.RunUntil(() => signedIn != null);
             Assert.True(signedIn);
             return PlayFabCtrl.PlayFabId;
         }
@@ -83,6 +83,7 @@ namespace Game.Tests.Account
         {
             bool? registered = null;
             PlayFabLoginCtrl.RegisterUserToPlayFab(name, email, password, (result, error, ignore) => registered = result);
+            TestWorld.RunUntil(() => registered != null);
             Assert.True(registered);
             return PlayFabCtrl.PlayFabId;
         }
@@ -94,8 +95,8 @@ namespace Game.Tests.Account
         public static void Restart()
         {
             PlayFabLoginCtrl.LogOut();
-            typeof(PlayFabStandIn).GetField("Current", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             FrameLoop.Reset();
+            PlayFabStandIn.Reset();
         }
     }
 }

@@ -38,12 +38,14 @@ namespace Game.Tests.Account
 
             panel.userNameSet.text = "Fox_1";
             panel.OnSetName();
+            FrameLoop.Run(10);
             Assert.Equal("Fox_1", PlayFabCtrl.UserName);
 
             var tab = ChangeNameTab();
             tab.Initialize();
             ((InputField)TestWorld.Get(tab, "userNameInput")).text = "Wolf";
             tab.OnPressChangeNameButton();
+            FrameLoop.Run(10);
 
             Assert.Equal("Wolf", PlayFabCtrl.UserName);
             Assert.Equal(1, PlayFabUserNameCtrl.ChangeNameCount);
@@ -65,6 +67,7 @@ namespace Game.Tests.Account
                 changed = result;
                 error = text;
             });
+            FrameLoop.Run(10);
 
             Assert.False(changed);
             Assert.Equal("playfab_error_display_name_not_available", error);
@@ -82,10 +85,13 @@ namespace Game.Tests.Account
             LoadTitleData("50");
             PlayFabStandIn.AddVirtualCurrency(playerId, "MO", bills);
             PlayFabUserInfoCtrl.UpdateUserInfo(null);
+            FrameLoop.Run(10);
             PlayFabUserNameCtrl.ChangeDisplayName("First");
+            FrameLoop.Run(10);
 
             bool? result = null;
             PlayFabUserNameCtrl.ChangeDisplayName("Second", (ok, text, ignore) => result = ok);
+            FrameLoop.Run(10);
 
             Assert.Equal(changed, result);
             Assert.Equal(changed ? "Second" : "First", PlayFabCtrl.UserName);

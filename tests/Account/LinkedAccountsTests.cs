@@ -13,6 +13,7 @@ namespace Game.Tests.Account
         {
             bool? answer = null;
             action((result, error, ignore) => answer = result);
+            TestWorld.RunUntil(() => answer != null);
             return answer;
         }
 
@@ -83,6 +84,7 @@ namespace Game.Tests.Account
             panel.confirmPasswordInput.text = "secret1";
             panel.OnConfirmUsernameBtnPressed();
             PlayFabAccountCtrl.UpdateAccountInfo((result, error, ignore) => { }, false);
+            FrameLoop.Run(10);
 
             Assert.True(created);
             Assert.False(PlayFabAccountCtrl.IsGuestOnlyAccount());

@@ -21,6 +21,7 @@ namespace Game.Tests.Account
             Assert.True(PlayFabCtrl.IsLogged);
             Assert.False(string.IsNullOrEmpty(PlayFabCtrl.PlayFabId));
             Assert.True(DeviceIdController.HasCurrentDeviceId());
+            FrameLoop.Run(10);
             Assert.StartsWith("Guest", PlayFabCtrl.UserName);
         }
 
@@ -78,13 +79,14 @@ namespace Game.Tests.Account
                 panel.userNameLogin.text = login;
                 panel.userPasswordLogin.text = password;
                 panel.OnSignIn(true);
+                Assert.False(PlayFabCtrl.IsLogged);
+                FrameLoop.Run(10);
             }
             finally
             {
                 Application.logMessageReceived -= onLog;
             }
 
-            Assert.False(PlayFabCtrl.IsLogged);
             Assert.Contains(errors, e => e.Contains("Login Error: " + message));
         }
 
@@ -105,6 +107,7 @@ namespace Game.Tests.Account
                 registered = result;
                 error = text;
             });
+            FrameLoop.Run(10);
 
             Assert.False(registered);
             Assert.False(string.IsNullOrEmpty(error));
@@ -128,6 +131,7 @@ namespace Game.Tests.Account
 
             window.InitWithEmail(email);
             window.OnPressSend();
+            FrameLoop.Run(10);
 
             Assert.Equal(staysOpen, go.activeSelf);
             Assert.True(window.sendButton.interactable);

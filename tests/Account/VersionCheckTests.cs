@@ -20,6 +20,7 @@ namespace Game.Tests.Account
             FrameLoop.Run(3);
 
             Assert.True(PlayFabCtrl.IsLogged);
+            FrameLoop.Run(10);
             Assert.Equal(goesOn, PlayFabCtrl.UserName.StartsWith("Guest"));
         }
 
@@ -44,6 +45,7 @@ namespace Game.Tests.Account
                 result = ok;
                 error = text;
             });
+            FrameLoop.Run(10);
 
             Assert.Equal(valid, result);
             Assert.Null(error);
@@ -64,6 +66,7 @@ namespace Game.Tests.Account
                 result = ok;
                 error = text;
             });
+            FrameLoop.Run(10);
 
             Assert.False(result);
             Assert.Equal("backend_internal_issues_error_msg", error);

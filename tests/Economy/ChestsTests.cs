@@ -47,6 +47,7 @@ namespace Game.Tests.Economy
 
             bool? bought = null;
             PlayFabChestsCtrl.BuyChestContainerWithType(ChestType.Chest_All_In_Common, (ok, error) => bought = ok, false);
+            FrameLoop.Run(10);
 
             Assert.False(bought);
             Assert.Empty(PlayFabChestsCtrl.GetAllContainersInfoList());

@@ -16,6 +16,7 @@ namespace Game.Tests.Economy
         {
             TestWorld.Reset();
             Rewards(daysAgo: 1, claimedIndex: "0");
+            FrameLoop.Run(10);
 
             Assert.Equal(new[] { State.Geted, State.Ready, State.Closed }, PlayFabDailyRewardsCtrl.Rewards.Select(r => r.state));
             Assert.True(PlayFabDailyRewardsCtrl.Rewards[2].rare);
@@ -25,6 +26,7 @@ namespace Game.Tests.Economy
 
             bool? claimed = null;
             PlayFabDailyRewardsCtrl.GetDailyReward(false, (ok, item) => claimed = ok);
+            FrameLoop.Run(10);
             Assert.False(claimed);
             Assert.True(PlayFabDailyRewardsCtrl.SomeRewardIsAvailable());
             Assert.Equal(State.Ready, PlayFabDailyRewardsCtrl.Rewards[1].state);
@@ -39,6 +41,7 @@ namespace Game.Tests.Economy
         {
             TestWorld.Reset();
             Rewards(daysAgo, claimedIndex, premium);
+            FrameLoop.Run(10);
 
             Assert.Equal(states, PlayFabDailyRewardsCtrl.Rewards.Select(r => r.state));
         }

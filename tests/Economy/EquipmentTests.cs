@@ -20,6 +20,7 @@ namespace Game.Tests.Economy
 
             bool? saved = null;
             EquipmentManager.Save(ok => saved = ok);
+            FrameLoop.Run(10);
             Assert.True(saved);
 
             PlayFabEquipmentCtrl.OnLogOut();
@@ -30,6 +31,7 @@ namespace Game.Tests.Economy
             EquipmentManager.Load();
 
             Assert.True(PlayFabEquipmentCtrl.Loaded);
+            FrameLoop.Run(10);
             Assert.Equal("Hero-Tank", EquipmentManager.SelectedCharacterId);
             Assert.Equal("map-1", EquipmentManager.SelectedMapId);
             Assert.Equal(new[] { "Tower-1" }, EquipmentManager.Towers);

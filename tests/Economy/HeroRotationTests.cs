@@ -22,6 +22,7 @@ namespace Game.Tests.Economy
             PlayFabUserInfoCtrl.UpdateUserInfo();
 
             Assert.Same(rotation, PlayFabHeroRotationCtrl.Instance);
+            FrameLoop.Run(10);
             Assert.Equal(new[] { "Hero-Rogue", "Hero-Tank" }, rotation.RotationCharacters);
             Assert.Equal(1, announced);
 
@@ -31,6 +32,7 @@ namespace Game.Tests.Economy
             PlayFabUserInfoCtrl.UpdateUserInfo();
 
             Assert.Equal(1, announced);
+            FrameLoop.Run(10);
             Assert.True(rotation.TimeToSwitchRotation < PlayFabCtrl.ServerTime);
         }
     }

@@ -21,11 +21,13 @@ namespace Game.Tests.Economy
                 "{\"id\":\"offer-3\",\"type\":\"special\",\"enable\":true,\"run\":{\"state\":\"finished\"}}]," +
                 "\"lastCyclicGenerateLevel\":0,\"currencyOffersRefreshTime\":0,\"contentOffersRefreshTime\":0}");
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(10);
 
             Assert.Equal(new[] { "offer-1" }, PlayFabOffersCtrl.Offers.Keys);
 
             bool? bought = null;
             PlayFabOffersCtrl.BuyOfferItemNoIap("offer-1", ok => bought = ok);
+            FrameLoop.Run(10);
             Assert.False(bought);
             Assert.True(PlayFabOffersCtrl.ContainsOfferWithId("offer-1"));
         }

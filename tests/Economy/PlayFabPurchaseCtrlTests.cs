@@ -3,6 +3,7 @@ using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
 using SolleTia.BackEnd;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Economy
@@ -22,11 +23,13 @@ namespace Game.Tests.Economy
             PlayFabStandIn.AddVirtualCurrency(PlayFabCtrl.PlayFabId, "MO", 60);
             PlayFabCatalogsCtrl.UpdateCatalog();
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(10);
             var item = PlayFabCatalogsCtrl.GetCatalogItem(PlayFabCatalogsCtrl.CATALOG_DEFAULT, "BoxOfParts");
 
             bool? bought = null;
             PlayFabError refusal = null;
             PlayFabPurchaseCtrl.PurchaseItem(item, (ok, items, error) => { bought = ok; refusal = error; });
+            FrameLoop.Run(10);
 
             Assert.False(bought);
             Assert.Equal(PlayFabErrorCode.InsufficientFunds, refusal.Error);
@@ -36,6 +39,7 @@ namespace Game.Tests.Economy
             PlayFabStandIn.AddVirtualCurrency(PlayFabCtrl.PlayFabId, "MO", 100);
             List<ItemInstance> granted = null;
             PlayFabPurchaseCtrl.PurchaseItem(item, (ok, items, error) => { bought = ok; granted = items; });
+            FrameLoop.Run(10);
 
             Assert.True(bought);
             Assert.Equal("BoxOfParts", Assert.Single(granted).ItemId);
@@ -51,15 +55,19 @@ namespace Game.Tests.Economy
             PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "FreeGift", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT });
             PlayFabStandIn.AddVirtualCurrency(playFabId, "MO", 50);
             PlayFabCatalogsCtrl.UpdateCatalog();
+            FrameLoop.Run(10);
 
             bool? bought = null;
             PlayFabPurchaseCtrl.PurchaseItem(PlayFabCatalogsCtrl.FindCatalogItem("FreeGift"), (ok, items, error) => bought = ok);
+            FrameLoop.Run(10);
             Assert.False(bought);
             bought = null;
             PlayFabPurchaseCtrl.PurchaseItem(PlayFabPurchaseCtrl.GetPurchaseInfo("NoSuchItem"), (ok, items, error) => bought = ok);
+            FrameLoop.Run(10);
             Assert.False(bought);
 
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(10);
             Assert.Equal(50, PlayFabUserInfoCtrl.GetCurrency("MO"));
             Assert.False(PlayFabInventoryCtrl.ConstainsItemId("FreeGift"));
         }

@@ -1,6 +1,7 @@
 using PlayFab.ClientModels;
 using PlayFab.Internal;
 using SolleTia.BackEnd;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Economy
@@ -26,12 +27,14 @@ namespace Game.Tests.Economy
             var inADay = PlayFabUtilities.ToJavaScriptMilliseconds(PlayFabCtrl.ServerTime.AddDays(1));
             PlayFabStandIn.SetReadOnlyData(playFabId, PlayFabPremiumCtrl.CODE_PREMIUM_TIME, inADay.ToString());
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(10);
             Assert.True(PlayFabPremiumCtrl.UserHasPremium());
             Assert.InRange(PlayFabPremiumCtrl.GetUserPremiumTime().TotalHours, 23.9, 24.1);
 
             var anHourAgo = PlayFabUtilities.ToJavaScriptMilliseconds(PlayFabCtrl.ServerTime.AddHours(-1));
             PlayFabStandIn.SetReadOnlyData(playFabId, PlayFabPremiumCtrl.CODE_PREMIUM_TIME, anHourAgo.ToString());
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(10);
             Assert.False(PlayFabPremiumCtrl.UserHasPremium());
         }
     }

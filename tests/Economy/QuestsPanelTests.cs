@@ -53,6 +53,7 @@ namespace Game.Tests.Economy
             FrameLoop.Run(1);
             PlayFabStandIn.SetReadOnlyData(playFabId, "userQuestsInfo", QuestsInfo);
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(10);
             Assert.Equal("q_wins", Assert.Single(PlayFabQuestsCtrl.Instance.InGameQuestsInfo.quests).id);
 
             var go = new GameObject("QuestsPanel");
@@ -71,6 +72,7 @@ namespace Game.Tests.Economy
             Assert.False(((Button)TestWorld.Get(row, "claimRewardButton")).gameObject.activeSelf);
 
             row.ClaimReward();
+            FrameLoop.Run(10);
             Assert.False(loading.activeSelf);
             PlayFabUserInfoCtrl.UpdateUserInfo();
             Assert.Equal(0, PlayFabUserInfoCtrl.GetCurrency("MO"));

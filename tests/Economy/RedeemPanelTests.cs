@@ -45,6 +45,7 @@ namespace Game.Tests.Economy
 
             code.text = "SPRING2024#2";
             panel.SendCoupon();
+            FrameLoop.Run(10);
 
             Assert.True(((GameObject)TestWorld.Get(panel, "errorsBlock")).activeSelf);
             Assert.False(((GameObject)TestWorld.Get(panel, "cardsBlock")).activeSelf);

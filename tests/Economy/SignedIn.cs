@@ -22,8 +22,9 @@ namespace Game.Tests.Economy
             new GameObject("PlayFabBasicLoader").AddComponent<PlayFabBasicLoader>();
             var signedIn = false;
             PlayFabLoginCtrl.LoginWithDeviceId(deviceId, (ok, error, ignore) => signedIn = ok);
+            TestWorld.RunUntil(() => signedIn);
             Assert.True(signedIn);
-            // The profile load; its cloud-script steps answer empty, so it is not awaited.
+            // The profile load; not awaited.
             PlayFabCtrl.LoadBasic(ok => { });
             FrameLoop.Run(30);
             return PlayFabCtrl.PlayFabId;

@@ -38,6 +38,7 @@ namespace Game.Tests.Economy
             PlayFabStandIn.TitleData["LevelsExperience"] = "[\"0\",\"100\",\"300\",\"600\",\"1000\"]";
             SignedIn.Player("analytics-device-1");
             PlayFabTitleDataCtrl.UpdateTitleData(null);
+            FrameLoop.Run(10);
             Assert.Equal(new[] { 0, 100, 300, 600, 1000 }, LevelingSystem.Levels);
 
             var firstStart = Analytics(StatisticCtrl.AccauntInitScene);

@@ -65,10 +65,11 @@ namespace Game.Tests.Economy
             PlayFabStandIn.SetStatistic(me, PlayFabUserInfoCtrl.STAT_CODE_MATCH_COUNT, 10);
             PlayFabStandIn.SetStatistic(me, PlayFabUserInfoCtrl.STAT_CODE_MATCH_WINS, 4);
             PlayFabUserInfoCtrl.UpdateStatistics();
+            FrameLoop.Run(10);
 
             var panel = Panel();
             panel.gameObject.SetActive(true);
-            FrameLoop.Run(2);
+            FrameLoop.Run(10);
 
             Assert.Equal("10", ((Text)TestWorld.Get(panel, "matchCountLabel")).text);
             Assert.Equal("40%", ((Text)TestWorld.Get(panel, "matchWinRatioLabel")).text);

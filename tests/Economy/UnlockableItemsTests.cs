@@ -21,6 +21,7 @@ namespace Game.Tests.Economy
             UnlockableItemsManager.OnLogout();
             PlayFabTitleDataCtrl.UpdateTitleData(null);
             UnlockableItemsManager.LoadGameplayItemsData();
+            FrameLoop.Run(10);
 
             Assert.Equal(UnlockableItemFrontendState.ItemUnlocked, UnlockableItemsManager.FrontendStateForUnlockableItemWithId("Tower-Free"));
             Assert.Equal(UnlockableItemFrontendState.ItemLocked, UnlockableItemsManager.FrontendStateForUnlockableItemWithId("Tower-Tesla"));

@@ -23,6 +23,7 @@ namespace Game.Tests.Economy
 
             var finished = 0;
             helper.BeginLearnCharacteristics("Life", "Hero-Tank", () => finished++);
+            FrameLoop.Run(10);
 
             Assert.Equal(1, finished);
             Assert.True(errorBlock.activeSelf);

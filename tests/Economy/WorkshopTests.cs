@@ -1,5 +1,6 @@
 using PlayFab.Internal;
 using SolleTia.BackEnd;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Economy
@@ -20,6 +21,7 @@ namespace Game.Tests.Economy
             PlayFabTitleDataCtrl.UpdateTitleData(null);
             PlayFabUserInfoCtrl.UpdateUserInfo();
             PlayFabWorkshopCtrl.Initialize();
+            FrameLoop.Run(10);
 
             Assert.Equal(2, PlayFabWorkshopCtrl.UsedSlots);
             Assert.Equal(3, PlayFabWorkshopCtrl.AllAvailableByLevelSlots);
@@ -30,6 +32,7 @@ namespace Game.Tests.Economy
             var inADay = PlayFabUtilities.ToJavaScriptMilliseconds(PlayFabCtrl.ServerTime.AddDays(1));
             PlayFabStandIn.SetReadOnlyData(playFabId, PlayFabPremiumCtrl.CODE_PREMIUM_TIME, inADay.ToString());
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(10);
             Assert.Equal(4, PlayFabWorkshopCtrl.AllAvailableByLevelSlots);
 
             var finished = 0;
@@ -39,6 +42,7 @@ namespace Game.Tests.Economy
             try
             {
                 PlayFabWorkshopCtrl.AddItemToWorkShop("Part-3", "5", 2, "resource", "MO", 100, () => finished++);
+                FrameLoop.Run(10);
             }
             finally
             {

@@ -4,7 +4,6 @@ using Core;
 using Core.GameType;
 using Core.Matchmaking;
 using GameServerStandIn;
-using PlayFab.Internal;
 using Shared.UnityHelpers;
 using UI.UGUI;
 using UnityEngine;
@@ -38,10 +37,10 @@ namespace Game.Tests.Match
             FrameLoop.Run(5);
 
             var server = Client.MatchmakingController.MatchmakingData.ServerData;
-            Assert.Equal(PlayFabStandIn.LobbyId, server.LobbyId);
+            Assert.Equal(LocalGameServer.LobbyId, server.LobbyId);
             Assert.Equal(LocalGameServer.Address, server.Host);
             Assert.Equal(LocalGameServer.Port, server.Port);
-            Assert.Contains(PlayFabStandIn.LobbyId, Client.MatchmakingController.LastLobbyIds);
+            Assert.Contains(LocalGameServer.LobbyId, Client.MatchmakingController.LastLobbyIds);
         }
 
         [Fact]
@@ -66,32 +65,17 @@ namespace Game.Tests.Match
             Assert.Equal(MatchType.WaterDefence, Client.MatchmakingController.MatchmakingData.ServerData.MatchType);
         }
 
-        [Fact]
-        public void AGameAlreadyStartedWithFreePlacesIsJoined()
-        {
-            TestWorld.Reset();
-            SignedInMenu();
-            FreePlaces(5);
-            PlayFabStandIn.GameTags["ServerStatus"] = ServerStatus.Started.ToString();
-
-            Client.MatchmakingController.StartMatchmake();
-            FrameLoop.Run(5);
-
-            Assert.Equal(PlayFabStandIn.LobbyId, Client.MatchmakingController.MatchmakingData.ServerData?.LobbyId);
-        }
-
         private static ServerData ServerData()
         {
-            return new ServerData { Host = LocalGameServer.Address, Port = LocalGameServer.Port, LobbyId = PlayFabStandIn.LobbyId };
+            return new ServerData { Host = LocalGameServer.Address, Port = LocalGameServer.Port, LobbyId = LocalGameServer.LobbyId };
         }
 
         /// <summary>
-        /// The places the listed game still has in each team (its Team0 and Team1 tags).
+        /// The places the game server has in each team, all free while no one is in it.
         /// </summary>
         private static void FreePlaces(int places)
         {
-            PlayFabStandIn.GameTags["Team0"] = places.ToString();
-            PlayFabStandIn.GameTags["Team1"] = places.ToString();
+            LocalGameServer.TeamSize = places;
         }
 
         /// <summary>

@@ -65,6 +65,7 @@ namespace Game.Tests.Session
             Assert.Equal(3, QualitySettings.GetQualityLevel());
             GetUserDataResult data = null;
             PlayFabClientAPI.GetUserData(new GetUserDataRequest(), result => data = result, error => { });
+            FrameLoop.Run(10);
             Assert.Contains("\"UseAutoAim\":false", data.Data["Settings"].Value);
         }
 
@@ -83,6 +84,7 @@ namespace Game.Tests.Session
             Assert.False(PlayerPrefs.HasKey(SettingsCtrl.FOG_ENABLED));
             GetUserDataResult data = null;
             PlayFabClientAPI.GetUserData(new GetUserDataRequest(), result => data = result, error => { });
+            FrameLoop.Run(10);
             Assert.False(data.Data.ContainsKey("Settings"));
         }
 
@@ -102,6 +104,7 @@ namespace Game.Tests.Session
             Assert.Equal(1, SettingsCtrl.GetUserMultipleOptionNextIndex("hint"));
 
             PlayFabLoginCtrl.LoginWithDeviceId(firstDevice, (result, error, ignore) => { }, false);
+            FrameLoop.Run(10);
             Assert.True(SettingsCtrl.GetUserOption("hint"));
             Assert.True(SettingsCtrl.GetUserOption("hint1"));
         }

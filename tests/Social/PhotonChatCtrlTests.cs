@@ -17,6 +17,7 @@ namespace Game.Tests.Social
             ChatSettings.Instance.AppId = "chat-app";
             var gotToken = false;
             PlayFabCtrl.GetPhotonToken(ok => gotToken = ok);
+            FrameLoop.Run(10);
             Assert.True(gotToken);
         }
 

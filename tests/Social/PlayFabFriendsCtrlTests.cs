@@ -3,6 +3,7 @@ using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
 using SolleTia.BackEnd;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Social
@@ -19,6 +20,7 @@ namespace Game.Tests.Social
             PlayFabStandIn.AddFriend(myId, buddyId);
 
             PlayFabFriendsCtrl.UpdateFriendList(false);
+            FrameLoop.Run(10);
 
             Assert.True(PlayFabFriendsCtrl.ContainsFriend(buddyId));
             Assert.True(PlayFabFriendsCtrl.ContainsFriendWithName("buddy"));

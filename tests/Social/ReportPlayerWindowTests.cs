@@ -51,6 +51,7 @@ namespace Game.Tests.Social
             // The like function answers no "OK", so the like may be sent again.
             bool? liked = null;
             PlayFabFriendsCtrl.ReportPlayer("Rival", 1, false, PlayFabFriendsCtrl.ReportType.IngameReport, (ok, error, ignore) => liked = ok);
+            FrameLoop.Run(10);
             Assert.False(liked);
             var likes = (List<string>)TestWorld.Get(Object.FindObjectOfType<PlayFabFriendsCtrl>(), "locallySavedLikes");
             Assert.Empty(likes);
@@ -66,6 +67,7 @@ namespace Game.Tests.Social
 
             bool? stateRead = null;
             PlayFabBanCtrl.GetPlayerReportState(PlayFabFriendsCtrl.ReportType.ChatReport, (ok, error, ignore) => stateRead = ok);
+            FrameLoop.Run(10);
             Assert.False(stateRead);
             Assert.False(PlayFabBanCtrl.IsChatBanned);
             Assert.Equal(0, PlayFabBanCtrl.ChatBanDuration);
@@ -73,15 +75,19 @@ namespace Game.Tests.Social
             bool? muted = null;
             string refusal = null;
             PlayFabFriendsCtrl.MutePlayerWithName("Rival", true, false, (ok, message, ignore) => { muted = ok; refusal = message; });
-            Assert.False(muted);
-            Assert.Equal("chat_failed_mute_msg", refusal);
-            Assert.False(PlayFabFriendsCtrl.IsMutedPlayer("Rival"));
+            FrameLoop.Run(10);
+            // Muting is a plain store operation: it is done and reads back.
+            Assert.True(muted);
+            Assert.Null(refusal);
+            Assert.True(PlayFabFriendsCtrl.IsMutedPlayer("Rival"));
 
             PlayFabStandIn.SetReadOnlyData(playFabId, "admin", "1");
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(10);
             Assert.True(PlayFabAdminCtrl.IsAdmin);
             bool? banned = null;
             PlayFabAdminCtrl.AddBun("someone", ok => banned = ok);
+            FrameLoop.Run(10);
             Assert.False(banned);
         }
     }

@@ -50,18 +50,17 @@ namespace Game.Tests.Start
             Assert.True(PlayFabBasicLoader.Instance.IsAbleToUpdateUserData());
             Assert.True(PhotonChatCtrl.IsReady());
             var deviceId = DeviceIdController.GetCurrentDeviceId();
+            var playFabId = PlayFabCtrl.PlayFabId;
 
-            // A second run: the engine and the in-memory back end start anew; saved data stays.
+            // A second run: the engine and the back end start anew; saved data, the back end's
+            // store among it, stays, so the saved device id signs into the same account.
             FrameLoop.Reset();
             PlayFabStandIn.Reset();
             global::Start.Program.Run(30);
 
             Assert.True(PlayFabCtrl.IsLogged);
             Assert.Equal(deviceId, DeviceIdController.GetCurrentDeviceId());
-            string signedInWithDeviceId = null;
-            PlayFabClientAPI.LoginWithAndroidDeviceID(new LoginWithAndroidDeviceIDRequest { AndroidDeviceId = deviceId },
-                result => signedInWithDeviceId = result.PlayFabId, error => { });
-            Assert.Equal(PlayFabCtrl.PlayFabId, signedInWithDeviceId);
+            Assert.Equal(playFabId, PlayFabCtrl.PlayFabId);
         }
     }
 }

@@ -99,6 +99,7 @@ namespace Game.Tests.Tutorials
                 PlayerPrefs.DeleteAll();
                 var fromCloud = NewTutorial(scene.Root.transform);
                 scene.Controller.AddDynamicTutorial(fromCloud);
+                FrameLoop.Run(10);
                 Assert.True(fromCloud.StateInfo.isCompleted);
                 Assert.False(fromCloud.IsAbleRaiseFirstStep);
                 scene.Controller.RaiseSuitableTutorial();

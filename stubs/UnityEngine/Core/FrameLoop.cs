@@ -46,6 +46,9 @@ namespace UnityEngine
         /// <summary>Raised when a loaded scene becomes active, before SceneManager.sceneLoaded.</summary>
         public static event Action<Scene, LoadSceneMode> SceneActivated;
 
+        /// <summary>Raised at the start of each frame, after time advances: outside services answer here.</summary>
+        public static event Action FrameStarted;
+
         public static int FrameCount { get; private set; }
 
         public static bool QuitRequested { get; internal set; }
@@ -102,6 +105,7 @@ namespace UnityEngine
             FrameCount++;
             Time.frameCount = FrameCount;
             Time.Advance(FrameStep);
+            FrameStarted?.Invoke();
             CallStarts();
             fixedAccumulator += FrameStep * Time.timeScale;
             while (fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
