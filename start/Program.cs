@@ -49,6 +49,7 @@ namespace Start
                 "SolleTia.BackEnd.Inventory.PlayFabInventoryGunsRefresher",
                 "SolleTia.BackEnd.PlayFabUpgradeCharacteristicsCtrl",
                 "SolleTia.BackEnd.UnlockableItemsManager",
+                "SolleTia.BackEnd.PlayFabFriendsCtrl",
                 "PhotonChatCtrl",
                 "IOSSupprot",
                 "TalentsBuffManager",

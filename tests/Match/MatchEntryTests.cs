@@ -83,7 +83,7 @@ namespace Game.Tests.Match
         /// roots: the matchmade game type of the session, the matching panel's text setter and the
         /// fade controller's images; and the player's own room, as the group code joins it.
         /// </summary>
-        private static void SignedInMenu()
+        internal static void SignedInMenu()
         {
             global::Start.Program.Run(60);
             Client.PlayFabSessionController.GameType = GameTypes.MatchMakedGame;
