@@ -375,6 +375,7 @@ namespace Start
                 case "Core.Matchmaking.PlayFabSessionController":
                     var connectionData = component.GetType().GetProperty("PlayFabConnectionData").GetValue(component);
                     SetField(connectionData, "BuildVersion", Application.version);
+                    SetField(connectionData, "ServerVersion", Application.version);
                     // Matchmade play, with one cohort for every level.
                     SetField(component, "GameType", Enum.Parse(Game.GetType("Core.GameType.GameTypes"), "MatchMakedGame"));
                     var cohortsConfig = Asset("CohortsConfig");

@@ -15,7 +15,7 @@ namespace GameServerStandIn
     /// returning to its match gets reconnect-scene-ready (307), and all loaded once it had loaded.
     /// It reads and writes the message fields in the order the client's message classes do.
     /// </summary>
-    public static class LocalGameServer
+    public static partial class LocalGameServer
     {
         public static string Address = "127.0.0.1";
         public static int Port = 7777;

@@ -5,7 +5,6 @@ using Core;
 using Core.GameType;
 using Core.Matchmaking;
 using GameServerStandIn;
-using PlayFab.Internal;
 using SolleTia.BackEnd;
 using Shared.UnityHelpers;
 using UI.UGUI;
@@ -41,10 +40,10 @@ namespace Game.Tests.Match
             FrameLoop.Run(5);
 
             var server = Client.MatchmakingController.MatchmakingData.ServerData;
-            Assert.Equal(PlayFabStandIn.LobbyId, server.LobbyId);
+            Assert.Equal(LocalGameServer.LobbyId, server.LobbyId);
             Assert.Equal(LocalGameServer.Address, server.Host);
             Assert.Equal(LocalGameServer.Port, server.Port);
-            Assert.Contains(PlayFabStandIn.LobbyId, Client.MatchmakingController.LastLobbyIds);
+            Assert.Contains(LocalGameServer.LobbyId, Client.MatchmakingController.LastLobbyIds);
         }
 
         [Fact]
@@ -97,32 +96,17 @@ namespace Game.Tests.Match
             Assert.Equal(ClientStatusType.StateGameStarted, Client.StatusManager.Status);
         }
 
-        [Fact]
-        public void AGameAlreadyStartedWithFreePlacesIsJoined()
-        {
-            TestWorld.Reset();
-            SignedInMenu();
-            FreePlaces(5);
-            PlayFabStandIn.GameTags["ServerStatus"] = ServerStatus.Started.ToString();
-
-            Client.MatchmakingController.StartMatchmake();
-            FrameLoop.Run(5);
-
-            Assert.Equal(PlayFabStandIn.LobbyId, Client.MatchmakingController.MatchmakingData.ServerData?.LobbyId);
-        }
-
         private static ServerData ServerData()
         {
-            return new ServerData { Host = LocalGameServer.Address, Port = LocalGameServer.Port, LobbyId = PlayFabStandIn.LobbyId };
+            return new ServerData { Host = LocalGameServer.Address, Port = LocalGameServer.Port, LobbyId = LocalGameServer.LobbyId };
         }
 
         /// <summary>
-        /// The places the listed game still has in each team (its Team0 and Team1 tags).
+        /// The places the game server has in each team, all free while no one is in it.
         /// </summary>
         private static void FreePlaces(int places)
         {
-            PlayFabStandIn.GameTags["Team0"] = places.ToString();
-            PlayFabStandIn.GameTags["Team1"] = places.ToString();
+            LocalGameServer.TeamSize = places;
         }
 
         /// <summary>
@@ -130,7 +114,7 @@ namespace Game.Tests.Match
         /// roots: the matchmade game type of the session, the matching panel's text setter and the
         /// fade controller's images; and the player's own room, as the group code joins it.
         /// </summary>
-        private static void SignedInMenu()
+        internal static void SignedInMenu()
         {
             global::Start.Program.Run(60);
             Client.PlayFabSessionController.GameType = GameTypes.MatchMakedGame;
