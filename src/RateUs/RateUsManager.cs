@@ -125,13 +125,13 @@ namespace RateUs
             
             if (BestPlayer && PlayFabUserInfoCtrl.currentLevel >= minLevelShowRateUsForBestPlayer) //Игрок победил ГГ
             {
-                Core.Metrica.Metrica.ReportEventRateUs("strong_positive", null);
+                Core.Metrica.Metrica.ReportEventRateUs(null, "strong_positive");
                 return true;
             }
 
             if (WinGame && PlayFabUserInfoCtrl.currentLevel >= minLevelShowRateUsForWinGame) //Конец матча
             {
-                Core.Metrica.Metrica.ReportEventRateUs("min_player_level", null);
+                Core.Metrica.Metrica.ReportEventRateUs(null, "min_player_level");
                 return true;
             }
             

@@ -83,7 +83,7 @@ namespace RateUs
         public void HideBeforeNewBuild()
         {
             RateUsManager.Instance.Save(showInCurrentBuild: 1);
-            Core.Metrica.Metrica.ReportEventRateUs(null, "no");
+            Core.Metrica.Metrica.ReportEventRateUs("no", null);
             HideRateUs();
             HideWindow();
         }
@@ -99,7 +99,7 @@ namespace RateUs
             var newTimeMilliseconds = MathHelper.ToJavaScriptMilliseconds(newTime);
 
             RateUsManager.Instance.Save(blockDataShowRateUs: newTimeMilliseconds);
-            Core.Metrica.Metrica.ReportEventRateUs(null, "closed");
+            Core.Metrica.Metrica.ReportEventRateUs("closed", null);
             HideRateUs();
             HideWindow();
         }
@@ -122,7 +122,7 @@ namespace RateUs
             var countShowRateUs = rateUs.CountShowRateUs;
             RateUsManager.Instance.Save(countShowRateUs: countShowRateUs + 1);
             Application.OpenURL($"market://details?id={Application.identifier}");
-            Core.Metrica.Metrica.ReportEventRateUs(null, "yes");
+            Core.Metrica.Metrica.ReportEventRateUs("yes", null);
             HideRateUs();
             HideWindow();
         }

@@ -9,7 +9,7 @@ namespace Game.Tests.Economy
     public class AdsButtonTests
     {
         [Fact]
-        public void WithNoAdReadyTheAdsButtonIsOffAndAClickGrantsNothing()
+        public void ARewardedAdIsOfferedAndShownToItsEndAndTheServerGrantsTheReward()
         {
             TestWorld.Reset();
             SignedIn.Player("ads-device-1");
@@ -28,14 +28,16 @@ namespace Game.Tests.Economy
             bool? shown = null;
             ads.InitializeAdsButton(AdsCtrl.AdsType.GetSoftCurrencyAds, ok => shown = ok);
 
-            Assert.Equal(ShowAdsAvailability.NotAvailable, AdsCtrl.AdsAvailability);
-            Assert.False(button.interactable);
-            Assert.Equal("advertisement_not_available", info.text);
+            Assert.Equal(ShowAdsAvailability.Available, AdsCtrl.AdsAvailability);
+            Assert.True(button.interactable);
+            Assert.Equal(AdsHelper.GetCommonAdsDescription(AdsCtrl.AdsType.GetSoftCurrencyAds), info.text);
 
+            // The blank ad runs to its end; the reward is the server's, and its stand-in grants none.
             button.onClick.Invoke();
             FrameLoop.Run(2);
-            Assert.Null(shown);
+            Assert.False(shown);
             Assert.True(ads.LastConditionCheckResult);
+            Assert.Equal(ShowAdsAvailability.Available, AdsCtrl.AdsAvailability);
             PlayFabUserInfoCtrl.UpdateUserInfo();
             Assert.Equal(0, PlayFabUserInfoCtrl.GetCurrency("MO"));
         }

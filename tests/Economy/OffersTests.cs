@@ -1,3 +1,5 @@
+using Network.Purchases;
+using Network.Purchases.PurchaseManagers;
 using PlayFab.Internal;
 using SolleTia.BackEnd;
 using UI.UGUI.Offers;
@@ -24,8 +26,14 @@ namespace Game.Tests.Economy
 
             Assert.Equal(new[] { "offer-1" }, PlayFabOffersCtrl.Offers.Keys);
 
+            // Bought from the menu through its ticket: the back end does not confirm it, so it fails.
+            GameState.OnLaunchFrontend();
+            new GameObject("CoroutinesController").AddComponent<Core.CoroutinesController>();
+            PurchaseTicketsContainer.OnLogIn(playFabId);
             bool? bought = null;
-            PlayFabOffersCtrl.BuyOfferItemNoIap("offer-1", ok => bought = ok);
+            OffersPurchaseManager.StartPurchaseCoroutine((ok, offer, error) => bought = ok);
+            OffersPurchaseManager.CreateTicket(OffersConfigureHelper.GetOfferUIInfoFromOfferJson(PlayFabOffersCtrl.Offers["offer-1"]));
+            FrameLoop.Run(4);
             Assert.False(bought);
             Assert.True(PlayFabOffersCtrl.ContainsOfferWithId("offer-1"));
         }

@@ -39,6 +39,15 @@ namespace Game.Tests.Economy
             Assert.False(ticket.IsPurchasedAndValidated);
             PlayFabUserInfoCtrl.UpdateUserInfo();
             Assert.Equal(0, PlayFabUserInfoCtrl.GetCurrency("GD"));
+
+            // The shop's ticket loop, in the menu, reports the failed ticket and closes it.
+            GameState.OnLaunchFrontend();
+            new GameObject("CoroutinesController").AddComponent<Core.CoroutinesController>();
+            bool? bought = null;
+            SmartPurchasableItemManager.StartPurchaseCoroutine(PurchaseTicket.TicketType.Shop, (ok, items, error) => bought = ok);
+            FrameLoop.Run(2);
+            Assert.False(bought);
+            Assert.Empty(PurchaseTicketsContainer.GeTickets(PurchaseTicket.TicketType.Shop));
         }
     }
 }

@@ -48,7 +48,9 @@ namespace Game.Tests.Economy
         {
             TestWorld.Reset();
             var playFabId = SignedIn.Player("quests-device-1");
+            PlayFabStandIn.TitleData["adsSettings"] = "{\"ViewsMaxCount\":5}";
             new GameObject("AdsCtrl").AddComponent<AdsCtrl>();
+            PlayFabTitleDataCtrl.UpdateTitleData(null);
             new GameObject("PlayFabQuestsCtrl").AddComponent<PlayFabQuestsCtrl>();
             FrameLoop.Run(1);
             PlayFabStandIn.SetReadOnlyData(playFabId, "userQuestsInfo", QuestsInfo);

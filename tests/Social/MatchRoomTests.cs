@@ -4,9 +4,13 @@ using Assets.Scripts.MatchGameRoom;
 using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.Chat;
 using Game.Tests.Economy;
+using PlayFab;
+using PlayFab.ClientModels;
+using PlayFab.Internal;
 using SolleTia.BackEnd;
 using UI.UGUI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Social
@@ -45,6 +49,7 @@ namespace Game.Tests.Social
         {
             PhotonChatCtrl.LogOut();
             var friendId = SignedIn.Player("party-device-friend");
+            PlayFabClientAPI.UpdateUserTitleDisplayName(new UpdateUserTitleDisplayNameRequest { DisplayName = "Friend" }, r => { }, e => { });
             var me = SignedIn.Player("party-device-owner");
             ChatSettings.Instance.AppId = "chat-app";
             PlayFabCtrl.GetPhotonToken(ok => { });
@@ -82,6 +87,49 @@ namespace Game.Tests.Social
             Assert.False(MatchRoomController.IsInGroup);
             Assert.Null(MatchRoomController.GetPlayer(friendId));
             Assert.Contains(friend.Received, m => m.Contains("\"code\":\"CI\""));
+        }
+
+        [Fact(Skip = "Waits for issue 15: Instantiate shares the prefab's Button.onClick, so the bot entry's listener runs first")]
+        public void AnOnlineFriendPickedInTheFriendChooserGetsTheInvite()
+        {
+            TestWorld.Reset();
+            var (me, friend, friendId) = PartyOwnerWithFriendOnline();
+            PlayFabStandIn.AddFriend(me, friendId);
+            PlayFabFriendsCtrl.UpdateFriendList(false);
+            FrameLoop.Run(2);
+            var network = new GameObject("NetworkManager");
+            network.AddComponent<Core.CustomNetworkManager>();
+            network.AddComponent<Core.UnityNetworkControllerClient>();
+            var chooser = new GameObject("ChooseFriendPanel");
+            chooser.SetActive(false);
+            var panel = chooser.AddComponent<ChooseFriendPanel>();
+            var prefab = new GameObject("FriendButton");
+            prefab.AddComponent<Button>();
+            TestWorld.Child<Text>(prefab, "Label");
+            TestWorld.Set(panel, "friendButtonPrefab", prefab);
+            var grid = new GameObject("Grid");
+            grid.transform.SetParent(chooser.transform);
+            TestWorld.Set(panel, "grid", grid);
+            var windows = new GameObject("WindowManager");
+            windows.SetActive(false);
+            TestWorld.Set(windows.AddComponent<WindowManager>(), "managedPanels",
+                new List<PanelTypeEntry> { new PanelTypeEntry { type = PanelType.ChooseFriendPanel, panelGameObject = chooser } });
+            windows.SetActive(true);
+
+            var holder = new GameObject("MatchSlotsHolder");
+            holder.SetActive(false);
+            var slots = holder.AddComponent<MatchSlotsHolder>();
+            TestWorld.Set(slots, "matchSlotsPrefab", new GameObject("MatchSlots"));
+            holder.SetActive(true);
+
+            slots.OnInviteFriend();
+            var friendButton = panel.GetComponentsInChildren<Button>().Single(b => b.GetComponentInChildren<Text>().text == "Friend");
+            friendButton.onClick.Invoke();
+            FrameLoop.Run(2);
+            friend.Client.Service();
+
+            Assert.NotNull(MatchRoomController.Room.ExpectedPlayers.SingleOrDefault(p => p.PlayFabId == friendId));
+            Assert.Contains(friend.Received, m => m.Contains("\"code\":\"I\"") && m.Contains(me));
         }
 
         [Fact]

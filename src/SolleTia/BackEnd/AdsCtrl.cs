@@ -237,16 +237,16 @@ namespace SolleTia.BackEnd
                     if (status == "OK")
                     {
                         string eventName = "video_ads_watch";
-                        string place = ((functionParameter as dynamic).Type == AdsCtrl.AdsType.PostCombatAds.ToString()) ? "PostCombat" : "MainScreen";
-                        string typeMetrica = AdsHelper.GetTypeAdsMetrica((AdsCtrl.AdsType)Enum.Parse(typeof(AdsCtrl.AdsType), (string)(functionParameter as dynamic).Type));
+                        string place = ((functionParameter as dynamic).adsType == AdsCtrl.AdsType.PostCombatAds.ToString()) ? "PostCombat" : "MainScreen";
+                        string typeMetrica = AdsHelper.GetTypeAdsMetrica((AdsCtrl.AdsType)Enum.Parse(typeof(AdsCtrl.AdsType), (string)(functionParameter as dynamic).adsType));
 
                         dynamic questId = null;
-                        if ((functionParameter as dynamic).Type == AdsCtrl.AdsType.QuestAddProgressAds.ToString())
+                        if ((functionParameter as dynamic).adsType == AdsCtrl.AdsType.QuestAddProgressAds.ToString())
                         {
-                            questId = (functionParameter as dynamic).ItemId;
+                            questId = (functionParameter as dynamic).itemId;
                         }
 
-                        object typeEvent = AdsHelper.GetRewardCount((AdsCtrl.AdsType)Enum.Parse(typeof(AdsCtrl.AdsType), (string)(functionParameter as dynamic).Type), 
+                        object typeEvent = AdsHelper.GetRewardCount((AdsCtrl.AdsType)Enum.Parse(typeof(AdsCtrl.AdsType), (string)(functionParameter as dynamic).adsType), 
                             questId);
 
                         Metrica.ReportEvent(eventName, new { location = place, 

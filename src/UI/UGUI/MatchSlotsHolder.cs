@@ -28,7 +28,7 @@ namespace UI.UGUI
                     var size = MatchRoomController.IsCustomGame ? 3 : 3;
                     if (MatchRoomController.CountMembersInTeam(team) < size)
                     {
-                        MatchRoomController.InvitePlayer(friendId, team, null);
+                        MatchRoomController.InvitePlayer(SolleTia.BackEnd.PlayFabFriendsCtrl.PlayFabIdToUserName(friendId), team, null);
                     }
                 }
                 else

@@ -75,8 +75,7 @@ namespace UI.UGUI
         private string userName;
         private string characterType;
         /// <summary>
-        /// Set only by OnUpdateRankStatistic, so it stays empty or stale until the leaderboard
-        /// lookup succeeds; the add-friend invite relies on it.
+        /// Set by InitWithPlayfabId and by OnUpdateRankStatistic; the add-friend invite relies on it.
         /// </summary>
         private string playFabId;
 
@@ -121,6 +120,7 @@ namespace UI.UGUI
             characterType = characterTypeParm;
 
             userName = name;
+            playFabId = playfabId;
             nameText.text = name;
 
             levelLabel.text = DefaultString;

@@ -46,12 +46,12 @@ namespace Network.Purchases.PurchaseManagers
         private static IEnumerator PurchaseCoroutine(Action<bool, OfferUIInfo, PlayFabError> buyCallBack)
         {
             // Loops until stopped, at most one pass per frame, and only while the game state is
-            // InGame.
+            // InMenu, where the offers are bought.
             while (true)
             {
                 yield return null;
 
-                if (GameState.activeState != GameState.State.InGame) continue;
+                if (GameState.activeState != GameState.State.InMenu) continue;
                 if (PurchaseTicketsContainer.HasTickets() == false ||
                     PurchaseTicketsContainer.HasTickets(PurchaseTicket.TicketType.Offer) == false) continue;
 

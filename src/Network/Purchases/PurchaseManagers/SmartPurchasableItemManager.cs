@@ -50,12 +50,12 @@ namespace Network.Purchases.PurchaseManagers
 		
 		private static IEnumerator PurchaseCoroutine(PurchaseTicket.TicketType ticketType, System.Action<bool, List<BuyedItem>, PlayFab.PlayFabError> buyCallBack)
 		{
-			// Runs until stopped; ticket processing is skipped while the game is not in the InGame
-			// state.
+			// Runs until stopped; tickets are processed only in the menu (InMenu), where the shop
+			// is used.
 			while (true)
 			{
 				yield return null;
-				if (GameState.activeState != GameState.State.InGame)
+				if (GameState.activeState != GameState.State.InMenu)
 					continue;
 				
 				if (!PurchaseTicketsContainer.HasTickets() || !PurchaseTicketsContainer.HasTickets(ticketType))
