@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Networking;
 
 namespace Start
 {
@@ -12,13 +13,106 @@ namespace Start
         /// <summary>
         /// The root objects of each match and tutorial scene, in the form of <see cref="SceneRoots"/>.
         /// </summary>
-        private static readonly Dictionary<string, string[]> MatchSceneRoots = new Dictionary<string, string[]>();
+        private static readonly Dictionary<string, string[]> MatchSceneRoots = new Dictionary<string, string[]>
+        {
+            ["WaterDefence"] = MatchRoots("Core.Shared.GameLogic.GameModes.WaterDefenceMode+Core.Shared.GameLogic.GameModes.WaterDefence.WaterTicksController",
+                "Core.GameLogic.SessionFinisher.CameraPositionGetter.LastCapturedPointCameraPositionGetter"),
+            ["DeathMatch"] = MatchRoots("Core.Shared.GameLogic.GameModes.DeathMatchMode+Core.Shared.GameLogic.GameModes.DeathMatch.CollectedWaterController",
+                "Core.GameLogic.SessionFinisher.CameraPositionGetter.OppositeTeamCameraPositionGetter"),
+            ["CapturePoints"] = MatchRoots("Core.Shared.GameLogic.GameModes.CapturedPointsMode",
+                "Core.GameLogic.SessionFinisher.CameraPositionGetter.LastCapturedPointCameraPositionGetter"),
+        };
+
+        /// <summary>
+        /// The roots that every match scene holds: the mode with its network parts, time sync, fog,
+        /// in-match messages, the finish with its camera getter, and the battle UI.
+        /// </summary>
+        private static string[] MatchRoots(string mode, string cameraPositionGetter)
+        {
+            return new[]
+            {
+                mode + "+Core.Shared.GameLogic.GameModes.UsersData.UsersDataNetworkHandler+Core.Shared.GameLogic.SessionFinisher.SessionFinisherController",
+                "Core.Shared.GameLogic.SynchronicTime+Core.Shared.GameLogic.TimeController",
+                "Core.Shared.FogOfWar.FogOfWarManager",
+                "Core.GameLogic.InGameMessages.InGameMessagesController",
+                "Core.GameLogic.SessionFinisher.FinishGameControl+" + cameraPositionGetter,
+                "Core.GameLogic.UI.UiManager",
+                "Assets.Scripts.UI.Common.UIController",
+            };
+        }
 
         /// <summary>
         /// Sets the serialized fields of a match scene's object that the scene file would hold.
         /// </summary>
         private static void SetMatchSceneFields(Component component)
         {
+            if (component is NetworkBehaviour && component.GetComponent<NetworkIdentity>() == null)
+            {
+                component.gameObject.AddComponent<NetworkIdentity>();
+            }
+
+            switch (component.GetType().FullName)
+            {
+                case "Core.Shared.GameLogic.GameModes.WaterDefenceMode":
+                case "Core.Shared.GameLogic.GameModes.DeathMatchMode":
+                case "Core.Shared.GameLogic.GameModes.CapturedPointsMode":
+                    var totalConfig = Asset("Core.Shared.GameLogic.Configs.InGameModeTotalConfig");
+                    var teamOptions = GetField(totalConfig, "TeamOptions");
+                    CreateSerializedObjects(teamOptions);
+                    SetField(totalConfig, "TeamOptions", teamOptions);
+                    SetField(component, "GameModeTotalConfig", totalConfig);
+                    break;
+                case "Core.GameLogic.SessionFinisher.FinishGameControl":
+                    SetField(component, "cameraPositionGetter", component.gameObject.GetComponent(Game.GetType("Core.GameLogic.SessionFinisher.CameraPositionGetter.FinishGameCameraPositionGetter")));
+                    break;
+                case "Core.GameLogic.SessionFinisher.CameraPositionGetter.OppositeTeamCameraPositionGetter":
+                    // A camera place for each team's win.
+                    var entryType = Game.GetType("Core.GameLogic.SessionFinisher.CameraPositionGetter.TeamTransform");
+                    var teamTransforms = System.Array.CreateInstance(entryType, 2);
+                    for (var team = 0; team < 2; team++)
+                    {
+                        var entry = System.Activator.CreateInstance(entryType);
+                        SetField(entry, "team", System.Enum.ToObject(Game.GetType("Core.Team"), team + 1));
+                        var place = new GameObject("Team" + team);
+                        place.transform.SetParent(component.transform);
+                        SetField(entry, "transform", place.transform);
+                        teamTransforms.SetValue(entry, team);
+                    }
+                    SetField(component, "teamTransforms", teamTransforms);
+                    break;
+                case "Assets.Scripts.UI.Common.UIController":
+                    SetField(component, "uiBattleManager", Prefab("Assets.Scripts.UI.Common.UIBattleManager"));
+                    break;
+                case "Assets.Scripts.UI.Common.UIBattleManager":
+                    var equipHandler = component.gameObject.AddComponent(Game.GetType("Tutorial.UGUI.UGUIEquipHandler"));
+                    CreateSerializedObjects(equipHandler);
+                    CreateWidgets(equipHandler);
+                    AddChild(component, "Assets.Scripts.UI.Chat.UIBattleChat");
+                    AddChild(component, "Assets.Scripts.UI.MiniMap.UIMiniMapController");
+                    AddChild(component, "Assets.Scripts.UI.Common.UIDynamicPartController");
+                    AddChild(component, "Core.MinimapPing.MinimapPingController");
+                    break;
+                case "Assets.Scripts.UI.EventImage.UIImageManager":
+                    CreateSerializedObjects(GetField(component, "waterImageSettings"));
+                    break;
+                case "Assets.Scripts.UI.Healthbars.UIStatusBarManager":
+                    SetField(component, "playerStatusBar", Prefab("Assets.Scripts.UI.Healthbars.UIPlayerStatusBarElement"));
+                    SetField(component, "capturablePointStatusBar", Prefab("Assets.Scripts.UI.Healthbars.UICapturablePointStatusBar"));
+                    SetField(component, "capturableBridgeStatusBar", Prefab("Assets.Scripts.UI.Healthbars.UICapturableBridgeStatusBar"));
+                    SetField(component, "capturableWaterBottleStatusBar", Prefab("Assets.Scripts.UI.Healthbars.UICapturableWaterBottleStatusBar"));
+                    break;
+                case "Assets.Scripts.UI.ResultScreen.FinishResultsMainPanel":
+                    SetField(component, "tabHandlerPrefab", Prefab("Assets.Scripts.UI.ResultScreen.FinishboardTabHandler").gameObject);
+                    var panels = (System.Collections.IList)GetField(component, "panels");
+                    foreach (var panel in new[] { "PlayerProgressPanel", "GameResultsPanel", "GameStatsPanel", "PlayerRankingPanel" })
+                    {
+                        panels.Add(AddChild(component, "Assets.Scripts.UI.ResultScreen." + panel, false).gameObject);
+                    }
+                    break;
+                case "Core.MinimapPing.MinimapPingController":
+                    component.gameObject.AddComponent<UnityEngine.UI.Image>();
+                    break;
+            }
         }
     }
 }

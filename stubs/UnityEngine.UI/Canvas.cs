@@ -13,6 +13,7 @@ namespace UnityEngine
     /// <summary>
     /// Root of a UI hierarchy.
     /// </summary>
+    [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
         private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;

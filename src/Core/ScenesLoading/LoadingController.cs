@@ -216,12 +216,13 @@ namespace Core.ScenesLoading
 
             sceneLoaded?.Invoke(sceneName);
 
-            // In game, the server is told the user loaded; otherwise the loading screen is
-            // removed.
+            // In game, the server is told the user loaded and the battle HUD is made; otherwise
+            // the loading screen is removed.
             if (Client.StatusManager.IsInGameState())
             {
                 Client.UnityNetworkController.UserLoaded();
                 GameState.OnStartGame();
+                UIController.Generate();
             }
             else
             {

@@ -58,8 +58,17 @@ namespace Core.Shared.FogOfWar
         {
             Initialize();
             // Speeds are multiplied by 10 before they reach the worker. StartFog never returns, so
-            // the thread lives until OnDestroy aborts it.
-            fogThread = new Thread(() => fogOfWarController.StartFog(RevealSpeed * 10, CoverSpeed * 10));
+            // the thread lives until OnDestroy interrupts it.
+            fogThread = new Thread(() =>
+            {
+                try
+                {
+                    fogOfWarController.StartFog(RevealSpeed * 10, CoverSpeed * 10);
+                }
+                catch (ThreadInterruptedException)
+                {
+                }
+            }) { IsBackground = true };
             fogThread.Start();
             updateTimeout = new UpdateTimeout(RefreshFogTimeout);
 
@@ -94,7 +103,7 @@ namespace Core.Shared.FogOfWar
         [UsedImplicitly]
         private void OnDestroy()
         {
-            fogThread?.Abort();
+            fogThread?.Interrupt();
             FogController = null;
         }
         
