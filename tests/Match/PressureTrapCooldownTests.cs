@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using Assets.Scripts.UI.Common;
+using Assets.Scripts.UI.EventText;
+using Core;
+using Core.Shared.GameLogic.Aspects.TrapAspects;
+using Core.Shared.GameLogic.GameModes;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.Match
+{
+    /// <summary>
+    /// E18: a pressure trap that arrives with a cooldown counts it down over its position in whole seconds, then says
+    /// "Ready"; a cooldown of whole seconds waits zero seconds a step, which resumes on the next frame.
+    /// </summary>
+    public class PressureTrapCooldownTests
+    {
+        private static UIEventText EventTextPrefab(string name)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            var label = go.AddComponent<Text>();
+            var text = go.AddComponent<UIEventText>();
+            TestWorld.Set(text, "label", label);
+            return text;
+        }
+
+        [Fact]
+        public void TrapCooldownOfWholeSecondsCountsDownToReady()
+        {
+            TestWorld.Reset();
+            new GameObject("CoroutinesController").AddComponent<CoroutinesController>();
+            MatchWorld.Mode<DeathMatchMode>();
+            var config = MatchWorld.ObjectConfig("Trap", ScriptableObject.CreateInstance<PressureTrapAspectConfig>());
+            MatchWorld.Configs(config);
+
+            // The battle HUD: a canvas with the manager and its text manager, as the battle scene holds it.
+            var hud = new GameObject("BattleHud");
+            hud.AddComponent<RectTransform>();
+            hud.SetActive(false);
+            var battle = hud.AddComponent<UIBattleManager>();
+            var texts = new GameObject("Texts");
+            texts.transform.SetParent(hud.transform, false);
+            var textManager = texts.AddComponent<UITextManager>();
+            TestWorld.Set(textManager, "textPrefab", EventTextPrefab("EventText"));
+            TestWorld.Set(textManager, "textPicPrefab", EventTextPrefab("EventTextPic"));
+            TestWorld.Set(textManager, "teleportRemainCooldownSettings", new UITextSettings());
+            TestWorld.Set(textManager, "collectWaterMessageSettings", new UITextSettings());
+            TestWorld.Set(textManager, "canvas", hud.GetComponent<Canvas>());
+            TestWorld.Set(battle, "textManager", textManager);
+            hud.SetActive(true);
+            GameState.OnStartGame();
+
+            var shown = new List<string>();
+            var labels = new Dictionary<Text, string>();
+            void Record()
+            {
+                foreach (var label in texts.GetComponentsInChildren<Text>())
+                {
+                    if (labels.TryGetValue(label, out var was) ? was != label.text : label.text != "")
+                    {
+                        shown.Add(label.text);
+                    }
+                    labels[label] = label.text;
+                }
+            }
+            // A frame loop that never resumes the countdown would hang: the trap arrives and the frames run on a thread of their own.
+            var frames = new Thread(() =>
+            {
+                MatchWorld.Spawn(config, 62, 0, w =>
+                {
+                    w.Write(true);
+                    w.Write(2f);
+                    w.Write(false);
+                });
+                Record();
+                for (var frame = 0; frame < 120; frame++)
+                {
+                    FrameLoop.RunFrame();
+                    Record();
+                }
+            }) { IsBackground = true };
+            frames.Start();
+            Assert.True(frames.Join(TimeSpan.FromSeconds(20)));
+
+            Assert.Equal(new[] { "2", "1", "0", "Ready" }, shown);
+        }
+    }
+}
