@@ -111,7 +111,7 @@ namespace PlayFab.Internal
         {
             var reason = functionName + " needs the game server's rules, which this back end does not have";
             result.FunctionResult = new JsonObject { ["status"] = "ERROR", ["messageValue"] = reason };
-            result.Error = new ScriptExecutionError { Error = "CloudScriptNotFound", Message = reason, StackTrace = string.Empty };
+            result.Error = new ScriptExecutionError { Error = "CloudScriptNotFound", Message = reason, StackTrace = reason };
         }
 
         /// <summary>
