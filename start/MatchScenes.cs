@@ -11,6 +11,32 @@ namespace Start
     public static partial class Program
     {
         /// <summary>
+        /// The code objects of the offline tutorial matches; their step chain, spawn points, way
+        /// points and building places are level content and are not written.
+        /// </summary>
+        private static readonly string[] TutorialRoots =
+        {
+            "ClientSideTutorials.Scripts.TutorialCameraManager+CameraConstrain",
+            "TutorialEventsCtrl+ClientSideTutorials.Scripts.Tutorial.TutorialTargetingController",
+            "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialAbilitiesController",
+            "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialArrowController",
+            "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialMoneysElement",
+            "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialWaypointsController",
+            "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialTowerBuildingManager",
+            "ClientSideTutorials.Scripts.TutorialBuildableAreasController",
+            "ClientSideTutorials.Scripts.ETC.MenuExiter",
+        };
+
+        /// <summary>
+        /// The rules tutorials: the schematic parts' view and the way back to the menu.
+        /// </summary>
+        private static readonly string[] SchematicTutorialRoots =
+        {
+            "UI.UGUI.TutorialSchematicCtrl",
+            "ClientSideTutorials.Scripts.ETC.MenuExiter",
+        };
+
+        /// <summary>
         /// The root objects of each match and tutorial scene, in the form of <see cref="SceneRoots"/>.
         /// </summary>
         private static readonly Dictionary<string, string[]> MatchSceneRoots = new Dictionary<string, string[]>
@@ -21,11 +47,15 @@ namespace Start
                 "Core.GameLogic.SessionFinisher.CameraPositionGetter.OppositeTeamCameraPositionGetter"),
             ["CapturePoints"] = MatchRoots("Core.Shared.GameLogic.GameModes.CapturedPointsMode",
                 "Core.GameLogic.SessionFinisher.CameraPositionGetter.LastCapturedPointCameraPositionGetter"),
+            ["Tutorial_01v2"] = TutorialRoots,
+            ["Tutorial_DeathMatch"] = TutorialRoots,
+            ["tutor_schematic"] = SchematicTutorialRoots,
+            ["tutor_schematic_CP"] = SchematicTutorialRoots,
         };
 
         /// <summary>
         /// The roots that every match scene holds: the mode with its network parts, time sync, fog,
-        /// in-match messages, the finish with its camera getter, and the battle UI.
+        /// the main camera, in-match messages, the finish with its camera getter, and the battle UI.
         /// </summary>
         private static string[] MatchRoots(string mode, string cameraPositionGetter)
         {
@@ -34,6 +64,7 @@ namespace Start
                 mode + "+Core.Shared.GameLogic.GameModes.UsersData.UsersDataNetworkHandler+Core.Shared.GameLogic.SessionFinisher.SessionFinisherController",
                 "Core.Shared.GameLogic.SynchronicTime+Core.Shared.GameLogic.TimeController",
                 "Core.Shared.FogOfWar.FogOfWarManager",
+                "CameraConstrain",
                 "Core.GameLogic.InGameMessages.InGameMessagesController",
                 "Core.GameLogic.SessionFinisher.FinishGameControl+" + cameraPositionGetter,
                 "Core.GameLogic.UI.UiManager",
@@ -79,6 +110,12 @@ namespace Start
                         teamTransforms.SetValue(entry, team);
                     }
                     SetField(component, "teamTransforms", teamTransforms);
+                    break;
+                case "CameraConstrain":
+                    // The main camera, kept within its area: the square of the fog grid's default 128 x 128 level.
+                    component.gameObject.tag = "MainCamera";
+                    component.gameObject.AddComponent<Camera>();
+                    SetField(component, "polyPoints", new[] { new Vector2(-64, -64), new Vector2(64, -64), new Vector2(64, 64), new Vector2(-64, 64) });
                     break;
                 case "Assets.Scripts.UI.Common.UIController":
                     SetField(component, "uiBattleManager", Prefab("Assets.Scripts.UI.Common.UIBattleManager"));
