@@ -48,11 +48,14 @@ namespace Game.Tests.Economy
         {
             TestWorld.Reset();
             var playFabId = SignedIn.Player("quests-device-1");
+            PlayFabStandIn.TitleData["adsSettings"] = "{\"ViewsMaxCount\":5}";
             new GameObject("AdsCtrl").AddComponent<AdsCtrl>();
+            PlayFabTitleDataCtrl.UpdateTitleData(null);
             new GameObject("PlayFabQuestsCtrl").AddComponent<PlayFabQuestsCtrl>();
             FrameLoop.Run(1);
             PlayFabStandIn.SetReadOnlyData(playFabId, "userQuestsInfo", QuestsInfo);
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(10);
             Assert.Equal("q_wins", Assert.Single(PlayFabQuestsCtrl.Instance.InGameQuestsInfo.quests).id);
 
             var go = new GameObject("QuestsPanel");
@@ -71,6 +74,7 @@ namespace Game.Tests.Economy
             Assert.False(((Button)TestWorld.Get(row, "claimRewardButton")).gameObject.activeSelf);
 
             row.ClaimReward();
+            FrameLoop.Run(10);
             Assert.False(loading.activeSelf);
             PlayFabUserInfoCtrl.UpdateUserInfo();
             Assert.Equal(0, PlayFabUserInfoCtrl.GetCurrency("MO"));
