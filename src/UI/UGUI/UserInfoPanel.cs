@@ -75,7 +75,8 @@ namespace UI.UGUI
         private string userName;
         private string characterType;
         /// <summary>
-        /// Set by InitWithPlayfabId and by OnUpdateRankStatistic; the add-friend invite relies on it.
+        /// Set by InitWithPlayfabId, by InitWithPlayerName's account lookup and by
+        /// OnUpdateRankStatistic; the add-friend invite relies on it.
         /// </summary>
         private string playFabId;
 
@@ -180,6 +181,7 @@ namespace UI.UGUI
 
             System.Action<GetAccountInfoResult> onGetInfoSuccess = getInfoResult =>
             {
+                playFabId = getInfoResult.AccountInfo.PlayFabId;
                 string uniqueId = PlayFabCtrl.PlayFabIDToUniquePlayerId(getInfoResult.AccountInfo.PlayFabId);
                 playerIdLabel.text = !string.IsNullOrEmpty(uniqueId) ? uniqueId : string.Empty;
 
