@@ -23,6 +23,7 @@ namespace Game.Tests.Economy
                 "{\"id\":\"offer-3\",\"type\":\"special\",\"enable\":true,\"run\":{\"state\":\"finished\"}}]," +
                 "\"lastCyclicGenerateLevel\":0,\"currencyOffersRefreshTime\":0,\"contentOffersRefreshTime\":0}");
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(10);
 
             Assert.Equal(new[] { "offer-1" }, PlayFabOffersCtrl.Offers.Keys);
 
@@ -33,7 +34,7 @@ namespace Game.Tests.Economy
             bool? bought = null;
             OffersPurchaseManager.StartPurchaseCoroutine((ok, offer, error) => bought = ok);
             OffersPurchaseManager.CreateTicket(OffersConfigureHelper.GetOfferUIInfoFromOfferJson(PlayFabOffersCtrl.Offers["offer-1"]));
-            FrameLoop.Run(4);
+            FrameLoop.Run(10);
             Assert.False(bought);
             Assert.True(PlayFabOffersCtrl.ContainsOfferWithId("offer-1"));
         }

@@ -1,13 +1,15 @@
 using System.Reflection;
+using Assets.Scripts.MatchGameRoom;
 using Assets.Scripts.RensaNor.Loading;
 using Core;
 using Core.GameType;
 using Core.Matchmaking;
 using GameServerStandIn;
-using PlayFab.Internal;
+using SolleTia.BackEnd;
 using Shared.UnityHelpers;
 using UI.UGUI;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
 
@@ -38,10 +40,10 @@ namespace Game.Tests.Match
             FrameLoop.Run(5);
 
             var server = Client.MatchmakingController.MatchmakingData.ServerData;
-            Assert.Equal(PlayFabStandIn.LobbyId, server.LobbyId);
+            Assert.Equal(LocalGameServer.LobbyId, server.LobbyId);
             Assert.Equal(LocalGameServer.Address, server.Host);
             Assert.Equal(LocalGameServer.Port, server.Port);
-            Assert.Contains(PlayFabStandIn.LobbyId, Client.MatchmakingController.LastLobbyIds);
+            Assert.Contains(LocalGameServer.LobbyId, Client.MatchmakingController.LastLobbyIds);
         }
 
         [Fact]
@@ -66,32 +68,45 @@ namespace Game.Tests.Match
             Assert.Equal(MatchType.WaterDefence, Client.MatchmakingController.MatchmakingData.ServerData.MatchType);
         }
 
+        /// <summary>E2: a link dropped during the match is opened again once, and the game goes on.</summary>
         [Fact]
-        public void AGameAlreadyStartedWithFreePlacesIsJoined()
+        public void ADroppedLinkReconnectsIntoTheStartedGame()
         {
             TestWorld.Reset();
             SignedInMenu();
-            FreePlaces(5);
-            PlayFabStandIn.GameTags["ServerStatus"] = ServerStatus.Started.ToString();
+            // The player leads his own group: a member's abort would go to the menu's match button,
+            // which the match scene does not hold.
+            MatchRoomController.CreateRoom(MatchRoom.ChangeOwnerIdToGroupName(PlayFabCtrl.PlayFabId), 4, false, PlayFabCtrl.PlayFabId);
+            LocalGameServer.Start();
+            Client.MatchmakingController.ConnectToGameServer(ServerData());
+            FrameLoop.Run(30);
+            Assert.Equal(ClientStatusType.StateGameStarted, Client.StatusManager.Status);
+            var connects = 0;
+            Client.UnityNetworkController.OnConnected += () => connects++;
 
-            Client.MatchmakingController.StartMatchmake();
-            FrameLoop.Run(5);
+            // The link drops.
+            foreach (var connection in System.Linq.Enumerable.ToArray(NetworkServer.connections))
+            {
+                connection.Disconnect();
+            }
+            FrameLoop.Run(600);
 
-            Assert.Equal(PlayFabStandIn.LobbyId, Client.MatchmakingController.MatchmakingData.ServerData?.LobbyId);
+            Assert.Equal(1, connects);
+            Assert.True(Client.UnityNetworkController.IsConnected);
+            Assert.Equal(ClientStatusType.StateGameStarted, Client.StatusManager.Status);
         }
 
         private static ServerData ServerData()
         {
-            return new ServerData { Host = LocalGameServer.Address, Port = LocalGameServer.Port, LobbyId = PlayFabStandIn.LobbyId };
+            return new ServerData { Host = LocalGameServer.Address, Port = LocalGameServer.Port, LobbyId = LocalGameServer.LobbyId };
         }
 
         /// <summary>
-        /// The places the listed game still has in each team (its Team0 and Team1 tags).
+        /// The places the game server has in each team, all free while no one is in it.
         /// </summary>
         private static void FreePlaces(int places)
         {
-            PlayFabStandIn.GameTags["Team0"] = places.ToString();
-            PlayFabStandIn.GameTags["Team1"] = places.ToString();
+            LocalGameServer.TeamSize = places;
         }
 
         /// <summary>
@@ -99,12 +114,13 @@ namespace Game.Tests.Match
         /// roots: the matchmade game type of the session, the matching panel's text setter and the
         /// fade controller's images; and the player's own room, as the group code joins it.
         /// </summary>
-        private static void SignedInMenu()
+        internal static void SignedInMenu()
         {
             global::Start.Program.Run(60);
             Client.PlayFabSessionController.GameType = GameTypes.MatchMakedGame;
-            // As in a new process: no games cached yet, and the game type is picked on first use.
+            // As in a new process: no games cached yet, no match status, and the game type is picked on first use.
             Client.CachedGamesHandler.CachedServers.Clear();
+            Client.StatusManager.SetStatus(ClientStatusType.StateUndefined);
             typeof(GameTypeHandler).GetField("currentGame", BindingFlags.NonPublic | BindingFlags.Instance)
                 .SetValue(SharedSingletons.GameTypeHandler, null);
             var infoSetter = new GameObject("MatchingPanelInfoSetter").AddComponent<MatchingPanelInfoSetter>();

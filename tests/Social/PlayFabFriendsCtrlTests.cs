@@ -22,6 +22,7 @@ namespace Game.Tests.Social
             PlayFabStandIn.AddFriend(myId, buddyId);
 
             PlayFabFriendsCtrl.UpdateFriendList(false);
+            FrameLoop.Run(10);
 
             Assert.True(PlayFabFriendsCtrl.ContainsFriend(buddyId));
             Assert.True(PlayFabFriendsCtrl.ContainsFriendWithName("buddy"));

@@ -12,8 +12,8 @@ namespace UnityEngine
     /// Runs frames as the engine would. Public API:
     /// <list type="bullet">
     /// <item><c>static void RunFrame()</c>: one frame: time advances <see cref="FrameStep"/> (scaled by Time.timeScale for
-    /// scaled time); FixedUpdate (as many as the fixed step asks) and WaitForFixedUpdate; Start of components not yet
-    /// started; Update; coroutines (null, WaitForSeconds, CustomYieldInstruction, AsyncOperation, nested IEnumerator);
+    /// scaled time); FixedUpdate (as many as the fixed step asks), bodies moved by their velocity, and WaitForFixedUpdate; Start of components not yet
+    /// started; Update; coroutines (null, WaitForSeconds, CustomYieldInstruction, AsyncOperation, nested IEnumerator); animators;
     /// pending scene loads; LateUpdate; WaitForEndOfFrame; then Destroy takes effect.</item>
     /// <item><c>static int Run(int frames)</c>: runs up to that many frames, stops early once Application.Quit is called;
     /// returns the frames run.</item>
@@ -45,6 +45,9 @@ namespace UnityEngine
 
         /// <summary>Raised when a loaded scene becomes active, before SceneManager.sceneLoaded.</summary>
         public static event Action<Scene, LoadSceneMode> SceneActivated;
+
+        /// <summary>Raised at the start of each frame, after time advances: outside services answer here.</summary>
+        public static event Action FrameStarted;
 
         public static int FrameCount { get; private set; }
 
@@ -102,6 +105,7 @@ namespace UnityEngine
             FrameCount++;
             Time.frameCount = FrameCount;
             Time.Advance(FrameStep);
+            FrameStarted?.Invoke();
             CallStarts();
             fixedAccumulator += FrameStep * Time.timeScale;
             while (fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
@@ -109,12 +113,23 @@ namespace UnityEngine
                 fixedAccumulator -= Time.fixedDeltaTime;
                 Time.inFixedStep = true;
                 ForEachBehaviour(mb => CallIfPresent(mb, "FixedUpdate"));
+                MoveBodies();
                 Time.inFixedStep = false;
                 StepCoroutines(c => c.waitingFor is WaitForFixedUpdate);
             }
             CallStarts();
             ForEachBehaviour(mb => CallIfPresent(mb, "Update"));
             StepCoroutines(IsReadyInUpdate);
+            foreach (GameObject go in objects.ToArray())
+            {
+                foreach (Animator animator in go.activeInHierarchy ? go.GetComponents<Animator>() : new Animator[0])
+                {
+                    if (animator.enabled)
+                    {
+                        animator.Step(Time.deltaTime);
+                    }
+                }
+            }
             SceneManager.ProcessPending();
             ForEachBehaviour(mb => CallIfPresent(mb, "LateUpdate"));
             StepCoroutines(c => c.waitingFor is WaitForEndOfFrame);
@@ -131,6 +146,19 @@ namespace UnityEngine
             foreach (Object o in toDestroy)
             {
                 DestroyNow(o);
+            }
+        }
+
+        /// <summary>The physics step: each non-kinematic body moves by its velocity (there is no world to collide with).</summary>
+        private static void MoveBodies()
+        {
+            foreach (GameObject go in objects.ToArray())
+            {
+                Rigidbody body = go.activeInHierarchy ? go.GetComponent<Rigidbody>() : null;
+                if ((object)body != null && !body.isKinematic)
+                {
+                    body.position += body.velocity * Time.fixedDeltaTime;
+                }
             }
         }
 
@@ -164,7 +192,7 @@ namespace UnityEngine
         private static bool makingAsset;
 
         /// <summary>A prefab asset: a GameObject outside every scene whose scripts do not run.</summary>
-        internal static GameObject LoadPrefab(string file, string name)
+        internal static GameObject LoadPrefab(string file, string name, Action<GameObject> fill = null)
         {
             if (prefabs.TryGetValue(file, out GameObject cached) && !cached.destroyed)
             {
@@ -176,6 +204,7 @@ namespace UnityEngine
                 GameObject go = new GameObject(name);
                 go.isAsset = true;
                 prefabs[file] = go;
+                fill?.Invoke(go);
                 return go;
             }
             finally
@@ -534,6 +563,11 @@ namespace UnityEngine
             {
                 return op.isDone;
             }
+            if (w is CustomYieldInstruction custom)
+            {
+                // As the engine does: keepWaiting is asked from the frame after the yield on.
+                return !custom.keepWaiting;
+            }
             return !(w is WaitForEndOfFrame) && !(w is WaitForFixedUpdate);
         }
 
@@ -587,9 +621,8 @@ namespace UnityEngine
                     continue;
                 }
                 object y = top.Current;
-                if (y is IEnumerator nested)
+                if (y is IEnumerator nested && !(y is CustomYieldInstruction))
                 {
-                    // A CustomYieldInstruction is an IEnumerator too: it "moves next" while keepWaiting.
                     c.stack.Push(nested);
                     continue;
                 }
@@ -681,52 +714,6 @@ namespace UnityEngine
                 Debug.LogException(e.InnerException ?? e);
             }
             return true;
-        }
-
-        /// <summary>After Instantiate: fields of copied components that pointed into the original now point at the copies.</summary>
-        internal static void RemapFields(Component comp, Dictionary<object, object> map)
-        {
-            for (Type t = comp.GetType(); t != null && t != typeof(Component); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.DeclaringType == typeof(Object) || f.DeclaringType == typeof(Behaviour) || f.DeclaringType == typeof(MonoBehaviour))
-                    {
-                        continue;
-                    }
-                    object v = f.GetValue(comp);
-                    if (v == null)
-                    {
-                        continue;
-                    }
-                    if (map.TryGetValue(v, out object mapped))
-                    {
-                        f.SetValue(comp, mapped);
-                    }
-                    else if (v is Array arr && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
-                    {
-                        Array copy = (Array)arr.Clone();
-                        for (int i = 0; i < copy.Length; i++)
-                        {
-                            object e = copy.GetValue(i);
-                            if (e != null && map.TryGetValue(e, out object me))
-                            {
-                                copy.SetValue(me, i);
-                            }
-                        }
-                        f.SetValue(comp, copy);
-                    }
-                    else if (v is IList list && f.FieldType.IsGenericType && typeof(Object).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
-                    {
-                        IList copy = (IList)Activator.CreateInstance(f.FieldType);
-                        foreach (object e in list)
-                        {
-                            copy.Add(e != null && map.TryGetValue(e, out object me) ? me : e);
-                        }
-                        f.SetValue(comp, copy);
-                    }
-                }
-            }
         }
 
         internal static void RaiseSceneActivated(Scene scene, LoadSceneMode mode)
