@@ -89,7 +89,7 @@ namespace Game.Tests.Social
             Assert.Contains(friend.Received, m => m.Contains("\"code\":\"CI\""));
         }
 
-        [Fact(Skip = "Waits for issue 15: Instantiate shares the prefab's Button.onClick, so the bot entry's listener runs first")]
+        [Fact]
         public void AnOnlineFriendPickedInTheFriendChooserGetsTheInvite()
         {
             TestWorld.Reset();

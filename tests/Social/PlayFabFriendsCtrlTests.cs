@@ -29,7 +29,7 @@ namespace Game.Tests.Social
             Assert.Equal(buddyId, PlayFabFriendsCtrl.UserNameToPlayfabId("Buddy"));
         }
 
-        [Fact(Skip = "Waits for issue 16: the back-end stand-in records createFriendRequest and lists it to its target")]
+        [Fact]
         public void AddFriendFromAPlayersInfoSendsTheRequestToThatPlayer()
         {
             TestWorld.Reset();
