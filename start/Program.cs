@@ -73,7 +73,7 @@ namespace Start
                 "UI.UGUI.NotificationViewManager",
                 "UI.UGUI.CurrencyDisplay",
                 "UI.UGUI.InvitationsPanel",
-                "UI.UGUI.CharactersPanel+UI.UGUI.MatchGamePanel",
+                "UI.UGUI.CharactersPanel+UI.UGUI.MatchGamePanel+UI.UGUI.MatchSlotsHolder+TutorialSystemCtrl",
                 "UI.UGUI.FriendsOverlayPanel",
                 "UI.UGUI.CharacterSelectionPanel",
                 "UI.UGUI.UserPanel",
@@ -112,6 +112,7 @@ namespace Start
             ["rankRatingEntryPrefab"] = "UI.UGUI.RankRatingEntryUIHandler",
             ["newsPrefab"] = "UI.UGUI.TitleNewsUnit",
             ["questPrefab"] = "UI.UGUI.QuestsUIHandler",
+            ["premiumContentPrefab"] = "UI.UGUI.PremiumInfoPanel",
         };
 
         /// <summary>
@@ -214,6 +215,7 @@ namespace Start
             SceneObjects.Clear();
             var gameObjects = new List<GameObject>();
             var activeObjects = new List<GameObject>();
+            var components = new List<Component>();
             foreach (var root in classNames)
             {
                 GameObject gameObject = null;
@@ -236,11 +238,11 @@ namespace Start
                             activeObjects.Add(gameObject);
                         }
                     }
-                    SceneObjects[className] = gameObject.AddComponent(type);
+                    components.Add(SceneObjects[className] = gameObject.AddComponent(type));
                 }
             }
 
-            foreach (var component in new List<Component>(SceneObjects.Values))
+            foreach (var component in components)
             {
                 CreateSerializedObjects(component);
                 SetSceneFields(component);
@@ -406,6 +408,17 @@ namespace Start
                         positions.Add(Child(component.transform, "Position" + i).transform);
                     }
                     break;
+                case "RateUs.RateUsManager":
+                    // The times the rate-us window is shown before it rests for a year.
+                    SetField(component, "сountShowRateUs", 3);
+                    break;
+                case "UI.UGUI.ChooseFriendPanel":
+                    // A button with its label for each friend.
+                    var friendButton = Child(Assets(), "FriendButton");
+                    friendButton.AddComponent<UnityEngine.UI.Button>();
+                    Child(friendButton.transform, "Label").AddComponent<UnityEngine.UI.Text>();
+                    SetField(component, "friendButtonPrefab", friendButton);
+                    break;
                 case "UI.UGUI.LibraryPanel":
                     SetField(component, "newsPanel", AddChild(component, "UI.UGUI.TitleNewsPanel", false).gameObject);
                     break;
@@ -429,6 +442,7 @@ namespace Start
                 case "Core.Matchmaking.PlayFabSessionController":
                     var connectionData = component.GetType().GetProperty("PlayFabConnectionData").GetValue(component);
                     SetField(connectionData, "BuildVersion", Application.version);
+                    SetField(connectionData, "ServerVersion", Application.version);
                     // Matchmade play, with one cohort for every level.
                     SetField(component, "GameType", Enum.Parse(Game.GetType("Core.GameType.GameTypes"), "MatchMakedGame"));
                     var cohortsConfig = Asset("CohortsConfig");
@@ -568,8 +582,16 @@ namespace Start
                 {
                     var fieldType = field.FieldType;
                     if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsNotSerialized
-                        || field.GetValue(owner) != null || fieldType.IsAbstract
-                        || (fieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(fieldType)))
+                        || field.GetValue(owner) != null || fieldType.IsAbstract)
+                    {
+                        continue;
+                    }
+                    if (typeof(ScriptableObject).IsAssignableFrom(fieldType) && fieldType.Assembly == Game)
+                    {
+                        field.SetValue(owner, Asset(fieldType.FullName));
+                        continue;
+                    }
+                    if (fieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(fieldType))
                     {
                         continue;
                     }

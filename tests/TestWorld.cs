@@ -43,7 +43,7 @@ namespace Game.Tests
         /// </summary>
         public static string SignIn()
         {
-            global::Start.Program.Run(60);
+            global::Start.Program.Run(150);
             return PlayFabCtrl.PlayFabId;
         }
 
@@ -71,7 +71,8 @@ namespace Game.Tests
         public static string NewGuest()
         {
             SignOut().OnNewDeviceIdLogin();
-            FrameLoop.Run(30);
+            RunUntil(PhotonChatCtrl.IsReady);
+            FrameLoop.Run(5);
             return PlayFabCtrl.PlayFabId;
         }
 
@@ -83,6 +84,17 @@ namespace Game.Tests
             WindowManager.SetRootPanel(PanelType.UserPanel, false, panel => PlayFabLoginCtrl.LogOut(true));
             FrameLoop.Run(2);
             return WindowManager.GetWindow<UserPanel>();
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds, as the back end answers on later frames (at most 100).
+        /// </summary>
+        public static void RunUntil(Func<bool> condition)
+        {
+            for (var frame = 0; frame < 100 && !condition(); frame++)
+            {
+                FrameLoop.RunFrame();
+            }
         }
 
         /// <summary>

@@ -11,10 +11,11 @@ namespace GameServerStandIn
     /// the client sent: connect (100) -> 101, authenticate (200) -> 201, matchmake (300) -> the
     /// users models event (901), ready-to-load (400) -> matchmade (301), loaded (500) -> all
     /// loaded (501); scene-ready (109) is taken; time sync (1000) is echoed with the server time.
-    /// A client that says it is in a game the server does not know is kicked (ServerNotInGame).
+    /// A client that says it is in a game the server does not know is kicked (ServerNotInGame); one
+    /// returning to its match gets reconnect-scene-ready (307), and all loaded once it had loaded.
     /// It reads and writes the message fields in the order the client's message classes do.
     /// </summary>
-    public static class LocalGameServer
+    public static partial class LocalGameServer
     {
         public static string Address = "127.0.0.1";
         public static int Port = 7777;
@@ -42,14 +43,13 @@ namespace GameServerStandIn
         private const byte Team0 = 1;
         private const byte Team1 = 2;
 
-        private static NetworkServerSimple server;
         private static readonly Dictionary<NetworkConnection, Player> players = new Dictionary<NetworkConnection, Player>();
         private static readonly Dictionary<string, Player> matchedPlayers = new Dictionary<string, Player>();
         private static short nextUserId = 1;
 
         public static bool IsRunning
         {
-            get { return server != null; }
+            get { return NetworkServer.active; }
         }
 
         /// <summary>
@@ -57,25 +57,24 @@ namespace GameServerStandIn
         /// </summary>
         public static void Start()
         {
-            if (server != null)
+            if (NetworkServer.active)
             {
                 return;
             }
-            NetworkServerSimple listener = new NetworkServerSimple();
-            listener.RegisterHandler(MsgType.Connect, OnConnect);
-            listener.RegisterHandler(MsgType.Disconnect, OnDisconnect);
-            listener.RegisterHandler(OnCustomServerConnect, OnServerConnect);
-            listener.RegisterHandler(Authenticate, OnAuthenticate);
-            listener.RegisterHandler(Matchmake, OnMatchmake);
-            listener.RegisterHandler(OnPlayerReadyToLoad, OnReadyToLoad);
-            listener.RegisterHandler(OnPlayerLoaded, OnLoaded);
-            listener.RegisterHandler(OnCustomSceneReady, OnSceneReady);
-            listener.RegisterHandler(OnTimeSynch, OnTimeSync);
-            if (!listener.Listen(Address, Port))
+            NetworkServer.RegisterHandler(MsgType.Connect, OnConnect);
+            NetworkServer.RegisterHandler(MsgType.Disconnect, OnDisconnect);
+            NetworkServer.RegisterHandler(OnCustomServerConnect, OnServerConnect);
+            NetworkServer.RegisterHandler(Authenticate, OnAuthenticate);
+            NetworkServer.RegisterHandler(Matchmake, OnMatchmake);
+            NetworkServer.RegisterHandler(OnPlayerReadyToLoad, OnReadyToLoad);
+            NetworkServer.RegisterHandler(OnPlayerLoaded, OnLoaded);
+            NetworkServer.RegisterHandler(OnCustomSceneReady, OnSceneReady);
+            NetworkServer.RegisterHandler(OnTimeSynch, OnTimeSync);
+            if (!NetworkServer.Listen(Address, Port))
             {
+                NetworkServer.Shutdown();
                 return;
             }
-            server = listener;
             Debug.Log("[GameServer stand-in] listening on " + Address + ":" + Port);
         }
 
@@ -84,12 +83,7 @@ namespace GameServerStandIn
         /// </summary>
         public static void Stop()
         {
-            if (server == null)
-            {
-                return;
-            }
-            server.Stop();
-            server = null;
+            NetworkServer.Shutdown();
             players.Clear();
             matchedPlayers.Clear();
             nextUserId = 1;
@@ -150,7 +144,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// AuthTicketMessage: PlayFabId, AuthTicket, MatchMakedTicket. A client returning to a match
-        /// this server made gets OnReconnectSceneReady after OnAuthenticated.
+        /// this server made gets OnReconnectSceneReady after OnAuthenticated; one that had loaded
+        /// the match is back in the started game, so OnAllPlayersLoaded follows.
         /// </summary>
         private static void OnAuthenticate(NetworkMessage netMsg)
         {
@@ -174,6 +169,10 @@ namespace GameServerStandIn
                 player.CopyMatch(known);
                 matchedPlayers[player.PlayFabId] = player;
                 netMsg.conn.Send(OnReconnectSceneReady, MatchmakingReply(player));
+                if (player.Loaded)
+                {
+                    netMsg.conn.Send(OnAllPlayersLoaded, new Empty());
+                }
             }
         }
 
@@ -225,6 +224,7 @@ namespace GameServerStandIn
         /// </summary>
         private static void OnLoaded(NetworkMessage netMsg)
         {
+            PlayerOf(netMsg.conn).Loaded = true;
             netMsg.conn.Send(OnAllPlayersLoaded, new Empty());
         }
 
@@ -320,9 +320,11 @@ namespace GameServerStandIn
             public bool Connected;
             public short UserId;
             public string MatchType;
+            public bool Loaded;
 
             public void CopyMatch(Player other)
             {
+                Loaded = other.Loaded;
                 UserId = other.UserId;
                 MatchType = other.MatchType;
                 Team = other.Team;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
 using SolleTia.BackEnd;
@@ -13,7 +14,7 @@ namespace Game.Tests.Account
         {
             TestWorld.Menu();
             var playerId = PlayFabCtrl.PlayFabId;
-            PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "chest_small", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT });
+            PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "chest_small", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT, Tags = new List<string>() });
             PlayFabStandIn.GrantItem(playerId, "chest_small", PlayFabCatalogsCtrl.CATALOG_DEFAULT);
             PlayFabStandIn.AddVirtualCurrency(playerId, "MO", 120);
             PlayFabStandIn.SetStatistic(playerId, PlayFabUserInfoCtrl.STAT_CODE_MATCH_WINS, 7);
@@ -21,7 +22,7 @@ namespace Game.Tests.Account
 
             bool? loaded = null;
             PlayFabCtrl.LoadBasic(result => loaded = result);
-            FrameLoop.Run(30);
+            TestWorld.RunUntil(() => loaded != null);
 
             Assert.True(loaded);
             Assert.NotNull(PlayFabCatalogsCtrl.GetCatalogItem(PlayFabCatalogsCtrl.CATALOG_DEFAULT, "chest_small"));

@@ -22,14 +22,14 @@ namespace Game.Tests.Account
         }
 
         [Fact]
-        public void GooglePlayRefusedFallsBackToANewGuestAccountAndTheMatchPanelShows()
+        public void GooglePlayRefusedFallsBackToANewGuestAccountWhoPicksAHeroFirst()
         {
             TestWorld.Menu();
 
             Assert.True(PlayFabCtrl.IsLogged);
             Assert.True(DeviceIdController.HasCurrentDeviceId());
             Assert.StartsWith("Guest", PlayFabCtrl.UserName);
-            Assert.True(WindowManager.GetWindow<MatchGamePanel>().gameObject.activeInHierarchy);
+            Assert.True(WindowManager.GetWindow<CharacterSelectionPanel>().gameObject.activeInHierarchy);
             Assert.False(WindowManager.GetWindow<UserPanel>().gameObject.activeSelf);
         }
 

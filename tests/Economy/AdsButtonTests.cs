@@ -9,7 +9,7 @@ namespace Game.Tests.Economy
     public class AdsButtonTests
     {
         [Fact]
-        public void WithNoAdReadyTheAdsButtonIsOffAndAClickGrantsNothing()
+        public void ARewardedAdIsOfferedAndShownToItsEndAndTheServerGrantsTheReward()
         {
             TestWorld.Reset();
             PlayFab.Internal.PlayFabStandIn.TitleData["adsSettings"] = "{\"ViewsMaxCount\":5,\"SoftCurrencyAmount\":50}";
@@ -20,13 +20,15 @@ namespace Game.Tests.Economy
             var button = ads.GetComponent<Button>();
             var info = TestWorld.Widget<Text>(ads, "adsInfoText");
 
-            Assert.Equal(ShowAdsAvailability.NotAvailable, AdsCtrl.AdsAvailability);
-            Assert.False(button.interactable);
-            Assert.Equal("advertisement_not_available", info.text);
+            Assert.Equal(ShowAdsAvailability.Available, AdsCtrl.AdsAvailability);
+            Assert.True(button.interactable);
+            Assert.Equal(AdsHelper.GetCommonAdsDescription(AdsCtrl.AdsType.GetSoftCurrencyAds), info.text);
 
+            // The blank ad runs to its end; the reward is the server's, and its stand-in grants none.
             button.onClick.Invoke();
             FrameLoop.Run(2);
             Assert.True(ads.LastConditionCheckResult);
+            Assert.Equal(ShowAdsAvailability.Available, AdsCtrl.AdsAvailability);
             PlayFabUserInfoCtrl.UpdateUserInfo();
             FrameLoop.Run(3);
             Assert.Equal(0, PlayFabUserInfoCtrl.GetCurrency("MO"));

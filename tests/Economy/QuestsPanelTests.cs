@@ -19,7 +19,9 @@ namespace Game.Tests.Economy
         [Fact]
         public void TheQuestsPanelShowsTheServersQuestsAndAClaimTheServerDoesNotConfirmPaysNothing()
         {
-            TestWorld.Menu();
+            TestWorld.Reset();
+            PlayFabStandIn.TitleData["adsSettings"] = "{\"ViewsMaxCount\":5}";
+            TestWorld.SignIn();
             PlayFabStandIn.SetReadOnlyData(PlayFabCtrl.PlayFabId, "userQuestsInfo", QuestsInfo);
             PlayFabUserInfoCtrl.UpdateUserInfo();
             FrameLoop.Run(3);

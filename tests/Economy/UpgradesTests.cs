@@ -16,7 +16,8 @@ namespace Game.Tests.Economy
         {
             TestWorld.Reset();
             TestWorld.SignIn();
-            // The hero's upgrade window, as the lobby opens it.
+            // The lobby, as the hero choice opens it, and its hero's upgrade window.
+            WindowManager.SetRootPanel(PanelType.MatchGamePanel);
             var block = WindowManager.GetWindow<CharacterUpgradeBlock>();
             block.SetWindowActive(true, "Hero-Tank");
             FrameLoop.Run(2);

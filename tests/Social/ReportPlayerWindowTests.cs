@@ -52,6 +52,7 @@ namespace Game.Tests.Social
 
             bool? stateRead = null;
             PlayFabBanCtrl.GetPlayerReportState(PlayFabFriendsCtrl.ReportType.ChatReport, (ok, error, ignore) => stateRead = ok);
+            TestWorld.RunUntil(() => stateRead != null);
             Assert.False(stateRead);
             Assert.False(PlayFabBanCtrl.IsChatBanned);
             Assert.Equal(0, PlayFabBanCtrl.ChatBanDuration);
@@ -59,15 +60,19 @@ namespace Game.Tests.Social
             bool? muted = null;
             string refusal = null;
             PlayFabFriendsCtrl.MutePlayerWithName("Rival", true, false, (ok, message, ignore) => { muted = ok; refusal = message; });
-            Assert.False(muted);
-            Assert.Equal("chat_failed_mute_msg", refusal);
-            Assert.False(PlayFabFriendsCtrl.IsMutedPlayer("Rival"));
+            TestWorld.RunUntil(() => muted != null);
+            // Muting is a plain store operation: it is done and reads back.
+            Assert.True(muted);
+            Assert.Null(refusal);
+            Assert.True(PlayFabFriendsCtrl.IsMutedPlayer("Rival"));
 
             PlayFabStandIn.SetReadOnlyData(playFabId, "admin", "1");
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(10);
             Assert.True(PlayFabAdminCtrl.IsAdmin);
             bool? banned = null;
             PlayFabAdminCtrl.AddBun("someone", ok => banned = ok);
+            TestWorld.RunUntil(() => banned != null);
             Assert.False(banned);
         }
     }

@@ -46,6 +46,9 @@ namespace UnityEngine
         /// <summary>Raised when a loaded scene becomes active, before SceneManager.sceneLoaded.</summary>
         public static event Action<Scene, LoadSceneMode> SceneActivated;
 
+        /// <summary>Raised at the start of each frame, after time advances: outside services answer here.</summary>
+        public static event Action FrameStarted;
+
         public static int FrameCount { get; private set; }
 
         public static bool QuitRequested { get; internal set; }
@@ -102,6 +105,7 @@ namespace UnityEngine
             FrameCount++;
             Time.frameCount = FrameCount;
             Time.Advance(FrameStep);
+            FrameStarted?.Invoke();
             CallStarts();
             fixedAccumulator += FrameStep * Time.timeScale;
             while (fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
@@ -188,7 +192,7 @@ namespace UnityEngine
         private static bool makingAsset;
 
         /// <summary>A prefab asset: a GameObject outside every scene whose scripts do not run.</summary>
-        internal static GameObject LoadPrefab(string file, string name)
+        internal static GameObject LoadPrefab(string file, string name, Action<GameObject> fill = null)
         {
             if (prefabs.TryGetValue(file, out GameObject cached) && !cached.destroyed)
             {
@@ -200,6 +204,7 @@ namespace UnityEngine
                 GameObject go = new GameObject(name);
                 go.isAsset = true;
                 prefabs[file] = go;
+                fill?.Invoke(go);
                 return go;
             }
             finally
@@ -709,52 +714,6 @@ namespace UnityEngine
                 Debug.LogException(e.InnerException ?? e);
             }
             return true;
-        }
-
-        /// <summary>After Instantiate: fields of copied components that pointed into the original now point at the copies.</summary>
-        internal static void RemapFields(Component comp, Dictionary<object, object> map)
-        {
-            for (Type t = comp.GetType(); t != null && t != typeof(Component); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.DeclaringType == typeof(Object) || f.DeclaringType == typeof(Behaviour) || f.DeclaringType == typeof(MonoBehaviour))
-                    {
-                        continue;
-                    }
-                    object v = f.GetValue(comp);
-                    if (v == null)
-                    {
-                        continue;
-                    }
-                    if (map.TryGetValue(v, out object mapped))
-                    {
-                        f.SetValue(comp, mapped);
-                    }
-                    else if (v is Array arr && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
-                    {
-                        Array copy = (Array)arr.Clone();
-                        for (int i = 0; i < copy.Length; i++)
-                        {
-                            object e = copy.GetValue(i);
-                            if (e != null && map.TryGetValue(e, out object me))
-                            {
-                                copy.SetValue(me, i);
-                            }
-                        }
-                        f.SetValue(comp, copy);
-                    }
-                    else if (v is IList list && f.FieldType.IsGenericType && typeof(Object).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
-                    {
-                        IList copy = (IList)Activator.CreateInstance(f.FieldType);
-                        foreach (object e in list)
-                        {
-                            copy.Add(e != null && map.TryGetValue(e, out object me) ? me : e);
-                        }
-                        f.SetValue(comp, copy);
-                    }
-                }
-            }
         }
 
         internal static void RaiseSceneActivated(Scene scene, LoadSceneMode mode)

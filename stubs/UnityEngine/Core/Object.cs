@@ -120,6 +120,7 @@ namespace UnityEngine
         {
             Object copy = (Object)MemberwiseClone();
             copy.SetNewId();
+            SerializedCopy.CopyFields(this, copy, null);
             return copy;
         }
 
@@ -571,12 +572,12 @@ namespace UnityEngine
             }
             if (ReferenceEquals(map.Keys.First(), this))
             {
-                // Point fields of the copied components that refer to the original's objects at the copies.
+                // The copied components get their own serialized values; references into the original point at the copies.
                 foreach (KeyValuePair<object, object> pair in map.ToArray())
                 {
                     if (pair.Value is Component comp && !(comp is Transform))
                     {
-                        FrameLoop.RemapFields(comp, map);
+                        SerializedCopy.CopyFields(pair.Key, comp, map);
                     }
                 }
                 if ((object)parent != null)
@@ -645,7 +646,29 @@ namespace UnityEngine
             Component c = (Component)MemberwiseClone();
             c.SetNewId();
             c.OnCloned();
+            c.ResetUnserializedFields();
             return c;
+        }
+
+        /// <summary>
+        /// The engine copies serialized fields only: the project's fields that it does not
+        /// serialize (readonly, NonSerialized, private without SerializeField) get a new instance's values.
+        /// </summary>
+        private void ResetUnserializedFields()
+        {
+            Type type = GetType();
+            object fresh = null;
+            for (Type t = type; t.Assembly != typeof(Component).Assembly; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null))
+                    {
+                        fresh = fresh ?? Activator.CreateInstance(type, true);
+                        f.SetValue(this, f.GetValue(fresh));
+                    }
+                }
+            }
         }
 
         internal virtual void OnCloned()
