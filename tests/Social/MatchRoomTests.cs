@@ -3,7 +3,10 @@ using System.Linq;
 using Assets.Scripts.MatchGameRoom;
 using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.Chat;
-using Game.Tests.Economy;
+using PlayFab;
+using PlayFab.ClientModels;
+using PlayFab.Internal;
+using UnityEngine.UI;
 using SolleTia.BackEnd;
 using UI.UGUI;
 using UnityEngine;
@@ -46,6 +49,8 @@ namespace Game.Tests.Social
             PhotonChatCtrl.LogOut();
             TestWorld.Menu();
             var friendId = PlayFabCtrl.PlayFabId;
+            PlayFabClientAPI.UpdateUserTitleDisplayName(new UpdateUserTitleDisplayNameRequest { DisplayName = "Friend" }, r => { }, e => { });
+            FrameLoop.Run(3);
             var me = TestWorld.NewGuest();
             Assert.True(PhotonChatCtrl.IsReady());
             var friend = new FriendDevice(friendId);
@@ -74,6 +79,27 @@ namespace Game.Tests.Social
             Assert.False(MatchRoomController.IsInGroup);
             Assert.Null(MatchRoomController.GetPlayer(friendId));
             Assert.Contains(friend.Received, m => m.Contains("\"code\":\"CI\""));
+        }
+
+        [Fact]
+        public void AnOnlineFriendPickedInTheFriendChooserGetsTheInvite()
+        {
+            var (me, friend, friendId) = PartyOwnerWithFriendOnline();
+            PlayFabStandIn.AddFriend(me, friendId);
+            PlayFabFriendsCtrl.UpdateFriendList(false);
+            FrameLoop.Run(10);
+
+            // The lobby's invite slot opens the friend chooser.
+            WindowManager.GetWindow<MatchGamePanel>().GetComponent<MatchSlotsHolder>().OnInviteFriend();
+            FrameLoop.Run(2);
+            var friendButton = WindowManager.GetWindow<ChooseFriendPanel>().GetComponentsInChildren<Button>()
+                .Single(b => b.GetComponentInChildren<Text>().text == "Friend");
+            friendButton.onClick.Invoke();
+            FrameLoop.Run(10);
+            friend.Client.Service();
+
+            Assert.NotNull(MatchRoomController.Room.ExpectedPlayers.SingleOrDefault(p => p.PlayFabId == friendId));
+            Assert.Contains(friend.Received, m => m.Contains("\"code\":\"I\"") && m.Contains(me));
         }
 
         [Fact]

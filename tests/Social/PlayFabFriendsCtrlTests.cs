@@ -1,4 +1,4 @@
-using Game.Tests.Economy;
+using UI.UGUI;
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
@@ -26,6 +26,30 @@ namespace Game.Tests.Social
             Assert.True(PlayFabFriendsCtrl.ContainsFriend(buddyId));
             Assert.True(PlayFabFriendsCtrl.ContainsFriendWithName("buddy"));
             Assert.Equal(buddyId, PlayFabFriendsCtrl.UserNameToPlayfabId("Buddy"));
+        }
+
+        [Fact]
+        public void AddFriendFromAPlayersInfoSendsTheRequestToThatPlayer()
+        {
+            TestWorld.Menu();
+            var buddyId = PlayFabCtrl.PlayFabId;
+            var buddyDevice = Network.Logins.DeviceIdController.GetCurrentDeviceId();
+            TestWorld.NewGuest();
+
+            // A name tapped in the chat: the player's card, and its add-friend button tapped before the profile's answers.
+            var info = MatchingUIController.UserInfoPanel;
+            info.InitWithPlayfabId("Buddy", buddyId, string.Empty);
+            info.OnTapAddFriendButton();
+            FrameLoop.Run(10);
+
+            var panel = TestWorld.SignOut();
+            Network.Logins.DeviceIdController.SetCurrentDeviceId(buddyDevice);
+            panel.OnExistDeviceIdLogin();
+            TestWorld.RunUntil(() => PlayFabCtrl.PlayFabId == buddyId);
+            bool? listed = null;
+            PlayFabFriendsCtrl.UpdateFriendList(false, ok => listed = ok);
+            TestWorld.RunUntil(() => listed != null);
+            Assert.Equal(1, PlayFabFriendsCtrl.IncomingInvitesCount());
         }
     }
 }
