@@ -249,6 +249,7 @@ namespace Start
                 CreateWidgets(component);
             }
 
+            FillPrefabAssets();
             foreach (var gameObject in activeObjects)
             {
                 gameObject.SetActive(true);
@@ -511,6 +512,24 @@ namespace Start
                 }
             }
             return AddChild(null, type, false);
+        }
+
+        /// <summary>
+        /// The prefab assets under Resources that the code loads, with the widgets of their
+        /// components, made by the rule of the scene objects (a prefab file names only its components).
+        /// </summary>
+        private static void FillPrefabAssets()
+        {
+            var resources = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+            foreach (var file in System.IO.Directory.GetFiles(resources, "*.prefab", System.IO.SearchOption.AllDirectories))
+            {
+                var path = System.IO.Path.ChangeExtension(System.IO.Path.GetRelativePath(resources, file), null).Replace('\\', '/');
+                foreach (var component in Resources.Load<GameObject>(path).GetComponents<MonoBehaviour>())
+                {
+                    CreateSerializedObjects(component);
+                    CreateWidgets(component);
+                }
+            }
         }
 
         /// <summary>

@@ -131,6 +131,10 @@ namespace Game.Tests.Account
 
             Assert.Equal(staysOpen, panel.recoveryEmailWindow.gameObject.activeSelf);
             Assert.True(panel.recoveryEmailWindow.sendButton.interactable);
+            // The notification window tells how it went.
+            var notice = Assert.Single(Object.FindObjectsOfType<NotificationViewHandler>());
+            Assert.Contains(notice.GetComponentsInChildren<UnityEngine.UI.Text>(),
+                label => label.text == (staysOpen ? "login_recovery_email_failed_message" : "login_recovery_email_success_message"));
         }
     }
 }
