@@ -1,12 +1,8 @@
 using System.Collections.Generic;
-using System.Reflection;
-using Assets.Scripts.RensaNor.Loading;
 using Core;
 using Core.ScenesLoading;
-using Core.Shared.Factories;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Session
@@ -14,30 +10,13 @@ namespace Game.Tests.Session
     public class LoadingControllerTests
     {
         /// <summary>
-        /// Starts the program up to the main menu and adds the scene parts that the start does not
-        /// make yet: the object caches' settings and the fade's canvas and images.
+        /// Starts the program up to the main menu.
         /// </summary>
-        private static FadeController StartInMainMenu()
+        private static void StartInMainMenu()
         {
             TestWorld.Reset();
             global::Start.Program.Run(30);
             Assert.Equal("frontend", SceneManager.GetActiveScene().name);
-            var cache = new GameObject("GameObjectsCacheSettings");
-            cache.SetActive(false);
-            var settings = cache.AddComponent<GameObjectsCacheSettings>();
-            TestWorld.Set(settings, "GameObjectsClientCacheConfig", ScriptableObject.CreateInstance<GameObjectsCacheConfig>());
-            TestWorld.Set(settings, "ParticlesCacheConfig", ScriptableObject.CreateInstance<GameObjectsCacheConfig>());
-            TestWorld.Set(settings, "SkinnedMeshUnitCacheConfig", ScriptableObject.CreateInstance<GameObjectsCacheConfig>());
-            TestWorld.Set(settings, "SoundEffectsConfig", ScriptableObject.CreateInstance<Core.Sounds.SoundEffectsFactoryConfig>());
-            cache.SetActive(true);
-            Object.DontDestroyOnLoad(cache);
-            var fade = Object.FindObjectOfType<FadeController>();
-            var go = fade.gameObject;
-            TestWorld.Set(fade, "canvas", go.AddComponent<Canvas>());
-            TestWorld.Set(fade, "canvasGroup", go.AddComponent<CanvasGroup>());
-            TestWorld.Set(fade, "fadeImage", Child<RawImage>(go, "FadeImage"));
-            TestWorld.Set(fade, "backgroundImage", Child<Image>(go, "Background"));
-            return fade;
         }
 
         /// <summary>
@@ -111,13 +90,6 @@ namespace Game.Tests.Session
             Assert.Equal("frontend", SceneManager.GetActiveScene().name);
             Assert.Equal(SceneType.UndefinedScene, Client.ScenesManager.GetSceneTypeFromName("no-such-scene"));
             Assert.Equal(SceneType.MainMenu, Client.ScenesManager.GetSceneTypeFromName("frontend"));
-        }
-
-        private static T Child<T>(GameObject parent, string name) where T : Component
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform);
-            return child.AddComponent<T>();
         }
     }
 }
