@@ -101,6 +101,20 @@ namespace Game.Tests.Match
         }
 
         /// <summary>
+        /// A scene object woken by the server: the scene-spawn message with its net id and no state.
+        /// </summary>
+        public static void SpawnScene(GameObject sceneObject, uint netId)
+        {
+            var writer = new NetworkWriter();
+            writer.StartMessage(MsgType.ObjectSpawnScene);
+            writer.Write(new NetworkInstanceId(netId));
+            writer.WritePackedUInt32(0);
+            writer.Write(sceneObject.transform.position);
+            writer.WriteBytesFull(new byte[0]);
+            Send(writer);
+        }
+
+        /// <summary>
         /// A state update as the server sends it: each behaviour's changed state in component order.
         /// </summary>
         public static void Update(GameObject spawned, Action<NetworkWriter> state)

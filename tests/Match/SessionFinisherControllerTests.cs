@@ -1,5 +1,6 @@
 using Core;
 using Shared.UnityHelpers;
+using Core.Shared.GameLogic.GameModes;
 using Core.Shared.GameLogic.SessionFinisher;
 using UnityEngine;
 using Xunit;
@@ -13,8 +14,11 @@ namespace Game.Tests.Match
         public void FinishRpcEndsTheMatchWithTheWinners()
         {
             TestWorld.Reset();
-            new UnityEngine.Networking.NetworkClient();
-            var finisher = new GameObject("SessionFinisher").AddComponent<SessionFinisherController>();
+            MatchWorld.Mode<DeathMatchMode>();
+            var scene = new GameObject("SessionFinisher");
+            scene.AddComponent<UnityEngine.Networking.NetworkIdentity>();
+            var finisher = scene.AddComponent<SessionFinisherController>();
+            MatchWorld.SpawnScene(scene, 5);
             Team winners = Team.NotSetted;
             finisher.OnGameFinished += team => winners = team;
 

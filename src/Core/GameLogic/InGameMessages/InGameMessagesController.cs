@@ -90,7 +90,7 @@ namespace Core.GameLogic.InGameMessages
                 Debug.LogError("RPC TargetSendMessage called on server.");
                 return;
             }
-            ((InGameMessagesController)obj).TargetSendMessage(null, reader.ReadBytesAndSize());
+            ((InGameMessagesController)obj).TargetSendMessage(ClientScene.readyConnection, reader.ReadBytesAndSize());
         }
 
         protected static void InvokeRpcRpcSendMessage(NetworkBehaviour obj, NetworkReader reader)

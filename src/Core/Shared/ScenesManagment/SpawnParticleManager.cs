@@ -77,7 +77,7 @@ namespace Core.Shared.ScenesManagment
                 Debug.LogError("RPC TargetSendClientPlayAudioSource called on server.");
                 return;
             }
-            ((SpawnParticleManager)obj).TargetSendClientPlayAudioSource(null, reader.ReadString());
+            ((SpawnParticleManager)obj).TargetSendClientPlayAudioSource(ClientScene.readyConnection, reader.ReadString());
         }
 
         static int kRpcRpcPlaceSpawnParticle = 1226777166;

@@ -51,7 +51,7 @@ namespace Core.GameLogic.Aspects.Monsters
                 Debug.LogError("RPC TargetSyncMoney called on server.");
                 return;
             }
-            ((AddMoneyOnDamageAspect)obj).TargetSyncMoney(null);
+            ((AddMoneyOnDamageAspect)obj).TargetSyncMoney(ClientScene.readyConnection);
         }
 
         static int kTargetRpcTargetSyncMoney = -966453872;

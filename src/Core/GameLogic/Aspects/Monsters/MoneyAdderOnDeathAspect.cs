@@ -40,7 +40,7 @@ namespace Core.GameLogic.Aspects.Monsters
                 Debug.LogError("RPC TargetSyncMoney called on server.");
                 return;
             }
-            ((MoneyAdderOnDeathAspect)obj).TargetSyncMoney(null, (int)reader.ReadPackedUInt32());
+            ((MoneyAdderOnDeathAspect)obj).TargetSyncMoney(ClientScene.readyConnection, (int)reader.ReadPackedUInt32());
         }
 
         static int kTargetRpcTargetSyncMoney = 407523635;

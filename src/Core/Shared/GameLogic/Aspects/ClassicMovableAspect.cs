@@ -931,7 +931,7 @@ namespace Core.Shared.GameLogic.Aspects
 				Debug.LogError("RPC TargetMovementPosition called on server.");
 				return;
 			}
-			((ClassicMovableAspect)obj).TargetMovementPosition(null, reader.ReadVector3(), reader.ReadSingle());
+			((ClassicMovableAspect)obj).TargetMovementPosition(ClientScene.readyConnection, reader.ReadVector3(), reader.ReadSingle());
 		}
 
 		protected static void InvokeRpcRpcForce(NetworkBehaviour obj, NetworkReader reader)

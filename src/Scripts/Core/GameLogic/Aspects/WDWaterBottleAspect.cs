@@ -74,7 +74,7 @@ namespace Scripts.Core.GameLogic.Aspects
                 UnityEngine.Debug.LogError("RPC TargetSyncWaterCollected called on server.");
                 return;
             }
-            ((WDWaterBottleAspect)obj).TargetSyncWaterCollected(null, (int)reader.ReadPackedUInt32());
+            ((WDWaterBottleAspect)obj).TargetSyncWaterCollected(ClientScene.readyConnection, (int)reader.ReadPackedUInt32());
         }
 
         protected static void InvokeRpcRpcSynchWaterState(NetworkBehaviour obj, NetworkReader reader)
