@@ -36,6 +36,11 @@ namespace UnityEngine.Networking
             get { return (uint)position; }
         }
 
+        public int Length
+        {
+            get { return length; }
+        }
+
         private ulong ReadRaw(int count)
         {
             if (position + count > length)
@@ -132,6 +137,16 @@ namespace UnityEngine.Networking
         public Quaternion ReadQuaternion()
         {
             return new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
+        }
+
+        public NetworkInstanceId ReadNetworkId()
+        {
+            return new NetworkInstanceId(ReadPackedUInt32());
+        }
+
+        public NetworkHash128 ReadNetworkHash128()
+        {
+            return new NetworkHash128(ReadUInt64(), ReadUInt64());
         }
     }
 }
