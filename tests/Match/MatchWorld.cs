@@ -71,6 +71,7 @@ namespace Game.Tests.Match
             lists.GunConfigs = new Core.GameLogic.Guns.GunConfig[0];
             lists.ParticleConfigs = new Core.Shared.Visual.Particles.ParticleConfig[0];
             lists.HatConfigs = new Core.Visual.HatConfig[0];
+            lists.RaycastHelperConfig = ScriptableObject.CreateInstance<global::Shared.UnityHelpers.RaycastHelperConfig>();
             return new GameObject("Configs").AddComponent<ConfigsContainer>();
         }
 
