@@ -43,7 +43,7 @@ namespace Game.Tests.Session
         /// <summary>
         /// Runs frames until the load reports.
         /// </summary>
-        private static void RunUntil(FadeController fade, System.Func<bool> done, int frames = 300)
+        private static void RunUntil(System.Func<bool> done, int frames = 300)
         {
             for (var i = 0; i < frames && !done(); i++)
             {
@@ -54,7 +54,7 @@ namespace Game.Tests.Session
         [Fact]
         public void LoadSceneFadesThroughThePreloadingSceneIntoTheTarget()
         {
-            var fade = StartInMainMenu();
+            StartInMainMenu();
             var scenes = new List<string>();
             UnityEngine.Events.UnityAction<Scene, LoadSceneMode> onLoaded = (scene, mode) => scenes.Add(scene.name);
             SceneManager.sceneLoaded += onLoaded;
@@ -62,7 +62,7 @@ namespace Game.Tests.Session
             try
             {
                 Client.ScenesManager.LoadScene(SceneType.TutorialDeathmatch, SceneType.None, false, name => loaded = name);
-                RunUntil(fade, () => loaded != null);
+                RunUntil(() => loaded != null);
             }
             finally
             {
@@ -79,12 +79,12 @@ namespace Game.Tests.Session
         [Fact]
         public void SecondLoadDuringALoadIsSkippedUnlessForced()
         {
-            var fade = StartInMainMenu();
+            StartInMainMenu();
             var loaded = new List<string>();
             Client.ScenesManager.LoadScene(SceneType.TutorialDeathmatch, SceneType.None, false, name => loaded.Add(name));
             Client.ScenesManager.LoadScene(SceneType.TutorialWaterDefence, SceneType.None, false, name => loaded.Add(name));
-            RunUntil(fade, () => loaded.Count > 0);
-            RunUntil(fade, () => false, 30);
+            RunUntil(() => loaded.Count > 0);
+            RunUntil(() => false, 30);
             Assert.Equal(new[] { "Tutorial_DeathMatch" }, loaded);
 
             loaded.Clear();
@@ -92,8 +92,8 @@ namespace Game.Tests.Session
             FrameLoop.RunFrame();
             Assert.Equal(SceneType.TutorialWaterDefence, Client.ScenesManager.GetLastSceneType());
             Client.ScenesManager.LoadScene(SceneType.TutorialDeathMatchSchematic, SceneType.None, true, name => loaded.Add(name));
-            RunUntil(fade, () => loaded.Count > 0);
-            RunUntil(fade, () => false, 30);
+            RunUntil(() => loaded.Count > 0);
+            RunUntil(() => false, 30);
             Assert.Equal(new[] { "tutor_schematic_CP" }, loaded);
             Assert.Equal("tutor_schematic_CP", SceneManager.GetActiveScene().name);
         }
@@ -101,11 +101,11 @@ namespace Game.Tests.Session
         [Fact]
         public void SceneWithoutANameIsNotLoaded()
         {
-            var fade = StartInMainMenu();
+            StartInMainMenu();
             var called = false;
 
             Client.ScenesManager.LoadScene(SceneType.UndefinedScene, SceneType.None, false, name => called = true);
-            RunUntil(fade, () => called, 60);
+            RunUntil(() => called, 60);
 
             Assert.False(called);
             Assert.Equal("frontend", SceneManager.GetActiveScene().name);
