@@ -75,8 +75,8 @@ namespace UI.UGUI
         private string userName;
         private string characterType;
         /// <summary>
-        /// Set only by OnUpdateRankStatistic, so it stays empty or stale until the leaderboard
-        /// lookup succeeds; the add-friend invite relies on it.
+        /// Set by InitWithPlayfabId, by InitWithPlayerName's account lookup and by
+        /// OnUpdateRankStatistic; the add-friend invite relies on it.
         /// </summary>
         private string playFabId;
 
@@ -121,6 +121,7 @@ namespace UI.UGUI
             characterType = characterTypeParm;
 
             userName = name;
+            playFabId = playfabId;
             nameText.text = name;
 
             levelLabel.text = DefaultString;
@@ -180,6 +181,7 @@ namespace UI.UGUI
 
             System.Action<GetAccountInfoResult> onGetInfoSuccess = getInfoResult =>
             {
+                playFabId = getInfoResult.AccountInfo.PlayFabId;
                 string uniqueId = PlayFabCtrl.PlayFabIDToUniquePlayerId(getInfoResult.AccountInfo.PlayFabId);
                 playerIdLabel.text = !string.IsNullOrEmpty(uniqueId) ? uniqueId : string.Empty;
 
