@@ -12,21 +12,13 @@ namespace Game.Tests.Economy
         public void ARewardedAdIsOfferedAndShownToItsEndAndTheServerGrantsTheReward()
         {
             TestWorld.Reset();
-            SignedIn.Player("ads-device-1");
             PlayFab.Internal.PlayFabStandIn.TitleData["adsSettings"] = "{\"ViewsMaxCount\":5,\"SoftCurrencyAmount\":50}";
-            new GameObject("AdsCtrl").AddComponent<AdsCtrl>();
-            PlayFabTitleDataCtrl.UpdateTitleData(null);
-            FrameLoop.Run(1);
-            var go = new GameObject("AdsButton");
-            go.SetActive(false);
-            var button = go.AddComponent<Button>();
-            var ads = go.AddComponent<AdsButton>();
-            var info = TestWorld.Child<Text>(go, "Info");
-            TestWorld.Set(ads, "adsInfoText", info);
-            TestWorld.Set(ads, "progressionObject", new GameObject("Progress"));
-            go.SetActive(true);
-            bool? shown = null;
-            ads.InitializeAdsButton(AdsCtrl.AdsType.GetSoftCurrencyAds, ok => shown = ok);
+            TestWorld.SignIn();
+            WindowManager.GetWindow<MatchGamePanel>().OnShop();
+            FrameLoop.Run(2);
+            var ads = WindowManager.GetWindow<ShopPanel>().freeSoftAdsButton;
+            var button = ads.GetComponent<Button>();
+            var info = TestWorld.Widget<Text>(ads, "adsInfoText");
 
             Assert.Equal(ShowAdsAvailability.Available, AdsCtrl.AdsAvailability);
             Assert.True(button.interactable);
@@ -35,10 +27,10 @@ namespace Game.Tests.Economy
             // The blank ad runs to its end; the reward is the server's, and its stand-in grants none.
             button.onClick.Invoke();
             FrameLoop.Run(2);
-            Assert.False(shown);
             Assert.True(ads.LastConditionCheckResult);
             Assert.Equal(ShowAdsAvailability.Available, AdsCtrl.AdsAvailability);
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(3);
             Assert.Equal(0, PlayFabUserInfoCtrl.GetCurrency("MO"));
         }
     }

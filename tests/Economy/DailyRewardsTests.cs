@@ -16,17 +16,14 @@ namespace Game.Tests.Economy
         {
             TestWorld.Reset();
             Rewards(daysAgo: 1, claimedIndex: "0");
-            FrameLoop.Run(10);
 
             Assert.Equal(new[] { State.Geted, State.Ready, State.Closed }, PlayFabDailyRewardsCtrl.Rewards.Select(r => r.state));
             Assert.True(PlayFabDailyRewardsCtrl.Rewards[2].rare);
-            var panel = new GameObject("DailyRewardsPanel");
-            panel.SetActive(false);
-            Assert.Equal(WindowShowState.ShouldBeShown, panel.AddComponent<DailyRewardsPanel>().ShowState);
+            Assert.Equal(WindowShowState.ShouldBeShown, WindowManager.GetWindow<DailyRewardsPanel>().ShowState);
 
             bool? claimed = null;
             PlayFabDailyRewardsCtrl.GetDailyReward(false, (ok, item) => claimed = ok);
-            FrameLoop.Run(10);
+            FrameLoop.Run(3);
             Assert.False(claimed);
             Assert.True(PlayFabDailyRewardsCtrl.SomeRewardIsAvailable());
             Assert.Equal(State.Ready, PlayFabDailyRewardsCtrl.Rewards[1].state);
@@ -41,7 +38,6 @@ namespace Game.Tests.Economy
         {
             TestWorld.Reset();
             Rewards(daysAgo, claimedIndex, premium);
-            FrameLoop.Run(10);
 
             Assert.Equal(states, PlayFabDailyRewardsCtrl.Rewards.Select(r => r.state));
         }
@@ -54,12 +50,7 @@ namespace Game.Tests.Economy
             }
             PlayFabStandIn.TitleData["DailyRewards"] =
                 "[{\"id\":\"Daily-1\",\"cat\":\"chests\"},{\"id\":\"Daily-2\",\"cat\":\"chests\"},{\"id\":\"Daily-3\",\"cat\":\"chests\",\"rare\":1}]";
-            var playFabId = SignedIn.Player("daily-device-1");
-            new GameObject("NotificationsHandler").AddComponent<NotificationsHandler>();
-            new GameObject("PlayFabDailyRewardsCtrl").AddComponent<PlayFabDailyRewardsCtrl>();
-            FrameLoop.Run(1);
-            PlayFabCatalogsCtrl.UpdateCatalog(PlayFabCatalogsCtrl.CATALOG_CHESTS);
-            PlayFabTitleDataCtrl.UpdateTitleData(null);
+            var playFabId = TestWorld.SignIn();
             var claimed = PlayFabUtilities.ToJavaScriptMilliseconds(PlayFabCtrl.ServerTime.AddDays(-daysAgo));
             PlayFabStandIn.SetReadOnlyData(playFabId, "dailyRevard", claimed.ToString());
             PlayFabStandIn.SetReadOnlyData(playFabId, "dailyRevardIndex", claimedIndex);
@@ -69,6 +60,7 @@ namespace Game.Tests.Economy
                 PlayFabStandIn.SetReadOnlyData(playFabId, PlayFabPremiumCtrl.CODE_PREMIUM_TIME, inADay.ToString());
             }
             PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(3);
             return playFabId;
         }
     }

@@ -12,16 +12,13 @@ namespace Game.Tests.Economy
         public void AfterAWonMatchTheRateUsWindowShowsAndReportsItsReasonThenTheRating()
         {
             TestWorld.Reset();
-            SignedIn.Player("rateus-device-1");
             // A player who has had this build a while: the delays of its first start have passed.
             PlayerPrefs.SetString("BuildVersionRateUs", Application.version);
             PlayerPrefs.SetFloat("BlockDataInYearRateUs", 0);
             PlayerPrefs.SetFloat("BlockDataShowRateUs", 0);
-            var go = new GameObject("RateUsManager");
-            go.SetActive(false);
-            TestWorld.Set(go.AddComponent<RateUsManager>(), "сountShowRateUs", 3);
-            go.SetActive(true);
-            var panel = new GameObject("RateUsPanel").AddComponent<RateUsPanel>();
+            TestWorld.SignIn();
+            // The rate-us window of the menu's queue.
+            var panel = Assert.Single(Resources.FindObjectsOfTypeAll<RateUsPanel>());
             var events = new List<string>();
             Application.LogCallback onLog = (text, stack, type) =>
             {
