@@ -113,7 +113,14 @@ namespace Start
             ["newsPrefab"] = "UI.UGUI.TitleNewsUnit",
             ["questPrefab"] = "UI.UGUI.QuestsUIHandler",
             ["premiumContentPrefab"] = "UI.UGUI.PremiumInfoPanel",
+            ["characterLobbyHandlerPrefab"] = "UI.UGUI.CharacterLobbyHandler",
         };
+
+        /// <summary>
+        /// The fields that the scene leaves empty, as the code allows: the hero's model preview is made
+        /// from the hero's object config, an asset that is not written.
+        /// </summary>
+        private static readonly HashSet<string> EmptyFields = new HashSet<string> { "renderTextureSetter" };
 
         /// <summary>
         /// The components that the code finds on the same object as one of the game's components.
@@ -121,6 +128,7 @@ namespace Start
         private static readonly Dictionary<string, Type> Companions = new Dictionary<string, Type>
         {
             ["UI.UGUI.AdsButton"] = typeof(UnityEngine.UI.Button),
+            ["UI.UGUI.CharacterLobbyHandler"] = typeof(UnityEngine.UI.Button),
             ["SolleTia.CharacterUpgrades.UI.CharacterUpgradeBlock"] = typeof(CanvasGroup),
         };
 
@@ -423,6 +431,20 @@ namespace Start
                 case "UI.UGUI.LibraryPanel":
                     SetField(component, "newsPanel", AddChild(component, "UI.UGUI.TitleNewsPanel", false).gameObject);
                     break;
+                case "UI.UGUI.GameButtonPrefabs":
+                    // The hero art is a blank image, the one every hero falls back to.
+                    var heroSprite = Child(Assets(), "CharacterSprite");
+                    heroSprite.AddComponent<UnityEngine.UI.Image>();
+                    SetField(component, "characterSprites", new[] { heroSprite });
+                    break;
+                case "UI.UGUI.CharacterSelectionPanel":
+                    // The tiles of the heroes that can be granted, and the button that takes the picked one.
+                    var grantTiles = AddChild(component, "UI.UGUI.CharactersPanel", false);
+                    SetField(grantTiles, "panelState", Enum.Parse(Game.GetType("UI.UGUI.CharactersPanelState"), "GrantNewCharacter"));
+                    grantTiles.gameObject.SetActive(true);
+                    var pickButton = Child(component.transform, "PickButton").AddComponent<UnityEngine.UI.Button>();
+                    pickButton.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), component, "OnPickCharacter"));
+                    break;
                 case "UI.UGUI.MatchGamePanel":
                     SetField(component, "notWorkshopObjectsToDisable", new[] { Child(component.transform, "NotWorkshopObjects") });
                     break;
@@ -601,7 +623,7 @@ namespace Start
                 {
                     var fieldType = field.FieldType;
                     if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsNotSerialized
-                        || field.GetValue(owner) != null || fieldType.IsAbstract)
+                        || field.GetValue(owner) != null || fieldType.IsAbstract || EmptyFields.Contains(field.Name))
                     {
                         continue;
                     }
@@ -687,11 +709,11 @@ namespace Start
 
         /// <summary>
         /// A child object holding one of the game's components, with its serialized fields as the
-        /// scene holds them. It is made inactive and woken, if its parents are active, once it is whole.
+        /// scene holds them; as the scene's UI objects, it has a RectTransform. It is made inactive and woken, if its parents are active, once it is whole.
         /// </summary>
         private static Component AddChild(Transform parent, Type type, bool active = true)
         {
-            var child = new GameObject(type.Name);
+            var child = new GameObject(type.Name, typeof(RectTransform));
             child.SetActive(false);
             child.transform.SetParent(parent);
             if (Companions.TryGetValue(type.FullName, out var companion))
@@ -719,7 +741,7 @@ namespace Start
 
         private static GameObject Child(Transform parent, string name)
         {
-            var child = new GameObject(name);
+            var child = new GameObject(name, typeof(RectTransform));
             child.transform.SetParent(parent);
             return child;
         }
