@@ -22,6 +22,8 @@ namespace Start
         /// </summary>
         public const int DefaultFrames = 600;
 
+        private static readonly Assembly Game = typeof(FirstSceneLoader).Assembly;
+
         /// <summary>
         /// The root objects of each scene, by class name, in the order the scene holds them; classes
         /// joined by '+' share one object. A class that is not in the game's build is skipped with a
@@ -114,6 +116,8 @@ namespace Start
             ["questPrefab"] = "UI.UGUI.QuestsUIHandler",
             ["premiumContentPrefab"] = "UI.UGUI.PremiumInfoPanel",
             ["characterLobbyHandlerPrefab"] = "UI.UGUI.CharacterLobbyHandler",
+            ["chestPrefab"] = "UI.UGUI.ChestUIHandler",
+            ["cardPrefab"] = "UI.UGUI.CardUIHandler",
         };
 
         /// <summary>
@@ -125,14 +129,14 @@ namespace Start
         /// <summary>
         /// The components that the code finds on the same object as one of the game's components.
         /// </summary>
-        private static readonly Dictionary<string, Type> Companions = new Dictionary<string, Type>
+        private static readonly Dictionary<string, Type[]> Companions = new Dictionary<string, Type[]>
         {
-            ["UI.UGUI.AdsButton"] = typeof(UnityEngine.UI.Button),
-            ["UI.UGUI.CharacterLobbyHandler"] = typeof(UnityEngine.UI.Button),
-            ["SolleTia.CharacterUpgrades.UI.CharacterUpgradeBlock"] = typeof(CanvasGroup),
+            ["UI.UGUI.AdsButton"] = new[] { typeof(UnityEngine.UI.Button) },
+            ["UI.UGUI.CharacterLobbyHandler"] = new[] { typeof(UnityEngine.UI.Button) },
+            ["UI.UGUI.OpenChestPanel"] = new[] { typeof(Animator) },
+            ["UI.UGUI.ArmoryPanel"] = new[] { typeof(Animator), Game.GetType("UI.UGUI.ArmoryPanelVisualCtrl") },
+            ["SolleTia.CharacterUpgrades.UI.CharacterUpgradeBlock"] = new[] { typeof(CanvasGroup) },
         };
-
-        private static readonly Assembly Game = typeof(FirstSceneLoader).Assembly;
 
         /// <summary>
         /// The components of the scene being loaded, by class name.
@@ -445,6 +449,29 @@ namespace Start
                     var pickButton = Child(component.transform, "PickButton").AddComponent<UnityEngine.UI.Button>();
                     pickButton.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), component, "OnPickCharacter"));
                     break;
+                case "UI.UGUI.MatchPanelChestsUIHandler":
+                    // The timer chest's slot and one for each chest a premium player may hold.
+                    var slots = (System.Collections.IList)GetField(component, "slots");
+                    var slotType = slots.GetType().GetGenericArguments()[0];
+                    for (var i = 0; i <= (int)Game.GetType("SolleTia.BackEnd.PlayFabChestsCtrl").GetField("CHEST_LIMIT_PREMIUM").GetValue(null); i++)
+                    {
+                        var slot = Activator.CreateInstance(slotType);
+                        var slotObject = Child(component.transform, "Slot" + i);
+                        SetField(slot, "transform", slotObject.transform);
+                        SetField(slot, "slotSprite", slotObject.AddComponent<UnityEngine.UI.Image>());
+                        SetField(slot, "lockedSlotSprite", Child(slotObject.transform, "Locked").AddComponent<UnityEngine.UI.Image>());
+                        SetField(slot, "indicator", Child(component.transform, "Indicator" + i).AddComponent<UnityEngine.UI.Image>());
+                        slots.Add(slot);
+                    }
+                    break;
+                case "UI.UGUI.OpenChestPanel":
+                    // The places of the three reward cards.
+                    var cardSlots = (List<Transform>)GetField(component, "_cardSlots");
+                    for (var i = 0; i < 3; i++)
+                    {
+                        cardSlots.Add(Child(component.transform, "CardSlot" + i).transform);
+                    }
+                    break;
                 case "UI.UGUI.MatchGamePanel":
                     SetField(component, "notWorkshopObjectsToDisable", new[] { Child(component.transform, "NotWorkshopObjects") });
                     break;
@@ -655,6 +682,11 @@ namespace Start
                 return Prefab(className).gameObject;
             }
             var child = Child(parent, name);
+            if (type == typeof(GameObject) && name.EndsWith("Button", StringComparison.Ordinal))
+            {
+                // An object named as a button is one.
+                child.AddComponent<UnityEngine.UI.Button>();
+            }
             return type == typeof(GameObject) ? child : (object)child.AddComponent(type);
         }
 
@@ -716,9 +748,19 @@ namespace Start
             var child = new GameObject(type.Name, typeof(RectTransform));
             child.SetActive(false);
             child.transform.SetParent(parent);
-            if (Companions.TryGetValue(type.FullName, out var companion))
+            if (Companions.TryGetValue(type.FullName, out var companions))
             {
-                child.AddComponent(companion);
+                foreach (var companion in companions)
+                {
+                    if (companion.Assembly == Game)
+                    {
+                        AddComponent(child, companion.FullName);
+                    }
+                    else
+                    {
+                        child.AddComponent(companion);
+                    }
+                }
             }
             var component = child.AddComponent(type);
             if (parent == null)
