@@ -118,6 +118,7 @@ namespace Start
             ["characterLobbyHandlerPrefab"] = "UI.UGUI.CharacterLobbyHandler",
             ["chestPrefab"] = "UI.UGUI.ChestUIHandler",
             ["cardPrefab"] = "UI.UGUI.CardUIHandler",
+            ["platformPrefab"] = "MiniGame.MovingPlatform",
         };
 
         /// <summary>
@@ -134,6 +135,8 @@ namespace Start
             ["UI.UGUI.AdsButton"] = new[] { typeof(UnityEngine.UI.Button) },
             ["UI.UGUI.CharacterLobbyHandler"] = new[] { typeof(UnityEngine.UI.Button) },
             ["UI.UGUI.OpenChestPanel"] = new[] { typeof(Animator) },
+            ["MiniGame.MovingPlatform"] = new[] { typeof(UnityEngine.UI.Image) },
+            ["MiniGame.MiniGamePlayer"] = new[] { typeof(UnityEngine.UI.RawImage), Game.GetType("UI.UGUI.HUD.UIRawImageAnimation") },
             ["UI.UGUI.ArmoryPanel"] = new[] { typeof(Animator), Game.GetType("UI.UGUI.ArmoryPanelVisualCtrl") },
             ["SolleTia.CharacterUpgrades.UI.CharacterUpgradeBlock"] = new[] { typeof(CanvasGroup) },
         };
@@ -376,6 +379,10 @@ namespace Start
                     AddComponent(miniGame, "MiniGame.PlatformsManager");
                     AddComponent(miniGame, "MiniGame.MiniGameUI");
                     SetField(component, "miniGamePrefab", miniGame);
+                    break;
+                case "MiniGame.MiniGamePlayer":
+                    // The player's picture is a blank one.
+                    component.GetComponent<UnityEngine.UI.RawImage>().texture = new Texture2D(60, 60);
                     break;
                 case "UI.UGUI.WindowManager":
                     RegisterPanels(component);

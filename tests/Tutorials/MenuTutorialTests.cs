@@ -1,126 +1,60 @@
 using System.Collections.Generic;
 using PlayFab;
 using PlayFab.ClientModels;
+using PlayFab.Internal;
 using SolleTia.BackEnd;
 using SolleTia.Matching;
 using UI.UGUI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Tutorials
 {
     /// <summary>
-    /// F2: the menu-scripted tutorial (TutorialManager starts a part, TutorialSystemCtrl walks its TutorialSteps on
-    /// TutorialEventsCtrl events) and the part's state saved to the back end and read back.
+    /// F2: the menu-scripted tutorial: TutorialManager, a root of the menu scene, starts the part that is due
+    /// when the lobby configures it with its TutorialSystemCtrl, and keeps each part's state in the back end.
     /// </summary>
     public class MenuTutorialTests
     {
-        private static void Login()
-        {
-            PlayFabClientAPI.LoginWithAndroidDeviceID(
-                new LoginWithAndroidDeviceIDRequest { AndroidDeviceId = "tutorial-tests", CreateAccount = true },
-                result => { }, error => { });
-            Assert.True(PlayFabClientAPI.IsClientLoggedIn());
-        }
-
-        /// <summary>
-        /// As in a new process: a TutorialManager of an earlier test would stay the instance (the new one would
-        /// destroy itself in Awake), and what earlier tests subscribed to the match state, the game state and
-        /// equipment updates would start further tutorial parts on the new instance.
-        /// </summary>
-        private static void ForgetEarlierTutorialManager()
-        {
-            typeof(TutorialManager).GetField("Instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
-                .SetValue(null, null);
-            PhotonMatchCtrl.onStateChanged = null;
-            GameState.onStateChanged = null;
-            PlayFabEquipmentCtrl.onUpdateEquipment = null;
-        }
-
         private static Dictionary<string, UserDataRecord> SavedUserData()
         {
             Dictionary<string, UserDataRecord> data = null;
             PlayFabClientAPI.GetUserData(new GetUserDataRequest(), result => data = result.Data, error => { });
+            TestWorld.RunUntil(() => data != null);
             return data;
         }
 
-        private static TutorialStep Step(string name, TutorialStep.TutorialStepTransition[] transitions,
-            params ClientSideTutorials.Scripts.Tutorial.Actions.TutorialAction[] actions)
+        /// <summary>Picks the hero that the hero choice offers first, as a new player does.</summary>
+        private static void PickHero()
         {
-            var step = new GameObject(name).AddComponent<TutorialStep>();
-            step.transitions = transitions;
-            step.startActions.AddRange(actions);
-            return step;
+            TestWorld.Widget<Button>(WindowManager.GetWindow<CharacterSelectionPanel>(), "PickButton").onClick.Invoke();
+            TestWorld.RunUntil(() => WindowManager.GetWindow<MatchGamePanel>().gameObject.activeInHierarchy);
         }
 
         [Fact]
-        public void MenuTutorialPartAdvancesOnItsEventFinishesAndIsSavedAsPassed()
+        public void PastTheIntroAndFirstBattleTheLobbyStartsTheAbilitiesPartWhichIsSavedAsPassedWhenFinished()
         {
-            TestWorld.Reset();
-            ForgetEarlierTutorialManager();
-            Login();
-            var managerObject = new GameObject("TutorialManager");
-            try
-            {
-                managerObject.AddComponent<TutorialManager>();
-                managerObject.AddComponent<TutorialEventsCtrl>();
-                GameState.OnLaunchFrontend();
+            TestWorld.Menu();
+            Assert.True(TutorialManager.IsTutorialPartNotPassed(TutorialType.TutorialIntro));
+            TutorialManager.FinishTutorialPart(TutorialType.TutorialIntro);
+            TutorialManager.FinishTutorialPart(TutorialType.TutorialCombat);
+            // The first battle's reward, the second level, as the game server writes it.
+            PlayFabStandIn.SetReadOnlyData(PlayFabCtrl.PlayFabId, "level", "1");
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(5);
 
-                var finish = new GameObject("Finish").AddComponent<TutorialAction_GameState>();
-                finish.setFrontendState = true;
-                TestWorld.Set(finish, "finishTutorialPart", true);
-                TestWorld.Set(finish, "finishTutorialType", TutorialType.TutorialAbilitiesAndWeapons);
-                var hint = new GameObject("Hint");
-                hint.SetActive(false);
-                var showHint = new GameObject("ShowHint").AddComponent<TutorialAction_GameObjects>();
-                showHint.objects = new[]
-                {
-                    new TutorialAction_GameObjects.GameObjectActions { targetGameObject = hint, activate = true },
-                };
-                var last = Step("Last", new TutorialStep.TutorialStepTransition[0], showHint, finish);
-                var first = Step("WaitForAbilities", new[]
-                {
-                    new TutorialStep.TutorialStepTransition
-                    {
-                        transitionName = "abilities chosen",
-                        globalEvents = new TutorialStep.TransitionGlobalEvent[0],
-                        events = new[] { new TutorialStep.TransitionEvent { eventName = "AbilitiesChosen", requiredValue = true } },
-                        targetStep = last,
-                    },
-                });
-                var system = managerObject.AddComponent<TutorialSystemCtrl>();
-                system.abilitiesAndWeaponsTutorialStartStep = first;
+            PickHero();
 
-                TutorialManager.LoadTutorialState(new Dictionary<string, UserDataRecord>());
-                Assert.True(TutorialManager.IsTutorialPartNotPassed(TutorialType.TutorialAbilitiesAndWeapons));
-                // A player past the intro and the first battle, whom configuring would otherwise send to the intro.
-                TutorialManager.FinishTutorialPart(TutorialType.TutorialIntro);
-                TutorialManager.FinishTutorialPart(TutorialType.TutorialCombat);
-                TutorialManager.ConfigureTutorialManager(system, null);
-                TutorialManager.StartTutorialPart(TutorialType.TutorialAbilitiesAndWeapons);
-                FrameLoop.Run(3);
+            Assert.Equal(GameState.State.Tutorial_Menu, GameState.activeState);
+            Assert.True(TutorialManager.IsTutorialInProgress(TutorialType.TutorialAbilitiesAndWeapons));
 
-                Assert.Equal(GameState.State.Tutorial_Menu, GameState.activeState);
-                Assert.Same(first, system.currentStep);
-                Assert.True(TutorialManager.IsTutorialInProgress(TutorialType.TutorialAbilitiesAndWeapons));
+            TutorialManager.FinishTutorialPart();
+            TutorialManager.LoadTutorialState(SavedUserData());
 
-                TutorialEventsCtrl.SetEvent("AbilitiesChosen", true);
-                FrameLoop.Run(2);
-
-                Assert.Same(last, system.currentStep);
-                Assert.True(hint.activeSelf);
-                Assert.Equal(GameState.State.InMenu, GameState.activeState);
-                Assert.False(TutorialManager.IsTutorialInProgress());
-
-                TutorialManager.LoadTutorialState(SavedUserData());
-                Assert.True(TutorialManager.IsTutorialPartAlreadyPassed(TutorialType.TutorialAbilitiesAndWeapons));
-                Assert.True(TutorialManager.IsTutorialPartNotPassed(TutorialType.TutorialCharacterUpgrade));
-            }
-            finally
-            {
-                Object.DestroyImmediate(managerObject);
-                GameState.OnLaunchFrontend();
-            }
+            Assert.False(TutorialManager.IsTutorialInProgress());
+            Assert.True(TutorialManager.IsTutorialPartAlreadyPassed(TutorialType.TutorialAbilitiesAndWeapons));
+            Assert.True(TutorialManager.IsTutorialPartNotPassed(TutorialType.TutorialCharacterUpgrade));
         }
 
         /// <summary>A part's state only moves forward: skipping never undoes a pass, a later pass replaces a skip.</summary>
@@ -130,27 +64,15 @@ namespace Game.Tests.Tutorials
         [InlineData(true, true, TutorialState.TutorialSkipped)]
         public void FinishingAPartOnlyMovesItsStateForward(bool firstSkipped, bool thenSkipped, TutorialState expected)
         {
-            TestWorld.Reset();
-            ForgetEarlierTutorialManager();
-            Login();
-            var managerObject = new GameObject("TutorialManager");
-            try
-            {
-                managerObject.AddComponent<TutorialManager>();
-                TutorialManager.LoadTutorialState(new Dictionary<string, UserDataRecord>());
+            TestWorld.Menu();
 
-                TutorialManager.FinishTutorialPart(TutorialType.TutorialIntro, firstSkipped);
-                TutorialManager.FinishTutorialPart(TutorialType.TutorialIntro, thenSkipped);
-                TutorialManager.LoadTutorialState(SavedUserData());
+            TutorialManager.FinishTutorialPart(TutorialType.TutorialIntro, firstSkipped);
+            TutorialManager.FinishTutorialPart(TutorialType.TutorialIntro, thenSkipped);
+            TutorialManager.LoadTutorialState(SavedUserData());
 
-                Assert.Equal(expected == TutorialState.TutorialPassed,
-                    TutorialManager.IsTutorialPartAlreadyPassed(TutorialType.TutorialIntro));
-                Assert.False(TutorialManager.IsTutorialPartNotPassed(TutorialType.TutorialIntro));
-            }
-            finally
-            {
-                Object.DestroyImmediate(managerObject);
-            }
+            Assert.Equal(expected == TutorialState.TutorialPassed,
+                TutorialManager.IsTutorialPartAlreadyPassed(TutorialType.TutorialIntro));
+            Assert.False(TutorialManager.IsTutorialPartNotPassed(TutorialType.TutorialIntro));
         }
     }
 }
