@@ -77,9 +77,23 @@ namespace Start
         /// </summary>
         private static void SetMatchSceneFields(Component component)
         {
+            // A networked object has its identity; one in the scene has the scene id that the
+            // editor gives it in the scene's order, which the server's spawn message names.
             if (component is NetworkBehaviour && component.GetComponent<NetworkIdentity>() == null)
             {
-                component.gameObject.AddComponent<NetworkIdentity>();
+                var identity = component.gameObject.AddComponent<NetworkIdentity>();
+                var networkedObjects = new HashSet<GameObject>();
+                foreach (var sceneObject in SceneObjects.Values)
+                {
+                    if (sceneObject.GetComponent<NetworkIdentity>() != null)
+                    {
+                        networkedObjects.Add(sceneObject.gameObject);
+                    }
+                }
+                if (component.transform.root != Assets())
+                {
+                    SetField(identity, "m_SceneId", (uint)networkedObjects.Count);
+                }
             }
 
             switch (component.GetType().FullName)
@@ -92,6 +106,13 @@ namespace Start
                     CreateSerializedObjects(teamOptions);
                     SetField(totalConfig, "TeamOptions", teamOptions);
                     SetField(component, "GameModeTotalConfig", totalConfig);
+                    break;
+                case "Core.Shared.GameLogic.GameModes.WaterDefence.WaterTicksController":
+                    // The two teams whose water the game counts.
+                    var gameTeams = System.Array.CreateInstance(Game.GetType("Core.Team"), 2);
+                    gameTeams.SetValue(System.Enum.ToObject(Game.GetType("Core.Team"), 1), 0);
+                    gameTeams.SetValue(System.Enum.ToObject(Game.GetType("Core.Team"), 2), 1);
+                    SetField(component, "gameTeams", gameTeams);
                     break;
                 case "Core.GameLogic.SessionFinisher.FinishGameControl":
                     SetField(component, "cameraPositionGetter", component.gameObject.GetComponent(Game.GetType("Core.GameLogic.SessionFinisher.CameraPositionGetter.FinishGameCameraPositionGetter")));

@@ -20,7 +20,7 @@ namespace Game.Tests.Match
         public void OccupiedNodesFollowStateDeltaAndRpc()
         {
             TestWorld.Reset();
-            MatchWorld.Mode<DeathMatchMode>();
+            MatchWorld.Enter();
             var config = MatchWorld.ObjectConfig("TowersArea", ScriptableObject.CreateInstance<BuildableTowersAreaAspectConfig>());
             MatchWorld.Configs(config);
             var go = MatchWorld.Spawn(config, 35, 0, w =>

@@ -15,7 +15,7 @@ namespace Game.Tests.Match
         public void JoinedCapturedPointIsLostToTheOtherTeam()
         {
             TestWorld.Reset();
-            MatchWorld.Mode<CapturedPointsMode>();
+            MatchWorld.Enter();
             var capture = ScriptableObject.CreateInstance<CapturablePointAspectConfig>();
             capture.NecessaryCaptureValue = 100;
             var point = MatchWorld.ObjectConfig("Point", ScriptableObject.CreateInstance<TeamAspectConfig>(), capture);

@@ -15,7 +15,7 @@ namespace Game.Tests.Match
         public void SkillStateRpcCreatesTheSkillAndReportsIt()
         {
             TestWorld.Reset();
-            MatchWorld.Mode<DeathMatchMode>();
+            MatchWorld.Enter();
             var dash = ScriptableObject.CreateInstance<SkillWithIdConfig>();
             dash.playFabId = "Dash";
             var hero = MatchWorld.ObjectConfig("Hero", ScriptableObject.CreateInstance<CastSkillsAspectConfig>());

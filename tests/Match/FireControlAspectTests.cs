@@ -16,7 +16,7 @@ namespace Game.Tests.Match
         public void FiringFollowsTheServerAndStopsWhenFiringIsTakenAway()
         {
             TestWorld.Reset();
-            MatchWorld.Mode<DeathMatchMode>();
+            MatchWorld.Enter();
             var health = ScriptableObject.CreateInstance<HealthAspectConfig>();
             health.MaxHealth = new ComplexFloatData { BaseValue = 10 };
             var target = MatchWorld.ObjectConfig("Target", health);

@@ -22,7 +22,7 @@ namespace Game.Tests.Match
         public void SyncedStateSetsHealthAndDeltaReadsOnlyDirtyHealth()
         {
             TestWorld.Reset();
-            MatchWorld.Mode<DeathMatchMode>();
+            MatchWorld.Enter();
             var unit = MatchWorld.ObjectConfig("Unit", Health(100));
             MatchWorld.Configs(unit);
             var go = MatchWorld.Spawn(unit, 11, 1, w =>
@@ -54,7 +54,7 @@ namespace Game.Tests.Match
         public void DeathRpcReportsTheKiller()
         {
             TestWorld.Reset();
-            MatchWorld.Mode<DeathMatchMode>();
+            MatchWorld.Enter();
             var unit = MatchWorld.ObjectConfig("Unit", Health(100), ScriptableObject.CreateInstance<DeathAspectConfig>());
             MatchWorld.Configs(unit);
             System.Action<UnityEngine.Networking.NetworkWriter> state = w =>

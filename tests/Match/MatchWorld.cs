@@ -2,37 +2,115 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using Core;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameModes;
 using Core.Shared.GameLogic.Configs;
 using UnityEngine;
 using UnityEngine.Networking;
+using Shared.UnityHelpers;
+using SolleTia.BackEnd;
 
 namespace Game.Tests.Match
 {
     /// <summary>
-    /// The scene a match would hold: the configs container, the mode, and the network client that
-    /// the client code runs as, connected to the game-server stand-in; plus the server's side:
-    /// the spawn, state-update and owner messages it sends over the transport.
+    /// The match as the program reaches it, with the configs that the server's content supplies;
+    /// plus the server's side: the spawn, state-update and owner messages it sends over the
+    /// transport.
     /// </summary>
     public static class MatchWorld
     {
         private static readonly Dictionary<GameObjectConfig, GameObject> prefabs = new Dictionary<GameObjectConfig, GameObject>();
 
-        public static T Mode<T>(Action<T> sceneFields = null) where T : InGameMode
+        /// <summary>
+        /// The match as the program reaches it: the start runs and signs in; once the profile is
+        /// loaded the client searches for a game, as the menu's play button does, joins the
+        /// game-server stand-in's game (water defence, its default) and loads the match scene that
+        /// the start creates. Returns when the game has started and the matching screen has faded out.
+        /// </summary>
+        public static void Enter()
         {
-            var go = new GameObject("Mode");
-            go.SetActive(false);
-            var mode = go.AddComponent<T>();
-            var total = ScriptableObject.CreateInstance<InGameModeTotalConfig>();
-            total.TeamOptions.Alliances = new TeamMode.TeamModeOptions.AlliedTeams[0];
-            TestWorld.Set(mode, "GameModeTotalConfig", total);
-            sceneFields?.Invoke(mode);
-            go.SetActive(true);
+            // As in a new process: no game is being played or cached yet.
+            Client.StatusManager.SetStatus(ClientStatusType.StateUndefined);
+            Client.CachedGamesHandler.CachedServers.Clear();
             GameServerStandIn.LocalGameServer.Start();
-            new NetworkClient().Connect(GameServerStandIn.LocalGameServer.Address, GameServerStandIn.LocalGameServer.Port);
-            FrameLoop.RunFrame();
-            return mode;
+            Action play = null;
+            play = () =>
+            {
+                PlayFabCtrl.onLoadBasic -= play;
+                SharedSingletons.CoroutinesController.StartSimpleTimeOffsetCoroutine(() => Client.MatchmakingController.StartMatchmake(), 1f);
+            };
+            PlayFabCtrl.onLoadBasic += play;
+            global::Start.Program.Run(300);
+        }
+
+        /// <summary>
+        /// The server's spawn of the match scene's mode object (scene id 1) with its initial
+        /// state: each team's water (none) and loss modifiers (none), the users' data (the given
+        /// users with nothing yet, or what usersData writes), and the finisher (no winner, not
+        /// finished, no results). Returns the scene's mode.
+        /// </summary>
+        public static InGameMode SpawnMode(short[] userIds, Action<NetworkWriter> usersData = null)
+        {
+            SpawnSceneObject(1, 51, w =>
+            {
+                w.Write(0); w.Write(0);
+                w.Write(0); w.Write(0);
+                if (usersData != null)
+                {
+                    usersData(w);
+                }
+                else
+                {
+                    w.Write((byte)userIds.Length);
+                    foreach (var id in userIds)
+                    {
+                        w.Write(id); w.Write(0); w.Write(0); w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+                    }
+                }
+                w.Write((byte)Team.NotSetted); w.Write(false); w.Write(0);
+            });
+            return Client.Game.Data.ModeData;
+        }
+
+        /// <summary>
+        /// The server's users-models event (TransferUsersModels): this client's user id, then each
+        /// user's model as the game server writes it, with the hero "Hero" and nothing equipped.
+        /// </summary>
+        public static void SendUsers(short currentUserId, params (short Id, string Name, Team Team)[] users)
+        {
+            var data = new NetworkWriter();
+            data.Write(currentUserId);
+            data.Write(users.Length);
+            foreach (var user in users)
+            {
+                data.Write(user.Id); data.Write(0); data.Write(user.Name); data.Write("Hero"); data.Write("PF" + user.Id);
+                data.Write(false); data.Write((byte)user.Team); data.Write(1); data.Write("Hero"); data.Write("Hero");
+                data.Write(0); data.Write(0); data.Write(0); data.Write(0); data.Write(0); data.Write(0); data.Write(0);
+            }
+            var writer = new NetworkWriter();
+            writer.StartMessage(901);
+            writer.WritePackedUInt32(4);
+            writer.WriteBytesFull(data.ToArray());
+            Send(writer);
+        }
+
+        /// <summary>
+        /// The server's spawn message for an object of the match scene, named by its scene id (the
+        /// scene's networked objects in order: the mode's object 1, the time 2, the fog 3, the
+        /// in-match messages 4), with its initial state.
+        /// </summary>
+        public static void SpawnSceneObject(uint sceneId, uint netId, Action<NetworkWriter> state = null)
+        {
+            var payload = new NetworkWriter();
+            state?.Invoke(payload);
+            var writer = new NetworkWriter();
+            writer.StartMessage(MsgType.ObjectSpawnScene);
+            writer.Write(new NetworkInstanceId(netId));
+            writer.WritePackedUInt32(sceneId);
+            writer.Write(Vector3.zero);
+            writer.WriteBytesFull(payload.ToArray());
+            Send(writer);
         }
 
         public static GameObjectConfig ObjectConfig(string name, params AspectConfig[] startedAspects)

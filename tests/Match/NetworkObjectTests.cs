@@ -14,7 +14,8 @@ namespace Game.Tests.Match
         public void SpawnSnapshotRegistersTheObjectWithItsAspects()
         {
             TestWorld.Reset();
-            var mode = MatchWorld.Mode<DeathMatchMode>();
+            MatchWorld.Enter();
+            var mode = Core.Client.Game.Data.ModeData;
             var health = ScriptableObject.CreateInstance<HealthAspectConfig>();
             health.MaxHealth = new ComplexFloatData { BaseValue = 250 };
             var unit = MatchWorld.ObjectConfig("Unit", health);
@@ -39,7 +40,8 @@ namespace Game.Tests.Match
         public void OwnerMessageGivesTheLocalPlayerAndAuthority()
         {
             TestWorld.Reset();
-            var mode = MatchWorld.Mode<DeathMatchMode>();
+            MatchWorld.Enter();
+            var mode = Core.Client.Game.Data.ModeData;
             var user = MatchWorld.ObjectConfig("User", ScriptableObject.CreateInstance<UserUnitRespawnControlConfig>());
             MatchWorld.Configs(user);
             System.Action<UnityEngine.Networking.NetworkWriter> state = w =>

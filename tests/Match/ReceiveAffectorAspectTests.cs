@@ -19,7 +19,7 @@ namespace Game.Tests.Match
         public void AffectorsArriveStackByHashAndLeave()
         {
             TestWorld.Reset();
-            MatchWorld.Mode<DeathMatchMode>();
+            MatchWorld.Enter();
             var blinding = ScriptableObject.CreateInstance<BlindingAffectorConfig>();
             var unit = MatchWorld.ObjectConfig("Unit", ScriptableObject.CreateInstance<ReceiveAffectorAspectConfig>());
             var configs = MatchWorld.Configs(unit, blinding);

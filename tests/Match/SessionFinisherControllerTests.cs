@@ -1,20 +1,18 @@
 using Core;
 using Shared.UnityHelpers;
-using Core.Shared.GameLogic.SessionFinisher;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Match
 {
     public class SessionFinisherControllerTests
     {
-        /// <summary>E17: the server's finish RPC ends the match on the client and names the winners.</summary>
+        /// <summary>E17: the server's finish RPC ends the match on the client, names the winners and starts the finish board.</summary>
         [Fact]
         public void FinishRpcEndsTheMatchWithTheWinners()
         {
             TestWorld.Reset();
-            new UnityEngine.Networking.NetworkClient();
-            var finisher = new GameObject("SessionFinisher").AddComponent<SessionFinisherController>();
+            MatchWorld.Enter();
+            var finisher = MatchWorld.SpawnMode(new short[0]).SessionFinisher;
             Team winners = Team.NotSetted;
             finisher.OnGameFinished += team => winners = team;
 
@@ -23,6 +21,7 @@ namespace Game.Tests.Match
             Assert.True(finisher.IsGameFinished);
             Assert.Equal(Team.Team1, winners);
             Assert.Equal(ClientStatusType.StateGameFinished, Client.StatusManager.Status);
+            Assert.Equal(GameState.State.FinisBoard, GameState.activeState);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Game.Tests.Match
         public void RespawnCountsDownUntilTheUnitArrives()
         {
             TestWorld.Reset();
-            MatchWorld.Mode<DeathMatchMode>();
+            MatchWorld.Enter();
             var user = MatchWorld.ObjectConfig("User", ScriptableObject.CreateInstance<UserUnitRespawnControlConfig>());
             var hero = MatchWorld.ObjectConfig("Hero");
             MatchWorld.Configs(user, hero);

@@ -1,3 +1,4 @@
+using Core;
 using Core.Shared.GameLogic.GameModes;
 using Core.Shared.GameLogic.GameModes.UsersData;
 using UnityEngine.Networking;
@@ -13,27 +14,31 @@ namespace Game.Tests.Match
             w.Write(money); w.Write(kills); w.Write(0); w.Write(deaths); w.Write(0); w.Write(0);
         }
 
+        private static UnityEngine.GameObject ClientSceneObject(uint netId)
+        {
+            return ClientScene.FindLocalObject(new NetworkInstanceId(netId));
+        }
+
         /// <summary>E16: the users' data the mode syncs (money, kills) is what the client reads through Client.UsersDataContainer.</summary>
         [Fact]
         public void SyncedUsersDataReachesTheClient()
         {
             TestWorld.Reset();
-            var mode = MatchWorld.Mode<DeathMatchMode>();
-            mode.UserDataNetworkHandler = mode.gameObject.AddComponent<UsersDataNetworkHandler>();
-
-            mode.UserDataNetworkHandler.OnDeserialize(Transport.Read(w =>
+            MatchWorld.Enter();
+            MatchWorld.SpawnMode(null, w =>
             {
                 w.Write((byte)2);
                 Player(w, 1, 100, 0, 0);
                 Player(w, 2, 50, 3, 1);
-            }), true);
-            // Delta with money and kills blocks, in bit order.
-            mode.UserDataNetworkHandler.OnDeserialize(Transport.Read(w =>
+            });
+            // Delta with money and kills blocks, in bit order; the water and finisher parts unchanged.
+            MatchWorld.Update(ClientSceneObject(51), w =>
             {
                 w.Write((byte)((1 << (int)UsersDataType.Moneys) | (1 << (int)UsersDataType.PlayersKills)));
                 w.Write(1); w.Write((short)1); w.Write(70);
                 w.Write(1); w.Write((short)1); w.Write(5); w.Write(2); w.Write(1);
-            }), false);
+                w.Write((byte)0);
+            });
 
             var users = Core.Client.UsersDataContainer;
             Assert.Equal(70, users.GetPlayerMoney(1));
