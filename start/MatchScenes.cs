@@ -41,12 +41,9 @@ namespace Start
         /// </summary>
         private static readonly Dictionary<string, string[]> MatchSceneRoots = new Dictionary<string, string[]>
         {
-            ["WaterDefence"] = MatchRoots("Core.Shared.GameLogic.GameModes.WaterDefenceMode+Core.Shared.GameLogic.GameModes.WaterDefence.WaterTicksController",
-                "Core.GameLogic.SessionFinisher.CameraPositionGetter.LastCapturedPointCameraPositionGetter"),
-            ["DeathMatch"] = MatchRoots("Core.Shared.GameLogic.GameModes.DeathMatchMode+Core.Shared.GameLogic.GameModes.DeathMatch.CollectedWaterController",
-                "Core.GameLogic.SessionFinisher.CameraPositionGetter.OppositeTeamCameraPositionGetter"),
-            ["CapturePoints"] = MatchRoots("Core.Shared.GameLogic.GameModes.CapturedPointsMode",
-                "Core.GameLogic.SessionFinisher.CameraPositionGetter.LastCapturedPointCameraPositionGetter"),
+            ["WaterDefence"] = MatchRoots("Core.Shared.GameLogic.GameModes.WaterDefenceMode+Core.Shared.GameLogic.GameModes.WaterDefence.WaterTicksController"),
+            ["DeathMatch"] = MatchRoots("Core.Shared.GameLogic.GameModes.DeathMatchMode+Core.Shared.GameLogic.GameModes.DeathMatch.CollectedWaterController"),
+            ["CapturePoints"] = MatchRoots("Core.Shared.GameLogic.GameModes.CapturedPointsMode"),
             ["Tutorial_01v2"] = TutorialRoots,
             ["Tutorial_DeathMatch"] = TutorialRoots,
             ["tutor_schematic"] = SchematicTutorialRoots,
@@ -55,9 +52,11 @@ namespace Start
 
         /// <summary>
         /// The roots that every match scene holds: the mode with its network parts, time sync, fog,
-        /// the main camera, in-match messages, the finish with its camera getter, and the battle UI.
+        /// the main camera, in-match messages, the finish with its camera getter (a camera place for
+        /// each team's win; the level's capture points that the other getters follow are level
+        /// content), and the battle UI.
         /// </summary>
-        private static string[] MatchRoots(string mode, string cameraPositionGetter)
+        private static string[] MatchRoots(string mode)
         {
             return new[]
             {
@@ -66,7 +65,7 @@ namespace Start
                 "Core.Shared.FogOfWar.FogOfWarManager",
                 "CameraConstrain",
                 "Core.GameLogic.InGameMessages.InGameMessagesController",
-                "Core.GameLogic.SessionFinisher.FinishGameControl+" + cameraPositionGetter,
+                "Core.GameLogic.SessionFinisher.FinishGameControl+Core.GameLogic.SessionFinisher.CameraPositionGetter.OppositeTeamCameraPositionGetter",
                 "Core.GameLogic.UI.UiManager",
                 "Assets.Scripts.UI.Common.UIController",
             };
