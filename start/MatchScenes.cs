@@ -76,6 +76,12 @@ namespace Start
         /// </summary>
         private static void SetMatchSceneFields(Component component)
         {
+            // The battle HUD's objects are laid out on its canvas.
+            if (component.GetType().Namespace?.StartsWith("Assets.Scripts.UI") == true && !(component.transform is RectTransform))
+            {
+                component.gameObject.AddComponent<RectTransform>();
+            }
+
             // A networked object has its identity; one in the scene has the scene id that the
             // editor gives it in the scene's order, which the server's spawn message names.
             if (component is NetworkBehaviour && component.GetComponent<NetworkIdentity>() == null)
