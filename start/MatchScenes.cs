@@ -87,16 +87,16 @@ namespace Start
             if (component is NetworkBehaviour && component.GetComponent<NetworkIdentity>() == null)
             {
                 var identity = component.gameObject.AddComponent<NetworkIdentity>();
-                var networkedObjects = new HashSet<GameObject>();
-                foreach (var sceneObject in SceneObjects.Values)
-                {
-                    if (sceneObject.GetComponent<NetworkIdentity>() != null)
-                    {
-                        networkedObjects.Add(sceneObject.gameObject);
-                    }
-                }
                 if (component.transform.root != Assets())
                 {
+                    var networkedObjects = new HashSet<GameObject>();
+                    foreach (var sceneObject in SceneObjects.Values)
+                    {
+                        if (sceneObject.GetComponent<NetworkIdentity>() != null)
+                        {
+                            networkedObjects.Add(sceneObject.gameObject);
+                        }
+                    }
                     SetField(identity, "m_SceneId", (uint)networkedObjects.Count);
                 }
             }
@@ -138,7 +138,8 @@ namespace Start
                     SetField(component, "teamTransforms", teamTransforms);
                     break;
                 case "CameraConstrain":
-                    // The main camera, kept within its area: the square of the fog grid's default 128 x 128 level.
+                    // The main camera, kept within its area: the square of the fog grid's default
+                    // 128 x 128 level.
                     component.gameObject.tag = "MainCamera";
                     component.gameObject.AddComponent<Camera>();
                     SetField(component, "polyPoints", new[] { new Vector2(-64, -64), new Vector2(64, -64), new Vector2(64, 64), new Vector2(-64, 64) });
