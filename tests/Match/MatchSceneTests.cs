@@ -29,7 +29,8 @@ namespace Game.Tests.Match
             Assert.NotNull(mode.TimeController);
             Assert.NotNull(mode.WaterTicksController);
             Assert.True(SynhStatic.TimeSynhronisedComplete);
-            Assert.NotNull(FogOfWarManager.FogController);
+            // The fog runs for the player's team.
+            Assert.Equal(Client.Game.Data.Users.GetCurrent().InGameUserModel.Team, FogOfWarManager.FogController.LocalUserTeam);
             Assert.Same(UIBattleManager.Instance, UIController.Instance);
             Assert.NotNull(UIBattleManager.Instance.MiniMapController);
             Assert.NotNull(Client.Game.UI);
