@@ -73,7 +73,7 @@ namespace Start
                 "UI.UGUI.NotificationViewManager",
                 "UI.UGUI.CurrencyDisplay",
                 "UI.UGUI.InvitationsPanel",
-                "UI.UGUI.CharactersPanel+UI.UGUI.MatchGamePanel",
+                "UI.UGUI.CharactersPanel+UI.UGUI.MatchGamePanel+UI.UGUI.MatchSlotsHolder+TutorialSystemCtrl",
                 "UI.UGUI.FriendsOverlayPanel",
                 "UI.UGUI.CharacterSelectionPanel",
                 "UI.UGUI.UserPanel",
@@ -99,6 +99,29 @@ namespace Start
             "UI.UGUI.ClaimSeasonRewardsPanel",
             "RateUs.RateUsPanel",
             "UI.UGUI.MinerInfoPanel",
+        };
+
+        /// <summary>
+        /// The prefabs that the scene refers to by game object and whose component the code reads,
+        /// by field name.
+        /// </summary>
+        private static readonly Dictionary<string, string> PrefabComponents = new Dictionary<string, string>
+        {
+            ["infoPanelPrefab"] = "UI.UGUI.CharacterInfoPanel",
+            ["checkmarkOptionPrefab"] = "UI.UGUI.CheckMarkOption",
+            ["rankRatingEntryPrefab"] = "UI.UGUI.RankRatingEntryUIHandler",
+            ["newsPrefab"] = "UI.UGUI.TitleNewsUnit",
+            ["questPrefab"] = "UI.UGUI.QuestsUIHandler",
+            ["premiumContentPrefab"] = "UI.UGUI.PremiumInfoPanel",
+        };
+
+        /// <summary>
+        /// The components that the code finds on the same object as one of the game's components.
+        /// </summary>
+        private static readonly Dictionary<string, Type> Companions = new Dictionary<string, Type>
+        {
+            ["UI.UGUI.AdsButton"] = typeof(UnityEngine.UI.Button),
+            ["SolleTia.CharacterUpgrades.UI.CharacterUpgradeBlock"] = typeof(CanvasGroup),
         };
 
         private static readonly Assembly Game = typeof(FirstSceneLoader).Assembly;
@@ -192,6 +215,7 @@ namespace Start
             SceneObjects.Clear();
             var gameObjects = new List<GameObject>();
             var activeObjects = new List<GameObject>();
+            var components = new List<Component>();
             foreach (var root in classNames)
             {
                 GameObject gameObject = null;
@@ -214,11 +238,11 @@ namespace Start
                             activeObjects.Add(gameObject);
                         }
                     }
-                    SceneObjects[className] = gameObject.AddComponent(type);
+                    components.Add(SceneObjects[className] = gameObject.AddComponent(type));
                 }
             }
 
-            foreach (var component in new List<Component>(SceneObjects.Values))
+            foreach (var component in components)
             {
                 CreateSerializedObjects(component);
                 SetSceneFields(component);
@@ -308,7 +332,7 @@ namespace Start
             if (Game.GetType("UI.UGUI.ChatPanelBase").IsInstanceOfType(component))
             {
                 // The chat panels find their message input among their children.
-                Child(component, "MessageInput").AddComponent<UnityEngine.UI.InputField>();
+                Child(component.transform, "MessageInput").AddComponent<UnityEngine.UI.InputField>();
             }
             switch (component.GetType().FullName)
             {
@@ -320,7 +344,7 @@ namespace Start
                     break;
                 case "Assets.Scripts.RensaNor.Loading.FadeController":
                     // The loading screen's root canvas, which the matching screen shares, is off until shown.
-                    SetField(component, "canvas", Child(component, "Canvas").AddComponent<Canvas>());
+                    SetField(component, "canvas", Child(component.transform, "Canvas").AddComponent<Canvas>());
                     ((Canvas)GetField(component, "canvas")).enabled = false;
                     var fadeAnimator = component.gameObject.AddComponent<Animator>();
                     fadeAnimator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("AnimatorControllers/Fade");
@@ -355,18 +379,61 @@ namespace Start
                     buildSettings.SetValue(bundle, 0);
                     SetField(component, "buildSettings", buildSettings);
                     break;
+                case "UI.UGUI.SettingsPanel":
+                    SetField(component, "accountTabPanel", AddChild(component, "UI.UGUI.LinkAccountPanel").gameObject);
+                    SetField(component, "changeNameTabPanel", AddChild(component, "ChangeNameTabPanel").gameObject);
+                    // The quality slider runs over the quality levels.
+                    var quality = Child(component.transform, "graphicsQuality").AddComponent<UnityEngine.UI.Slider>();
+                    SetField(quality, "m_MaxValue", (float)(QualitySettings.names.Length - 1));
+                    SetField(component, "graphicsQuality", quality);
+                    break;
+                case "UI.UGUI.LinkAccountPanel":
+                    // A row for each kind of account.
+                    var rowType = Game.GetType("UI.UGUI.LinkedAccountUIHandler");
+                    var accountTypes = Enum.GetValues(rowType.GetNestedType("LinkedAccountType"));
+                    var rows = Array.CreateInstance(rowType, accountTypes.Length);
+                    for (var i = 0; i < rows.Length; i++)
+                    {
+                        var row = AddChild(component, rowType.FullName);
+                        SetField(row, "accountType", accountTypes.GetValue(i));
+                        rows.SetValue(row, i);
+                    }
+                    SetField(component, "linkedAccountHandlers", rows);
+                    break;
+                case "UI.UGUI.QuestsPanel":
+                    // The places of the quests on the panel.
+                    var positions = (List<Transform>)GetField(component, "positions");
+                    for (var i = 0; i < 3; i++)
+                    {
+                        positions.Add(Child(component.transform, "Position" + i).transform);
+                    }
+                    break;
+                case "RateUs.RateUsManager":
+                    // The times the rate-us window is shown before it rests for a year.
+                    SetField(component, "сountShowRateUs", 3);
+                    break;
+                case "UI.UGUI.ChooseFriendPanel":
+                    // A button with its label for each friend.
+                    var friendButton = Child(Assets(), "FriendButton");
+                    friendButton.AddComponent<UnityEngine.UI.Button>();
+                    Child(friendButton.transform, "Label").AddComponent<UnityEngine.UI.Text>();
+                    SetField(component, "friendButtonPrefab", friendButton);
+                    break;
+                case "UI.UGUI.LibraryPanel":
+                    SetField(component, "newsPanel", AddChild(component, "UI.UGUI.TitleNewsPanel", false).gameObject);
+                    break;
                 case "UI.UGUI.MatchGamePanel":
-                    SetField(component, "notWorkshopObjectsToDisable", new[] { Child(component, "NotWorkshopObjects") });
+                    SetField(component, "notWorkshopObjectsToDisable", new[] { Child(component.transform, "NotWorkshopObjects") });
                     break;
                 case "UI.UGUI.MatchTypeUISelector":
                     // A page for each match type, in the enum's order.
-                    var scrollSnap = Child(component, "Pages").AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
+                    var scrollSnap = Child(component.transform, "Pages").AddComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
                     var pages = (System.Collections.IList)GetField(component, "matchTypeInfo");
                     var infoType = Game.GetType("UI.UGUI.MatchTypeInfo");
                     foreach (var matchType in Enum.GetValues(Game.GetType("Core.Matchmaking.MatchType")))
                     {
                         var info = Activator.CreateInstance(infoType);
-                        infoType.GetField("page").SetValue(info, Child(scrollSnap, matchType.ToString()));
+                        infoType.GetField("page").SetValue(info, Child(scrollSnap.transform, matchType.ToString()));
                         infoType.GetField("MatchType").SetValue(info, matchType);
                         pages.Add(info);
                     }
@@ -515,8 +582,16 @@ namespace Start
                 {
                     var fieldType = field.FieldType;
                     if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsNotSerialized
-                        || field.GetValue(owner) != null || fieldType.IsAbstract
-                        || (fieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(fieldType)))
+                        || field.GetValue(owner) != null || fieldType.IsAbstract)
+                    {
+                        continue;
+                    }
+                    if (typeof(ScriptableObject).IsAssignableFrom(fieldType) && fieldType.Assembly == Game)
+                    {
+                        field.SetValue(owner, Asset(fieldType.FullName));
+                        continue;
+                    }
+                    if (fieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(fieldType))
                     {
                         continue;
                     }
@@ -533,6 +608,10 @@ namespace Start
             if (type.Assembly == Game)
             {
                 return (prefab ? null : SceneObject(owner, type)) ?? AddChild(parent, type);
+            }
+            if (prefab && PrefabComponents.TryGetValue(name, out var className))
+            {
+                return Prefab(className).gameObject;
             }
             var child = Child(parent, name);
             return type == typeof(GameObject) ? child : (object)child.AddComponent(type);
@@ -596,6 +675,10 @@ namespace Start
             var child = new GameObject(type.Name);
             child.SetActive(false);
             child.transform.SetParent(parent);
+            if (Companions.TryGetValue(type.FullName, out var companion))
+            {
+                child.AddComponent(companion);
+            }
             var component = child.AddComponent(type);
             if (parent == null)
             {
@@ -615,10 +698,10 @@ namespace Start
             CreateWidgets(component);
         }
 
-        private static GameObject Child(Component parent, string name)
+        private static GameObject Child(Transform parent, string name)
         {
             var child = new GameObject(name);
-            child.transform.SetParent(parent.transform);
+            child.transform.SetParent(parent);
             return child;
         }
 

@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.Reflection;
 using GameServerStandIn;
+using SolleTia.BackEnd;
 using PlayFab.Internal;
+using UI.UGUI;
 using UnityEngine;
 
 namespace Game.Tests
@@ -21,6 +23,67 @@ namespace Game.Tests
             PlayFabStandIn.Reset();
             LocalGameServer.Stop();
             PlayerPrefs.DeleteAll();
+            // As in a new process: no hero chosen yet (one chosen would send a new player to the intro).
+            PlayFabEquipmentCtrl.OnLogOut();
+            EquipmentManager.OnLogOut();
+        }
+
+        /// <summary>
+        /// The program started as a player starts it, in an empty world: the guest signs in, the
+        /// profile loads and the menu shows.
+        /// </summary>
+        public static void Menu()
+        {
+            Reset();
+            SignIn();
+        }
+
+        /// <summary>
+        /// Runs the program until the guest has signed in and the menu shows; returns the player id.
+        /// </summary>
+        public static string SignIn()
+        {
+            global::Start.Program.Run(150);
+            return PlayFabCtrl.PlayFabId;
+        }
+
+        /// <summary>
+        /// Opens a menu panel as its button does, and returns the panel's component.
+        /// </summary>
+        public static T Open<T>(PanelType type) where T : MonoBehaviour
+        {
+            WindowManager.PushPanel(type);
+            FrameLoop.Run(2);
+            return WindowManager.GetWindow<T>();
+        }
+
+        /// <summary>
+        /// A panel's widget, found by the name that the start gives it (its field's name).
+        /// </summary>
+        public static T Widget<T>(Component panel, string name) where T : Component
+        {
+            return panel.transform.Find(name).GetComponent<T>();
+        }
+
+        /// <summary>
+        /// Signs out and, from the login panel, in again as a new guest; returns the player id.
+        /// </summary>
+        public static string NewGuest()
+        {
+            SignOut().OnNewDeviceIdLogin();
+            RunUntil(PhotonChatCtrl.IsReady);
+            FrameLoop.Run(5);
+            return PlayFabCtrl.PlayFabId;
+        }
+
+        /// <summary>
+        /// Back to the login panel, as the settings' sign-out does once confirmed.
+        /// </summary>
+        public static UserPanel SignOut()
+        {
+            WindowManager.SetRootPanel(PanelType.UserPanel, false, panel => PlayFabLoginCtrl.LogOut(true));
+            FrameLoop.Run(2);
+            return WindowManager.GetWindow<UserPanel>();
         }
 
         /// <summary>

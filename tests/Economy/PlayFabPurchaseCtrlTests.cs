@@ -14,10 +14,10 @@ namespace Game.Tests.Economy
         public void ASoftCurrencyPurchaseIsRefusedWithTooLittleMoneyAndBoughtWithEnough()
         {
             TestWorld.Reset();
-            SignedIn.Player("shop-device-1");
+            TestWorld.SignIn();
             PlayFabStandIn.Catalog.Add(new CatalogItem
             {
-                ItemId = "BoxOfParts", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT,
+                ItemId = "BoxOfParts", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT, Tags = new List<string>(),
                 VirtualCurrencyPrices = new Dictionary<string, uint> { { "MO", 100 } }
             });
             PlayFabStandIn.AddVirtualCurrency(PlayFabCtrl.PlayFabId, "MO", 60);
@@ -38,8 +38,9 @@ namespace Game.Tests.Economy
 
             PlayFabStandIn.AddVirtualCurrency(PlayFabCtrl.PlayFabId, "MO", 100);
             List<ItemInstance> granted = null;
+            bought = null;
             PlayFabPurchaseCtrl.PurchaseItem(item, (ok, items, error) => { bought = ok; granted = items; });
-            FrameLoop.Run(10);
+            TestWorld.RunUntil(() => bought != null);
 
             Assert.True(bought);
             Assert.Equal("BoxOfParts", Assert.Single(granted).ItemId);
@@ -51,8 +52,8 @@ namespace Game.Tests.Economy
         public void AnItemWithoutAVirtualCurrencyPriceIsRefusedWithoutCharging()
         {
             TestWorld.Reset();
-            var playFabId = SignedIn.Player("shop-device-2");
-            PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "FreeGift", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT });
+            var playFabId = TestWorld.SignIn();
+            PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "FreeGift", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT, Tags = new List<string>() });
             PlayFabStandIn.AddVirtualCurrency(playFabId, "MO", 50);
             PlayFabCatalogsCtrl.UpdateCatalog();
             FrameLoop.Run(10);
