@@ -1,15 +1,12 @@
 using System.Collections.Generic;
 using System.Reflection;
 using Core;
-using Core.Matchmaking;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.CollidableObjects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.ControlAspects;
 using Core.Shared.GameLogic.Aspects.Util;
 using Core.Shared.GameLogic.GameObjects;
-using GameServerStandIn;
-using Shared.UnityHelpers;
 using Shared.UnityHelpers.NetworkExtension;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -76,36 +73,13 @@ namespace Game.Tests.Match
         }
 
         /// <summary>
-        /// The player joining the game server's match from the menu, as the match button would
-        /// once the menu is up.
-        /// </summary>
-        private class JoinMatch : MonoBehaviour
-        {
-            private int frames;
-
-            private void Update()
-            {
-                if (++frames == 60)
-                {
-                    // As in a new process: no match status yet.
-                    Client.StatusManager.SetStatus(ClientStatusType.StateUndefined);
-                    LocalGameServer.Start();
-                    Client.MatchmakingController.ConnectToGameServer(new ServerData { Host = LocalGameServer.Address, Port = LocalGameServer.Port, LobbyId = LocalGameServer.LobbyId });
-                }
-            }
-        }
-
-        /// <summary>
         /// The start with the player joining a match: the match scene up and the clock synced
         /// with the game server.
         /// </summary>
         private static void InMatch()
         {
             TestWorld.Reset();
-            var join = new GameObject("JoinMatch");
-            Object.DontDestroyOnLoad(join);
-            join.AddComponent<JoinMatch>();
-            global::Start.Program.Run(200);
+            MatchWorld.Enter();
             Assert.True(Client.UnityNetworkController.IsConnected);
             Assert.True(SynhStatic.TimeSynhronisedComplete);
         }
