@@ -151,10 +151,17 @@ namespace Start
                     var equipHandler = component.gameObject.AddComponent(Game.GetType("Tutorial.UGUI.UGUIEquipHandler"));
                     CreateSerializedObjects(equipHandler);
                     CreateWidgets(equipHandler);
-                    AddChild(component, "Assets.Scripts.UI.Chat.UIBattleChat");
-                    AddChild(component, "Assets.Scripts.UI.MiniMap.UIMiniMapController");
-                    AddChild(component, "Assets.Scripts.UI.Common.UIDynamicPartController");
-                    AddChild(component, "Core.MinimapPing.MinimapPingController");
+                    foreach (var part in new[]
+                    {
+                        "Assets.Scripts.UI.Chat.UIBattleChat", "Assets.Scripts.UI.MiniMap.UIMiniMapController",
+                        "Assets.Scripts.UI.Common.UIDynamicPartController", "Core.MinimapPing.MinimapPingController",
+                        "Assets.Scripts.UI.Common.UITouchManager", "Assets.Scripts.UI.NGUI.HUD.TimerVisualController",
+                        "Assets.Scripts.UI.Progress.MoneyLabel", "Assets.Scripts.UI.Weapons.AmmoLabel",
+                        "Assets.Scripts.UI.Progress.UIPlayerStateInformations",
+                    })
+                    {
+                        AddChild(component, part);
+                    }
                     break;
                 case "Assets.Scripts.UI.EventImage.UIImageManager":
                     CreateSerializedObjects(GetField(component, "waterImageSettings"));
@@ -172,6 +179,16 @@ namespace Start
                     {
                         panels.Add(AddChild(component, "Assets.Scripts.UI.ResultScreen." + panel, false).gameObject);
                     }
+                    break;
+                case "Assets.Scripts.UI.Progress.UIPlayerStateInformations":
+                    SetField(component, "playerStateInformationTemplate", Prefab("Assets.Scripts.UI.Progress.UIPlayerStateInformation"));
+                    break;
+                case "Assets.Scripts.UI.NGUI.HUD.TimerVisualController":
+                    // The clock's minutes label, with the seconds label as its first child.
+                    component.gameObject.AddComponent<UnityEngine.UI.Text>();
+                    var seconds = new GameObject("Seconds");
+                    seconds.transform.SetParent(component.transform);
+                    seconds.AddComponent<UnityEngine.UI.Text>();
                     break;
                 case "Core.MinimapPing.MinimapPingController":
                     component.gameObject.AddComponent<UnityEngine.UI.Image>();
