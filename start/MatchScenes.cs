@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -161,6 +162,14 @@ namespace Start
                     })
                     {
                         AddChild(component, part);
+                    }
+                    break;
+                case "Assets.Scripts.UI.Common.UIPanelsController":
+                    // The panels that the controller instantiates when first shown.
+                    foreach (var name in new[] { "fastFinishPanel", "waitingPanel", "finishResultsMainPanel", "linkNotificationWindow", "reportPlayerWindow" })
+                    {
+                        var panelType = component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).FieldType;
+                        SetField(component, name, Prefab(panelType.FullName));
                     }
                     break;
                 case "Assets.Scripts.UI.EventImage.UIImageManager":
