@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -41,12 +42,9 @@ namespace Start
         /// </summary>
         private static readonly Dictionary<string, string[]> MatchSceneRoots = new Dictionary<string, string[]>
         {
-            ["WaterDefence"] = MatchRoots("Core.Shared.GameLogic.GameModes.WaterDefenceMode+Core.Shared.GameLogic.GameModes.WaterDefence.WaterTicksController",
-                "Core.GameLogic.SessionFinisher.CameraPositionGetter.LastCapturedPointCameraPositionGetter"),
-            ["DeathMatch"] = MatchRoots("Core.Shared.GameLogic.GameModes.DeathMatchMode+Core.Shared.GameLogic.GameModes.DeathMatch.CollectedWaterController",
-                "Core.GameLogic.SessionFinisher.CameraPositionGetter.OppositeTeamCameraPositionGetter"),
-            ["CapturePoints"] = MatchRoots("Core.Shared.GameLogic.GameModes.CapturedPointsMode",
-                "Core.GameLogic.SessionFinisher.CameraPositionGetter.LastCapturedPointCameraPositionGetter"),
+            ["WaterDefence"] = MatchRoots("Core.Shared.GameLogic.GameModes.WaterDefenceMode+Core.Shared.GameLogic.GameModes.WaterDefence.WaterTicksController"),
+            ["DeathMatch"] = MatchRoots("Core.Shared.GameLogic.GameModes.DeathMatchMode+Core.Shared.GameLogic.GameModes.DeathMatch.CollectedWaterController"),
+            ["CapturePoints"] = MatchRoots("Core.Shared.GameLogic.GameModes.CapturedPointsMode"),
             ["Tutorial_01v2"] = TutorialRoots,
             ["Tutorial_DeathMatch"] = TutorialRoots,
             ["tutor_schematic"] = SchematicTutorialRoots,
@@ -55,9 +53,11 @@ namespace Start
 
         /// <summary>
         /// The roots that every match scene holds: the mode with its network parts, time sync, fog,
-        /// the main camera, in-match messages, the finish with its camera getter, and the battle UI.
+        /// the main camera, in-match messages, the finish with its camera getter (a camera place for
+        /// each team's win; the level's capture points that the other getters follow are level
+        /// content), and the battle UI.
         /// </summary>
-        private static string[] MatchRoots(string mode, string cameraPositionGetter)
+        private static string[] MatchRoots(string mode)
         {
             return new[]
             {
@@ -66,7 +66,7 @@ namespace Start
                 "Core.Shared.FogOfWar.FogOfWarManager",
                 "CameraConstrain",
                 "Core.GameLogic.InGameMessages.InGameMessagesController",
-                "Core.GameLogic.SessionFinisher.FinishGameControl+" + cameraPositionGetter,
+                "Core.GameLogic.SessionFinisher.FinishGameControl+Core.GameLogic.SessionFinisher.CameraPositionGetter.OppositeTeamCameraPositionGetter",
                 "Core.GameLogic.UI.UiManager",
                 "Assets.Scripts.UI.Common.UIController",
             };
@@ -77,9 +77,29 @@ namespace Start
         /// </summary>
         private static void SetMatchSceneFields(Component component)
         {
+            // The battle HUD's objects are laid out on its canvas.
+            if (component.GetType().Namespace?.StartsWith("Assets.Scripts.UI") == true && !(component.transform is RectTransform))
+            {
+                component.gameObject.AddComponent<RectTransform>();
+            }
+
+            // A networked object has its identity; one in the scene has the scene id that the
+            // editor gives it in the scene's order, which the server's spawn message names.
             if (component is NetworkBehaviour && component.GetComponent<NetworkIdentity>() == null)
             {
-                component.gameObject.AddComponent<NetworkIdentity>();
+                var identity = component.gameObject.AddComponent<NetworkIdentity>();
+                if (component.transform.root != Assets())
+                {
+                    var networkedObjects = new HashSet<GameObject>();
+                    foreach (var sceneObject in SceneObjects.Values)
+                    {
+                        if (sceneObject.GetComponent<NetworkIdentity>() != null)
+                        {
+                            networkedObjects.Add(sceneObject.gameObject);
+                        }
+                    }
+                    SetField(identity, "m_SceneId", (uint)networkedObjects.Count);
+                }
             }
 
             switch (component.GetType().FullName)
@@ -92,6 +112,13 @@ namespace Start
                     CreateSerializedObjects(teamOptions);
                     SetField(totalConfig, "TeamOptions", teamOptions);
                     SetField(component, "GameModeTotalConfig", totalConfig);
+                    break;
+                case "Core.Shared.GameLogic.GameModes.WaterDefence.WaterTicksController":
+                    // The two teams whose water the game counts.
+                    var gameTeams = System.Array.CreateInstance(Game.GetType("Core.Team"), 2);
+                    gameTeams.SetValue(System.Enum.ToObject(Game.GetType("Core.Team"), 1), 0);
+                    gameTeams.SetValue(System.Enum.ToObject(Game.GetType("Core.Team"), 2), 1);
+                    SetField(component, "gameTeams", gameTeams);
                     break;
                 case "Core.GameLogic.SessionFinisher.FinishGameControl":
                     SetField(component, "cameraPositionGetter", component.gameObject.GetComponent(Game.GetType("Core.GameLogic.SessionFinisher.CameraPositionGetter.FinishGameCameraPositionGetter")));
@@ -112,7 +139,8 @@ namespace Start
                     SetField(component, "teamTransforms", teamTransforms);
                     break;
                 case "CameraConstrain":
-                    // The main camera, kept within its area: the square of the fog grid's default 128 x 128 level.
+                    // The main camera, kept within its area: the square of the fog grid's default
+                    // 128 x 128 level.
                     component.gameObject.tag = "MainCamera";
                     component.gameObject.AddComponent<Camera>();
                     SetField(component, "polyPoints", new[] { new Vector2(-64, -64), new Vector2(64, -64), new Vector2(64, 64), new Vector2(-64, 64) });
@@ -124,10 +152,25 @@ namespace Start
                     var equipHandler = component.gameObject.AddComponent(Game.GetType("Tutorial.UGUI.UGUIEquipHandler"));
                     CreateSerializedObjects(equipHandler);
                     CreateWidgets(equipHandler);
-                    AddChild(component, "Assets.Scripts.UI.Chat.UIBattleChat");
-                    AddChild(component, "Assets.Scripts.UI.MiniMap.UIMiniMapController");
-                    AddChild(component, "Assets.Scripts.UI.Common.UIDynamicPartController");
-                    AddChild(component, "Core.MinimapPing.MinimapPingController");
+                    foreach (var part in new[]
+                    {
+                        "Assets.Scripts.UI.Chat.UIBattleChat", "Assets.Scripts.UI.MiniMap.UIMiniMapController",
+                        "Assets.Scripts.UI.Common.UIDynamicPartController", "Core.MinimapPing.MinimapPingController",
+                        "Assets.Scripts.UI.Common.UITouchManager", "Assets.Scripts.UI.NGUI.HUD.TimerVisualController",
+                        "Assets.Scripts.UI.Progress.MoneyLabel", "Assets.Scripts.UI.Weapons.AmmoLabel",
+                        "Assets.Scripts.UI.Progress.UIPlayerStateInformations",
+                    })
+                    {
+                        AddChild(component, part);
+                    }
+                    break;
+                case "Assets.Scripts.UI.Common.UIPanelsController":
+                    // The panels that the controller instantiates when first shown.
+                    foreach (var name in new[] { "fastFinishPanel", "waitingPanel", "finishResultsMainPanel", "linkNotificationWindow", "reportPlayerWindow" })
+                    {
+                        var panelType = component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).FieldType;
+                        SetField(component, name, Prefab(panelType.FullName));
+                    }
                     break;
                 case "Assets.Scripts.UI.EventImage.UIImageManager":
                     CreateSerializedObjects(GetField(component, "waterImageSettings"));
@@ -145,6 +188,16 @@ namespace Start
                     {
                         panels.Add(AddChild(component, "Assets.Scripts.UI.ResultScreen." + panel, false).gameObject);
                     }
+                    break;
+                case "Assets.Scripts.UI.Progress.UIPlayerStateInformations":
+                    SetField(component, "playerStateInformationTemplate", Prefab("Assets.Scripts.UI.Progress.UIPlayerStateInformation"));
+                    break;
+                case "Assets.Scripts.UI.NGUI.HUD.TimerVisualController":
+                    // The clock's minutes label, with the seconds label as its first child.
+                    component.gameObject.AddComponent<UnityEngine.UI.Text>();
+                    var seconds = new GameObject("Seconds");
+                    seconds.transform.SetParent(component.transform);
+                    seconds.AddComponent<UnityEngine.UI.Text>();
                     break;
                 case "Core.MinimapPing.MinimapPingController":
                     component.gameObject.AddComponent<UnityEngine.UI.Image>();

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using Assets.Scripts.UI.Common;
-using Assets.Scripts.UI.EventText;
-using Core;
 using Core.Shared.GameLogic.Aspects.TrapAspects;
-using Core.Shared.GameLogic.GameModes;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -18,41 +15,15 @@ namespace Game.Tests.Match
     /// </summary>
     public class PressureTrapCooldownTests
     {
-        private static UIEventText EventTextPrefab(string name)
-        {
-            var go = new GameObject(name);
-            go.SetActive(false);
-            var label = go.AddComponent<Text>();
-            var text = go.AddComponent<UIEventText>();
-            TestWorld.Set(text, "label", label);
-            return text;
-        }
-
         [Fact]
         public void TrapCooldownOfWholeSecondsCountsDownToReady()
         {
             TestWorld.Reset();
-            new GameObject("CoroutinesController").AddComponent<CoroutinesController>();
-            MatchWorld.Mode<DeathMatchMode>();
+            MatchWorld.Enter();
             var config = MatchWorld.ObjectConfig("Trap", ScriptableObject.CreateInstance<PressureTrapAspectConfig>());
             MatchWorld.Configs(config);
 
-            // The battle HUD: a canvas with the manager and its text manager, as the battle scene holds it.
-            var hud = new GameObject("BattleHud");
-            hud.AddComponent<RectTransform>();
-            hud.SetActive(false);
-            var battle = hud.AddComponent<UIBattleManager>();
-            var texts = new GameObject("Texts");
-            texts.transform.SetParent(hud.transform, false);
-            var textManager = texts.AddComponent<UITextManager>();
-            TestWorld.Set(textManager, "textPrefab", EventTextPrefab("EventText"));
-            TestWorld.Set(textManager, "textPicPrefab", EventTextPrefab("EventTextPic"));
-            TestWorld.Set(textManager, "teleportRemainCooldownSettings", new UITextSettings());
-            TestWorld.Set(textManager, "collectWaterMessageSettings", new UITextSettings());
-            TestWorld.Set(textManager, "canvas", hud.GetComponent<Canvas>());
-            TestWorld.Set(battle, "textManager", textManager);
-            hud.SetActive(true);
-            GameState.OnStartGame();
+            var texts = UIBattleManager.Instance.TextManager;
 
             var shown = new List<string>();
             var labels = new Dictionary<Text, string>();
