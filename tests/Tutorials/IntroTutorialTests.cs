@@ -11,18 +11,37 @@ using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.Configs.AIConfigs;
 using Core.Shared.GameLogic.GameObjects;
+using SolleTia.BackEnd;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Tutorials
 {
     /// <summary>
-    /// F1: the offline intro tutorial: TutorialStepsController runs its TutorialStepElements, a wave action spawns
-    /// standalone bots (team, health, death and AI aspects from their config) and the next step starts once the
-    /// wave is killed.
+    /// F1: the offline intro tutorial, in its scene as the start creates it: the level's step chain (scene
+    /// content, given here) runs on the scene's events and targeting controllers; a wave action spawns standalone
+    /// bots (team, health, death and AI aspects from their config) and the next step starts once the wave is killed.
     /// </summary>
     public class IntroTutorialTests
     {
+        /// <summary>
+        /// The program started by a new player who picks the first hero, as the hero selection does (the
+        /// back end grants it, then it is the selected hero): the tutorial manager sends the player to the
+        /// intro tutorial's scene, whose code objects the start creates.
+        /// </summary>
+        private static void EnterIntroTutorial()
+        {
+            TestWorld.Reset();
+            System.Action pick = null;
+            pick = () =>
+            {
+                PlayFabCtrl.onLoadBasic -= pick;
+                PlayFabCharacterCtrl.GetNewCharacter("Character-Armorer", 0f, granted => EquipmentManager.SelectedCharacterId = "Character-Armorer");
+            };
+            PlayFabCtrl.onLoadBasic += pick;
+            global::Start.Program.Run(300);
+            Assert.Equal(GlobalConstants.LoadingController.DeathMatchTutorialScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        }
 
         private static AspectsConfigContainer Started(AspectConfig config)
         {
@@ -61,15 +80,9 @@ namespace Game.Tests.Tutorials
         [Fact]
         public void IntroTutorialSpawnsAWaveOfBotsAndMovesOnWhenTheWaveIsKilled()
         {
-            TestWorld.Reset();
+            EnterIntroTutorial();
             try
             {
-                var camera = new GameObject("Main Camera");
-                camera.tag = "MainCamera";
-                camera.AddComponent<Camera>();
-                var world = new GameObject("Tutorial");
-                world.AddComponent<TutorialEventsCtrl>();
-                world.AddComponent<TutorialTargetingController>();
                 var spawnPoint = new GameObject("Spawn").transform;
                 spawnPoint.position = new Vector3(5f, 0f, 5f);
                 var victory = new GameObject("Victory");
@@ -136,8 +149,7 @@ namespace Game.Tests.Tutorials
         [InlineData(false, true, true, true)]
         public void StepMovesOnWhenAnyOrAllOfItsTransitionEventsHold(bool oneToGo, bool first, bool second, bool movesOn)
         {
-            TestWorld.Reset();
-            new GameObject("Tutorial").AddComponent<TutorialEventsCtrl>();
+            EnterIntroTutorial();
             var marker = new GameObject("Marker");
             marker.SetActive(false);
             var steps = new GameObject("Steps");
