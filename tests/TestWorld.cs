@@ -48,6 +48,16 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// At the hero choice, takes the hero that it offers first with its button, as a new player does, and
+        /// runs until the lobby shows.
+        /// </summary>
+        public static void PickHero()
+        {
+            Widget<UnityEngine.UI.Button>(WindowManager.GetWindow<CharacterSelectionPanel>(), "PickButton").onClick.Invoke();
+            RunUntil(() => WindowManager.GetWindow<MatchGamePanel>().gameObject.activeInHierarchy);
+        }
+
+        /// <summary>
         /// Opens a menu panel as its button does, and returns the panel's component.
         /// </summary>
         public static T Open<T>(PanelType type) where T : MonoBehaviour

@@ -22,8 +22,7 @@ namespace Game.Tests.Economy
             Assert.Empty(PlayFabCharacterCtrl.AvaileableCharacters);
 
             free.GetComponent<Button>().onClick.Invoke();
-            TestWorld.Widget<Button>(selection, "PickButton").onClick.Invoke();
-            TestWorld.RunUntil(() => WindowManager.GetWindow<MatchGamePanel>().gameObject.activeInHierarchy);
+            TestWorld.PickHero();
 
             Assert.False(selection.gameObject.activeSelf);
             Assert.True(WindowManager.GetWindow<MatchGamePanel>().gameObject.activeInHierarchy);

@@ -16,8 +16,10 @@ namespace Game.Tests.Economy
         {
             TestWorld.Reset();
             TestWorld.SignIn();
-            // The lobby, as the hero choice opens it, and its hero's upgrade window.
-            WindowManager.SetRootPanel(PanelType.MatchGamePanel);
+            // A player past the intro and the first battle takes a hero; the lobby opens, and its hero's upgrade window.
+            TutorialManager.FinishTutorialPart(TutorialType.TutorialIntro);
+            TutorialManager.FinishTutorialPart(TutorialType.TutorialCombat);
+            TestWorld.PickHero();
             var block = WindowManager.GetWindow<CharacterUpgradeBlock>();
             block.SetWindowActive(true, "Hero-Tank");
             FrameLoop.Run(2);

@@ -6,7 +6,6 @@ using SolleTia.BackEnd;
 using SolleTia.Matching;
 using UI.UGUI;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Tutorials
@@ -25,13 +24,6 @@ namespace Game.Tests.Tutorials
             return data;
         }
 
-        /// <summary>Picks the hero that the hero choice offers first, as a new player does.</summary>
-        private static void PickHero()
-        {
-            TestWorld.Widget<Button>(WindowManager.GetWindow<CharacterSelectionPanel>(), "PickButton").onClick.Invoke();
-            TestWorld.RunUntil(() => WindowManager.GetWindow<MatchGamePanel>().gameObject.activeInHierarchy);
-        }
-
         [Fact]
         public void PastTheIntroAndFirstBattleTheLobbyStartsTheAbilitiesPartWhichIsSavedAsPassedWhenFinished()
         {
@@ -44,7 +36,7 @@ namespace Game.Tests.Tutorials
             PlayFabUserInfoCtrl.UpdateUserInfo();
             FrameLoop.Run(5);
 
-            PickHero();
+            TestWorld.PickHero();
 
             Assert.Equal(GameState.State.Tutorial_Menu, GameState.activeState);
             Assert.True(TutorialManager.IsTutorialInProgress(TutorialType.TutorialAbilitiesAndWeapons));
