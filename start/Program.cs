@@ -134,6 +134,7 @@ namespace Start
         {
             ["UI.UGUI.AdsButton"] = new[] { typeof(UnityEngine.UI.Button) },
             ["UI.UGUI.CharacterLobbyHandler"] = new[] { typeof(UnityEngine.UI.Button) },
+            ["UI.UGUI.InteractiveButtonHandler"] = new[] { typeof(UnityEngine.UI.Button) },
             ["UI.UGUI.OpenChestPanel"] = new[] { typeof(Animator) },
             ["MiniGame.MovingPlatform"] = new[] { typeof(UnityEngine.UI.Image) },
             ["MiniGame.MiniGamePlayer"] = new[] { typeof(UnityEngine.UI.RawImage), Game.GetType("UI.UGUI.HUD.UIRawImageAnimation") },
@@ -264,6 +265,10 @@ namespace Start
                 CreateWidgets(component);
             }
 
+            if (SceneObjects.TryGetValue("UI.UGUI.WindowManager", out var windowManager))
+            {
+                RegisterPanels(windowManager);
+            }
             FillPrefabAssets();
             foreach (var gameObject in activeObjects)
             {
@@ -384,9 +389,6 @@ namespace Start
                     // The player's picture is a blank one.
                     component.GetComponent<UnityEngine.UI.RawImage>().texture = new Texture2D(60, 60);
                     break;
-                case "UI.UGUI.WindowManager":
-                    RegisterPanels(component);
-                    break;
                 case "UI.UGUI.UserPanel":
                     component.gameObject.AddComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("AnimatorControllers/UserPanel");
                     break;
@@ -455,6 +457,13 @@ namespace Start
                     grantTiles.gameObject.SetActive(true);
                     var pickButton = Child(component.transform, "PickButton").AddComponent<UnityEngine.UI.Button>();
                     pickButton.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), component, "OnPickCharacter"));
+                    break;
+                case "UI.UGUI.MatchButtonController":
+                    // The lobby's play button starts the search.
+                    var matchButton = AddChild(component, "UI.UGUI.InteractiveButtonHandler");
+                    matchButton.name = "matchButton";
+                    matchButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), component, "OnMatchGame"));
+                    SetField(component, "matchButton", matchButton);
                     break;
                 case "UI.UGUI.MatchPanelChestsUIHandler":
                     // The timer chest's slot and one for each chest a premium player may hold.
@@ -531,9 +540,10 @@ namespace Start
         }
 
         /// <summary>
-        /// WindowManager's lists as the scene holds them: a panel for each PanelType, of the class
-        /// that WindowsContainer finds on it (the object made for another panel's field, else a root
-        /// of its own that the code shows), and the popup windows that the code queues.
+        /// WindowManager's lists as the scene holds them, once the scene's objects are made: a panel for
+        /// each PanelType, of the class that WindowsContainer finds on it (the object made for another
+        /// panel's field, else a root of its own that the code shows), and the popup windows that the
+        /// code queues.
         /// </summary>
         private static void RegisterPanels(Component windowManager)
         {

@@ -1,8 +1,5 @@
-using System.Reflection;
 using Assets.Scripts.MatchGameRoom;
-using Assets.Scripts.RensaNor.Loading;
 using Core;
-using Core.GameType;
 using Core.Matchmaking;
 using GameServerStandIn;
 using SolleTia.BackEnd;
@@ -21,11 +18,25 @@ namespace Game.Tests.Match
     /// </summary>
     public class MatchEntryTests
     {
+        /// <summary>
+        /// E1: the lobby's play button warns of a hero with no weapons; the search finds the game
+        /// that the back end lists, and one that finds no free place goes on until it is aborted.
+        /// </summary>
         [Fact]
-        public void MatchmakingFindsTheListedGameAndAbortStopsTheSearch()
+        public void ThePlayButtonFindsTheListedGameAndAbortStopsTheSearch()
         {
             TestWorld.Reset();
             SignedInMenu();
+            // A player past the intro and the first battle takes a hero; the lobby opens.
+            TutorialManager.FinishTutorialPart(TutorialType.TutorialIntro);
+            TutorialManager.FinishTutorialPart(TutorialType.TutorialCombat);
+            TestWorld.PickHero();
+            // The new hero has no weapons yet: the play button warns before it searches.
+            TestWorld.Widget<Button>(MatchButtonController.Instance, "matchButton").onClick.Invoke();
+            FrameLoop.Run(2);
+            Assert.Single(Object.FindObjectsOfType<NotificationViewHandler>());
+            Assert.Null(Client.MatchmakingController.MatchmakingData.ServerData);
+
             // The listed game has no free place in either team, so the search keeps looking.
             FreePlaces(0);
             Client.MatchmakingController.StartMatchmake();
@@ -46,23 +57,23 @@ namespace Game.Tests.Match
             Assert.Contains(LocalGameServer.LobbyId, Client.MatchmakingController.LastLobbyIds);
         }
 
+        /// <summary>
+        /// E2: a link that fails to open is dropped; the player, master of his own room in the menu,
+        /// searches again, and the game the back end lists takes him through the handshake.
+        /// </summary>
         [Fact]
-        public void ClientGetsThroughTheHandshakeOrFailsWithNoServer()
+        public void AFailedLinkRestartsTheSearchThatGetsThroughTheHandshake()
         {
             TestWorld.Reset();
             SignedInMenu();
             var disconnects = 0;
             Client.UnityNetworkController.OnDisconnected += () => disconnects++;
 
+            // No game server listens yet.
             Client.MatchmakingController.ConnectToGameServer(ServerData());
             FrameLoop.Run(30);
-            Assert.Equal(1, disconnects);
-            Assert.False(Client.UnityNetworkController.IsConnected);
-            Assert.Equal(ClientStatusType.StateUndefined, Client.StatusManager.Status);
 
-            LocalGameServer.Start();
-            Client.MatchmakingController.ConnectToGameServer(ServerData());
-            FrameLoop.Run(30);
+            Assert.Equal(1, disconnects);
             Assert.True(Client.UnityNetworkController.IsConnected);
             Assert.Equal(ClientStatusType.StateGameStarted, Client.StatusManager.Status);
             Assert.Equal(MatchType.WaterDefence, Client.MatchmakingController.MatchmakingData.ServerData.MatchType);
@@ -74,9 +85,6 @@ namespace Game.Tests.Match
         {
             TestWorld.Reset();
             SignedInMenu();
-            // The player leads his own group: a member's abort would go to the menu's match button,
-            // which the match scene does not hold.
-            MatchRoomController.CreateRoom(MatchRoom.ChangeOwnerIdToGroupName(PlayFabCtrl.PlayFabId), 4, false, PlayFabCtrl.PlayFabId);
             LocalGameServer.Start();
             Client.MatchmakingController.ConnectToGameServer(ServerData());
             FrameLoop.Run(30);
@@ -110,26 +118,14 @@ namespace Game.Tests.Match
         }
 
         /// <summary>
-        /// The start signed in to the menu, with what the scene files hold beyond the start's
-        /// roots: the matchmade game type of the session, the matching panel's text setter and the
-        /// fade controller's images; and the player's own room, as the group code joins it.
+        /// The start signed in to the menu, where the player's own room has come up.
         /// </summary>
         internal static void SignedInMenu()
         {
             global::Start.Program.Run(60);
-            Client.PlayFabSessionController.GameType = GameTypes.MatchMakedGame;
-            // As in a new process: no games cached yet, no match status, and the game type is picked on first use.
+            // As in a new process: no games cached yet and no match status.
             Client.CachedGamesHandler.CachedServers.Clear();
             Client.StatusManager.SetStatus(ClientStatusType.StateUndefined);
-            typeof(GameTypeHandler).GetField("currentGame", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(SharedSingletons.GameTypeHandler, null);
-            var infoSetter = new GameObject("MatchingPanelInfoSetter").AddComponent<MatchingPanelInfoSetter>();
-            TestWorld.Set(infoSetter, "infoText", new GameObject("Info").AddComponent<Text>());
-            TestWorld.Set(infoSetter, "dotsText", new GameObject("Dots").AddComponent<Text>());
-            TestWorld.Set(MatchingUIController.MatchingInfoPanel, "matchingPanelInfoSetter", infoSetter);
-            typeof(global::Start.Program).GetMethod("CreateWidgets", BindingFlags.NonPublic | BindingFlags.Static)
-                .Invoke(null, new object[] { Object.FindObjectOfType<FadeController>() });
-            PhotonNet.JoinOrCreateRoom(GroupNetCtrl.GroupRoom, 2, false);
             FrameLoop.Run(5);
         }
     }
