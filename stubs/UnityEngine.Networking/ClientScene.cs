@@ -168,7 +168,7 @@ namespace UnityEngine.Networking
             if (pendingOwners.TryGetValue(netId, out playerControllerId))
             {
                 pendingOwners.Remove(netId);
-                AddLocalPlayer(identity, playerControllerId, readyConnection);
+                AddLocalPlayer(identity, playerControllerId);
             }
         }
 
@@ -240,10 +240,10 @@ namespace UnityEngine.Networking
                 pendingOwners[netId] = playerControllerId;
                 return;
             }
-            AddLocalPlayer(identity, playerControllerId, netMsg.conn);
+            AddLocalPlayer(identity, playerControllerId);
         }
 
-        private static void AddLocalPlayer(NetworkIdentity identity, short playerControllerId, NetworkConnection conn)
+        private static void AddLocalPlayer(NetworkIdentity identity, short playerControllerId)
         {
             NetworkIdentity old;
             if (localPlayers.TryGetValue(playerControllerId, out old) && old != null && old != identity)
@@ -251,7 +251,7 @@ namespace UnityEngine.Networking
                 old.SetNotLocalPlayer();
             }
             localPlayers[playerControllerId] = identity;
-            identity.SetLocalPlayer(conn);
+            identity.SetLocalPlayer();
         }
     }
 }

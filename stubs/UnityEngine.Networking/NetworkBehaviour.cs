@@ -56,8 +56,6 @@ namespace UnityEngine.Networking
             set { m_LocalPlayerAuthority = value; }
         }
 
-        public NetworkConnection connectionToServer { get; private set; }
-
         internal void SetDynamicAssetId(NetworkHash128 newAssetId)
         {
             m_AssetId = newAssetId;
@@ -105,9 +103,8 @@ namespace UnityEngine.Networking
         /// <summary>
         /// Makes the object this client's player: it gets authority when the prefab allows it.
         /// </summary>
-        internal void SetLocalPlayer(NetworkConnection conn)
+        internal void SetLocalPlayer()
         {
-            connectionToServer = conn;
             localPlayer = true;
             bool hadAuthority = authority;
             if (m_LocalPlayerAuthority)

@@ -32,11 +32,6 @@ namespace UnityEngine.Networking
             get { return link != null && link.isConnected; }
         }
 
-        public NetworkConnection connection
-        {
-            get { return link; }
-        }
-
         public string serverIp { get; private set; }
 
         public int serverPort { get; private set; }

@@ -84,11 +84,6 @@ namespace UnityEngine.Networking
             get { return (server ?? new NetworkServerSimple()).connections; }
         }
 
-        public static bool Listen(int serverPort)
-        {
-            return Listen("0.0.0.0", serverPort);
-        }
-
         public static bool Listen(string ipAddress, int serverPort)
         {
             NetworkServerSimple listener = server ?? new NetworkServerSimple();
@@ -108,16 +103,6 @@ namespace UnityEngine.Networking
                 server = new NetworkServerSimple();
             }
             server.RegisterHandler(msgType, handler);
-        }
-
-        public static bool SendToAll(short msgType, MessageBase msg)
-        {
-            bool sent = true;
-            foreach (NetworkConnection conn in connections)
-            {
-                sent &= conn.Send(msgType, msg);
-            }
-            return sent;
         }
 
         /// <summary>

@@ -1,4 +1,7 @@
 using Core.Aspects.Configs.CaptureConfigs.Towers;
+using Core.Shared.ComplexValue;
+using Core.Shared.GameLogic.Aspects;
+using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.BuildableObjects.Towers;
 using Core.Shared.GameLogic.GameModes;
 using UnityEngine;
@@ -8,13 +11,6 @@ namespace Game.Tests.Match
 {
     public class BuildableTowersAreaAspectTests
     {
-        private static BuildableTowersAreaAspect Area()
-        {
-            var area = new GameObject("TowersArea").AddComponent<BuildableTowersAreaAspect>();
-            area.Initialize(null, ScriptableObject.CreateInstance<BuildableTowersAreaAspectConfig>());
-            return area;
-        }
-
         /// <summary>E8: the occupied tower places come from the spawn state, deltas add, the remove RPC takes away.</summary>
         [Fact]
         public void OccupiedNodesFollowStateDeltaAndRpc()
@@ -40,23 +36,27 @@ namespace Game.Tests.Match
             Assert.Equal(new[] { 5, 9 }, area.OccupiedNodesIndexes);
         }
 
-        /// <summary>A delta without the occupied-nodes bit carries nothing for the list; the next delta still reads.</summary>
+        /// <summary>A delta without the occupied-nodes bit carries nothing for the list; the next aspect's delta still reads.</summary>
         [Fact]
         public void DeltaWithoutTheBitLeavesTheListAndTheStreamInStep()
         {
             TestWorld.Reset();
-            var area = Area();
-            area.OnDeserialize(Transport.Read(w => { w.Write(true); w.Write((byte)1); w.Write(4); }), true);
+            MatchWorld.Enter();
+            var health = ScriptableObject.CreateInstance<HealthAspectConfig>();
+            health.MaxHealth = new ComplexFloatData { BaseValue = 100 };
+            var config = MatchWorld.ObjectConfig("TowersArea", ScriptableObject.CreateInstance<BuildableTowersAreaAspectConfig>(), health);
+            MatchWorld.Configs(config);
+            var go = MatchWorld.Spawn(config, 35, 0, w =>
+            {
+                w.Write(true); w.Write((byte)1); w.Write(4);
+                w.Write(100f); w.Write(0f); w.Write(true); w.Write(0f); w.Write(true); w.Write(100f);
+            });
 
-            var writer = new UnityEngine.Networking.NetworkWriter();
-            writer.Write((byte)0);
-            writer.Write((byte)1); writer.Write((byte)1); writer.Write(6);
-            var reader = new UnityEngine.Networking.NetworkReader(writer);
-            area.OnDeserialize(reader, false);
-            Assert.Equal(new[] { 4 }, area.OccupiedNodesIndexes);
-            area.OnDeserialize(reader, false);
+            // The area's empty mask, then the health's delta with its health bit.
+            MatchWorld.Update(go, w => { w.Write((byte)0); w.Write((byte)0); w.Write((byte)1); w.Write(40f); });
 
-            Assert.Equal(new[] { 4, 6 }, area.OccupiedNodesIndexes);
+            Assert.Equal(new[] { 4 }, go.GetComponent<BuildableTowersAreaAspect>().OccupiedNodesIndexes);
+            Assert.Equal(40f, go.GetComponent<HealthAspect>().CurrentHealth);
         }
     }
 }

@@ -41,7 +41,7 @@ namespace Game.Tests.Match
             Assert.True(fire.IsFiring);
 
             // Delta: only IsAbleFiringModificator (fourth synced value) turns false.
-            fire.OnDeserialize(Transport.Read(w => { w.Write((byte)(1 << 3)); w.Write(false); }), false);
+            MatchWorld.Update(go, w => { w.Write((byte)(1 << 3)); w.Write(false); });
             Assert.False(fire.IsFiring);
         }
     }

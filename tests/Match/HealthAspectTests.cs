@@ -44,7 +44,7 @@ namespace Game.Tests.Match
             Assert.Equal(40f, changed);
 
             // Delta without the health bit leaves health alone.
-            health.OnDeserialize(Transport.Read(w => { w.Write((byte)0); w.Write((byte)0); }), false);
+            MatchWorld.Update(go, w => { w.Write((byte)0); w.Write((byte)0); });
             Assert.Equal(40f, health.CurrentHealth);
             Assert.Equal(0.2f, health.HealthPercent, 3);
         }

@@ -1,6 +1,7 @@
 using Assets.Scripts.UI.Chat;
 using Core;
 using Core.GameLogic.InGameMessages;
+using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using UnityEngine;
 using UnityEngine.UI;
@@ -23,13 +24,22 @@ namespace Game.Tests.Match
             MatchWorld.Enter();
             var hero = MatchWorld.ObjectConfig("Hero", ScriptableObject.CreateInstance<TeamAspectConfig>());
             hero.GameObjectType = Core.Shared.GameLogic.GameObjects.GameObjectType.Unit;
-            var configs = MatchWorld.Configs(hero);
+            var player = MatchWorld.ObjectConfig("Player", ScriptableObject.CreateInstance<TeamAspectConfig>(), ScriptableObject.CreateInstance<UserUnitRespawnControlConfig>());
+            player.GameObjectType = Core.Shared.GameLogic.GameObjects.GameObjectType.UserObject;
+            var configs = MatchWorld.Configs(hero, player);
             MatchWorld.SendUsers(1, (1, "Killer", Team.Team0), (2, "Victim", Team.Team1));
-            MatchWorld.Spawn(hero, 91, 1, w => { w.Write(true); w.Write((byte)Team.Team0); });
-            MatchWorld.Spawn(hero, 92, 2, w => { w.Write(true); w.Write((byte)Team.Team1); });
-            // Each user's unit, as their respawn control joins it when it arrives.
-            Client.Game.Data.Users.GetUser(1).InGameUserModel.UpdateUserObject(Client.Game.Data.ModeData.ObjectsContainer.GetObject(91));
-            Client.Game.Data.Users.GetUser(2).InGameUserModel.UpdateUserObject(Client.Game.Data.ModeData.ObjectsContainer.GetObject(92));
+            // Each user's object with its respawn control, which joins the user's unit when the server names it.
+            foreach (var (userId, team) in new[] { ((short)1, Team.Team0), ((short)2, Team.Team1) })
+            {
+                var user = MatchWorld.Spawn(player, 40u + (uint)userId, userId, w =>
+                {
+                    w.Write(true); w.Write((byte)team);
+                    w.Write(true); w.Write("Hero"); w.Write(0);   // respawn: character, no deadlines
+                    w.Write(false); w.Write(false); w.Write(0f);  // no unit yet, not respawning
+                });
+                MatchWorld.Spawn(hero, 90u + (uint)userId, userId, w => { w.Write(true); w.Write((byte)team); });
+                Transport.Rpc(user.GetComponent<UserUnitRespawnControlAspect>(), "RpcSetUnitNetworkId", w => w.WritePackedUInt32(90u + (uint)userId));
+            }
             MatchWorld.SpawnSceneObject(4, 54);
 
             var message = new InGameKillsMessage();
