@@ -108,16 +108,6 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A child object with a component, as a scene file holds it.
-        /// </summary>
-        public static T Child<T>(GameObject parent, string name) where T : Component
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform);
-            return child.AddComponent<T>();
-        }
-
-        /// <summary>
         /// Sets a serialized field, as a scene file sets it.
         /// </summary>
         public static void Set(object target, string name, object value)
