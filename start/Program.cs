@@ -113,6 +113,7 @@ namespace Start
             ["checkmarkOptionPrefab"] = "UI.UGUI.CheckMarkOption",
             ["rankRatingEntryPrefab"] = "UI.UGUI.RankRatingEntryUIHandler",
             ["newsPrefab"] = "UI.UGUI.TitleNewsUnit",
+            ["categoryPrefab"] = "UI.UGUI.LibraryCategory",
             ["questPrefab"] = "UI.UGUI.QuestsUIHandler",
             ["premiumContentPrefab"] = "UI.UGUI.PremiumInfoPanel",
             ["characterLobbyHandlerPrefab"] = "UI.UGUI.CharacterLobbyHandler",
@@ -443,6 +444,14 @@ namespace Start
                     break;
                 case "UI.UGUI.LibraryPanel":
                     SetField(component, "newsPanel", AddChild(component, "UI.UGUI.TitleNewsPanel", false).gameObject);
+                    // The glossary holds one category, blank as the rest of the scene's content.
+                    var libraryData = AddChild(component, "UI.UGUI.LibraryData");
+                    var categories = Array.CreateInstance(Game.GetType("UI.UGUI.LibraryPanel+LibraryCategorySpecification"), 1);
+                    var category = Activator.CreateInstance(categories.GetType().GetElementType());
+                    CreateSerializedObjects(category);
+                    categories.SetValue(category, 0);
+                    SetField(libraryData, "categories", categories);
+                    SetField(component, "libraryData", libraryData);
                     break;
                 case "UI.UGUI.GameButtonPrefabs":
                     // The hero art is a blank image, the one every hero falls back to.
