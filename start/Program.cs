@@ -114,6 +114,8 @@ namespace Start
             ["rankRatingEntryPrefab"] = "UI.UGUI.RankRatingEntryUIHandler",
             ["newsPrefab"] = "UI.UGUI.TitleNewsUnit",
             ["categoryPrefab"] = "UI.UGUI.LibraryCategory",
+            ["rankPrefab"] = "UI.UGUI.RankUIHandler",
+            ["starPrefab"] = "UI.UGUI.RankStarUIHandler",
             ["questPrefab"] = "UI.UGUI.QuestsUIHandler",
             ["premiumContentPrefab"] = "UI.UGUI.PremiumInfoPanel",
             ["characterLobbyHandlerPrefab"] = "UI.UGUI.CharacterLobbyHandler",
@@ -137,6 +139,8 @@ namespace Start
             ["UI.UGUI.CharacterLobbyHandler"] = new[] { typeof(UnityEngine.UI.Button) },
             ["UI.UGUI.InteractiveButtonHandler"] = new[] { typeof(UnityEngine.UI.Button) },
             ["UI.UGUI.OpenChestPanel"] = new[] { typeof(Animator) },
+            ["UI.UGUI.RankStarUIHandler"] = new[] { typeof(Animator) },
+            ["UI.UGUI.RankUIHandler"] = new[] { Game.GetType("UI.UGUI.ScaleTweenerReplace") },
             ["MiniGame.MovingPlatform"] = new[] { typeof(UnityEngine.UI.Image) },
             ["MiniGame.MiniGamePlayer"] = new[] { typeof(UnityEngine.UI.RawImage), Game.GetType("UI.UGUI.HUD.UIRawImageAnimation") },
             ["UI.UGUI.ArmoryPanel"] = new[] { typeof(Animator), Game.GetType("UI.UGUI.ArmoryPanelVisualCtrl") },
@@ -466,6 +470,35 @@ namespace Start
                     grantTiles.gameObject.SetActive(true);
                     var pickButton = Child(component.transform, "PickButton").AddComponent<UnityEngine.UI.Button>();
                     pickButton.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), component, "OnPickCharacter"));
+                    break;
+                case "UI.UGUI.RankUIHandler":
+                    // The badge's layouts of one to five places for the stars and the tier marks, and
+                    // one background and tier mark for every rank.
+                    var layoutType = component.GetType().GetNestedType("StarPositions");
+                    foreach (var layoutsName in new[] { "starPositions", "rankTierProgressPositions" })
+                    {
+                        var layouts = Array.CreateInstance(layoutType, 5);
+                        for (var i = 0; i < layouts.Length; i++)
+                        {
+                            var places = new Transform[i + 1];
+                            for (var j = 0; j < places.Length; j++)
+                            {
+                                places[j] = Child(component.transform, layoutsName + i + "-" + j).transform;
+                            }
+                            var layout = Activator.CreateInstance(layoutType);
+                            SetField(layout, "positions", places);
+                            layouts.SetValue(layout, i);
+                        }
+                        SetField(component, layoutsName, layouts);
+                    }
+                    foreach (var (spritesName, objectName) in new[] { ("backSprites", "rankBack"), ("rankTierProgressSprites", "rankTierProgressElement") })
+                    {
+                        var sprites = Array.CreateInstance(component.GetType().GetField(spritesName).FieldType.GetElementType(), 1);
+                        var sprite = sprites.GetValue(0);
+                        SetField(sprite, objectName, Child(spritesName == "backSprites" ? component.transform : Assets(), objectName));
+                        sprites.SetValue(sprite, 0);
+                        SetField(component, spritesName, sprites);
+                    }
                     break;
                 case "UI.UGUI.MatchButtonController":
                     // The lobby's play button starts the search.

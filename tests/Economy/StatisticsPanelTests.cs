@@ -34,6 +34,8 @@ namespace Game.Tests.Economy
             PlayFabStandIn.SetStatistic(me, "MMRstat", 550);
             PlayFabStandIn.SetStatistic(me, PlayFabUserInfoCtrl.STAT_CODE_MATCH_COUNT, 10);
             PlayFabStandIn.SetStatistic(me, PlayFabUserInfoCtrl.STAT_CODE_MATCH_WINS, 4);
+            // Rank 3 with two of its stars.
+            PlayFabStandIn.SetStatistic(me, PlayFabUserInfoCtrl.STAT_CODE_RANK, 3002);
             FrameLoop.Run(3);
             PlayFabUserInfoCtrl.UpdateStatistics();
             FrameLoop.Run(3);
@@ -45,6 +47,9 @@ namespace Game.Tests.Economy
             Assert.Contains("10", labels);
             Assert.Contains("40%", labels);
             Assert.False(panel.waitingTableSprite.activeSelf);
+            var stars = panel.GetComponentsInChildren<RankStarUIHandler>();
+            Assert.Equal(3, stars.Length);
+            Assert.Equal(new[] { true, true, false }, stars.Select(star => star.GetComponent<Animator>().GetBool("hasStar")));
             var rows = panel.ratingTableGrid.GetComponentsInChildren<RankRatingEntryUIHandler>()
                 .OrderBy(r => r.transform.GetSiblingIndex()).Select(r => r.nameLabel.text);
             Assert.Equal(new[] { "Ann", "Bob", "Cid", "Dan", "Meg", "Eve" }, rows);
