@@ -102,6 +102,12 @@ namespace Start
                 }
             }
 
+            // A mode's results summary plays its showing animation.
+            if (component.GetType().BaseType?.FullName == "Assets.Scripts.UI.ResultScreen.GameResultsBase")
+            {
+                component.gameObject.AddComponent<Animator>();
+            }
+
             switch (component.GetType().FullName)
             {
                 case "Core.Shared.GameLogic.GameModes.WaterDefenceMode":
@@ -182,12 +188,44 @@ namespace Start
                     SetField(component, "capturableWaterBottleStatusBar", Prefab("Assets.Scripts.UI.Healthbars.UICapturableWaterBottleStatusBar"));
                     break;
                 case "Assets.Scripts.UI.ResultScreen.FinishResultsMainPanel":
+                    // Its showing and tab-swap animations (short: they play in the finish's slowed time).
+                    component.gameObject.AddComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("AnimatorControllers/FinishResults");
                     SetField(component, "tabHandlerPrefab", Prefab("Assets.Scripts.UI.ResultScreen.FinishboardTabHandler").gameObject);
                     var panels = (System.Collections.IList)GetField(component, "panels");
                     foreach (var panel in new[] { "PlayerProgressPanel", "GameResultsPanel", "GameStatsPanel", "PlayerRankingPanel" })
                     {
                         panels.Add(AddChild(component, "Assets.Scripts.UI.ResultScreen." + panel, false).gameObject);
                     }
+                    break;
+                case "Assets.Scripts.UI.Healthbars.UIHealthBar":
+                    // The bar's layout width and its tile art: a blank tile a unit wide for each point.
+                    SetField(component, "progressWidth", 100f);
+                    var tile = System.Activator.CreateInstance(Game.GetType("Assets.Scripts.UI.Healthbars.TiledSpriteSettings"));
+                    SetField(tile, "width", 1f);
+                    SetField(tile, "value", 1f);
+                    var tiles = System.Array.CreateInstance(tile.GetType(), 1);
+                    tiles.SetValue(tile, 0);
+                    SetField(component, "sprites", tiles);
+                    break;
+                case "Assets.Scripts.UI.Healthbars.UIReloadingBar":
+                    // Each bar variant's root object.
+                    SetField(GetField(component, "energy"), "Root", Child(component.transform, "Energy"));
+                    SetField(GetField(component, "ammo"), "Root", Child(component.transform, "Ammo"));
+                    break;
+                case "Assets.Scripts.UI.ResultScreen.GameResultsPanel":
+                    // Each match type's results summary.
+                    var byMode = System.Array.CreateInstance(Game.GetType("Assets.Scripts.UI.ResultScreen.GameResultsPanel+PrefabForGameMode"), 3);
+                    var summaries = new[] { "GameResultsWaterDefence", "GameResults.GameResultDeathMatch", "GameResultsCapturePoints" };
+                    for (var matchType = 0; matchType < 3; matchType++)
+                    {
+                        var entry = System.Activator.CreateInstance(byMode.GetType().GetElementType());
+                        SetField(entry, "matchType", System.Enum.ToObject(Game.GetType("Core.Matchmaking.MatchType"), matchType));
+                        SetField(entry, "panelPrefab", Prefab("Assets.Scripts.UI.ResultScreen." + summaries[matchType]).gameObject);
+                        byMode.SetValue(entry, matchType);
+                    }
+                    SetField(component, "prefabs", byMode);
+                    // Where the summary is shown (not a prefab, whatever its name says).
+                    SetField(component, "prefabsParent", Child(component.transform, "PrefabsParent").transform);
                     break;
                 case "Assets.Scripts.UI.Progress.UIPlayerStateInformations":
                     SetField(component, "playerStateInformationTemplate", Prefab("Assets.Scripts.UI.Progress.UIPlayerStateInformation"));

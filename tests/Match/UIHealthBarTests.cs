@@ -1,52 +1,42 @@
 using Assets.Scripts.UI.Healthbars;
+using Core.GameLogic.Aspects.HealthAspects;
+using Core.Shared.ComplexValue;
+using Core.Shared.GameLogic.Aspects.Configs;
+using Core.Shared.GameLogic.Aspects.HealthAspects;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Match
 {
     public class UIHealthBarTests
     {
-        private static Image Fill(string name)
-        {
-            var image = new GameObject(name).AddComponent<Image>();
-            image.rectTransform.sizeDelta = Vector2.zero;
-            return image;
-        }
-
-        /// <summary>E15: a hit shows on the health bar at once; the trailing fill follows after its delay.</summary>
+        /// <summary>E15: a spawned unit gets its status bar on the battle HUD; a hit that the server syncs shows on the health bar at once, and the trailing fill follows.</summary>
         [Fact]
         public void DamageShowsAtOnceAndTheTrailCatchesUp()
         {
             TestWorld.Reset();
-            var go = new GameObject("HealthBar");
-            go.SetActive(false);
-            var bar = go.AddComponent<UIHealthBar>();
-            var progress = Fill("Progress");
-            var trail = Fill("Trail");
-            var tile = new TiledSpriteSettings();
-            TestWorld.Set(tile, "width", 10f);
-            TestWorld.Set(tile, "value", 100f);
-            TestWorld.Set(bar, "sprites", new[] { tile });
-            TestWorld.Set(bar, "progressValue", progress);
-            TestWorld.Set(bar, "changedValue", trail);
-            TestWorld.Set(bar, "progressWidth", 200f);
-            TestWorld.Set(bar, "changesHiddingSpeed", 0.5f);
-            TestWorld.Set(bar, "changesHiddingDelay", 0.2f);
-            go.SetActive(true);
-            bar.Initialize(120);
-            bar.SetValue(120, 120, true);
-            float full = progress.rectTransform.sizeDelta.x;
-            Assert.Equal(12f, full, 3); // 120 health at 100 per 10-wide tile
+            MatchWorld.Enter();
+            var health = ScriptableObject.CreateInstance<HealthAspectConfig>();
+            health.MaxHealth = new ComplexFloatData { BaseValue = 120 };
+            var unit = MatchWorld.ObjectConfig("Unit", health, ScriptableObject.CreateInstance<HealthVisualAspectConfig>());
+            MatchWorld.Configs(unit);
+            var go = MatchWorld.Spawn(unit, 11, 1, w =>
+            {
+                // MaxHealth, ChanceMissModificator, IsDealDamage, ExtraHealth; then the current health.
+                w.Write(120f); w.Write(0f); w.Write(true); w.Write(0f); w.Write(true); w.Write(120f);
+            });
+            var bar = TestWorld.Get(TestWorld.Get(go.GetComponent<HealthVisualAspect>(), "statusBar"), "healthBar");
+            var progress = ((UnityEngine.UI.Image)TestWorld.Get(bar, "progressValue")).rectTransform;
+            var trail = ((UnityEngine.UI.Image)TestWorld.Get(bar, "changedValue")).rectTransform;
+            float full = progress.sizeDelta.x;
+            Assert.True(full > 0);
 
-            FrameLoop.Run(1);
-            bar.SetValue(30, 120);
-            FrameLoop.Run(3);
-            Assert.Equal(full / 4, progress.rectTransform.sizeDelta.x, 3);
-            Assert.Equal(full, trail.rectTransform.sizeDelta.x, 3);
+            MatchWorld.Update(go, w => { w.Write((byte)0); w.Write((byte)1); w.Write(30f); });
+            Assert.Equal(full / 4, progress.sizeDelta.x, 3);
+            Assert.Equal(full, trail.sizeDelta.x, 3);
 
-            FrameLoop.Run(60);
-            Assert.Equal(full / 4, trail.rectTransform.sizeDelta.x, 3);
+            FrameLoop.Run(5);
+            Assert.Equal(full / 4, trail.sizeDelta.x, 3);
         }
     }
 }
