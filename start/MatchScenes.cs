@@ -43,7 +43,7 @@ namespace Start
         private static readonly Dictionary<string, string[]> MatchSceneRoots = new Dictionary<string, string[]>
         {
             ["WaterDefence"] = MatchRoots("Core.Shared.GameLogic.GameModes.WaterDefenceMode+Core.Shared.GameLogic.GameModes.WaterDefence.WaterTicksController"),
-            ["DeathMatch"] = MatchRoots("Core.Shared.GameLogic.GameModes.DeathMatchMode+Core.Shared.GameLogic.GameModes.DeathMatch.CollectedWaterController"),
+            ["DeathMatch"] = MatchRoots("Core.Shared.GameLogic.GameModes.DeathMatchMode+Core.Shared.GameLogic.GameModes.DeathMatch.CollectedWaterController", "UI.UGUI.HUD.UIKillsCounter"),
             ["CapturePoints"] = MatchRoots("Core.Shared.GameLogic.GameModes.CapturedPointsMode"),
             ["Tutorial_01v2"] = TutorialRoots,
             ["Tutorial_DeathMatch"] = TutorialRoots,
@@ -55,11 +55,11 @@ namespace Start
         /// The roots that every match scene holds: the mode with its network parts, time sync, fog,
         /// the main camera, in-match messages, the finish with its camera getter (a camera place for
         /// each team's win; the level's capture points that the other getters follow are level
-        /// content), and the battle UI.
+        /// content), and the battle UI; then the mode's own roots (the deathmatch's water counter).
         /// </summary>
-        private static string[] MatchRoots(string mode)
+        private static string[] MatchRoots(string mode, params string[] modeRoots)
         {
-            return new[]
+            return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(new[]
             {
                 mode + "+Core.Shared.GameLogic.GameModes.UsersData.UsersDataNetworkHandler+Core.Shared.GameLogic.SessionFinisher.SessionFinisherController",
                 "Core.Shared.GameLogic.SynchronicTime+Core.Shared.GameLogic.TimeController",
@@ -69,7 +69,7 @@ namespace Start
                 "Core.GameLogic.SessionFinisher.FinishGameControl+Core.GameLogic.SessionFinisher.CameraPositionGetter.OppositeTeamCameraPositionGetter",
                 "Core.GameLogic.UI.UiManager",
                 "Assets.Scripts.UI.Common.UIController",
-            };
+            }, modeRoots));
         }
 
         /// <summary>

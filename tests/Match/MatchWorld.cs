@@ -28,7 +28,7 @@ namespace Game.Tests.Match
         /// game-server stand-in's game (water defence, its default) and loads the match scene that
         /// the start creates. Returns when the game has started and the matching screen has faded out.
         /// </summary>
-        public static void Enter()
+        public static void Enter(Core.Matchmaking.MatchType? matchType = null)
         {
             // As in a new process: no game is being played or cached yet.
             Client.StatusManager.SetStatus(ClientStatusType.StateUndefined);
@@ -38,6 +38,12 @@ namespace Game.Tests.Match
             play = () =>
             {
                 PlayFabCtrl.onLoadBasic -= play;
+                if (matchType != null)
+                {
+                    // A game with bots (the bot slot's toggle) of the chosen match type, which the client sends.
+                    Client.MatchmakingController.PlayWithBots = true;
+                    Client.MatchmakingController.PrepareForTutorial(matchType.Value);
+                }
                 SharedSingletons.CoroutinesController.StartSimpleTimeOffsetCoroutine(() => Client.MatchmakingController.StartMatchmake(), 1f);
             };
             PlayFabCtrl.onLoadBasic += play;
@@ -46,16 +52,24 @@ namespace Game.Tests.Match
 
         /// <summary>
         /// The server's spawn of the match scene's mode object (scene id 1) with its initial
-        /// state: each team's water (none) and loss modifiers (none), the users' data (the given
-        /// users with nothing yet, or what usersData writes), and the finisher (no winner, not
-        /// finished, no results). Returns the scene's mode.
+        /// state: the mode's own part (what modeState writes, else water defence's: each team's
+        /// water (none) and loss modifiers (none)), the users' data (the given users with nothing
+        /// yet, or what usersData writes), and the finisher (no winner, not finished, no results).
+        /// Returns the scene's mode.
         /// </summary>
-        public static InGameMode SpawnMode(short[] userIds, Action<NetworkWriter> usersData = null)
+        public static InGameMode SpawnMode(short[] userIds, Action<NetworkWriter> usersData = null, Action<NetworkWriter> modeState = null)
         {
             SpawnSceneObject(1, 51, w =>
             {
-                w.Write(0); w.Write(0);
-                w.Write(0); w.Write(0);
+                if (modeState != null)
+                {
+                    modeState(w);
+                }
+                else
+                {
+                    w.Write(0); w.Write(0);
+                    w.Write(0); w.Write(0);
+                }
                 if (usersData != null)
                 {
                     usersData(w);
