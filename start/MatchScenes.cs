@@ -236,6 +236,19 @@ namespace Start
                     var seconds = new GameObject("Seconds");
                     seconds.transform.SetParent(component.transform);
                     seconds.AddComponent<UnityEngine.UI.Text>();
+                    // The last seconds' big digits, which tick and play their showing clip.
+                    var lastSeconds = Child(component.transform, "AnimatedSeconds");
+                    lastSeconds.AddComponent<Animator>();
+                    lastSeconds.AddComponent<AudioSource>();
+                    SetField(component, "animatedSecondsText", lastSeconds.AddComponent<UnityEngine.UI.Text>());
+                    break;
+                case "Core.Shared.GameLogic.TimeController":
+                    // A capture-points match counts down to its end, when the team holding fewer
+                    // points is told that it is losing.
+                    if (SceneObjects.ContainsKey("Core.Shared.GameLogic.GameModes.CapturedPointsMode"))
+                    {
+                        SetField(component, "timeType", System.Enum.ToObject(Game.GetType("Core.Shared.GameLogic.TimeType"), 1));
+                    }
                     break;
                 case "Core.MinimapPing.MinimapPingController":
                     component.gameObject.AddComponent<UnityEngine.UI.Image>();

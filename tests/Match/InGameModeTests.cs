@@ -1,5 +1,8 @@
 using Core;
+using Core.Aspects.Configs.CaptureConfigs;
 using Core.Matchmaking;
+using Core.Shared.GameLogic.Aspects.CaptureAspects;
+using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameModes;
 using UI.UGUI.HUD;
 using UnityEngine;
@@ -50,6 +53,42 @@ namespace Game.Tests.Match
             var theirs = ours == "3/10" ? "1/10" : "3/10";
             Assert.Equal(ours, TestWorld.Widget<Text>(counter, "team0KillsText").text);
             Assert.Equal(theirs, TestWorld.Widget<Text>(counter, "team1KillsText").text);
+        }
+
+        /// <summary>E18: a capture-points match chosen by the player counts down; in its last seconds the clock shows big digits and the team holding fewer of the level's points is told that it is losing.</summary>
+        [Fact]
+        public void CapturePointsTellsTheTeamWithFewerPointsInTheLastSeconds()
+        {
+            TestWorld.Reset();
+            MatchWorld.Enter(MatchType.Captured);
+            var mode = Assert.IsType<CapturedPointsMode>(MatchWorld.SpawnMode(new short[0]));
+            // The level's two points (scene content), both held by team 0.
+            var capture = ScriptableObject.CreateInstance<CapturablePointAspectConfig>();
+            capture.NecessaryCaptureValue = 100;
+            var point = MatchWorld.ObjectConfig("Point", ScriptableObject.CreateInstance<TeamAspectConfig>(), capture);
+            MatchWorld.Configs(point);
+            System.Action<UnityEngine.Networking.NetworkWriter> held = w =>
+            {
+                w.Write(true); w.Write((byte)Team.Team0); w.Write(100f);
+                w.Write(true); w.Write(false); w.Write(true); w.Write(1.5f); w.Write((byte)0); w.Write((int)Team.Team0);
+            };
+            mode.CapturablePointsAspects = new[]
+            {
+                MatchWorld.Spawn(point, 31, 0, held).GetComponent<CapturablePointAspect>(),
+                MatchWorld.Spawn(point, 32, 0, held).GetComponent<CapturablePointAspect>(),
+            };
+            Team losing = Team.NotSetted;
+            mode.SessionFinisher.OnTeamGoingToLoose += team => losing = team;
+
+            // The scene's time object: started, not overtime, 85 s of the 90 s match gone.
+            MatchWorld.SpawnSceneObject(2, 52, w => { w.Write(true); w.Write(false); w.Write(mode.GameTimeLength - 5f); });
+            FrameLoop.Run(120);
+
+            Assert.Equal(Team.Team1, losing);
+            var clock = Object.FindObjectOfType<Assets.Scripts.UI.NGUI.HUD.TimerVisualController>();
+            var digits = TestWorld.Widget<Text>(clock, "AnimatedSeconds");
+            Assert.True(digits.gameObject.activeSelf);
+            Assert.InRange(int.Parse(digits.text), 1, 4);
         }
     }
 }
