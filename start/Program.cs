@@ -22,6 +22,8 @@ namespace Start
         /// </summary>
         public const int DefaultFrames = 600;
 
+        private static readonly Assembly Game = typeof(FirstSceneLoader).Assembly;
+
         /// <summary>
         /// The root objects of each scene, by class name, in the order the scene holds them; classes
         /// joined by '+' share one object. A class that is not in the game's build is skipped with a
@@ -113,18 +115,31 @@ namespace Start
             ["newsPrefab"] = "UI.UGUI.TitleNewsUnit",
             ["questPrefab"] = "UI.UGUI.QuestsUIHandler",
             ["premiumContentPrefab"] = "UI.UGUI.PremiumInfoPanel",
+            ["characterLobbyHandlerPrefab"] = "UI.UGUI.CharacterLobbyHandler",
+            ["chestPrefab"] = "UI.UGUI.ChestUIHandler",
+            ["cardPrefab"] = "UI.UGUI.CardUIHandler",
+            ["platformPrefab"] = "MiniGame.MovingPlatform",
         };
+
+        /// <summary>
+        /// The fields that the scene leaves empty, as the code allows: the hero's model preview is made
+        /// from the hero's object config, an asset that is not written.
+        /// </summary>
+        private static readonly HashSet<string> EmptyFields = new HashSet<string> { "renderTextureSetter" };
 
         /// <summary>
         /// The components that the code finds on the same object as one of the game's components.
         /// </summary>
-        private static readonly Dictionary<string, Type> Companions = new Dictionary<string, Type>
+        private static readonly Dictionary<string, Type[]> Companions = new Dictionary<string, Type[]>
         {
-            ["UI.UGUI.AdsButton"] = typeof(UnityEngine.UI.Button),
-            ["SolleTia.CharacterUpgrades.UI.CharacterUpgradeBlock"] = typeof(CanvasGroup),
+            ["UI.UGUI.AdsButton"] = new[] { typeof(UnityEngine.UI.Button) },
+            ["UI.UGUI.CharacterLobbyHandler"] = new[] { typeof(UnityEngine.UI.Button) },
+            ["UI.UGUI.OpenChestPanel"] = new[] { typeof(Animator) },
+            ["MiniGame.MovingPlatform"] = new[] { typeof(UnityEngine.UI.Image) },
+            ["MiniGame.MiniGamePlayer"] = new[] { typeof(UnityEngine.UI.RawImage), Game.GetType("UI.UGUI.HUD.UIRawImageAnimation") },
+            ["UI.UGUI.ArmoryPanel"] = new[] { typeof(Animator), Game.GetType("UI.UGUI.ArmoryPanelVisualCtrl") },
+            ["SolleTia.CharacterUpgrades.UI.CharacterUpgradeBlock"] = new[] { typeof(CanvasGroup) },
         };
-
-        private static readonly Assembly Game = typeof(FirstSceneLoader).Assembly;
 
         /// <summary>
         /// The components of the scene being loaded, by class name.
@@ -365,6 +380,10 @@ namespace Start
                     AddComponent(miniGame, "MiniGame.MiniGameUI");
                     SetField(component, "miniGamePrefab", miniGame);
                     break;
+                case "MiniGame.MiniGamePlayer":
+                    // The player's picture is a blank one.
+                    component.GetComponent<UnityEngine.UI.RawImage>().texture = new Texture2D(60, 60);
+                    break;
                 case "UI.UGUI.WindowManager":
                     RegisterPanels(component);
                     break;
@@ -422,6 +441,43 @@ namespace Start
                     break;
                 case "UI.UGUI.LibraryPanel":
                     SetField(component, "newsPanel", AddChild(component, "UI.UGUI.TitleNewsPanel", false).gameObject);
+                    break;
+                case "UI.UGUI.GameButtonPrefabs":
+                    // The hero art is a blank image, the one every hero falls back to.
+                    var heroSprite = Child(Assets(), "CharacterSprite");
+                    heroSprite.AddComponent<UnityEngine.UI.Image>();
+                    SetField(component, "characterSprites", new[] { heroSprite });
+                    break;
+                case "UI.UGUI.CharacterSelectionPanel":
+                    // The tiles of the heroes that can be granted, and the button that takes the picked one.
+                    var grantTiles = AddChild(component, "UI.UGUI.CharactersPanel", false);
+                    SetField(grantTiles, "panelState", Enum.Parse(Game.GetType("UI.UGUI.CharactersPanelState"), "GrantNewCharacter"));
+                    grantTiles.gameObject.SetActive(true);
+                    var pickButton = Child(component.transform, "PickButton").AddComponent<UnityEngine.UI.Button>();
+                    pickButton.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), component, "OnPickCharacter"));
+                    break;
+                case "UI.UGUI.MatchPanelChestsUIHandler":
+                    // The timer chest's slot and one for each chest a premium player may hold.
+                    var slots = (System.Collections.IList)GetField(component, "slots");
+                    var slotType = slots.GetType().GetGenericArguments()[0];
+                    for (var i = 0; i <= (int)Game.GetType("SolleTia.BackEnd.PlayFabChestsCtrl").GetField("CHEST_LIMIT_PREMIUM").GetValue(null); i++)
+                    {
+                        var slot = Activator.CreateInstance(slotType);
+                        var slotObject = Child(component.transform, "Slot" + i);
+                        SetField(slot, "transform", slotObject.transform);
+                        SetField(slot, "slotSprite", slotObject.AddComponent<UnityEngine.UI.Image>());
+                        SetField(slot, "lockedSlotSprite", Child(slotObject.transform, "Locked").AddComponent<UnityEngine.UI.Image>());
+                        SetField(slot, "indicator", Child(component.transform, "Indicator" + i).AddComponent<UnityEngine.UI.Image>());
+                        slots.Add(slot);
+                    }
+                    break;
+                case "UI.UGUI.OpenChestPanel":
+                    // The places of the three reward cards.
+                    var cardSlots = (List<Transform>)GetField(component, "_cardSlots");
+                    for (var i = 0; i < 3; i++)
+                    {
+                        cardSlots.Add(Child(component.transform, "CardSlot" + i).transform);
+                    }
                     break;
                 case "UI.UGUI.MatchGamePanel":
                     SetField(component, "notWorkshopObjectsToDisable", new[] { Child(component.transform, "NotWorkshopObjects") });
@@ -601,7 +657,7 @@ namespace Start
                 {
                     var fieldType = field.FieldType;
                     if ((!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) || field.IsNotSerialized
-                        || field.GetValue(owner) != null || fieldType.IsAbstract)
+                        || field.GetValue(owner) != null || fieldType.IsAbstract || EmptyFields.Contains(field.Name))
                     {
                         continue;
                     }
@@ -633,6 +689,11 @@ namespace Start
                 return Prefab(className).gameObject;
             }
             var child = Child(parent, name);
+            if (type == typeof(GameObject) && name.EndsWith("Button", StringComparison.Ordinal))
+            {
+                // An object named as a button is one.
+                child.AddComponent<UnityEngine.UI.Button>();
+            }
             return type == typeof(GameObject) ? child : (object)child.AddComponent(type);
         }
 
@@ -687,16 +748,26 @@ namespace Start
 
         /// <summary>
         /// A child object holding one of the game's components, with its serialized fields as the
-        /// scene holds them. It is made inactive and woken, if its parents are active, once it is whole.
+        /// scene holds them; as the scene's UI objects, it has a RectTransform. It is made inactive and woken, if its parents are active, once it is whole.
         /// </summary>
         private static Component AddChild(Transform parent, Type type, bool active = true)
         {
-            var child = new GameObject(type.Name);
+            var child = new GameObject(type.Name, typeof(RectTransform));
             child.SetActive(false);
             child.transform.SetParent(parent);
-            if (Companions.TryGetValue(type.FullName, out var companion))
+            if (Companions.TryGetValue(type.FullName, out var companions))
             {
-                child.AddComponent(companion);
+                foreach (var companion in companions)
+                {
+                    if (companion.Assembly == Game)
+                    {
+                        AddComponent(child, companion.FullName);
+                    }
+                    else
+                    {
+                        child.AddComponent(companion);
+                    }
+                }
             }
             var component = child.AddComponent(type);
             if (parent == null)
@@ -719,7 +790,7 @@ namespace Start
 
         private static GameObject Child(Transform parent, string name)
         {
-            var child = new GameObject(name);
+            var child = new GameObject(name, typeof(RectTransform));
             child.transform.SetParent(parent);
             return child;
         }
