@@ -25,9 +25,8 @@ namespace Game.Tests.Tutorials
     public class IntroTutorialTests
     {
         /// <summary>
-        /// The program started by a new player who picks the first hero, as the hero selection does (the
-        /// back end grants it, then it is the selected hero): the tutorial manager sends the player to the
-        /// intro tutorial's scene, whose code objects the start creates.
+        /// The program started by a new player, who takes the hero that the hero choice offers with its button: the
+        /// tutorial manager sends the player to the intro tutorial's scene, whose code objects the start creates.
         /// </summary>
         private static void EnterIntroTutorial()
         {
@@ -36,7 +35,8 @@ namespace Game.Tests.Tutorials
             pick = () =>
             {
                 PlayFabCtrl.onLoadBasic -= pick;
-                PlayFabCharacterCtrl.GetNewCharacter("Character-Armorer", 0f, granted => EquipmentManager.SelectedCharacterId = "Character-Armorer");
+                Core.SharedSingletons.CoroutinesController.StartSimpleTimeOffsetCoroutine(() =>
+                    TestWorld.Widget<UnityEngine.UI.Button>(UI.UGUI.WindowManager.GetWindow<UI.UGUI.CharacterSelectionPanel>(), "PickButton").onClick.Invoke(), 1f);
             };
             PlayFabCtrl.onLoadBasic += pick;
             global::Start.Program.Run(300);
