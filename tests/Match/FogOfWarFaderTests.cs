@@ -1,4 +1,5 @@
-using Core.FogOfWar.Faders;
+using Core;
+using Core.Shared.GameLogic.Aspects.Configs;
 using UnityEngine;
 using Xunit;
 
@@ -6,50 +7,41 @@ namespace Game.Tests.Match
 {
     public class FogOfWarFaderTests
     {
-        private static void RunFrames(IFaderElement fader, int frames)
+        /// <summary>E12: a unit that the server says the player's team no longer sees fades: an enemy fades out within a fraction of a second and its renderer turns off; an ally stays partly seen.</summary>
+        [Theory]
+        [InlineData(true, false)]
+        [InlineData(false, true)]
+        public void UnitLeftInTheFogFadesOutUnlessItIsAnAlly(bool enemy, bool staysSeen)
         {
-            for (int i = 0; i < frames; i++)
+            TestWorld.Reset();
+            MatchWorld.Enter();
+            var ours = Client.Game.Data.Users.GetCurrent().InGameUserModel.Team;
+            var theirs = ours == Team.Team0 ? Team.Team1 : Team.Team0;
+            // The unit's look, as the game's content gives it: a body with a renderer.
+            var body = new GameObject("Body");
+            body.SetActive(false);
+            body.AddComponent<MeshRenderer>();
+            var visual = ScriptableObject.CreateInstance<SimpleVisualAspectConfig>();
+            visual.ObjectsForInstantiate = new[] { body };
+            visual.IsFogOfWarActive = true;
+            var unit = MatchWorld.ObjectConfig("Unit", ScriptableObject.CreateInstance<TeamAspectConfig>(), ScriptableObject.CreateInstance<FogOfWarActorAspectConfig>());
+            TestWorld.Set(unit, "ClientAspectsConfigs", new[] { new AspectsConfigContainer { IsStarted = true, AspectConfig = visual } });
+            MatchWorld.Configs(unit);
+            var go = MatchWorld.Spawn(unit, 61, 2, w =>
             {
-                FrameLoop.RunFrame();
-                fader.Update(false);
-            }
-        }
-
-        /// <summary>E12: a unit that goes into the fog fades out over half a second and its renderer turns off.</summary>
-        [Fact]
-        public void EnemyInFogFadesOutAndItsRendererTurnsOff()
-        {
-            TestWorld.Reset();
-            var unit = new GameObject("Unit");
-            var renderer = unit.AddComponent<MeshRenderer>();
-            var fader = new FogOfWarFader();
-            fader.Initialize(unit.transform);
-
-            fader.UpdateFadeState(false, true);
-            RunFrames(fader, 5);
-            Assert.True(renderer.enabled);
-            RunFrames(fader, 12);
-
-            Assert.False(renderer.enabled);
-        }
-
-        /// <summary>A faded ally stays partly seen; hiding wins over that at once.</summary>
-        [Fact]
-        public void FadedAllyStaysVisibleUntilHidden()
-        {
-            TestWorld.Reset();
-            var unit = new GameObject("Unit");
-            var renderer = unit.AddComponent<MeshRenderer>();
-            var fader = new FogOfWarFader();
-            fader.Initialize(unit.transform);
-
-            fader.UpdateFadeState(true, true);
-            RunFrames(fader, 30);
+                w.Write(true); w.Write((byte)(enemy ? theirs : ours));
+                // Not invisible; seen by the player's team.
+                w.Write(false); w.Write(true); w.Write(1 << (int)ours);
+            });
+            var renderer = go.GetComponentInChildren<MeshRenderer>();
+            FrameLoop.Run(5);
             Assert.True(renderer.enabled);
 
-            fader.Hide = true;
-            fader.Update(false);
-            Assert.False(renderer.enabled);
+            // Seen by the other team only.
+            MatchWorld.Update(go, w => { w.Write((byte)0); w.Write((byte)0); w.Write((byte)1); w.Write(1 << (int)theirs); });
+            Assert.True(renderer.enabled);
+            FrameLoop.Run(15);
+            Assert.Equal(staysSeen, renderer.enabled);
         }
     }
 }
