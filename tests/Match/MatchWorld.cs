@@ -40,9 +40,10 @@ namespace Game.Tests.Match
                 PlayFabCtrl.onLoadBasic -= play;
                 if (matchType != null)
                 {
-                    // A game with bots (the bot slot's toggle) of the chosen match type, which the client sends.
+                    // A game with bots (the bot slot's toggle), of the match type whose page the player
+                    // scrolls to; the client sends it.
                     Client.MatchmakingController.PlayWithBots = true;
-                    Client.MatchmakingController.PrepareForTutorial(matchType.Value);
+                    Resources.FindObjectsOfTypeAll<UI.UGUI.MatchTypeUISelector>()[0].OnSelectionChangeEnd((int)matchType.Value);
                 }
                 SharedSingletons.CoroutinesController.StartSimpleTimeOffsetCoroutine(() => Client.MatchmakingController.StartMatchmake(), 1f);
             };
