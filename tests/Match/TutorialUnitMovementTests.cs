@@ -8,8 +8,6 @@ using Core.Shared.GameLogic.Aspects.CollidableObjects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameObjects;
 using Core.UI.SlotsElements;
-using SolleTia.BackEnd;
-using UI.UGUI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -25,18 +23,7 @@ namespace Game.Tests.Match
         [Fact]
         public void PlayersTutorialUnitWalksWhereTheStickPoints()
         {
-            // The program started by a new player, who picks the hero that the hero choice offers first with its
-            // button, as TestWorld.PickHero does, and is sent to the intro tutorial's scene.
-            TestWorld.Reset();
-            System.Action pick = null;
-            pick = () =>
-            {
-                PlayFabCtrl.onLoadBasic -= pick;
-                SharedSingletons.CoroutinesController.StartSimpleTimeOffsetCoroutine(() => TestWorld.Widget<UnityEngine.UI.Button>(WindowManager.GetWindow<CharacterSelectionPanel>(), "PickButton").onClick.Invoke(), 1f);
-            };
-            PlayFabCtrl.onLoadBasic += pick;
-            global::Start.Program.Run(300);
-            Assert.Equal(GlobalConstants.LoadingController.DeathMatchTutorialScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Tutorials.IntroTutorialTests.EnterIntroTutorial();
             try
             {
                 // The level's content: the first step hands the HUD's movement stick to the control and puts the

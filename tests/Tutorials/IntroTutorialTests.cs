@@ -28,7 +28,7 @@ namespace Game.Tests.Tutorials
         /// The program started by a new player, who takes the hero that the hero choice offers with its button: the
         /// tutorial manager sends the player to the intro tutorial's scene, whose code objects the start creates.
         /// </summary>
-        private static void EnterIntroTutorial()
+        internal static void EnterIntroTutorial()
         {
             TestWorld.Reset();
             System.Action pick = null;
