@@ -134,6 +134,7 @@ namespace UnityEngine
         private Dictionary<int, float> floats = new Dictionary<int, float>();
         private Dictionary<int, int> ints = new Dictionary<int, int>();
         private Dictionary<int, bool> bools = new Dictionary<int, bool>();
+        private HashSet<int> triggers = new HashSet<int>();
         private List<string> layerNames = new List<string> { "Base Layer" };
         private Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         private Dictionary<int, LayerPlay> playing = new Dictionary<int, LayerPlay>();
@@ -155,6 +156,7 @@ namespace UnityEngine
             floats = new Dictionary<int, float>(floats);
             ints = new Dictionary<int, int>(ints);
             bools = new Dictionary<int, bool>(bools);
+            triggers = new HashSet<int>(triggers);
             layerNames = new List<string>(layerNames);
             layerWeights = new Dictionary<int, float>(layerWeights);
             playing = new Dictionary<int, LayerPlay>();
@@ -197,10 +199,10 @@ namespace UnityEngine
         public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => bools.TryGetValue(id, out var v) && v;
 
-        public void SetTrigger(string name) => SetBool(name, true);
-        public void SetTrigger(int id) => SetBool(id, true);
-        public void ResetTrigger(string name) => SetBool(name, false);
-        public void ResetTrigger(int id) => SetBool(id, false);
+        public void SetTrigger(string name) => SetTrigger(StringToHash(name));
+        public void SetTrigger(int id) { SetBool(id, true); triggers.Add(id); }
+        public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
+        public void ResetTrigger(int id) { SetBool(id, false); triggers.Remove(id); }
 
         public int GetLayerIndex(string layerName)
         {
@@ -278,6 +280,14 @@ namespace UnityEngine
                     && (t.ifTrue.Length + t.ifFalse.Length > 0 || (state != null && play.time >= state.length)));
                 if (next != null && ReferenceEquals(play, Playing(i)))
                 {
+                    // A transition consumes the triggers it took, as the engine's do.
+                    foreach (var parameter in next.ifTrue)
+                    {
+                        if (triggers.Remove(StringToHash(parameter)))
+                        {
+                            SetBool(parameter, false);
+                        }
+                    }
                     var target = layers[i].states.FirstOrDefault(s => s.name == next.to);
                     playing[i] = new LayerPlay { nameHash = StringToHash(next.to), state = target };
                 }
