@@ -12,17 +12,19 @@ namespace PlayFab.Internal
     /// <summary>
     /// The cloud-script functions, for the signed-in account, answered in the form the client reads them.
     /// A function that the name and arguments fully describe as a store operation (friend requests,
-    /// friends, mute, party groups, the player's chests and unlock state, a player's level) is done on the
+    /// friends, mute, party groups, the player's chests and guns, a player's level) is done on the
     /// store; one that needs the game server's rules (prices, rewards, drops, quest rolls, upgrades) is
     /// answered as not done: status "ERROR" with its reason, and the script error.
     /// </summary>
     internal static class CloudScript
     {
-        private const string ConditionsKey = "ConditionsKingdom";
         private const string GroupKey = "lastGroupId";
         private const string LevelKey = "level";
+        private const string ConditionsKey = "ConditionsKingdom";
+        private const string UpgradesKey = "playerUnlockableUpgradeItems";
+        private const string NextTimeChestKey = "NextTimeChest";
 
-        /// <summary>The opening start of a chest not being opened: far ahead, so it reads as closed.</summary>
+        /// <summary>The opening start of a chest not being opened, or the time of a time chest not due: far ahead.</summary>
         private const long NotOpening = 32503680000000;
 
         public static void Run(PlayFabStandIn.Account account, string functionName, object parameter, ExecuteCloudScriptResult result)
@@ -39,14 +41,14 @@ namespace PlayFab.Internal
                 case "refreshUpgrade":
                     result.FunctionResult = RefreshUpgrade(account);
                     return;
-                case "recalculateCharactersUpgrades":
-                    result.FunctionResult = RecalculateCharactersUpgrades(account, args);
+                case "updateChests":
+                    // The caller reads the timer without the status: the timer unchanged, as the
+                    // store holds it (no time chest due), and no count.
+                    NotDone(functionName, result);
+                    ((JsonObject)result.FunctionResult)[NextTimeChestKey] = JsonConvert.SerializeObject(new Dictionary<string, long> { [NextTimeChestKey] = NotOpening });
                     return;
                 case "getChestContainersInfo":
                     result.FunctionResult = GetChestContainersInfo(account);
-                    return;
-                case "readPlayerUnlockableItemsState":
-                    result.FunctionResult = ReadPlayerUnlockableItemsState(account);
                     return;
                 case "getFriendRequestsList":
                     result.FunctionResult = GetFriendRequestsList(account);
@@ -115,59 +117,44 @@ namespace PlayFab.Internal
         }
 
         /// <summary>
-        /// Marks the account's guns as refreshed; the store grants no guns, so none is in excess to be sold.
+        /// Grants the player every gun of the catalog that the player does not have yet, and marks the
+        /// guns as refreshed; no gun is held twice, so none is in excess to be sold.
         /// </summary>
         private static JsonObject GrantAllGunsToUser(PlayFabStandIn.Account account)
         {
+            foreach (var gun in PlayFabStandIn.Catalog.Where(i => i.ItemClass == "Gun" && account.Inventory.All(h => h.ItemId != i.ItemId)).ToList())
+            {
+                PlayFabStandIn.Grant(account, gun);
+            }
             account.GunsRefreshed = true;
             return new JsonObject { ["gunsToSell"] = new JsonArray() };
         }
 
         /// <summary>
-        /// Marks the account's upgrades as refreshed in its conditions; an account with nothing to upgrade
-        /// gets no upgrades.
+        /// Starts the player's upgrades record where the store has none (nothing upgraded yet: every item
+        /// at its first level, no timer running) and marks the upgrades as refreshed in its conditions.
         /// </summary>
         private static JsonObject RefreshUpgrade(PlayFabStandIn.Account account)
         {
-            SetCondition(account, "UpgradesRefresh", true);
+            if (!account.ReadOnlyData.ContainsKey(UpgradesKey))
+            {
+                account.ReadOnlyData[UpgradesKey] = new UserDataRecord { Value = "{}" };
+            }
+            var conditions = account.ReadOnlyData.TryGetValue(ConditionsKey, out var record) ? JObject.Parse(record.Value) : new JObject();
+            conditions["UpgradesRefresh"] = true;
+            account.ReadOnlyData[ConditionsKey] = new UserDataRecord { Value = conditions.ToString(Formatting.None) };
             return new JsonObject { ["ResultInfo"] = new JsonObject() };
         }
 
         /// <summary>
-        /// With useSave (the last batch), records that the characters' chips upgrades follow the title's
-        /// upgrades version.
-        /// </summary>
-        private static JsonObject RecalculateCharactersUpgrades(PlayFabStandIn.Account account, JObject args)
-        {
-            if ((bool?)args["useSave"] == true && PlayFabStandIn.TitleData.TryGetValue("upgradableItems", out var upgradableItems))
-            {
-                SetCondition(account, "ChipsUpgradesVersion", JObject.Parse(upgradableItems)["upgrades"]?["version"]);
-            }
-            return new JsonObject();
-        }
-
-        /// <summary>
-        /// The chests in the account's inventory, each with the start of its opening (far ahead for one not
-        /// being opened).
+        /// The chests in the account's inventory, none being opened (opening needs the server's rules).
         /// </summary>
         private static JsonObject GetChestContainersInfo(PlayFabStandIn.Account account)
         {
             var containers = account.Inventory.Where(i => i.ItemClass == "chest")
-                .Select(i => new List<string> { i.ItemInstanceId, (account.ChestOpenings.TryGetValue(i.ItemInstanceId, out var start) ? start : NotOpening).ToString() });
+                .Select(i => new List<string> { i.ItemInstanceId, NotOpening.ToString() });
             var answer = Status("OK");
             answer["chestContainersList"] = JsonConvert.SerializeObject(containers);
-            return answer;
-        }
-
-        /// <summary>
-        /// The account's unlocked items, and those unlocked by time since the last read (then cleared).
-        /// </summary>
-        private static JsonObject ReadPlayerUnlockableItemsState(PlayFabStandIn.Account account)
-        {
-            var answer = Status("OK");
-            answer["unlockItems"] = JsonConvert.SerializeObject(account.UnlockedItems);
-            answer["unlockedByTime"] = JsonConvert.SerializeObject(account.UnlockedByTime);
-            account.UnlockedByTime.Clear();
             return answer;
         }
 
@@ -411,11 +398,5 @@ namespace PlayFab.Internal
             return new JsonObject { ["status"] = status };
         }
 
-        private static void SetCondition(PlayFabStandIn.Account account, string key, object value)
-        {
-            var conditions = account.ReadOnlyData.TryGetValue(ConditionsKey, out var record) ? JObject.Parse(record.Value) : new JObject();
-            conditions[key] = value == null ? null : JToken.FromObject(value);
-            account.ReadOnlyData[ConditionsKey] = new UserDataRecord { Value = conditions.ToString(Formatting.None) };
-        }
     }
 }

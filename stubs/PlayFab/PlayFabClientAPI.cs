@@ -780,32 +780,45 @@ namespace PlayFab
         }
 
         /// <summary>
-        /// Queues a callback for the next frame, as the real back end answers every call later.
+        /// Queues a callback, as the real back end answers every call later, from its web request: on the
+        /// next frame, after its Updates and coroutines, as the SDK's own object gives the answers that came.
         /// </summary>
         private static void Deliver(Action callback)
         {
             if (!pumping)
             {
                 pumping = true;
-                UnityEngine.FrameLoop.FrameStarted += DeliverQueued;
+                UnityEngine.FrameLoop.FrameStarted += () => arrived = queued.Count;
+            }
+            if (http == null)
+            {
+                http = new UnityEngine.GameObject("PlayFabHttp").AddComponent<PlayFabHttp>();
+                UnityEngine.Object.DontDestroyOnLoad(http.gameObject);
             }
             queued.Enqueue(callback);
         }
 
         /// <summary>
-        /// Gives the answers queued before this frame; the SDK catches and logs what a callback throws.
+        /// The SDK's object that gives the answers.
         /// </summary>
-        private static void DeliverQueued()
+        private class PlayFabHttp : UnityEngine.MonoBehaviour
         {
-            for (int count = queued.Count; count > 0; count--)
+            /// <summary>
+            /// Gives the answers queued before this frame; the SDK catches and logs what a callback throws.
+            /// </summary>
+            private void LateUpdate()
             {
-                try
+                for (int count = arrived; count > 0 && queued.Count > 0; count--)
                 {
-                    queued.Dequeue()();
-                }
-                catch (Exception e)
-                {
-                    Console.Error.WriteLine(e);
+                    arrived--;
+                    try
+                    {
+                        queued.Dequeue()();
+                    }
+                    catch (Exception e)
+                    {
+                        Console.Error.WriteLine(e);
+                    }
                 }
             }
         }
@@ -816,9 +829,13 @@ namespace PlayFab
         internal static void DropAnswers()
         {
             queued.Clear();
+            arrived = 0;
         }
 
         private static readonly Queue<Action> queued = new Queue<Action>();
+        /// <summary>How many of the queued answers were queued before this frame.</summary>
+        private static int arrived;
+        private static PlayFabHttp http;
         private static bool pumping;
 
         private static void Fail(Action<PlayFabError> errorCallback, PlayFabErrorCode code, string message, object customData, Dictionary<string, List<string>> details = null)

@@ -43,12 +43,6 @@ namespace PlayFab.Internal
             public List<string> MutedPlayers = new List<string>();
             /// <summary>The state of the follower clean-up ("2" when done), as the client set it.</summary>
             public string FollowersSendStatus = "0";
-            /// <summary>Unlocked items by id, with the unlock's start as the client reads it.</summary>
-            public Dictionary<string, string> UnlockedItems = new Dictionary<string, string>();
-            /// <summary>Items unlocked by time since the last read.</summary>
-            public List<string> UnlockedByTime = new List<string>();
-            /// <summary>Chest containers being opened: instance id and start (milliseconds since 1970).</summary>
-            public Dictionary<string, long> ChestOpenings = new Dictionary<string, long>();
             /// <summary>Set by the cloud-script function grantAllGunsToUser.</summary>
             public bool GunsRefreshed;
         }
@@ -168,13 +162,6 @@ namespace PlayFab.Internal
         {
             Directory.CreateDirectory(Path.GetDirectoryName(StorePath));
             File.WriteAllText(StorePath, JsonConvert.SerializeObject(new StoreFile { Accounts = Accounts, SharedGroups = SharedGroups, Coupons = Coupons }));
-        }
-
-        /// <summary>Adds a coupon code that grants the given catalog items once, as the title's admin does.</summary>
-        public static void AddCoupon(string code, params string[] itemIds)
-        {
-            Coupons[code] = new Coupon { ItemIds = new List<string>(itemIds) };
-            Save();
         }
 
         /// <summary>The signed-in player's id, or null.</summary>

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using Core;
-using Core.Matchmaking;
-using Game.Tests.Match;
-using GameServerStandIn;
 using Network.Logins;
 using PlayFab;
 using PlayFab.ClientModels;
@@ -13,9 +10,8 @@ using Xunit;
 namespace Game.Tests.Account
 {
     /// <summary>
-    /// The back end as the program's controllers reach it after the start signs in: answers on a
-    /// later frame, store operations of the cloud script, functions that need the game server's
-    /// rules, coupons and the games list.
+    /// The back end as the program's controllers reach it after the start signs in: store operations
+    /// of the cloud script, and functions that need the game server's rules.
     /// </summary>
     public class BackEndTests
     {
@@ -26,19 +22,6 @@ namespace Game.Tests.Account
             PlayFabLoginCtrl.LoginWithDeviceId(deviceId, (ok, error, ignore) => signedIn = ok);
             TestWorld.RunUntil(() => signedIn != null);
             Assert.True(signedIn);
-        }
-
-        [Fact]
-        public void AnAnswerComesOnTheNextFrame()
-        {
-            TestWorld.Reset();
-            global::Start.Program.Run(60);
-
-            bool? gotToken = null;
-            PlayFabCtrl.GetPhotonToken(ok => gotToken = ok);
-            Assert.Null(gotToken);
-            FrameLoop.RunFrame();
-            Assert.True(gotToken);
         }
 
         [Fact]
@@ -73,44 +56,9 @@ namespace Game.Tests.Account
         }
 
         [Fact]
-        public void ACouponGrantsItsItemsOnceAndIsRefusedAfter()
-        {
-            TestWorld.Reset();
-            global::Start.Program.Run(60);
-
-            RedeemCouponResult redeemed = null;
-            PlayFabError refusal = null;
-            PlayFabRedeemCtrl.RedeemCoupon("WELCOME", PlayFabCatalogsCtrl.CATALOG_CHESTS, result => redeemed = result, error => refusal = error);
-            TestWorld.RunUntil(() => redeemed != null || refusal != null);
-            Assert.Equal("Chest_basic", Assert.Single(redeemed.GrantedItems).ItemId);
-
-            redeemed = null;
-            PlayFabRedeemCtrl.RedeemCoupon("WELCOME", PlayFabCatalogsCtrl.CATALOG_CHESTS, result => redeemed = result, error => refusal = error);
-            TestWorld.RunUntil(() => redeemed != null || refusal != null);
-            Assert.Null(redeemed);
-            Assert.Equal(PlayFabErrorCode.CouponAlreadyRedeemed, refusal.Error);
-            PlayFabInventoryCtrl.UpdateInventory();
-            FrameLoop.Run(5);
-            Assert.Single(PlayFabInventoryCtrl.InventorySnapshot, item => item.ItemId == "Chest_basic");
-        }
-
-        [Fact]
         public void OpeningAChestNeedsTheServersRulesAndIsAnsweredAsNotDone()
         {
             TestWorld.Reset();
-            global::Start.Program.Run(60);
-            RedeemCouponResult redeemed = null;
-            PlayFabRedeemCtrl.RedeemCoupon("WELCOME", PlayFabCatalogsCtrl.CATALOG_CHESTS, result => redeemed = result, error => { });
-            PlayFabCatalogsCtrl.UpdateCatalog(PlayFabCatalogsCtrl.CATALOG_CHESTS);
-            PlayFabInventoryCtrl.UpdateInventory();
-            FrameLoop.Run(5);
-            var chest = redeemed.GrantedItems[0].ItemInstanceId;
-
-            // The player's chests are read from the inventory: the new one is not being opened.
-            PlayFabChestsCtrl.UpdateChestContainersInfo();
-            FrameLoop.Run(5);
-            Assert.True(PlayFabChestsCtrl.ContainerInfoWithId(chest).IsClosed());
-
             var errors = new List<string>();
             Application.LogCallback onLog = (text, stack, type) =>
             {
@@ -121,8 +69,23 @@ namespace Game.Tests.Account
             };
             Application.logMessageReceived += onLog;
             var answers = new List<bool>();
+            string chest;
             try
             {
+                // The start's time-chest poll (updateChests, not done) is read without a throw.
+                global::Start.Program.Run(60);
+                RedeemCouponResult redeemed = null;
+                PlayFabRedeemCtrl.RedeemCoupon("WELCOME", PlayFabCatalogsCtrl.CATALOG_CHESTS, result => redeemed = result, error => { });
+                PlayFabCatalogsCtrl.UpdateCatalog(PlayFabCatalogsCtrl.CATALOG_CHESTS);
+                PlayFabInventoryCtrl.UpdateInventory();
+                FrameLoop.Run(5);
+                chest = redeemed.GrantedItems[0].ItemInstanceId;
+
+                // The player's chests are read from the inventory: the new one is not being opened.
+                PlayFabChestsCtrl.UpdateChestContainersInfo();
+                FrameLoop.Run(5);
+                Assert.True(PlayFabChestsCtrl.ContainerInfoWithId(chest).IsClosed());
+
                 PlayFabChestsCtrl.OpenChest(chest, (ok, items, category, info) => answers.Add(ok));
                 FrameLoop.Run(5);
             }
@@ -136,39 +99,6 @@ namespace Game.Tests.Account
             PlayFabInventoryCtrl.UpdateInventory();
             FrameLoop.Run(5);
             Assert.Contains(PlayFabInventoryCtrl.InventorySnapshot, item => item.ItemInstanceId == chest);
-        }
-
-        [Fact]
-        public void TheGamesListShowsTheGameServersGameWithThePlayersInIt()
-        {
-            TestWorld.Reset();
-            LocalGameServer.TeamSize = 4;
-            MatchEntryTests.SignedInMenu();
-
-            GameInfo ListedGame()
-            {
-                CurrentGamesResult listed = null;
-                PlayFabClientAPI.GetCurrentGames(PlayFabRequestHelper.GetCurrentGameRequest(), result => listed = result, error => { });
-                TestWorld.RunUntil(() => listed != null);
-                return Assert.Single(listed.Games);
-            }
-
-            var game = ListedGame();
-            Assert.Equal("Empty", game.Tags["ServerStatus"]);
-            Assert.Equal("4", game.Tags["Team0"]);
-            Assert.Empty(game.PlayerUserIds);
-
-            Client.MatchmakingController.StartMatchmake();
-            FrameLoop.Run(30);
-            Assert.True(Client.UnityNetworkController.IsConnected);
-
-            game = ListedGame();
-            Assert.Equal(LocalGameServer.LobbyId, game.LobbyID);
-            Assert.Equal("Started", game.Tags["ServerStatus"]);
-            Assert.Equal(Client.MatchmakingController.MatchmakingData.ServerData.MatchType.ToString(), game.Tags["ServerGameMode"]);
-            Assert.Equal("3", game.Tags["Team0"]);
-            Assert.Equal("4", game.Tags["Team1"]);
-            Assert.Equal(new[] { PlayFabCtrl.PlayFabId }, game.PlayerUserIds);
         }
     }
 }

@@ -27,8 +27,6 @@ namespace Game.Tests.Economy
             Assert.Equal(new[] { "offer-1" }, PlayFabOffersCtrl.Offers.Keys);
 
             // Bought from the menu through its ticket: the back end does not confirm it, so it fails.
-            GameState.OnLaunchFrontend();
-            new GameObject("CoroutinesController").AddComponent<Core.CoroutinesController>();
             PurchaseTicketsContainer.OnLogIn(playFabId);
             bool? bought = null;
             OffersPurchaseManager.StartPurchaseCoroutine((ok, offer, error) => bought = ok);

@@ -39,8 +39,6 @@ namespace Game.Tests.Economy
             Assert.Equal(0, PlayFabUserInfoCtrl.GetCurrency("GD"));
 
             // The shop's ticket loop, in the menu, reports the failed ticket and closes it.
-            GameState.OnLaunchFrontend();
-            new GameObject("CoroutinesController").AddComponent<Core.CoroutinesController>();
             bool? bought = null;
             SmartPurchasableItemManager.StartPurchaseCoroutine(PurchaseTicket.TicketType.Shop, (ok, items, error) => bought = ok);
             FrameLoop.Run(2);

@@ -9,7 +9,7 @@ namespace Game.Tests.Economy
     public class RedeemPanelTests
     {
         [Fact]
-        public void AnUnknownCouponShowsTheTranslatedErrorAndGrantsNothing()
+        public void ACouponShowsItsItemsOnceAndIsRefusedWithTheTranslatedErrorAfter()
         {
             TestWorld.Menu();
             WindowManager.GetWindow<MatchGamePanel>().OnRedeemPanel();
@@ -17,17 +17,23 @@ namespace Game.Tests.Economy
             var panel = WindowManager.GetWindow<RedeemPanel>();
             Assert.False(CurrencyDisplay.This.automaticUpdate);
 
-            TestWorld.Widget<Text>(panel, "couponeCodeLabel").text = "SPRING2024#2";
+            // The title's settings file holds the coupon WELCOME, which grants a chest.
+            TestWorld.Widget<Text>(panel, "couponeCodeLabel").text = "WELCOME";
             panel.SendCoupon();
-            FrameLoop.Run(3);
+            FrameLoop.Run(5);
+            Assert.True(TestWorld.Widget<Transform>(panel, "cardsBlock").gameObject.activeSelf);
+            Assert.Equal(1, TestWorld.Widget<Transform>(panel, "cardsGrid").childCount);
 
+            TestWorld.Widget<Text>(panel, "couponeCodeLabel").text = "WELCOME";
+            panel.SendCoupon();
+            FrameLoop.Run(5);
             Assert.True(TestWorld.Widget<Transform>(panel, "errorsBlock").gameObject.activeSelf);
             Assert.False(TestWorld.Widget<Transform>(panel, "cardsBlock").gameObject.activeSelf);
             Assert.True(TestWorld.Widget<Transform>(panel, "backButton").gameObject.activeSelf);
-            Assert.Equal("coupon_code_not_found", TestWorld.Widget<Text>(panel, "errorDescriptionLabel").text);
+            Assert.Equal("coupon_already_redeemed", TestWorld.Widget<Text>(panel, "errorDescriptionLabel").text);
             PlayFabInventoryCtrl.UpdateInventory();
-            FrameLoop.Run(3);
-            Assert.Empty(PlayFabInventoryCtrl.InventorySnapshot);
+            FrameLoop.Run(5);
+            Assert.Single(PlayFabInventoryCtrl.InventorySnapshot, item => item.ItemId == "Chest_basic");
 
             panel.OnBack();
             FrameLoop.Run(2);
