@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using Core;
+using Assets.Scripts.MatchGameRoom;
 using Network.Logins;
 using PlayFab;
 using PlayFab.ClientModels;
+using PlayFab.Internal;
 using SolleTia.BackEnd;
 using UnityEngine;
 using Xunit;
@@ -53,6 +55,21 @@ namespace Game.Tests.Account
             FrameLoop.Run(10);
             Assert.True(PlayFabFriendsCtrl.ContainsFriend(rival));
             Assert.Equal(0, PlayFabFriendsCtrl.IncomingInvitesCount());
+        }
+
+        [Fact]
+        public void ASecondStartRejoinsTheSavedPartyGroupOnceItsRoomIsMade()
+        {
+            TestWorld.Reset();
+            global::Start.Program.Run(60);
+            var group = MatchRoom.ChangeOwnerIdToGroupName(PlayFabCtrl.PlayFabId);
+
+            // The group lookup answers after the frame in which PhotonNet makes the room.
+            FrameLoop.Reset();
+            PlayFabStandIn.Reset();
+            global::Start.Program.Run(60);
+
+            Assert.Equal(group, MatchRoomController.Room.Name);
         }
 
         [Fact]
