@@ -43,7 +43,7 @@ namespace Start
         private static readonly Dictionary<string, string[]> MatchSceneRoots = new Dictionary<string, string[]>
         {
             ["WaterDefence"] = MatchRoots("Core.Shared.GameLogic.GameModes.WaterDefenceMode+Core.Shared.GameLogic.GameModes.WaterDefence.WaterTicksController"),
-            ["DeathMatch"] = MatchRoots("Core.Shared.GameLogic.GameModes.DeathMatchMode+Core.Shared.GameLogic.GameModes.DeathMatch.CollectedWaterController"),
+            ["DeathMatch"] = MatchRoots("Core.Shared.GameLogic.GameModes.DeathMatchMode+Core.Shared.GameLogic.GameModes.DeathMatch.CollectedWaterController", "UI.UGUI.HUD.UIKillsCounter"),
             ["CapturePoints"] = MatchRoots("Core.Shared.GameLogic.GameModes.CapturedPointsMode"),
             ["Tutorial_01v2"] = TutorialRoots,
             ["Tutorial_DeathMatch"] = TutorialRoots,
@@ -55,11 +55,11 @@ namespace Start
         /// The roots that every match scene holds: the mode with its network parts, time sync, fog,
         /// the main camera, in-match messages, the finish with its camera getter (a camera place for
         /// each team's win; the level's capture points that the other getters follow are level
-        /// content), and the battle UI.
+        /// content), and the battle UI; then the mode's own roots (the deathmatch's water counter).
         /// </summary>
-        private static string[] MatchRoots(string mode)
+        private static string[] MatchRoots(string mode, params string[] modeRoots)
         {
-            return new[]
+            return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(new[]
             {
                 mode + "+Core.Shared.GameLogic.GameModes.UsersData.UsersDataNetworkHandler+Core.Shared.GameLogic.SessionFinisher.SessionFinisherController",
                 "Core.Shared.GameLogic.SynchronicTime+Core.Shared.GameLogic.TimeController",
@@ -69,7 +69,7 @@ namespace Start
                 "Core.GameLogic.SessionFinisher.FinishGameControl+Core.GameLogic.SessionFinisher.CameraPositionGetter.OppositeTeamCameraPositionGetter",
                 "Core.GameLogic.UI.UiManager",
                 "Assets.Scripts.UI.Common.UIController",
-            };
+            }, modeRoots));
         }
 
         /// <summary>
@@ -100,6 +100,12 @@ namespace Start
                     }
                     SetField(identity, "m_SceneId", (uint)networkedObjects.Count);
                 }
+            }
+
+            // A mode's results summary plays its showing animation.
+            if (component.GetType().BaseType?.FullName == "Assets.Scripts.UI.ResultScreen.GameResultsBase")
+            {
+                component.gameObject.AddComponent<Animator>();
             }
 
             switch (component.GetType().FullName)
@@ -182,12 +188,44 @@ namespace Start
                     SetField(component, "capturableWaterBottleStatusBar", Prefab("Assets.Scripts.UI.Healthbars.UICapturableWaterBottleStatusBar"));
                     break;
                 case "Assets.Scripts.UI.ResultScreen.FinishResultsMainPanel":
+                    // Its showing and tab-swap animations (short: they play in the finish's slowed time).
+                    component.gameObject.AddComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("AnimatorControllers/FinishResults");
                     SetField(component, "tabHandlerPrefab", Prefab("Assets.Scripts.UI.ResultScreen.FinishboardTabHandler").gameObject);
                     var panels = (System.Collections.IList)GetField(component, "panels");
                     foreach (var panel in new[] { "PlayerProgressPanel", "GameResultsPanel", "GameStatsPanel", "PlayerRankingPanel" })
                     {
                         panels.Add(AddChild(component, "Assets.Scripts.UI.ResultScreen." + panel, false).gameObject);
                     }
+                    break;
+                case "Assets.Scripts.UI.Healthbars.UIHealthBar":
+                    // The bar's layout width and its tile art: a blank tile a unit wide for each point.
+                    SetField(component, "progressWidth", 100f);
+                    var tile = System.Activator.CreateInstance(Game.GetType("Assets.Scripts.UI.Healthbars.TiledSpriteSettings"));
+                    SetField(tile, "width", 1f);
+                    SetField(tile, "value", 1f);
+                    var tiles = System.Array.CreateInstance(tile.GetType(), 1);
+                    tiles.SetValue(tile, 0);
+                    SetField(component, "sprites", tiles);
+                    break;
+                case "Assets.Scripts.UI.Healthbars.UIReloadingBar":
+                    // Each bar variant's root object.
+                    SetField(GetField(component, "energy"), "Root", Child(component.transform, "Energy"));
+                    SetField(GetField(component, "ammo"), "Root", Child(component.transform, "Ammo"));
+                    break;
+                case "Assets.Scripts.UI.ResultScreen.GameResultsPanel":
+                    // Each match type's results summary.
+                    var byMode = System.Array.CreateInstance(Game.GetType("Assets.Scripts.UI.ResultScreen.GameResultsPanel+PrefabForGameMode"), 3);
+                    var summaries = new[] { "GameResultsWaterDefence", "GameResults.GameResultDeathMatch", "GameResultsCapturePoints" };
+                    for (var matchType = 0; matchType < 3; matchType++)
+                    {
+                        var entry = System.Activator.CreateInstance(byMode.GetType().GetElementType());
+                        SetField(entry, "matchType", System.Enum.ToObject(Game.GetType("Core.Matchmaking.MatchType"), matchType));
+                        SetField(entry, "panelPrefab", Prefab("Assets.Scripts.UI.ResultScreen." + summaries[matchType]).gameObject);
+                        byMode.SetValue(entry, matchType);
+                    }
+                    SetField(component, "prefabs", byMode);
+                    // Where the summary is shown (not a prefab, whatever its name says).
+                    SetField(component, "prefabsParent", Child(component.transform, "PrefabsParent").transform);
                     break;
                 case "Assets.Scripts.UI.Progress.UIPlayerStateInformations":
                     SetField(component, "playerStateInformationTemplate", Prefab("Assets.Scripts.UI.Progress.UIPlayerStateInformation"));
@@ -198,6 +236,19 @@ namespace Start
                     var seconds = new GameObject("Seconds");
                     seconds.transform.SetParent(component.transform);
                     seconds.AddComponent<UnityEngine.UI.Text>();
+                    // The last seconds' big digits, which tick and play their showing clip.
+                    var lastSeconds = Child(component.transform, "AnimatedSeconds");
+                    lastSeconds.AddComponent<Animator>();
+                    lastSeconds.AddComponent<AudioSource>();
+                    SetField(component, "animatedSecondsText", lastSeconds.AddComponent<UnityEngine.UI.Text>());
+                    break;
+                case "Core.Shared.GameLogic.TimeController":
+                    // A capture-points match counts down to its end, when the team holding fewer
+                    // points is told that it is losing.
+                    if (SceneObjects.ContainsKey("Core.Shared.GameLogic.GameModes.CapturedPointsMode"))
+                    {
+                        SetField(component, "timeType", System.Enum.ToObject(Game.GetType("Core.Shared.GameLogic.TimeType"), 1));
+                    }
                     break;
                 case "Core.MinimapPing.MinimapPingController":
                     component.gameObject.AddComponent<UnityEngine.UI.Image>();
