@@ -116,6 +116,11 @@ namespace Start
             ["categoryPrefab"] = "UI.UGUI.LibraryCategory",
             ["rankPrefab"] = "UI.UGUI.RankUIHandler",
             ["starPrefab"] = "UI.UGUI.RankStarUIHandler",
+            ["previewPrefabGeted"] = "UI.UGUI.DailyRewardPreviewUIHandler",
+            ["previewPrefabReady"] = "UI.UGUI.DailyRewardPreviewUIHandler",
+            ["previewPrefabClosed"] = "UI.UGUI.DailyRewardPreviewUIHandler",
+            ["previewPrefabRare"] = "UI.UGUI.DailyRewardPreviewUIHandler",
+            ["previewPrefabResetReady"] = "UI.UGUI.DailyRewardPreviewUIHandler",
             ["questPrefab"] = "UI.UGUI.QuestsUIHandler",
             ["premiumContentPrefab"] = "UI.UGUI.PremiumInfoPanel",
             ["characterLobbyHandlerPrefab"] = "UI.UGUI.CharacterLobbyHandler",
@@ -445,6 +450,14 @@ namespace Start
                     friendButton.AddComponent<UnityEngine.UI.Button>();
                     Child(friendButton.transform, "Label").AddComponent<UnityEngine.UI.Text>();
                     SetField(component, "friendButtonPrefab", friendButton);
+                    break;
+                case "UI.UGUI.ShopPanel":
+                    // The product prefab for the handler type that the catalog's items name.
+                    var taggedPrefabs = (System.Collections.IList)GetField(component, "tagedPrefabs");
+                    var taggedPrefab = Activator.CreateInstance(taggedPrefabs.GetType().GetGenericArguments()[0]);
+                    SetField(taggedPrefab, "handlerType", "Chest");
+                    SetField(taggedPrefab, "prefab", Prefab("UI.UGUI.ShopProductUIHandler").gameObject);
+                    taggedPrefabs.Add(taggedPrefab);
                     break;
                 case "UI.UGUI.LibraryPanel":
                     SetField(component, "newsPanel", AddChild(component, "UI.UGUI.TitleNewsPanel", false).gameObject);
