@@ -68,6 +68,7 @@ namespace Start
                 "Assets.Scripts.MatchGameRoom.MatchRoomNet",
                 "UI.UGUI.UIFactory",
                 "UI.UGUI.GameButtonPrefabs",
+                "UI.UGUI.UniqueItemsManager",
                 "UI.UGUI.UIInfoContainer",
                 "PhotonChatCtrl",
                 "IOSSupprot",
@@ -475,6 +476,42 @@ namespace Start
                     var heroSprite = Child(Assets(), "CharacterSprite");
                     heroSprite.AddComponent<UnityEngine.UI.Image>();
                     SetField(component, "characterSprites", new[] { heroSprite });
+                    // A blank button for each gun of the catalog and each ability of the title's settings.
+                    var weaponButtons = new List<GameObject>();
+                    foreach (var item in PlayFab.Internal.PlayFabStandIn.Catalog)
+                    {
+                        if (item.ItemClass == "Gun")
+                        {
+                            var weaponButton = Prefab("UI.UGUI.WeaponUIHandler");
+                            SetField(weaponButton, "GunId", item.ItemId);
+                            AddComponent(weaponButton.gameObject, "UI.UGUI.DescriptionUnit");
+                            // Its art and the back of its rank are blank images.
+                            ((GameObject)GetField(weaponButton, "weaponSprite")).AddComponent<UnityEngine.UI.Image>();
+                            var rankOptions = Array.CreateInstance(weaponButton.GetType().GetField("ranksOptions").FieldType.GetElementType(), 1);
+                            var rankOption = rankOptions.GetValue(0);
+                            SetField(rankOption, "backSpriteObj", Child(weaponButton.transform, "RankBack"));
+                            ((GameObject)GetField(rankOption, "backSpriteObj")).AddComponent<UnityEngine.UI.Image>();
+                            rankOptions.SetValue(rankOption, 0);
+                            SetField(weaponButton, "ranksOptions", rankOptions);
+                            weaponButtons.Add(weaponButton.gameObject);
+                        }
+                    }
+                    SetField(component, "weapons", weaponButtons.ToArray());
+                    var abilityButtons = new List<GameObject>();
+                    var gameplayItems = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, List<List<string>>>>(PlayFab.Internal.PlayFabStandIn.TitleData["unlockableItemsInfo"]);
+                    foreach (var ability in gameplayItems.GetValueOrDefault("abilities") ?? new List<List<string>>())
+                    {
+                        var abilityButton = Prefab("UI.UGUI.AbilityUIHandler");
+                        abilityButton.name = "Button_" + ability[0];
+                        SetField(abilityButton, "abilityId", ability[0]);
+                        abilityButtons.Add(abilityButton.gameObject);
+                    }
+                    SetField(component, "abilities", abilityButtons.ToArray());
+                    // The overlay of an item being unlocked: its glow and its timer.
+                    var unlockOverlay = Child(component.transform, "unlockItemOverlay");
+                    SetField(component, "unlockItemOverlay", unlockOverlay);
+                    Child(unlockOverlay.transform, "UnlockingSelectionGlow");
+                    Child(unlockOverlay.transform, "UnlockingTimeoutLabel").AddComponent<UnityEngine.UI.Text>();
                     break;
                 case "UI.UGUI.CharacterSelectionPanel":
                     // The tiles of the heroes that can be granted, and the button that takes the picked one.

@@ -32,23 +32,31 @@ namespace Game.Tests.Match
             TutorialManager.FinishTutorialPart(TutorialType.TutorialCombat);
             TestWorld.PickHero();
             // The new hero has no weapons yet: the play button warns before it searches.
-            TestWorld.Widget<Button>(MatchButtonController.Instance, "matchButton").onClick.Invoke();
+            var matchButton = TestWorld.Widget<Button>(MatchButtonController.Instance, "matchButton");
+            matchButton.onClick.Invoke();
             FrameLoop.Run(2);
-            Assert.Single(Object.FindObjectsOfType<NotificationViewHandler>());
+            var warning = Assert.Single(Object.FindObjectsOfType<NotificationViewHandler>());
             Assert.Null(Client.MatchmakingController.MatchmakingData.ServerData);
 
-            // The listed game has no free place in either team, so the search keeps looking.
+            // Confirmed, the hero is equipped and the search starts; the listed game has no free
+            // place in either team, so the search keeps looking until it is aborted.
             FreePlaces(0);
-            Client.MatchmakingController.StartMatchmake();
+            warning.OnButtonYesPressed();
             FrameLoop.Run(60);
+            Assert.True(EquipmentManager.IsCharacterHasEquipment(PlayFabEquipmentCtrl.SelectedCharacter));
+            Assert.True(MatchingUIController.MatchingInfoPanel.gameObject.activeSelf);
             Client.MatchmakingController.AbortMatchmaking(MatchmakingControllerClient.MatchmakingResult.Left, false);
             FreePlaces(5);
             FrameLoop.Run(1500);
             Assert.Null(Client.MatchmakingController.MatchmakingData.ServerData);
             Assert.False(Client.UnityNetworkController.IsConnected);
 
-            Client.MatchmakingController.StartMatchmake();
-            FrameLoop.Run(5);
+            // The hero's saved loadout lacks abilities and slots: confirmed, it is filled and the
+            // search finds the game.
+            matchButton.onClick.Invoke();
+            FrameLoop.Run(2);
+            Assert.Single(Object.FindObjectsOfType<NotificationViewHandler>()).OnButtonYesPressed();
+            FrameLoop.Run(10);
 
             var server = Client.MatchmakingController.MatchmakingData.ServerData;
             Assert.Equal(LocalGameServer.LobbyId, server.LobbyId);
