@@ -76,6 +76,7 @@ namespace Start
                 "UI.UGUI.NotificationViewManager",
                 "UI.UGUI.CurrencyDisplay",
                 "UI.UGUI.InvitationsPanel",
+                "UI.UGUI.ArmoryPanel",
                 "UI.UGUI.CharactersPanel+UI.UGUI.MatchGamePanel+UI.UGUI.MatchSlotsHolder+TutorialSystemCtrl",
                 "UI.UGUI.FriendsOverlayPanel",
                 "UI.UGUI.CharacterSelectionPanel",
@@ -90,6 +91,7 @@ namespace Start
         {
             "UI.UGUI.CharacterSelectionPanel",
             "UI.UGUI.CharactersPanel",
+            "UI.UGUI.ArmoryPanel",
         };
 
         /// <summary>
@@ -266,6 +268,14 @@ namespace Start
                         }
                     }
                     components.Add(SceneObjects[className] = gameObject.AddComponent(type));
+                    foreach (var companion in Companions.GetValueOrDefault(className) ?? Type.EmptyTypes)
+                    {
+                        var companionComponent = gameObject.AddComponent(companion);
+                        if (companion.Assembly == Game)
+                        {
+                            components.Add(companionComponent);
+                        }
+                    }
                 }
             }
 
