@@ -152,6 +152,7 @@ namespace Start
             ["MiniGame.MovingPlatform"] = new[] { typeof(UnityEngine.UI.Image) },
             ["MiniGame.MiniGamePlayer"] = new[] { typeof(UnityEngine.UI.RawImage), Game.GetType("UI.UGUI.HUD.UIRawImageAnimation") },
             ["UI.UGUI.ArmoryPanel"] = new[] { typeof(Animator), Game.GetType("UI.UGUI.ArmoryPanelVisualCtrl") },
+            ["UI.UGUI.ShopPanel"] = new[] { Game.GetType("UI.UGUI.Offers.OffersPanel") },
             ["SolleTia.CharacterUpgrades.UI.CharacterUpgradeBlock"] = new[] { typeof(CanvasGroup) },
         };
 
@@ -463,12 +464,32 @@ namespace Start
                     SetField(component, "friendButtonPrefab", friendButton);
                     break;
                 case "UI.UGUI.ShopPanel":
-                    // The product prefab for the handler type that the catalog's items name.
+                    // The product prefabs for the handler types that the catalog's items name.
                     var taggedPrefabs = (System.Collections.IList)GetField(component, "tagedPrefabs");
-                    var taggedPrefab = Activator.CreateInstance(taggedPrefabs.GetType().GetGenericArguments()[0]);
-                    SetField(taggedPrefab, "handlerType", "Chest");
-                    SetField(taggedPrefab, "prefab", Prefab("UI.UGUI.ShopProductUIHandler").gameObject);
-                    taggedPrefabs.Add(taggedPrefab);
+                    foreach (var (handlerType, handlerClass) in new[] { ("Chest", "UI.UGUI.ShopProductUIHandler"), ("Currencies", "UI.UGUI.ShopCurrenciesUIHandler") })
+                    {
+                        var taggedPrefab = Activator.CreateInstance(taggedPrefabs.GetType().GetGenericArguments()[0]);
+                        SetField(taggedPrefab, "handlerType", handlerType);
+                        var productPrefab = Prefab(handlerClass);
+                        // The price labels, in game money and in the store's money.
+                        foreach (var priceName in new[] { "priceObj", "priceRMObj" })
+                        {
+                            Child(((GameObject)GetField(productPrefab, priceName)).transform, "Label").AddComponent<UnityEngine.UI.Text>();
+                        }
+                        SetField(taggedPrefab, "prefab", productPrefab.gameObject);
+                        taggedPrefabs.Add(taggedPrefab);
+                    }
+                    // The default category, with its button, shows the catalog's items of its name's tag.
+                    var shopInfo = AddChild(component, "UI.UGUI.ShopInfoContainer");
+                    var shopCategory = Activator.CreateInstance(Game.GetType("UI.UGUI.ShopCategory"));
+                    var categoryName = (string)GetField(component, "defaultCategoryName");
+                    SetField(shopCategory, "Name", categoryName);
+                    SetField(shopCategory, "ShopGroup", Enum.Parse(Game.GetType("UI.UGUI.ShopGroup"), "None"));
+                    SetField(shopCategory, "Button", Child(shopInfo.transform, categoryName));
+                    ((GameObject)GetField(shopCategory, "Button")).AddComponent<UnityEngine.UI.Button>();
+                    ((List<string>)GetField(shopCategory, "DisplayItemsWithTags")).Add(categoryName);
+                    ((System.Collections.IList)GetField(shopInfo, "categories")).Add(shopCategory);
+                    SetField(component, "shopInfoContainer", shopInfo);
                     break;
                 case "UI.UGUI.LibraryPanel":
                     SetField(component, "newsPanel", AddChild(component, "UI.UGUI.TitleNewsPanel", false).gameObject);

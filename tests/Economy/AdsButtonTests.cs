@@ -16,13 +16,13 @@ namespace Game.Tests.Economy
             TestWorld.SignIn();
             WindowManager.GetWindow<MatchGamePanel>().OnShop();
             FrameLoop.Run(2);
-            var ads = WindowManager.GetWindow<ShopPanel>().freeSoftAdsButton;
+            var ads = WindowManager.GetWindow<ShopPanel>().freeHardAdsButton;
             var button = ads.GetComponent<Button>();
             var info = TestWorld.Widget<Text>(ads, "adsInfoText");
 
             Assert.Equal(ShowAdsAvailability.Available, AdsCtrl.AdsAvailability);
             Assert.True(button.interactable);
-            Assert.Equal(AdsHelper.GetCommonAdsDescription(AdsCtrl.AdsType.GetSoftCurrencyAds), info.text);
+            Assert.Equal(AdsHelper.GetCommonAdsDescription(AdsCtrl.AdsType.GetHardCurrencyAds), info.text);
 
             // The blank ad runs to its end; the reward is the server's, and its stand-in grants none.
             button.onClick.Invoke();
