@@ -58,6 +58,35 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// A player past the intro and the first battle takes the hero offered first; runs until the lobby shows.
+        /// </summary>
+        public static void Lobby()
+        {
+            TutorialManager.FinishTutorialPart(TutorialType.TutorialIntro);
+            TutorialManager.FinishTutorialPart(TutorialType.TutorialCombat);
+            PickHero();
+        }
+
+        /// <summary>
+        /// Runs an action and returns the number of exceptions that the code logged meanwhile.
+        /// </summary>
+        public static int Exceptions(Action action)
+        {
+            var exceptions = 0;
+            Application.LogCallback onLog = (text, stack, type) => exceptions += type == LogType.Exception ? 1 : 0;
+            Application.logMessageReceived += onLog;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Application.logMessageReceived -= onLog;
+            }
+            return exceptions;
+        }
+
+        /// <summary>
         /// Opens a menu panel as its button does, and returns the panel's component.
         /// </summary>
         public static T Open<T>(PanelType type) where T : MonoBehaviour

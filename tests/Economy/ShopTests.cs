@@ -13,28 +13,18 @@ namespace Game.Tests.Economy
         public void TheShopOpenedFromTheLobbyShowsItsDefaultCategory()
         {
             TestWorld.Menu();
-            TutorialManager.FinishTutorialPart(TutorialType.TutorialIntro);
-            TutorialManager.FinishTutorialPart(TutorialType.TutorialCombat);
-            TestWorld.PickHero();
-            var exceptions = 0;
-            Application.LogCallback onLog = (text, stack, type) => exceptions += type == LogType.Exception ? 1 : 0;
-            Application.logMessageReceived += onLog;
-            try
+            TestWorld.Lobby();
+
+            Assert.Equal(0, TestWorld.Exceptions(() =>
             {
                 WindowManager.GetWindow<MatchGamePanel>().OnShop();
                 FrameLoop.Run(3);
-                var shop = WindowManager.GetWindow<ShopPanel>();
-
-                Assert.True(shop.gameObject.activeInHierarchy);
-                var product = Assert.Single(shop.grid.GetComponentsInChildren<ShopProductUIHandler>());
-                Assert.Equal("Money_pack", product.productId);
-                Assert.True(product.Selected);
-                Assert.Equal(0, exceptions);
-            }
-            finally
-            {
-                Application.logMessageReceived -= onLog;
-            }
+            }));
+            var shop = WindowManager.GetWindow<ShopPanel>();
+            Assert.True(shop.gameObject.activeInHierarchy);
+            var product = Assert.Single(shop.grid.GetComponentsInChildren<ShopProductUIHandler>());
+            Assert.Equal("Money_pack", product.productId);
+            Assert.True(product.Selected);
         }
     }
 }

@@ -17,9 +17,7 @@ namespace Game.Tests.Economy
             TestWorld.Reset();
             TestWorld.SignIn();
             // A player past the intro and the first battle takes a hero; the lobby opens, and its hero's upgrade window.
-            TutorialManager.FinishTutorialPart(TutorialType.TutorialIntro);
-            TutorialManager.FinishTutorialPart(TutorialType.TutorialCombat);
-            TestWorld.PickHero();
+            TestWorld.Lobby();
             var block = WindowManager.GetWindow<CharacterUpgradeBlock>();
             block.SetWindowActive(true, "Hero-Tank");
             FrameLoop.Run(2);

@@ -28,9 +28,7 @@ namespace Game.Tests.Match
             TestWorld.Reset();
             SignedInMenu();
             // A player past the intro and the first battle takes a hero; the lobby opens.
-            TutorialManager.FinishTutorialPart(TutorialType.TutorialIntro);
-            TutorialManager.FinishTutorialPart(TutorialType.TutorialCombat);
-            TestWorld.PickHero();
+            TestWorld.Lobby();
             // The new hero has no weapons yet: the play button warns before it searches.
             var matchButton = TestWorld.Widget<Button>(MatchButtonController.Instance, "matchButton");
             matchButton.onClick.Invoke();
