@@ -6,49 +6,19 @@ using UnityEngine.Networking;
 namespace Start
 {
     /// <summary>
-    /// The match and tutorial scenes: their root objects and the serialized fields that the scene
-    /// files would hold.
+    /// The match scenes: their root objects and the serialized fields that the scene files would
+    /// hold.
     /// </summary>
     public static partial class Program
     {
         /// <summary>
-        /// The code objects of the offline tutorial matches; their step chain, spawn points, way
-        /// points and building places are level content and are not written.
-        /// </summary>
-        private static readonly string[] TutorialRoots =
-        {
-            "ClientSideTutorials.Scripts.TutorialCameraManager+CameraConstrain",
-            "TutorialEventsCtrl+ClientSideTutorials.Scripts.Tutorial.TutorialTargetingController",
-            "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialAbilitiesController",
-            "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialArrowController",
-            "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialMoneysElement",
-            "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialWaypointsController",
-            "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialTowerBuildingManager",
-            "ClientSideTutorials.Scripts.TutorialBuildableAreasController",
-            "ClientSideTutorials.Scripts.ETC.MenuExiter",
-        };
-
-        /// <summary>
-        /// The rules tutorials: the schematic parts' view and the way back to the menu.
-        /// </summary>
-        private static readonly string[] SchematicTutorialRoots =
-        {
-            "UI.UGUI.TutorialSchematicCtrl",
-            "ClientSideTutorials.Scripts.ETC.MenuExiter",
-        };
-
-        /// <summary>
-        /// The root objects of each match and tutorial scene, in the form of <see cref="SceneRoots"/>.
+        /// The root objects of each match scene, in the form of <see cref="SceneRoots"/>.
         /// </summary>
         private static readonly Dictionary<string, string[]> MatchSceneRoots = new Dictionary<string, string[]>
         {
             ["WaterDefence"] = MatchRoots("Core.Shared.GameLogic.GameModes.WaterDefenceMode+Core.Shared.GameLogic.GameModes.WaterDefence.WaterTicksController"),
             ["DeathMatch"] = MatchRoots("Core.Shared.GameLogic.GameModes.DeathMatchMode+Core.Shared.GameLogic.GameModes.DeathMatch.CollectedWaterController", "UI.UGUI.HUD.UIKillsCounter"),
             ["CapturePoints"] = MatchRoots("Core.Shared.GameLogic.GameModes.CapturedPointsMode"),
-            ["Tutorial_01v2"] = TutorialRoots,
-            ["Tutorial_DeathMatch"] = TutorialRoots,
-            ["tutor_schematic"] = SchematicTutorialRoots,
-            ["tutor_schematic_CP"] = SchematicTutorialRoots,
         };
 
         /// <summary>

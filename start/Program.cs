@@ -97,7 +97,7 @@ namespace Start
         /// <summary>
         /// The popup windows that the scene registers with WindowManager for its queue.
         /// </summary>
-        private static readonly string[] ManagedWindows =
+        private static readonly List<string> ManagedWindows = new List<string>
         {
             "UI.UGUI.DailyRewardsPanel",
             "UI.UGUI.ChooseChestPanel",
@@ -160,6 +160,40 @@ namespace Start
         /// The components of the scene being loaded, by class name.
         /// </summary>
         private static readonly Dictionary<string, Component> SceneObjects = new Dictionary<string, Component>();
+
+        /// <summary>
+        /// Each part of the game adds its own roots, windows, prefabs and companions to the tables
+        /// above, in its file.
+        /// </summary>
+        static Program()
+        {
+            AddSocialSceneParts();
+            AddShopSceneParts();
+            AddProgressSceneParts();
+            AddTutorialSceneParts();
+            AddMatchSceneParts();
+        }
+
+        static partial void AddSocialSceneParts();
+
+        static partial void AddShopSceneParts();
+
+        static partial void AddProgressSceneParts();
+
+        static partial void AddTutorialSceneParts();
+
+        static partial void AddMatchSceneParts();
+
+        /// <summary>
+        /// Adds root objects to a scene, in the scene's order: before the given root, else last.
+        /// </summary>
+        private static void AddRoots(string scene, string before, params string[] roots)
+        {
+            var list = new List<string>(SceneRoots.TryGetValue(scene, out var held) ? held : MatchSceneRoots.GetValueOrDefault(scene) ?? Array.Empty<string>());
+            var index = list.IndexOf(before);
+            list.InsertRange(index < 0 ? list.Count : index, roots);
+            (SceneRoots.ContainsKey(scene) || !MatchSceneRoots.ContainsKey(scene) ? SceneRoots : MatchSceneRoots)[scene] = list.ToArray();
+        }
 
         public static int Main(string[] args)
         {
@@ -372,11 +406,6 @@ namespace Start
         /// </summary>
         private static void SetSceneFields(Component component)
         {
-            if (Game.GetType("UI.UGUI.ChatPanelBase").IsInstanceOfType(component))
-            {
-                // The chat panels find their message input among their children.
-                Child(component.transform, "MessageInput").AddComponent<UnityEngine.UI.InputField>();
-            }
             switch (component.GetType().FullName)
             {
                 case "Core.ScenesLoading.ScenesManagerClient":
@@ -401,19 +430,6 @@ namespace Start
                     // The mini game played while the match is searched for.
                     AddChild(component, "MiniGame.MiniGameCreator");
                     break;
-                case "MiniGame.MiniGameCreator":
-                    var miniGame = Prefab("MiniGame.MiniGameController").gameObject;
-                    AddComponent(miniGame, "MiniGame.PlatformsManager");
-                    AddComponent(miniGame, "MiniGame.MiniGameUI");
-                    SetField(component, "miniGamePrefab", miniGame);
-                    break;
-                case "MiniGame.MiniGamePlayer":
-                    // The player's picture is a blank one.
-                    component.GetComponent<UnityEngine.UI.RawImage>().texture = new Texture2D(60, 60);
-                    break;
-                case "UI.UGUI.UserPanel":
-                    component.gameObject.AddComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("AnimatorControllers/UserPanel");
-                    break;
                 case "SettingsCtrl":
                     SetField(component, "loadSettings", true);
                     SetField(component, "loadBasicSettings", true);
@@ -423,163 +439,9 @@ namespace Start
                     buildSettings.SetValue(bundle, 0);
                     SetField(component, "buildSettings", buildSettings);
                     break;
-                case "UI.UGUI.SettingsPanel":
-                    SetField(component, "accountTabPanel", AddChild(component, "UI.UGUI.LinkAccountPanel").gameObject);
-                    SetField(component, "changeNameTabPanel", AddChild(component, "ChangeNameTabPanel").gameObject);
-                    // The quality slider runs over the quality levels.
-                    var quality = Child(component.transform, "graphicsQuality").AddComponent<UnityEngine.UI.Slider>();
-                    SetField(quality, "m_MaxValue", (float)(QualitySettings.names.Length - 1));
-                    SetField(component, "graphicsQuality", quality);
-                    break;
-                case "UI.UGUI.LinkAccountPanel":
-                    // A row for each kind of account.
-                    var rowType = Game.GetType("UI.UGUI.LinkedAccountUIHandler");
-                    var accountTypes = Enum.GetValues(rowType.GetNestedType("LinkedAccountType"));
-                    var rows = Array.CreateInstance(rowType, accountTypes.Length);
-                    for (var i = 0; i < rows.Length; i++)
-                    {
-                        var row = AddChild(component, rowType.FullName);
-                        SetField(row, "accountType", accountTypes.GetValue(i));
-                        rows.SetValue(row, i);
-                    }
-                    SetField(component, "linkedAccountHandlers", rows);
-                    break;
-                case "UI.UGUI.QuestsPanel":
-                    // The places of the quests on the panel.
-                    var positions = (List<Transform>)GetField(component, "positions");
-                    for (var i = 0; i < 3; i++)
-                    {
-                        positions.Add(Child(component.transform, "Position" + i).transform);
-                    }
-                    break;
                 case "RateUs.RateUsManager":
                     // The times the rate-us window is shown before it rests for a year.
                     SetField(component, "сountShowRateUs", 3);
-                    break;
-                case "UI.UGUI.ChooseFriendPanel":
-                    // A button with its label for each friend.
-                    var friendButton = Child(Assets(), "FriendButton");
-                    friendButton.AddComponent<UnityEngine.UI.Button>();
-                    Child(friendButton.transform, "Label").AddComponent<UnityEngine.UI.Text>();
-                    SetField(component, "friendButtonPrefab", friendButton);
-                    break;
-                case "UI.UGUI.ShopPanel":
-                    // The product prefabs for the handler types that the catalog's items name.
-                    var taggedPrefabs = (System.Collections.IList)GetField(component, "tagedPrefabs");
-                    foreach (var (handlerType, handlerClass) in new[] { ("Chest", "UI.UGUI.ShopProductUIHandler"), ("Currencies", "UI.UGUI.ShopCurrenciesUIHandler") })
-                    {
-                        var taggedPrefab = Activator.CreateInstance(taggedPrefabs.GetType().GetGenericArguments()[0]);
-                        SetField(taggedPrefab, "handlerType", handlerType);
-                        var productPrefab = Prefab(handlerClass);
-                        // The price labels, in game money and in the store's money.
-                        foreach (var priceName in new[] { "priceObj", "priceRMObj" })
-                        {
-                            Child(((GameObject)GetField(productPrefab, priceName)).transform, "Label").AddComponent<UnityEngine.UI.Text>();
-                        }
-                        SetField(taggedPrefab, "prefab", productPrefab.gameObject);
-                        taggedPrefabs.Add(taggedPrefab);
-                    }
-                    // The default category, with its button, shows the catalog's items of its name's tag.
-                    var shopInfo = AddChild(component, "UI.UGUI.ShopInfoContainer");
-                    var shopCategory = Activator.CreateInstance(Game.GetType("UI.UGUI.ShopCategory"));
-                    var categoryName = (string)GetField(component, "defaultCategoryName");
-                    SetField(shopCategory, "Name", categoryName);
-                    SetField(shopCategory, "ShopGroup", Enum.Parse(Game.GetType("UI.UGUI.ShopGroup"), "None"));
-                    SetField(shopCategory, "Button", Child(shopInfo.transform, categoryName));
-                    ((GameObject)GetField(shopCategory, "Button")).AddComponent<UnityEngine.UI.Button>();
-                    ((List<string>)GetField(shopCategory, "DisplayItemsWithTags")).Add(categoryName);
-                    ((System.Collections.IList)GetField(shopInfo, "categories")).Add(shopCategory);
-                    SetField(component, "shopInfoContainer", shopInfo);
-                    break;
-                case "UI.UGUI.LibraryPanel":
-                    SetField(component, "newsPanel", AddChild(component, "UI.UGUI.TitleNewsPanel", false).gameObject);
-                    // The glossary holds one category, blank as the rest of the scene's content.
-                    var libraryData = AddChild(component, "UI.UGUI.LibraryData");
-                    var categories = Array.CreateInstance(Game.GetType("UI.UGUI.LibraryPanel+LibraryCategorySpecification"), 1);
-                    var category = Activator.CreateInstance(categories.GetType().GetElementType());
-                    CreateSerializedObjects(category);
-                    categories.SetValue(category, 0);
-                    SetField(libraryData, "categories", categories);
-                    SetField(component, "libraryData", libraryData);
-                    break;
-                case "UI.UGUI.GameButtonPrefabs":
-                    // The hero art is a blank image, the one every hero falls back to.
-                    var heroSprite = Child(Assets(), "CharacterSprite");
-                    heroSprite.AddComponent<UnityEngine.UI.Image>();
-                    SetField(component, "characterSprites", new[] { heroSprite });
-                    // A blank button for each gun of the catalog and each ability of the title's settings.
-                    var weaponButtons = new List<GameObject>();
-                    foreach (var item in PlayFab.Internal.PlayFabStandIn.Catalog)
-                    {
-                        if (item.ItemClass == "Gun")
-                        {
-                            var weaponButton = Prefab("UI.UGUI.WeaponUIHandler");
-                            SetField(weaponButton, "GunId", item.ItemId);
-                            AddComponent(weaponButton.gameObject, "UI.UGUI.DescriptionUnit");
-                            // Its art and the back of its rank are blank images.
-                            ((GameObject)GetField(weaponButton, "weaponSprite")).AddComponent<UnityEngine.UI.Image>();
-                            var rankOptions = Array.CreateInstance(weaponButton.GetType().GetField("ranksOptions").FieldType.GetElementType(), 1);
-                            var rankOption = rankOptions.GetValue(0);
-                            SetField(rankOption, "backSpriteObj", Child(weaponButton.transform, "RankBack"));
-                            ((GameObject)GetField(rankOption, "backSpriteObj")).AddComponent<UnityEngine.UI.Image>();
-                            rankOptions.SetValue(rankOption, 0);
-                            SetField(weaponButton, "ranksOptions", rankOptions);
-                            weaponButtons.Add(weaponButton.gameObject);
-                        }
-                    }
-                    SetField(component, "weapons", weaponButtons.ToArray());
-                    var abilityButtons = new List<GameObject>();
-                    var gameplayItems = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, List<List<string>>>>(PlayFab.Internal.PlayFabStandIn.TitleData["unlockableItemsInfo"]);
-                    foreach (var ability in gameplayItems.GetValueOrDefault("abilities") ?? new List<List<string>>())
-                    {
-                        var abilityButton = Prefab("UI.UGUI.AbilityUIHandler");
-                        abilityButton.name = "Button_" + ability[0];
-                        SetField(abilityButton, "abilityId", ability[0]);
-                        abilityButtons.Add(abilityButton.gameObject);
-                    }
-                    SetField(component, "abilities", abilityButtons.ToArray());
-                    // The overlay of an item being unlocked: its glow and its timer.
-                    var unlockOverlay = Child(component.transform, "unlockItemOverlay");
-                    SetField(component, "unlockItemOverlay", unlockOverlay);
-                    Child(unlockOverlay.transform, "UnlockingSelectionGlow");
-                    Child(unlockOverlay.transform, "UnlockingTimeoutLabel").AddComponent<UnityEngine.UI.Text>();
-                    break;
-                case "UI.UGUI.CharacterSelectionPanel":
-                    // The tiles of the heroes that can be granted, and the button that takes the picked one.
-                    var grantTiles = AddChild(component, "UI.UGUI.CharactersPanel", false);
-                    SetField(grantTiles, "panelState", Enum.Parse(Game.GetType("UI.UGUI.CharactersPanelState"), "GrantNewCharacter"));
-                    grantTiles.gameObject.SetActive(true);
-                    var pickButton = Child(component.transform, "PickButton").AddComponent<UnityEngine.UI.Button>();
-                    pickButton.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), component, "OnPickCharacter"));
-                    break;
-                case "UI.UGUI.RankUIHandler":
-                    // The badge's layouts of one to five places for the stars and the tier marks, and
-                    // one background and tier mark for every rank.
-                    var layoutType = component.GetType().GetNestedType("StarPositions");
-                    foreach (var layoutsName in new[] { "starPositions", "rankTierProgressPositions" })
-                    {
-                        var layouts = Array.CreateInstance(layoutType, 5);
-                        for (var i = 0; i < layouts.Length; i++)
-                        {
-                            var places = new Transform[i + 1];
-                            for (var j = 0; j < places.Length; j++)
-                            {
-                                places[j] = Child(component.transform, layoutsName + i + "-" + j).transform;
-                            }
-                            var layout = Activator.CreateInstance(layoutType);
-                            SetField(layout, "positions", places);
-                            layouts.SetValue(layout, i);
-                        }
-                        SetField(component, layoutsName, layouts);
-                    }
-                    foreach (var (spritesName, objectName) in new[] { ("backSprites", "rankBack"), ("rankTierProgressSprites", "rankTierProgressElement") })
-                    {
-                        var sprites = Array.CreateInstance(component.GetType().GetField(spritesName).FieldType.GetElementType(), 1);
-                        var sprite = sprites.GetValue(0);
-                        SetField(sprite, objectName, Child(spritesName == "backSprites" ? component.transform : Assets(), objectName));
-                        sprites.SetValue(sprite, 0);
-                        SetField(component, spritesName, sprites);
-                    }
                     break;
                 case "UI.UGUI.MatchButtonController":
                     // The lobby's play button starts the search.
@@ -587,32 +449,6 @@ namespace Start
                     matchButton.name = "matchButton";
                     matchButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), component, "OnMatchGame"));
                     SetField(component, "matchButton", matchButton);
-                    break;
-                case "UI.UGUI.MatchPanelChestsUIHandler":
-                    // The timer chest's slot and one for each chest a premium player may hold.
-                    var slots = (System.Collections.IList)GetField(component, "slots");
-                    var slotType = slots.GetType().GetGenericArguments()[0];
-                    for (var i = 0; i <= (int)Game.GetType("SolleTia.BackEnd.PlayFabChestsCtrl").GetField("CHEST_LIMIT_PREMIUM").GetValue(null); i++)
-                    {
-                        var slot = Activator.CreateInstance(slotType);
-                        var slotObject = Child(component.transform, "Slot" + i);
-                        SetField(slot, "transform", slotObject.transform);
-                        SetField(slot, "slotSprite", slotObject.AddComponent<UnityEngine.UI.Image>());
-                        SetField(slot, "lockedSlotSprite", Child(slotObject.transform, "Locked").AddComponent<UnityEngine.UI.Image>());
-                        SetField(slot, "indicator", Child(component.transform, "Indicator" + i).AddComponent<UnityEngine.UI.Image>());
-                        slots.Add(slot);
-                    }
-                    break;
-                case "UI.UGUI.OpenChestPanel":
-                    // The places of the three reward cards.
-                    var cardSlots = (List<Transform>)GetField(component, "_cardSlots");
-                    for (var i = 0; i < 3; i++)
-                    {
-                        cardSlots.Add(Child(component.transform, "CardSlot" + i).transform);
-                    }
-                    break;
-                case "UI.UGUI.MatchGamePanel":
-                    SetField(component, "notWorkshopObjectsToDisable", new[] { Child(component.transform, "NotWorkshopObjects") });
                     break;
                 case "UI.UGUI.MatchTypeUISelector":
                     // A page for each match type, in the enum's order.
@@ -660,7 +496,24 @@ namespace Start
                     SetMatchSceneFields(component);
                     break;
             }
+            SetSocialSceneFields(component);
+            SetShopSceneFields(component);
+            SetProgressSceneFields(component);
+            SetTutorialSceneFields(component);
         }
+
+        /// <summary>
+        /// Each part of the game sets its own objects' scene values in its file (start/Menu.Social.cs,
+        /// start/Menu.Shop.cs, start/Menu.Progress.cs, start/TutorialScenes.cs; the match scenes in
+        /// start/MatchScenes.cs).
+        /// </summary>
+        static partial void SetSocialSceneFields(Component component);
+
+        static partial void SetShopSceneFields(Component component);
+
+        static partial void SetProgressSceneFields(Component component);
+
+        static partial void SetTutorialSceneFields(Component component);
 
         /// <summary>
         /// WindowManager's lists as the scene holds them, once the scene's objects are made: a panel for

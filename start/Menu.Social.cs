@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Start
+{
+    /// <summary>
+    /// The main menu's account and social part: the login panel, the settings with their account
+    /// links, the friends and chat panels, the party and its invitations.
+    /// </summary>
+    public static partial class Program
+    {
+        /// <summary>
+        /// Sets the serialized fields of the account and social objects that the scene file would hold.
+        /// </summary>
+        static partial void SetSocialSceneFields(Component component)
+        {
+            if (Game.GetType("UI.UGUI.ChatPanelBase").IsInstanceOfType(component))
+            {
+                // The chat panels find their message input among their children.
+                Child(component.transform, "MessageInput").AddComponent<UnityEngine.UI.InputField>();
+            }
+            switch (component.GetType().FullName)
+            {
+                case "UI.UGUI.UserPanel":
+                    component.gameObject.AddComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("AnimatorControllers/UserPanel");
+                    break;
+                case "UI.UGUI.SettingsPanel":
+                    SetField(component, "accountTabPanel", AddChild(component, "UI.UGUI.LinkAccountPanel").gameObject);
+                    SetField(component, "changeNameTabPanel", AddChild(component, "ChangeNameTabPanel").gameObject);
+                    // The quality slider runs over the quality levels.
+                    var quality = Child(component.transform, "graphicsQuality").AddComponent<UnityEngine.UI.Slider>();
+                    SetField(quality, "m_MaxValue", (float)(QualitySettings.names.Length - 1));
+                    SetField(component, "graphicsQuality", quality);
+                    break;
+                case "UI.UGUI.LinkAccountPanel":
+                    // A row for each kind of account.
+                    var rowType = Game.GetType("UI.UGUI.LinkedAccountUIHandler");
+                    var accountTypes = Enum.GetValues(rowType.GetNestedType("LinkedAccountType"));
+                    var rows = Array.CreateInstance(rowType, accountTypes.Length);
+                    for (var i = 0; i < rows.Length; i++)
+                    {
+                        var row = AddChild(component, rowType.FullName);
+                        SetField(row, "accountType", accountTypes.GetValue(i));
+                        rows.SetValue(row, i);
+                    }
+                    SetField(component, "linkedAccountHandlers", rows);
+                    break;
+                case "UI.UGUI.ChooseFriendPanel":
+                    // A button with its label for each friend.
+                    var friendButton = Child(Assets(), "FriendButton");
+                    friendButton.AddComponent<UnityEngine.UI.Button>();
+                    Child(friendButton.transform, "Label").AddComponent<UnityEngine.UI.Text>();
+                    SetField(component, "friendButtonPrefab", friendButton);
+                    break;
+            }
+        }
+    }
+}
