@@ -519,7 +519,7 @@ namespace Start
         /// WindowManager's lists as the scene holds them, once the scene's objects are made: a panel for
         /// each PanelType, of the class that WindowsContainer finds on it (the object made for another
         /// panel's field, else a root of its own that the code shows), and the popup windows that the
-        /// code queues.
+        /// code queues, each with its own id.
         /// </summary>
         private static void RegisterPanels(Component windowManager)
         {
@@ -537,7 +537,13 @@ namespace Start
             var windows = (List<GameObject>)GetField(windowManager, "managedWindows");
             foreach (var className in ManagedWindows)
             {
-                windows.Add(SceneObjectOrRoot(Game.GetType(className)).gameObject);
+                var window = SceneObjectOrRoot(Game.GetType(className));
+                // Each window has its own id, by which the manager marks it shown.
+                if (string.IsNullOrEmpty((string)GetField(window, "windowId")))
+                {
+                    SetField(window, "windowId", window.GetType().Name);
+                }
+                windows.Add(window.gameObject);
             }
         }
 
