@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace Start
@@ -10,6 +11,17 @@ namespace Start
     /// </summary>
     public static partial class Program
     {
+        /// <summary>
+        /// The chat's message rows (the player's own and the others') hold the handler that the chat
+        /// panels read from them; a friend's row is a button that chooses the friend.
+        /// </summary>
+        static partial void AddSocialSceneParts()
+        {
+            PrefabComponents["messagePrefab"] = "UI.UGUI.FrontendChatMessageUIHandler";
+            PrefabComponents["messageLocalPrefab"] = "UI.UGUI.FrontendChatMessageUIHandler";
+            Companions["UI.UGUI.FriendUnit"] = new[] { typeof(UnityEngine.UI.Button) };
+        }
+
         /// <summary>
         /// Sets the serialized fields of the account and social objects that the scene file would hold.
         /// </summary>
@@ -46,6 +58,27 @@ namespace Start
                     }
                     SetField(component, "linkedAccountHandlers", rows);
                     break;
+                case "UI.UGUI.FriendsPanel":
+                    // The chat tabs: the public one shows; the room's and the private one wait to be chosen.
+                    SetField(component, "publicChatPanel", AddChild(component, "UI.UGUI.PublicChatPanel").gameObject);
+                    SetField(component, "roomChatPanel", AddChild(component, "UI.UGUI.RoomChatPanel", false).gameObject);
+                    SetField(component, "privateChatPanel", AddChild(component, "UI.UGUI.PrivateChatPanel", false));
+                    // Each tab's image and label, which choosing a tab colours.
+                    foreach (var tab in new[] { "coloringComponentsGlobal", "coloringComponentsPrivate", "coloringComponentsRoom" })
+                    {
+                        CreatePlainWidgets(component, tab);
+                    }
+                    break;
+                case "UI.UGUI.InvitationsPanel":
+                    // The badge of an invitation, held hidden until one comes and copied for each.
+                    SetField(component, "badge", Prefab("UI.UGUI.InviteHandler").gameObject);
+                    break;
+                case "UI.UGUI.HUD.ConfirmInputWindow":
+                    SetTypedText(component, "input", "confirmInputLabel");
+                    break;
+                case "UI.UGUI.RedeemPanel":
+                    SetTypedText(component, "couponeInput", "couponeCodeLabel");
+                    break;
                 case "UI.UGUI.ChooseFriendPanel":
                     // A button with its label for each friend.
                     var friendButton = Child(Assets(), "FriendButton");
@@ -53,6 +86,35 @@ namespace Start
                     Child(friendButton.transform, "Label").AddComponent<UnityEngine.UI.Text>();
                     SetField(component, "friendButtonPrefab", friendButton);
                     break;
+            }
+        }
+
+        /// <summary>
+        /// An input field and the label that the code reads, as the scene holds them: the label is
+        /// the field's text component, which shows what is typed.
+        /// </summary>
+        private static void SetTypedText(Component component, string inputName, string labelName)
+        {
+            var input = Child(component.transform, inputName).AddComponent<UnityEngine.UI.InputField>();
+            input.textComponent = Child(input.transform, labelName).AddComponent<UnityEngine.UI.Text>();
+            SetField(component, inputName, input);
+            SetField(component, labelName, input.textComponent);
+        }
+
+        /// <summary>
+        /// The engine components and game objects held in a plain [Serializable] class of a component,
+        /// each a child of the component, as the scene file holds them.
+        /// </summary>
+        private static void CreatePlainWidgets(Component owner, string name)
+        {
+            var plain = GetField(owner, name);
+            foreach (var field in plain.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if ((field.IsPublic || field.GetCustomAttribute<SerializeField>() != null) && field.GetValue(plain) == null
+                    && (field.FieldType == typeof(GameObject) || (typeof(Component).IsAssignableFrom(field.FieldType) && field.FieldType.Assembly != Game)))
+                {
+                    field.SetValue(plain, Widget(owner, field.FieldType, name + field.Name));
+                }
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using GameServerStandIn;
 using SolleTia.BackEnd;
@@ -116,13 +117,24 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Back to the login panel, as the settings' sign-out does once confirmed.
+        /// Back to the login panel: the settings' sign-out button, and yes in the window that asks
+        /// (a guest's own window warns that a guest account can't be signed into again).
         /// </summary>
         public static UserPanel SignOut()
         {
-            WindowManager.SetRootPanel(PanelType.UserPanel, false, panel => PlayFabLoginCtrl.LogOut(true));
+            Open<SettingsPanel>(PanelType.SettingsPanel).OnTapLogOutBUtton();
+            FrameLoop.Run(1);
+            Shown<NotificationViewHandler>().OnButtonYesPressed();
             FrameLoop.Run(2);
             return WindowManager.GetWindow<UserPanel>();
+        }
+
+        /// <summary>
+        /// The window of a class that shows now, the last one shown.
+        /// </summary>
+        public static T Shown<T>() where T : Component
+        {
+            return UnityEngine.Object.FindObjectsOfType<T>().Last();
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Unity UI module (UnityEngine.UI.InputField): keeps its text and raises onValueChanged when it changes.
+// Stand-in for the Unity UI module (UnityEngine.UI.InputField): keeps its text, shows it on its text component and raises onValueChanged when it changes.
 using System;
 using UnityEngine.Events;
 
@@ -19,10 +19,23 @@ namespace UnityEngine.UI
 
         private string m_Text = string.Empty;
 
+        [SerializeField]
+        private Text m_TextComponent;
+
         public OnChangeEvent onValueChanged = new OnChangeEvent();
 
         /// <summary>
-        /// The text; null is kept as empty and a change raises onValueChanged.
+        /// The label that shows the text as it is typed.
+        /// </summary>
+        public Text textComponent
+        {
+            get { return m_TextComponent; }
+            set { m_TextComponent = value; }
+        }
+
+        /// <summary>
+        /// The text; null is kept as empty, and a change raises onValueChanged and shows the text on
+        /// the text component.
         /// </summary>
         public string text
         {
@@ -36,6 +49,10 @@ namespace UnityEngine.UI
                 }
                 m_Text = newText;
                 onValueChanged.Invoke(m_Text);
+                if (m_TextComponent != null)
+                {
+                    m_TextComponent.text = m_Text;
+                }
             }
         }
     }

@@ -3,6 +3,7 @@ using Network.Logins;
 using SolleTia.BackEnd;
 using UI.UGUI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Account
@@ -38,6 +39,35 @@ namespace Game.Tests.Account
             Assert.False(Call(cb => PlayFabLoginCtrl.LoginWithDeviceId(oldDeviceId, cb, false)));
             Assert.True(Call(cb => PlayFabLoginCtrl.LoginWithDeviceId(newDeviceId, cb, false)));
             Assert.Equal(playerId, PlayFabCtrl.PlayFabId);
+        }
+
+        [Fact]
+        public void AGuestSigningOutIsWarnedAndEitherSentToLinkAnAccountOrSignedOut()
+        {
+            TestWorld.Menu();
+            var playerId = PlayFabCtrl.PlayFabId;
+            var settings = TestWorld.Open<SettingsPanel>(PanelType.SettingsPanel);
+
+            NotificationViewHandler window = null;
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                settings.OnTapLogOutBUtton();
+                FrameLoop.Run(1);
+                window = TestWorld.Shown<NotificationViewHandler>();
+            }));
+            Assert.Contains(window.GetComponentsInChildren<Text>(), label => label.text == "linked_accounts_device_id_only_logout");
+            window.OnButtonNoPressed();
+            FrameLoop.Run(3);
+            Assert.True(settings.accountTabPanel.activeInHierarchy);
+            Assert.Equal(playerId, PlayFabCtrl.PlayFabId);
+
+            settings.OnTapLogOutBUtton();
+            FrameLoop.Run(1);
+            TestWorld.Shown<NotificationViewHandler>().OnButtonYesPressed();
+            FrameLoop.Run(2);
+            Assert.True(WindowManager.GetWindow<UserPanel>().gameObject.activeInHierarchy);
+            Assert.Equal(string.Empty, PlayFabCtrl.PlayFabId);
+            Assert.Empty(Object.FindObjectsOfType<NotificationViewHandler>());
         }
 
         [Fact]

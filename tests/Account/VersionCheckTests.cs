@@ -1,24 +1,43 @@
+using System.Collections.Generic;
 using PlayFab.Internal;
 using SolleTia.BackEnd;
+using UI.UGUI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Account
 {
     public class VersionCheckTests
     {
-        [Theory]
-        [InlineData("1.0", true)]
-        [InlineData("2.0", false)]
-        public void SignInGoesOnOnlyWhenTheBuildIsNotTooOld(string minimalVersion, bool goesOn)
+        [Fact]
+        public void TooOldABuildStopsAtThePromptWhoseOkOpensTheStore()
         {
             TestWorld.Reset();
-            PlayFabStandIn.TitleData["minimalBuildVersionReliase"] = minimalVersion;
+            PlayFabStandIn.TitleData["minimalBuildVersionReliase"] = "2.0";
+            var log = new List<string>();
+            Application.LogCallback onLog = (text, stack, type) => log.Add(text);
+            Application.logMessageReceived += onLog;
+            try
+            {
+                global::Start.Program.Run(60);
 
-            global::Start.Program.Run(60);
+                // Signed in, but not on into the game: the guest gets no name and the login panel stays.
+                Assert.True(PlayFabCtrl.IsLogged);
+                Assert.False(PlayFabCtrl.UserName.StartsWith("Guest"));
+                Assert.True(WindowManager.GetWindow<UserPanel>().gameObject.activeInHierarchy);
+                var prompt = TestWorld.Shown<NotificationViewHandler>();
+                Assert.Contains(prompt.GetComponentsInChildren<Text>(), label => label.text == "backend_outdated_version_error_msg");
 
-            Assert.True(PlayFabCtrl.IsLogged);
-            Assert.Equal(goesOn, PlayFabCtrl.UserName.StartsWith("Guest"));
+                prompt.OnButtonOkPressed();
+                FrameLoop.Run(2);
+            }
+            finally
+            {
+                Application.logMessageReceived -= onLog;
+            }
+            Assert.Contains("Application.OpenURL: market://details?id=" + Application.identifier, log);
+            Assert.Empty(Object.FindObjectsOfType<NotificationViewHandler>());
         }
 
         [Theory]

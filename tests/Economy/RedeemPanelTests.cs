@@ -17,14 +17,16 @@ namespace Game.Tests.Economy
             var panel = WindowManager.GetWindow<RedeemPanel>();
             Assert.False(CurrencyDisplay.This.automaticUpdate);
 
-            // The title's settings file holds the coupon WELCOME, which grants a chest.
-            TestWorld.Widget<Text>(panel, "couponeCodeLabel").text = "WELCOME";
+            // The title's settings file holds the coupon WELCOME, which grants a chest; the player types it.
+            var input = TestWorld.Widget<InputField>(panel, "couponeInput");
+            input.text = "WELCOME";
             panel.SendCoupon();
             FrameLoop.Run(5);
             Assert.True(TestWorld.Widget<Transform>(panel, "cardsBlock").gameObject.activeSelf);
             Assert.Equal(1, TestWorld.Widget<Transform>(panel, "cardsGrid").childCount);
 
-            TestWorld.Widget<Text>(panel, "couponeCodeLabel").text = "WELCOME";
+            Assert.Equal(string.Empty, input.text);
+            input.text = "WELCOME";
             panel.SendCoupon();
             FrameLoop.Run(5);
             Assert.True(TestWorld.Widget<Transform>(panel, "errorsBlock").gameObject.activeSelf);

@@ -1,8 +1,6 @@
-using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.MatchGameRoom;
-using ExitGames.Client.Photon;
-using ExitGames.Client.Photon.Chat;
+using Network.Logins;
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
@@ -16,35 +14,7 @@ namespace Game.Tests.Social
 {
     public class MatchRoomTests
     {
-        /// <summary>The invited friend's own chat client, on another device.</summary>
-        private class FriendDevice : IChatClientListener
-        {
-            public readonly ChatClient Client;
-            public readonly List<string> Received = new List<string>();
-
-            public FriendDevice(string playFabId)
-            {
-                Client = new ChatClient(this);
-                Client.Connect(ChatSettings.Instance.AppId, "1.0", new AuthenticationValues(playFabId));
-                Client.Service();
-            }
-
-            public void OnPrivateMessage(string sender, object message, string channelName)
-            {
-                Received.Add(string.Join("|", ((object[])message).Select(part => part?.ToString())));
-            }
-
-            public void DebugReturn(DebugLevel level, string message) { }
-            public void OnDisconnected() { }
-            public void OnConnected() { }
-            public void OnChatStateChange(ChatState state) { }
-            public void OnGetMessages(string channelName, string[] senders, object[] messages) { }
-            public void OnSubscribed(string[] channels, bool[] results) { }
-            public void OnUnsubscribed(string[] channels) { }
-            public void OnStatusUpdate(string user, int status, bool gotMessage, object message) { }
-        }
-
-        private static (string me, FriendDevice friend, string friendId) PartyOwnerWithFriendOnline()
+        private static (string me, ChatDevice friend, string friendId) PartyOwnerWithFriendOnline()
         {
             PhotonChatCtrl.LogOut();
             TestWorld.Menu();
@@ -53,7 +23,7 @@ namespace Game.Tests.Social
             FrameLoop.Run(3);
             var me = TestWorld.NewGuest();
             Assert.True(PhotonChatCtrl.IsReady());
-            var friend = new FriendDevice(friendId);
+            var friend = new ChatDevice(friendId);
             return (me, friend, friendId);
         }
 
@@ -100,6 +70,52 @@ namespace Game.Tests.Social
 
             Assert.NotNull(MatchRoomController.Room.ExpectedPlayers.SingleOrDefault(p => p.PlayFabId == friendId));
             Assert.Contains(friend.Received, m => m.Contains("\"code\":\"I\"") && m.Contains(me));
+        }
+
+        [Fact]
+        public void AFriendsPartyInvitationShowsABadgeWhoseAcceptJoinsTheParty()
+        {
+            PhotonChatCtrl.LogOut();
+            TestWorld.Menu();
+            var me = PlayFabCtrl.PlayFabId;
+            var myDevice = DeviceIdController.GetCurrentDeviceId();
+            var ownerId = TestWorld.NewGuest();
+            var ownerName = PlayFabCtrl.UserName;
+            PlayFabStandIn.AddFriend(ownerId, me);
+            PlayFabStandIn.AddFriend(me, ownerId);
+            // The owner's game invites this player, whose phone is meanwhile signed in elsewhere.
+            var myPhone = new ChatDevice(me);
+            MatchRoomNet.InvitePlayer(me, "Me", 1, 1);
+            FrameLoop.Run(2);
+            myPhone.Client.Service();
+            var invitation = Assert.Single(myPhone.ReceivedPrivately);
+            myPhone.Client.Disconnect();
+
+            // This player signs in here; the owner, still online on a phone, sends the invitation again.
+            var panel = TestWorld.SignOut();
+            DeviceIdController.SetCurrentDeviceId(myDevice);
+            panel.OnExistDeviceIdLogin();
+            TestWorld.RunUntil(() => PlayFabCtrl.PlayFabId == me && PhotonChatCtrl.IsReady());
+            var ownerPhone = new ChatDevice(ownerId);
+            FrameLoop.Run(5);
+            InviteHandler badge = null;
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                ownerPhone.Client.SendPrivateMessage(me, invitation);
+                FrameLoop.Run(3);
+                badge = Object.FindObjectOfType<InvitationsPanel>().gridContainer.GetComponentInChildren<InviteHandler>();
+            }));
+            Assert.Equal(ownerName, badge.From);
+
+            badge.OnAccept();
+            TestWorld.RunUntil(() => MatchRoomController.IsInGroup);
+
+            Assert.True(MatchRoomController.IsInGroup);
+            Assert.False(MatchRoomController.IsMasterOfRoom);
+            Assert.Equal(MatchRoom.ChangeOwnerIdToGroupName(ownerId), MatchRoomController.Room.Name);
+            Assert.NotNull(MatchRoomController.GetPlayer(ownerId));
+            Assert.True(badge == null);
+            ownerPhone.Client.Disconnect();
         }
 
         [Fact]

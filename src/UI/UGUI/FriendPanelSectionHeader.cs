@@ -46,33 +46,29 @@ namespace UI.UGUI
         }
 
         /// <summary>
-        /// Rows are reused: one row a data entry, created as needed, and rows beyond the data are
-        /// hidden.
+        /// A new row for each data entry, as FriendUnit expects: a row starts its entry in its first
+        /// state, so one left waiting for an answer to an earlier request is not handed the next.
         /// </summary>
         public void InitializeWithData(List<FriendsPanel.FriendUnitData> data)
         {
-            shownCount = data.Count;
-            for (int i = 0; i < data.Count; i++)
+            foreach (var oldUnit in units)
             {
-                if (i >= units.Count)
-                {
-                    var unitObject = UIHelper.AddChild(unitsContainer, friendUnitPrefab.gameObject);
-                    var unit = unitObject.GetComponent<FriendUnit>();
-                    var button = unitObject.GetComponent<Button>();
-                    if (button != null)
-                    {
-                        button.onClick.AddListener(() => onChooseDelegate?.Invoke(unit));
-                    }
-                    units.Add(unit);
-                }
-
-                units[i].gameObject.SetActive(true);
-                units[i].SetFriendUnitData(data[i]);
+                Destroy(oldUnit.gameObject);
             }
+            units.Clear();
 
-            for (int i = data.Count; i < units.Count; i++)
+            shownCount = data.Count;
+            foreach (var entry in data)
             {
-                units[i].gameObject.SetActive(false);
+                var unitObject = UIHelper.AddChild(unitsContainer, friendUnitPrefab.gameObject);
+                var unit = unitObject.GetComponent<FriendUnit>();
+                var button = unitObject.GetComponent<Button>();
+                if (button != null)
+                {
+                    button.onClick.AddListener(() => onChooseDelegate?.Invoke(unit));
+                }
+                units.Add(unit);
+                unit.SetFriendUnitData(entry);
             }
 
             countLabel.text = data.Count.ToString();
