@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Start
 {
@@ -11,8 +12,9 @@ namespace Start
     public static partial class Program
     {
         /// <summary>
-        /// The code objects of the offline tutorial matches; their step chain, spawn points, way
-        /// points and building places are level content and are not written.
+        /// The code objects of the offline tutorial matches and their HUD (the move and attack
+        /// sticks, the tower and reinforcement buttons, the ammo label, the tower ghosts); their step
+        /// chain, spawn points, way points and building places are level content and are not written.
         /// </summary>
         private static readonly string[] TutorialRoots =
         {
@@ -25,6 +27,12 @@ namespace Start
             "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialTowerBuildingManager",
             "ClientSideTutorials.Scripts.TutorialBuildableAreasController",
             "ClientSideTutorials.Scripts.ETC.MenuExiter",
+            "Core.UI.SlotsElements.SlotJoystickElement",
+            "Core.UI.SlotsElements.SlotJoystickElement",
+            "ClientSideTutorials.Scripts.Skills.BuyTowerButtonBehaviour",
+            "ClientSideTutorials.Scripts.Skills.BuyReinforcementBehaviour",
+            "Assets.Scripts.UI.Weapons.AmmoLabel",
+            "RensaNor.TowersGhostHelper",
         };
 
         /// <summary>
@@ -37,7 +45,9 @@ namespace Start
         };
 
         /// <summary>
-        /// The tutorial scenes are loaded as the match scenes are.
+        /// The tutorial scenes are loaded as the match scenes are. In the menu, the tutorial's step
+        /// driver is a root of its own that wakes before the lobby (which configures it), beside the
+        /// tutorial events.
         /// </summary>
         static partial void AddTutorialSceneParts()
         {
@@ -45,6 +55,18 @@ namespace Start
             MatchSceneRoots["Tutorial_DeathMatch"] = TutorialRoots;
             MatchSceneRoots["tutor_schematic"] = SchematicTutorialRoots;
             MatchSceneRoots["tutor_schematic_CP"] = SchematicTutorialRoots;
+
+            var frontend = SceneRoots["frontend"];
+            var lobby = Array.FindIndex(frontend, root => Array.IndexOf(root.Split('+'), "TutorialSystemCtrl") > 0);
+            if (lobby >= 0)
+            {
+                frontend[lobby] = string.Join("+", Array.FindAll(frontend[lobby].Split('+'), className => className != "TutorialSystemCtrl"));
+                AddRoots("frontend", frontend[lobby], "TutorialEventsCtrl", "TutorialSystemCtrl");
+            }
+
+            Companions["ClientSideTutorials.Scripts.Tutorial.Elements.TutorialMoneysElement"] = new[] { typeof(Text) };
+            // The area last pressed: none until the player presses one.
+            EmptyFields.Add("LastArea");
         }
 
         /// <summary>
@@ -62,9 +84,94 @@ namespace Start
                     break;
                 case "MiniGame.MiniGamePlayer":
                     // The player's picture is a blank one.
-                    component.GetComponent<UnityEngine.UI.RawImage>().texture = new Texture2D(60, 60);
+                    component.GetComponent<RawImage>().texture = new Texture2D(60, 60);
+                    break;
+                case "Core.UI.SlotsElements.SlotJoystickElement":
+                    // The tutorial HUD's two sticks: the first moves, the second attacks.
+                    if (component.transform.parent == null)
+                    {
+                        var attack = GameObject.Find("MovementJoystick") != null || SceneObjects["Core.UI.SlotsElements.SlotJoystickElement"] == component;
+                        component.name = attack ? "AttackJoystick" : "MovementJoystick";
+                        SetField(component, "joystickType", Enum.Parse(Game.GetType("Core.UI.SlotsElements.JoysticksType"), component.name));
+                    }
+                    break;
+                case "ClientSideTutorials.Scripts.Skills.BuyTowerButtonBehaviour":
+                    // A mark for each tower place, grey while free, white once bought.
+                    SetField(component, "towersImages", Marks(component, 3));
+                    SetField(component, "towersColors", new[] { Color.gray, Color.white });
+                    break;
+                case "ClientSideTutorials.Scripts.Skills.BuyReinforcementBehaviour":
+                    SetField(component, "reinforcementsImages", Marks(component, 3));
+                    SetField(component, "reinforcementsColors", new[] { Color.gray, Color.white });
+                    break;
+                case "RensaNor.TowersGhostHelper":
+                    // A blank ghost for each tower type.
+                    var ghostType = component.GetType().GetField("TowerGhosts").FieldType.GetElementType();
+                    var towerTypes = Enum.GetValues(Game.GetType("Tower+Type"));
+                    var ghosts = Array.CreateInstance(ghostType, towerTypes.Length);
+                    for (var i = 0; i < towerTypes.Length; i++)
+                    {
+                        var ghost = Activator.CreateInstance(ghostType);
+                        ghostType.GetField("TowerType").SetValue(ghost, towerTypes.GetValue(i));
+                        ghostType.GetField("GhostPrefab").SetValue(ghost, Child(Assets(), "TowerGhost"));
+                        ghosts.SetValue(ghost, i);
+                    }
+                    SetField(component, "TowerGhosts", ghosts);
+                    break;
+                case "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialTowerBuildingManager":
+                    // The tower buttons shown over a pressed building place, hidden until then.
+                    SetField(component, "towersImage", AddChild(component, "Assets.Scripts.UI.Healthbars.UIAttachedElement", false));
+                    break;
+                case "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialMoneysElement":
+                    component.GetComponent<Text>().text = "999";
+                    break;
+                case "Tutorial.DynamicTutorial.DynamicTutorialsController":
+                    // A teacher for each type: its figure with the speech cloud and the OK button, hidden until a
+                    // step shows them.
+                    var teacherTypes = Enum.GetValues(Game.GetType("Tutorial.DynamicTutorial.TeacherType"));
+                    var teachers = Array.CreateInstance(Game.GetType("Tutorial.DynamicTutorial.UITeacher"), teacherTypes.Length);
+                    for (var i = 0; i < teacherTypes.Length; i++)
+                    {
+                        var teacher = Activator.CreateInstance(teachers.GetType().GetElementType());
+                        var figure = Child(component.transform, teacherTypes.GetValue(i).ToString());
+                        SetField(teacher, "Name", figure.name);
+                        SetField(teacher, "TeacherType", teacherTypes.GetValue(i));
+                        SetField(teacher, "TeacherObject", figure);
+                        SetField(teacher, "TeacherCloudText", Child(figure.transform, "TeacherCloudText").AddComponent<Text>());
+                        var okButton = Child(figure.transform, "TeacherOkButton");
+                        SetField(teacher, "TeacherOkButton", okButton.AddComponent<Button>());
+                        okButton.SetActive(false);
+                        figure.SetActive(false);
+                        teachers.SetValue(teacher, i);
+                    }
+                    SetField(component, "teachers", teachers);
+                    break;
+                case "UI.UGUI.TutorialSchematicCtrl":
+                    // The scene's camera, and the finish button (shown by the last part) that starts the
+                    // mode which the rules taught.
+                    var camera = new GameObject("Main Camera");
+                    camera.tag = "MainCamera";
+                    camera.AddComponent<Camera>();
+                    var finishButton = Child(component.transform, "finishButton");
+                    var onFinish = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "tutor_schematic" ? "OnStartWDClick" : "OnStartCPClick";
+                    finishButton.AddComponent<Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), component, onFinish));
+                    finishButton.SetActive(false);
+                    SetField(component, "finishButton", finishButton);
                     break;
             }
+        }
+
+        /// <summary>
+        /// Blank images, children of a button, that mark its count.
+        /// </summary>
+        private static Image[] Marks(Component owner, int count)
+        {
+            var marks = new Image[count];
+            for (var i = 0; i < count; i++)
+            {
+                marks[i] = Child(owner.transform, "Mark" + i).AddComponent<Image>();
+            }
+            return marks;
         }
     }
 }

@@ -10,9 +10,13 @@ using Core.GameLogic.AI;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.Configs.AIConfigs;
+using Core.Shared.GameLogic.Aspects.CollidableObjects;
 using Core.Shared.GameLogic.GameObjects;
+using Core.UI.SlotsElements;
+using ClientSideTutorials.Scripts.Skills;
 using SolleTia.BackEnd;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests.Tutorials
@@ -95,6 +99,8 @@ namespace Game.Tests.Tutorials
                 var won = Step(steps.transform, "Won");
 
                 var configure = wave.gameObject.AddComponent<ConfigureTutorialControlAction>();
+                TestWorld.Set(configure, "movementJoystick", GameObject.Find("MovementJoystick").GetComponent<SlotJoystickElement>());
+                TestWorld.Set(configure, "firingJoystick", GameObject.Find("AttackJoystick").GetComponent<SlotJoystickElement>());
                 var spawn = wave.gameObject.AddComponent<TutorialActionSpawnWaves>();
                 TestWorld.Set(spawn, "successWaveEvent", "WaveKilled");
                 TestWorld.Set(spawn, "enemies", new List<GameObjectConfig> { BotConfig(), BotConfig() });
@@ -135,6 +141,86 @@ namespace Game.Tests.Tutorials
 
                 Assert.False(TutorialTargetingController.Instance.HasTargets());
                 Assert.True(victory.activeSelf);
+            }
+            finally
+            {
+                GameState.OnLaunchFrontend();
+            }
+        }
+
+        /// <summary>
+        /// The level's first step hands the scene's sticks to the control and makes the player's hero; a drag on the
+        /// move stick walks the hero; a press on a building place shows the tower buttons, and the tower button builds
+        /// a tower there for its cost.
+        /// </summary>
+        [Fact]
+        public void TheIntroHeroWalksByTheMoveStickAndTheTowerButtonBuildsOnThePressedPlace()
+        {
+            EnterIntroTutorial();
+            try
+            {
+                var moveStick = GameObject.Find("MovementJoystick").GetComponent<SlotJoystickElement>();
+                var team = ScriptableObject.CreateInstance<TutorialTeamAspectConfig>();
+                team.BaseTeam = Team.Team0;
+                var body = ScriptableObject.CreateInstance<TutorialCollidableObjectAspectConfig>();
+                body.ColliderType = CollidersTypes.BoxCollider;
+                body.IsNeedUseRigidbody = true;
+                var movable = ScriptableObject.CreateInstance<TutorialMovableAspectConfig>();
+                movable.IsBelongsToUser = true;
+                movable.MaxSpeed = 6f;
+                var hero = Match.MatchWorld.ObjectConfig("Tutorial-Character-Armorer");
+                hero.GameObjectType = GameObjectType.Unit;
+                TestWorld.Set(hero, "playFabId", "Tutorial-Character-Armorer");
+                TestWorld.Set(hero, "ClientAspectsConfigs", new[] { Started(team), Started(body), Started(movable) });
+                var tower = Match.MatchWorld.ObjectConfig("Tutorial-Tower");
+                TestWorld.Set(tower, "ClientAspectsConfigs", new[] { Started(team) });
+
+                var steps = new GameObject("Steps");
+                steps.SetActive(false);
+                steps.AddComponent<TutorialStepsController>();
+                var first = Step(steps.transform, "Start");
+                var control = first.gameObject.AddComponent<ConfigureTutorialControlAction>();
+                TestWorld.Set(control, "movementJoystick", moveStick);
+                TestWorld.Set(control, "firingJoystick", GameObject.Find("AttackJoystick").GetComponent<SlotJoystickElement>());
+                var character = first.gameObject.AddComponent<TutorialGenerateCharacterAction>();
+                TestWorld.Set(character, "spawnPosition", new GameObject("Spawn").transform);
+                TestWorld.Set(character, "charactersConfigs", new[] { hero });
+                TestWorld.Set(character, "colonelConfig", Match.MatchWorld.ObjectConfig("Colonel"));
+                TestWorld.Set(character, "colonelTransform", new GameObject("Colonel").transform);
+                TestWorld.Set(first, "Actions", new List<TutorialAction> { control, character });
+                // A building place where the player's finger is on the screen.
+                var place = new GameObject("BuildingPlace");
+                place.transform.position = Camera.main.ScreenPointToRay(Input.mousePosition).GetPoint(10f);
+                var area = place.AddComponent<TutorialBuildableAreaAspect>();
+                TestWorld.Set(area, "selfCollider", place.AddComponent<BoxCollider>());
+                TestWorld.Set(TutorialTowerBuildingManager.Instance, "areas", new[] { area });
+                var towerButton = Object.FindObjectOfType<BuyTowerButtonBehaviour>();
+                TestWorld.Set(towerButton, "towerConfig", tower);
+
+                var exceptions = TestWorld.Exceptions(() =>
+                {
+                    steps.SetActive(true);
+                    FrameLoop.Run(2);
+                    var press = new PointerEventData(null) { position = (Vector2)moveStick.transform.position + new Vector2(100f, 0f) };
+                    moveStick.OnPointerDown(press);
+                    moveStick.OnDrag(press);
+                    FrameLoop.Run(30);
+                    moveStick.OnPointerUp(press);
+
+                    TutorialTowerBuildingManager.Instance.OnPointerDown(new PointerEventData(null));
+                    FrameLoop.Run(1);
+                    towerButton.OnPointerUp(new PointerEventData(null));
+                    FrameLoop.Run(1);
+                });
+
+                Assert.Equal(0, exceptions);
+                var unit = ((Component)TutorialControlHandler.Instance.Unit).transform;
+                Assert.InRange(unit.position.x, 5f, 7f);
+                Assert.Equal(0f, unit.position.z, 3);
+                var towers = TutorialTargetingController.Instance.GetTargets[Team.Team0];
+                Assert.Equal(2, towers.Count);
+                Assert.Equal(place.transform.position, towers[1].Position);
+                Assert.Equal("979", TutorialMoneysElement.Instance.GetComponent<UnityEngine.UI.Text>().text);
             }
             finally
             {
