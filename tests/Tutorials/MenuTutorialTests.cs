@@ -24,8 +24,13 @@ namespace Game.Tests.Tutorials
             return data;
         }
 
+        /// <summary>
+        /// The menu's step chain is scene content: the part's first step waits until the lobby shows (its event) while
+        /// no new gun is crafted (a global event, known as not raised once the menu's tutorial events wake); the next
+        /// step ends the part.
+        /// </summary>
         [Fact]
-        public void PastTheIntroAndFirstBattleTheLobbyStartsTheAbilitiesPartWhichIsSavedAsPassedWhenFinished()
+        public void PastTheIntroAndFirstBattleTheLobbyStartsTheAbilitiesPartWhoseStepsMoveOnTheirEventsToItsEnd()
         {
             TestWorld.Menu();
             Assert.True(TutorialManager.IsTutorialPartNotPassed(TutorialType.TutorialIntro));
@@ -35,15 +40,43 @@ namespace Game.Tests.Tutorials
             PlayFabStandIn.SetReadOnlyData(PlayFabCtrl.PlayFabId, "level", "1");
             PlayFabUserInfoCtrl.UpdateUserInfo();
             FrameLoop.Run(5);
+            var tutorial = Object.FindObjectOfType<TutorialSystemCtrl>();
+            var end = new GameObject("End").AddComponent<TutorialStep>();
+            end.transitions = new TutorialStep.TutorialStepTransition[0];
+            var finish = end.gameObject.AddComponent<TutorialAction_GameState>();
+            finish.setFrontendState = true;
+            TestWorld.Set(finish, "finishTutorialPart", true);
+            TestWorld.Set(finish, "finishTutorialType", TutorialType.TutorialAbilitiesAndWeapons);
+            end.startActions.Add(finish);
+            tutorial.abilitiesAndWeaponsTutorialStartStep.transitions = new[]
+            {
+                new TutorialStep.TutorialStepTransition
+                {
+                    globalEvents = new[]
+                    {
+                        new TutorialStep.TransitionGlobalEvent
+                        {
+                            globalEvents = TutorialEventsCtrl.TutorialGlobalEvents.GlobalEvent_MatchGamePanelActive,
+                            requiredValue = true,
+                        },
+                        new TutorialStep.TransitionGlobalEvent
+                        {
+                            globalEvents = TutorialEventsCtrl.TutorialGlobalEvents.GlobalEvent_Armory_NewGunCrafted,
+                            requiredValue = false,
+                        },
+                    },
+                    events = new TutorialStep.TransitionEvent[0],
+                    targetStep = end,
+                },
+            };
 
             TestWorld.PickHero();
-
-            Assert.Equal(GameState.State.Tutorial_Menu, GameState.activeState);
             Assert.True(TutorialManager.IsTutorialInProgress(TutorialType.TutorialAbilitiesAndWeapons));
-
-            TutorialManager.FinishTutorialPart();
+            Assert.Equal(GameState.State.Tutorial_Menu, GameState.activeState);
+            FrameLoop.Run(15);
             TutorialManager.LoadTutorialState(SavedUserData());
 
+            Assert.Equal(GameState.State.InMenu, GameState.activeState);
             Assert.False(TutorialManager.IsTutorialInProgress());
             Assert.True(TutorialManager.IsTutorialPartAlreadyPassed(TutorialType.TutorialAbilitiesAndWeapons));
             Assert.True(TutorialManager.IsTutorialPartNotPassed(TutorialType.TutorialCharacterUpgrade));
