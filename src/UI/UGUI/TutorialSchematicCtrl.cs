@@ -53,6 +53,11 @@ namespace UI.UGUI
 
         private void Start()
         {
+            // The parts are the schematic parts shown under this view, in their order.
+            foreach (var part in GetComponentsInChildren<TutorialSchematicPart>())
+            {
+                parts.Add(part.GetComponent<Animator>());
+            }
             if (dragSnapper)
             {
                 dragSnapper.ScrollToItem(0, true);
