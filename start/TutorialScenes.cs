@@ -77,14 +77,30 @@ namespace Start
             switch (component.GetType().FullName)
             {
                 case "MiniGame.MiniGameCreator":
-                    var miniGame = Prefab("MiniGame.MiniGameController").gameObject;
-                    AddComponent(miniGame, "MiniGame.PlatformsManager");
-                    AddComponent(miniGame, "MiniGame.MiniGameUI");
-                    SetField(component, "miniGamePrefab", miniGame);
+                    // The game's field, 600 wide, which the platforms cross at 200 a second, 20 faster at every
+                    // tenth point; its buttons play, jump and play again.
+                    var miniGame = Prefab("MiniGame.MiniGameController");
+                    ((RectTransform)miniGame.transform).sizeDelta = new Vector2(600f, 200f);
+                    SetField(miniGame, "accelerationChangeWithScores", 10);
+                    AddComponent(miniGame.gameObject, "MiniGame.PlatformsManager");
+                    var platforms = miniGame.gameObject.GetComponent(Game.GetType("MiniGame.PlatformsManager"));
+                    SetField(platforms, "platformStartSpeed", 200f);
+                    SetField(platforms, "platformAcceleration", 20f);
+                    AddComponent(miniGame.gameObject, "MiniGame.MiniGameUI");
+                    var miniGameUI = miniGame.gameObject.GetComponent(Game.GetType("MiniGame.MiniGameUI"));
+                    ButtonListener.Add((GameObject)GetField(miniGameUI, "playButton"), miniGame, "StartGame");
+                    ButtonListener.Add((GameObject)GetField(miniGameUI, "resetButton"), miniGame, "ResetGame");
+                    ButtonListener.Add((GameObject)GetField(miniGameUI, "jumpButton"), (Component)GetField(platforms, "player"), "Jump");
+                    SetField(component, "miniGamePrefab", miniGame.gameObject);
                     break;
                 case "MiniGame.MiniGamePlayer":
-                    // The player's picture is a blank one.
+                    // The player's picture is a blank one; it stands on the left of the field and jumps for
+                    // two thirds of a second.
                     component.GetComponent<RawImage>().texture = new Texture2D(60, 60);
+                    component.transform.localPosition = new Vector3(-450f, 0f, 0f);
+                    SetField(component, "gravity", 1f);
+                    SetField(component, "gravityChangeSpeed", 3f);
+                    SetField(component, "jumpSpeed", 6f);
                     break;
                 case "Core.UI.SlotsElements.SlotJoystickElement":
                     // The tutorial HUD's two sticks: the first moves, the second attacks.
@@ -172,6 +188,31 @@ namespace Start
                 marks[i] = Child(owner.transform, "Mark" + i).AddComponent<Image>();
             }
             return marks;
+        }
+    }
+
+    /// <summary>
+    /// A listener that the scene file keeps on a button (the engine's persistent listener): it is added
+    /// when the button wakes, so that the copy of a prefab calls its own copy of the target.
+    /// </summary>
+    public class ButtonListener : MonoBehaviour
+    {
+        public Component target;
+        public string method;
+
+        /// <summary>
+        /// Keeps a listener on a button that calls the target's method.
+        /// </summary>
+        public static void Add(GameObject button, Component target, string method)
+        {
+            var listener = button.AddComponent<ButtonListener>();
+            listener.target = target;
+            listener.method = method;
+        }
+
+        private void Awake()
+        {
+            GetComponent<Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), target, method));
         }
     }
 }
