@@ -103,11 +103,11 @@ namespace Start
                     SetField(component, "jumpSpeed", 6f);
                     break;
                 case "Core.UI.SlotsElements.SlotJoystickElement":
-                    // The tutorial HUD's two sticks: the first moves, the second attacks.
+                    // The tutorial HUD's two sticks, roots of its scenes: the first moves, the second (the one last
+                    // made of the class) attacks.
                     if (component.transform.parent == null)
                     {
-                        var attack = GameObject.Find("MovementJoystick") != null || SceneObjects["Core.UI.SlotsElements.SlotJoystickElement"] == component;
-                        component.name = attack ? "AttackJoystick" : "MovementJoystick";
+                        component.name = SceneObjects[component.GetType().FullName] == component ? "AttackJoystick" : "MovementJoystick";
                         SetField(component, "joystickType", Enum.Parse(Game.GetType("Core.UI.SlotsElements.JoysticksType"), component.name));
                     }
                     break;
