@@ -117,6 +117,8 @@ namespace Start
                     SetField(component, "towersColors", new[] { Color.gray, Color.white });
                     break;
                 case "ClientSideTutorials.Scripts.Skills.BuyReinforcementBehaviour":
+                    // A button that buys a reinforcement, with a mark for each one bought.
+                    component.gameObject.AddComponent<Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), component, "BuyReinforcement"));
                     SetField(component, "reinforcementsImages", Marks(component, 3));
                     SetField(component, "reinforcementsColors", new[] { Color.gray, Color.white });
                     break;

@@ -151,10 +151,10 @@ namespace Game.Tests.Tutorials
         /// <summary>
         /// The level's first step hands the scene's sticks to the control and makes the player's hero; a drag on the
         /// move stick walks the hero; a press on a building place shows the tower buttons, and the tower button builds
-        /// a tower there for its cost.
+        /// a tower there for its cost; the reinforcement button buys a reinforcement for its own.
         /// </summary>
         [Fact]
-        public void TheIntroHeroWalksByTheMoveStickAndTheTowerButtonBuildsOnThePressedPlace()
+        public void TheIntroHeroWalksByTheMoveStickAndTheHudsButtonsBuyATowerOnThePressedPlaceAndAReinforcement()
         {
             EnterIntroTutorial();
             try
@@ -196,6 +196,10 @@ namespace Game.Tests.Tutorials
                 TestWorld.Set(TutorialTowerBuildingManager.Instance, "areas", new[] { area });
                 var towerButton = Object.FindObjectOfType<BuyTowerButtonBehaviour>();
                 TestWorld.Set(towerButton, "towerConfig", tower);
+                var soldier = Match.MatchWorld.ObjectConfig("Tutorial-Soldier");
+                TestWorld.Set(soldier, "ClientAspectsConfigs", new[] { Started(team) });
+                var reinforcementButton = Object.FindObjectOfType<BuyReinforcementBehaviour>();
+                TestWorld.Set(reinforcementButton, "reinforcementConfig", soldier);
 
                 var exceptions = TestWorld.Exceptions(() =>
                 {
@@ -211,16 +215,18 @@ namespace Game.Tests.Tutorials
                     FrameLoop.Run(1);
                     towerButton.OnPointerUp(new PointerEventData(null));
                     FrameLoop.Run(1);
+                    reinforcementButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    FrameLoop.Run(1);
                 });
 
                 Assert.Equal(0, exceptions);
                 var unit = ((Component)TutorialControlHandler.Instance.Unit).transform;
                 Assert.InRange(unit.position.x, 5f, 7f);
                 Assert.Equal(0f, unit.position.z, 3);
-                var towers = TutorialTargetingController.Instance.GetTargets[Team.Team0];
-                Assert.Equal(2, towers.Count);
-                Assert.Equal(place.transform.position, towers[1].Position);
-                Assert.Equal("979", TutorialMoneysElement.Instance.GetComponent<UnityEngine.UI.Text>().text);
+                var bought = TutorialTargetingController.Instance.GetTargets[Team.Team0];
+                Assert.Equal(3, bought.Count);
+                Assert.Equal(place.transform.position, bought[1].Position);
+                Assert.Equal("964", TutorialMoneysElement.Instance.GetComponent<UnityEngine.UI.Text>().text);
             }
             finally
             {
