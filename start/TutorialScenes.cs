@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Start
 {
@@ -11,8 +12,9 @@ namespace Start
     public static partial class Program
     {
         /// <summary>
-        /// The code objects of the offline tutorial matches; their step chain, spawn points, way
-        /// points and building places are level content and are not written.
+        /// The code objects of the offline tutorial matches and their HUD (the move and attack
+        /// sticks, the tower and reinforcement buttons, the ammo label, the tower ghosts); their step
+        /// chain, spawn points, way points and building places are level content and are not written.
         /// </summary>
         private static readonly string[] TutorialRoots =
         {
@@ -25,6 +27,12 @@ namespace Start
             "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialTowerBuildingManager",
             "ClientSideTutorials.Scripts.TutorialBuildableAreasController",
             "ClientSideTutorials.Scripts.ETC.MenuExiter",
+            "Core.UI.SlotsElements.SlotJoystickElement",
+            "Core.UI.SlotsElements.SlotJoystickElement",
+            "ClientSideTutorials.Scripts.Skills.BuyTowerButtonBehaviour",
+            "ClientSideTutorials.Scripts.Skills.BuyReinforcementBehaviour",
+            "Assets.Scripts.UI.Weapons.AmmoLabel",
+            "RensaNor.TowersGhostHelper",
         };
 
         /// <summary>
@@ -37,7 +45,9 @@ namespace Start
         };
 
         /// <summary>
-        /// The tutorial scenes are loaded as the match scenes are.
+        /// The tutorial scenes are loaded as the match scenes are. In the menu, the tutorial's step
+        /// driver is a root of its own that wakes before the lobby (which configures it), beside the
+        /// tutorial events.
         /// </summary>
         static partial void AddTutorialSceneParts()
         {
@@ -45,6 +55,18 @@ namespace Start
             MatchSceneRoots["Tutorial_DeathMatch"] = TutorialRoots;
             MatchSceneRoots["tutor_schematic"] = SchematicTutorialRoots;
             MatchSceneRoots["tutor_schematic_CP"] = SchematicTutorialRoots;
+
+            var frontend = SceneRoots["frontend"];
+            var lobby = Array.FindIndex(frontend, root => Array.IndexOf(root.Split('+'), "TutorialSystemCtrl") > 0);
+            if (lobby >= 0)
+            {
+                frontend[lobby] = string.Join("+", Array.FindAll(frontend[lobby].Split('+'), className => className != "TutorialSystemCtrl"));
+                AddRoots("frontend", frontend[lobby], "TutorialEventsCtrl", "TutorialSystemCtrl");
+            }
+
+            Companions["ClientSideTutorials.Scripts.Tutorial.Elements.TutorialMoneysElement"] = new[] { typeof(Text) };
+            // The area last pressed: none until the player presses one.
+            EmptyFields.Add("LastArea");
         }
 
         /// <summary>
@@ -55,16 +77,144 @@ namespace Start
             switch (component.GetType().FullName)
             {
                 case "MiniGame.MiniGameCreator":
-                    var miniGame = Prefab("MiniGame.MiniGameController").gameObject;
-                    AddComponent(miniGame, "MiniGame.PlatformsManager");
-                    AddComponent(miniGame, "MiniGame.MiniGameUI");
-                    SetField(component, "miniGamePrefab", miniGame);
+                    // The game's field, 600 wide, which the platforms cross at 200 a second, 20 faster at every
+                    // tenth point; its buttons play, jump and play again.
+                    var miniGame = Prefab("MiniGame.MiniGameController");
+                    ((RectTransform)miniGame.transform).sizeDelta = new Vector2(600f, 200f);
+                    SetField(miniGame, "accelerationChangeWithScores", 10);
+                    AddComponent(miniGame.gameObject, "MiniGame.PlatformsManager");
+                    var platforms = miniGame.gameObject.GetComponent(Game.GetType("MiniGame.PlatformsManager"));
+                    SetField(platforms, "platformStartSpeed", 200f);
+                    SetField(platforms, "platformAcceleration", 20f);
+                    AddComponent(miniGame.gameObject, "MiniGame.MiniGameUI");
+                    var miniGameUI = miniGame.gameObject.GetComponent(Game.GetType("MiniGame.MiniGameUI"));
+                    ButtonListener.Add((GameObject)GetField(miniGameUI, "playButton"), miniGame, "StartGame");
+                    ButtonListener.Add((GameObject)GetField(miniGameUI, "resetButton"), miniGame, "ResetGame");
+                    ButtonListener.Add((GameObject)GetField(miniGameUI, "jumpButton"), (Component)GetField(platforms, "player"), "Jump");
+                    SetField(component, "miniGamePrefab", miniGame.gameObject);
                     break;
                 case "MiniGame.MiniGamePlayer":
-                    // The player's picture is a blank one.
-                    component.GetComponent<UnityEngine.UI.RawImage>().texture = new Texture2D(60, 60);
+                    // The player's picture is a blank one; it stands on the left of the field and jumps for
+                    // two thirds of a second.
+                    component.GetComponent<RawImage>().texture = new Texture2D(60, 60);
+                    component.transform.localPosition = new Vector3(-450f, 0f, 0f);
+                    SetField(component, "gravity", 1f);
+                    SetField(component, "gravityChangeSpeed", 3f);
+                    SetField(component, "jumpSpeed", 6f);
+                    break;
+                case "Core.UI.SlotsElements.SlotJoystickElement":
+                    // The tutorial HUD's two sticks, roots of its scenes: the first moves, the second (the one last
+                    // made of the class) attacks.
+                    if (component.transform.parent == null)
+                    {
+                        component.name = SceneObjects[component.GetType().FullName] == component ? "AttackJoystick" : "MovementJoystick";
+                        SetField(component, "joystickType", Enum.Parse(Game.GetType("Core.UI.SlotsElements.JoysticksType"), component.name));
+                    }
+                    break;
+                case "ClientSideTutorials.Scripts.Skills.BuyTowerButtonBehaviour":
+                    // A mark for each tower place, grey while free, white once bought.
+                    SetField(component, "towersImages", Marks(component, 3));
+                    SetField(component, "towersColors", new[] { Color.gray, Color.white });
+                    break;
+                case "ClientSideTutorials.Scripts.Skills.BuyReinforcementBehaviour":
+                    // A button that buys a reinforcement, with a mark for each one bought.
+                    component.gameObject.AddComponent<Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), component, "BuyReinforcement"));
+                    SetField(component, "reinforcementsImages", Marks(component, 3));
+                    SetField(component, "reinforcementsColors", new[] { Color.gray, Color.white });
+                    break;
+                case "RensaNor.TowersGhostHelper":
+                    // A blank ghost for each tower type.
+                    var ghostType = component.GetType().GetField("TowerGhosts").FieldType.GetElementType();
+                    var towerTypes = Enum.GetValues(Game.GetType("Tower+Type"));
+                    var ghosts = Array.CreateInstance(ghostType, towerTypes.Length);
+                    for (var i = 0; i < towerTypes.Length; i++)
+                    {
+                        var ghost = Activator.CreateInstance(ghostType);
+                        ghostType.GetField("TowerType").SetValue(ghost, towerTypes.GetValue(i));
+                        ghostType.GetField("GhostPrefab").SetValue(ghost, Child(Assets(), "TowerGhost"));
+                        ghosts.SetValue(ghost, i);
+                    }
+                    SetField(component, "TowerGhosts", ghosts);
+                    break;
+                case "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialTowerBuildingManager":
+                    // The tower buttons shown over a pressed building place, hidden until then.
+                    SetField(component, "towersImage", AddChild(component, "Assets.Scripts.UI.Healthbars.UIAttachedElement", false));
+                    break;
+                case "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialMoneysElement":
+                    component.GetComponent<Text>().text = "999";
+                    break;
+                case "Tutorial.DynamicTutorial.DynamicTutorialsController":
+                    // A teacher for each type: its figure with the speech cloud and the OK button, hidden until a
+                    // step shows them.
+                    var teacherTypes = Enum.GetValues(Game.GetType("Tutorial.DynamicTutorial.TeacherType"));
+                    var teachers = Array.CreateInstance(Game.GetType("Tutorial.DynamicTutorial.UITeacher"), teacherTypes.Length);
+                    for (var i = 0; i < teacherTypes.Length; i++)
+                    {
+                        var teacher = Activator.CreateInstance(teachers.GetType().GetElementType());
+                        var figure = Child(component.transform, teacherTypes.GetValue(i).ToString());
+                        SetField(teacher, "Name", figure.name);
+                        SetField(teacher, "TeacherType", teacherTypes.GetValue(i));
+                        SetField(teacher, "TeacherObject", figure);
+                        SetField(teacher, "TeacherCloudText", Child(figure.transform, "TeacherCloudText").AddComponent<Text>());
+                        var okButton = Child(figure.transform, "TeacherOkButton");
+                        SetField(teacher, "TeacherOkButton", okButton.AddComponent<Button>());
+                        okButton.SetActive(false);
+                        figure.SetActive(false);
+                        teachers.SetValue(teacher, i);
+                    }
+                    SetField(component, "teachers", teachers);
+                    break;
+                case "UI.UGUI.TutorialSchematicCtrl":
+                    // The scene's camera, and the finish button (shown by the last part) that starts the
+                    // mode which the rules taught.
+                    var camera = new GameObject("Main Camera");
+                    camera.tag = "MainCamera";
+                    camera.AddComponent<Camera>();
+                    var finishButton = Child(component.transform, "finishButton");
+                    var onFinish = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "tutor_schematic" ? "OnStartWDClick" : "OnStartCPClick";
+                    finishButton.AddComponent<Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), component, onFinish));
+                    finishButton.SetActive(false);
+                    SetField(component, "finishButton", finishButton);
                     break;
             }
+        }
+
+        /// <summary>
+        /// Blank images, children of a button, that mark its count.
+        /// </summary>
+        private static Image[] Marks(Component owner, int count)
+        {
+            var marks = new Image[count];
+            for (var i = 0; i < count; i++)
+            {
+                marks[i] = Child(owner.transform, "Mark" + i).AddComponent<Image>();
+            }
+            return marks;
+        }
+    }
+
+    /// <summary>
+    /// A listener that the scene file keeps on a button (the engine's persistent listener): it is added
+    /// when the button wakes, so that the copy of a prefab calls its own copy of the target.
+    /// </summary>
+    public class ButtonListener : MonoBehaviour
+    {
+        public Component target;
+        public string method;
+
+        /// <summary>
+        /// Keeps a listener on a button that calls the target's method.
+        /// </summary>
+        public static void Add(GameObject button, Component target, string method)
+        {
+            var listener = button.AddComponent<ButtonListener>();
+            listener.target = target;
+            listener.method = method;
+        }
+
+        private void Awake()
+        {
+            GetComponent<Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), target, method));
         }
     }
 }
