@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 namespace Start
@@ -63,11 +62,6 @@ namespace Start
                     SetField(component, "publicChatPanel", AddChild(component, "UI.UGUI.PublicChatPanel").gameObject);
                     SetField(component, "roomChatPanel", AddChild(component, "UI.UGUI.RoomChatPanel", false).gameObject);
                     SetField(component, "privateChatPanel", AddChild(component, "UI.UGUI.PrivateChatPanel", false));
-                    // Each tab's image and label, which choosing a tab colours.
-                    foreach (var tab in new[] { "coloringComponentsGlobal", "coloringComponentsPrivate", "coloringComponentsRoom" })
-                    {
-                        CreatePlainWidgets(component, tab);
-                    }
                     break;
                 case "UI.UGUI.InvitationsPanel":
                     // The badge of an invitation, held hidden until one comes and copied for each.
@@ -99,23 +93,6 @@ namespace Start
             input.textComponent = Child(input.transform, labelName).AddComponent<UnityEngine.UI.Text>();
             SetField(component, inputName, input);
             SetField(component, labelName, input.textComponent);
-        }
-
-        /// <summary>
-        /// The engine components and game objects held in a plain [Serializable] class of a component,
-        /// each a child of the component, as the scene file holds them.
-        /// </summary>
-        private static void CreatePlainWidgets(Component owner, string name)
-        {
-            var plain = GetField(owner, name);
-            foreach (var field in plain.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-            {
-                if ((field.IsPublic || field.GetCustomAttribute<SerializeField>() != null) && field.GetValue(plain) == null
-                    && (field.FieldType == typeof(GameObject) || (typeof(Component).IsAssignableFrom(field.FieldType) && field.FieldType.Assembly != Game)))
-                {
-                    field.SetValue(plain, Widget(owner, field.FieldType, name + field.Name));
-                }
-            }
         }
     }
 }

@@ -639,7 +639,8 @@ namespace Start
         /// still empty: a game object or an engine component (text, input field, button, ...) gets a
         /// child holding it; one of the game's own components is the one of that class above it or
         /// among the scene's roots, else a child holding it, made the same way. A field named as a prefab gets its object kept inactive, as the engine keeps prefab
-        /// assets, until the code instantiates it.
+        /// assets, until the code instantiates it. The game objects and engine components that a
+        /// plain [Serializable] class of the component holds are made the same way.
         /// </summary>
         private static void CreateWidgets(Component owner)
         {
@@ -664,6 +665,32 @@ namespace Start
                     }
 
                     field.SetValue(owner, Widget(owner, fieldType, field.Name));
+                }
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if ((field.IsPublic || field.GetCustomAttribute<SerializeField>() != null) && !field.IsNotSerialized
+                        && field.FieldType.IsClass && field.FieldType.IsSerializable && field.FieldType.Assembly == Game
+                        && !typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) && field.GetValue(owner) != null)
+                    {
+                        CreatePlainWidgets(owner, field.Name);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The engine components and game objects held in a plain [Serializable] class of a component,
+        /// each a child of the component, as the scene file holds them.
+        /// </summary>
+        private static void CreatePlainWidgets(Component owner, string name)
+        {
+            var plain = GetField(owner, name);
+            foreach (var field in plain.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if ((field.IsPublic || field.GetCustomAttribute<SerializeField>() != null) && field.GetValue(plain) == null
+                    && (field.FieldType == typeof(GameObject) || (typeof(Component).IsAssignableFrom(field.FieldType) && field.FieldType.Assembly != Game)))
+                {
+                    field.SetValue(plain, Widget(owner, field.FieldType, name + field.Name));
                 }
             }
         }
