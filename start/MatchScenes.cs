@@ -43,6 +43,13 @@ namespace Start
         }
 
         /// <summary>
+        /// The game's configs that its configs asset (the GameConfigsContainer prefab) lists: the
+        /// object, affector and skill configs are content assets that are not written; a test puts
+        /// those it needs here before the start runs, as the asset would hold them.
+        /// </summary>
+        public static readonly List<ScriptableObject> GameConfigs = new List<ScriptableObject>();
+
+        /// <summary>
         /// Sets the serialized fields of a match scene's object that the scene file would hold.
         /// </summary>
         private static void SetMatchSceneFields(Component component)
@@ -80,6 +87,20 @@ namespace Start
 
             switch (component.GetType().FullName)
             {
+                case "Core.Shared.GameLogic.Aspects.Configs.GameConfigsContainer":
+                    // Each config list holds the given configs of its kind.
+                    foreach (var list in component.GetType().GetFields())
+                    {
+                        if (list.FieldType.IsArray)
+                        {
+                            var kind = list.FieldType.GetElementType();
+                            var configs = GameConfigs.FindAll(kind.IsInstanceOfType);
+                            var array = System.Array.CreateInstance(kind, configs.Count);
+                            ((System.Collections.ICollection)configs).CopyTo(array, 0);
+                            list.SetValue(component, array);
+                        }
+                    }
+                    break;
                 case "Core.Shared.GameLogic.GameModes.WaterDefenceMode":
                 case "Core.Shared.GameLogic.GameModes.DeathMatchMode":
                 case "Core.Shared.GameLogic.GameModes.CapturedPointsMode":

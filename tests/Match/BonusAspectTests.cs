@@ -15,14 +15,13 @@ namespace Game.Tests.Match
         public void BonusMessageRpcFloatsTheBonusNameInTheBattleHud()
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
-            var mode = Core.Client.Game.Data.ModeData;
             var bonus = ScriptableObject.CreateInstance<BonusAspectConfig>();
             bonus.BonusType = InGameBonusType.Heal;
             var message = ScriptableObject.CreateInstance<BonusMessageAspectConfig>();
             message.LocalizationNameBonus = "bonus_heal";
             var config = MatchWorld.ObjectConfig("HealBonus", bonus, message);
-            MatchWorld.Configs(config);
+            MatchWorld.Enter(config);
+            var mode = Core.Client.Game.Data.ModeData;
 
             var go = MatchWorld.Spawn(config, 61, 0, w => w.Write(false));
             Assert.IsType<BaseBonusAspect>(mode.ObjectsContainer.GetObject(61).GetActiveAspect<IBonusAspect>());

@@ -16,9 +16,8 @@ namespace Game.Tests.Match
         public void OccupiedNodesFollowStateDeltaAndRpc()
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
             var config = MatchWorld.ObjectConfig("TowersArea", ScriptableObject.CreateInstance<BuildableTowersAreaAspectConfig>());
-            MatchWorld.Configs(config);
+            MatchWorld.Enter(config);
             var go = MatchWorld.Spawn(config, 35, 0, w =>
             {
                 w.Write(true);          // aspect data follows
@@ -41,11 +40,10 @@ namespace Game.Tests.Match
         public void DeltaWithoutTheBitLeavesTheListAndTheStreamInStep()
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
             var health = ScriptableObject.CreateInstance<HealthAspectConfig>();
             health.MaxHealth = new ComplexFloatData { BaseValue = 100 };
             var config = MatchWorld.ObjectConfig("TowersArea", ScriptableObject.CreateInstance<BuildableTowersAreaAspectConfig>(), health);
-            MatchWorld.Configs(config);
+            MatchWorld.Enter(config);
             var go = MatchWorld.Spawn(config, 35, 0, w =>
             {
                 w.Write(true); w.Write((byte)1); w.Write(4);

@@ -15,11 +15,10 @@ namespace Game.Tests.Match
         public void JoinedCapturedPointIsLostToTheOtherTeam()
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
             var capture = ScriptableObject.CreateInstance<CapturablePointAspectConfig>();
             capture.NecessaryCaptureValue = 100;
             var point = MatchWorld.ObjectConfig("Point", ScriptableObject.CreateInstance<TeamAspectConfig>(), capture);
-            MatchWorld.Configs(point);
+            MatchWorld.Enter(point);
             var go = MatchWorld.Spawn(point, 31, 0, w =>
             {
                 w.Write(true); w.Write((byte)Team.Team0);            // team aspect

@@ -15,11 +15,10 @@ namespace Game.Tests.Match
         public void SkillStateRpcCreatesTheSkillAndReportsIt()
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
             var dash = ScriptableObject.CreateInstance<SkillWithIdConfig>();
             dash.playFabId = "Dash";
             var hero = MatchWorld.ObjectConfig("Hero", ScriptableObject.CreateInstance<CastSkillsAspectConfig>());
-            MatchWorld.Configs(hero, dash);
+            MatchWorld.Enter(hero, dash);
             var go = MatchWorld.Spawn(hero, 71, 1, w =>
             {
                 w.Write(1f); w.Write(1f);        // reloading and global cool-down modifiers

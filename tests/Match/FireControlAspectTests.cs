@@ -16,12 +16,11 @@ namespace Game.Tests.Match
         public void FiringFollowsTheServerAndStopsWhenFiringIsTakenAway()
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
             var health = ScriptableObject.CreateInstance<HealthAspectConfig>();
             health.MaxHealth = new ComplexFloatData { BaseValue = 10 };
             var target = MatchWorld.ObjectConfig("Target", health);
             var gunner = MatchWorld.ObjectConfig("Gunner", ScriptableObject.CreateInstance<FireControlAspectConfig>());
-            MatchWorld.Configs(target, gunner);
+            MatchWorld.Enter(target, gunner);
             MatchWorld.Spawn(target, 52, 2, w =>
             {
                 w.Write(10f); w.Write(0f); w.Write(true); w.Write(0f); w.Write(false);

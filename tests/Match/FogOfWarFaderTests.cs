@@ -14,19 +14,20 @@ namespace Game.Tests.Match
         public void UnitLeftInTheFogFadesOutUnlessItIsAnAlly(bool enemy, bool staysSeen)
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
-            var ours = Client.Game.Data.Users.GetCurrent().InGameUserModel.Team;
-            var theirs = ours == Team.Team0 ? Team.Team1 : Team.Team0;
-            // The unit's look, as the game's content gives it: a body with a renderer.
+            // The unit's look, as the game's content gives it: a body with a renderer, a prefab kept
+            // out of the scenes.
             var body = new GameObject("Body");
             body.SetActive(false);
+            Object.DontDestroyOnLoad(body);
             body.AddComponent<MeshRenderer>();
             var visual = ScriptableObject.CreateInstance<SimpleVisualAspectConfig>();
             visual.ObjectsForInstantiate = new[] { body };
             visual.IsFogOfWarActive = true;
             var unit = MatchWorld.ObjectConfig("Unit", ScriptableObject.CreateInstance<TeamAspectConfig>(), ScriptableObject.CreateInstance<FogOfWarActorAspectConfig>());
             TestWorld.Set(unit, "ClientAspectsConfigs", new[] { new AspectsConfigContainer { IsStarted = true, AspectConfig = visual } });
-            MatchWorld.Configs(unit);
+            MatchWorld.Enter(unit);
+            var ours = Client.Game.Data.Users.GetCurrent().InGameUserModel.Team;
+            var theirs = ours == Team.Team0 ? Team.Team1 : Team.Team0;
             var go = MatchWorld.Spawn(unit, 61, 2, w =>
             {
                 w.Write(true); w.Write((byte)(enemy ? theirs : ours));

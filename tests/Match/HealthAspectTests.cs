@@ -22,9 +22,8 @@ namespace Game.Tests.Match
         public void SyncedStateSetsHealthAndDeltaReadsOnlyDirtyHealth()
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
             var unit = MatchWorld.ObjectConfig("Unit", Health(100));
-            MatchWorld.Configs(unit);
+            MatchWorld.Enter(unit);
             var go = MatchWorld.Spawn(unit, 11, 1, w =>
             {
                 // Smart-serialised values: MaxHealth, ChanceMissModificator, IsDealDamage, ExtraHealth.
@@ -54,9 +53,8 @@ namespace Game.Tests.Match
         public void DeathRpcReportsTheKiller()
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
             var unit = MatchWorld.ObjectConfig("Unit", Health(100), ScriptableObject.CreateInstance<DeathAspectConfig>());
-            MatchWorld.Configs(unit);
+            MatchWorld.Enter(unit);
             System.Action<UnityEngine.Networking.NetworkWriter> state = w =>
             {
                 w.Write(100f); w.Write(0f); w.Write(true); w.Write(0f); w.Write(true); w.Write(100f);

@@ -21,9 +21,8 @@ namespace Game.Tests.Match
             TestWorld.Reset();
             var tower = MatchWorld.ObjectConfig("Tower");
             var wall = MatchWorld.ObjectConfig("Wall");
-            MatchWorld.Enter();
+            MatchWorld.Enter(tower, wall);
             var mode = MatchWorld.SpawnMode(new short[] { 1, 2 });
-            MatchWorld.Configs(tower, wall);
             MatchWorld.Spawn(tower, 81, 1, null);
             MatchWorld.Spawn(tower, 82, 1, null);
             MatchWorld.Spawn(wall, 83, 2, null);
@@ -60,13 +59,12 @@ namespace Game.Tests.Match
         public void CapturePointsTellsTheTeamWithFewerPointsInTheLastSeconds()
         {
             TestWorld.Reset();
-            MatchWorld.Enter(MatchType.Captured);
-            var mode = Assert.IsType<CapturedPointsMode>(MatchWorld.SpawnMode(new short[0]));
             // The level's two points (scene content), both held by team 0.
             var capture = ScriptableObject.CreateInstance<CapturablePointAspectConfig>();
             capture.NecessaryCaptureValue = 100;
             var point = MatchWorld.ObjectConfig("Point", ScriptableObject.CreateInstance<TeamAspectConfig>(), capture);
-            MatchWorld.Configs(point);
+            MatchWorld.Enter(MatchType.Captured, point);
+            var mode = Assert.IsType<CapturedPointsMode>(MatchWorld.SpawnMode(new short[0]));
             System.Action<UnityEngine.Networking.NetworkWriter> held = w =>
             {
                 w.Write(true); w.Write((byte)Team.Team0); w.Write(100f);

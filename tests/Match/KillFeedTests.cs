@@ -21,12 +21,12 @@ namespace Game.Tests.Match
         public void KillMessageShowsKillerAndVictimInTheFeed()
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
             var hero = MatchWorld.ObjectConfig("Hero", ScriptableObject.CreateInstance<TeamAspectConfig>());
             hero.GameObjectType = Core.Shared.GameLogic.GameObjects.GameObjectType.Unit;
             var player = MatchWorld.ObjectConfig("Player", ScriptableObject.CreateInstance<TeamAspectConfig>(), ScriptableObject.CreateInstance<UserUnitRespawnControlConfig>());
             player.GameObjectType = Core.Shared.GameLogic.GameObjects.GameObjectType.UserObject;
-            var configs = MatchWorld.Configs(hero, player);
+            MatchWorld.Enter(hero, player);
+            var configs = Core.SharedSingletons.ConfigsContainer;
             MatchWorld.SendUsers(1, (1, "Killer", Team.Team0), (2, "Victim", Team.Team1));
             // Each user's object with its respawn control, which joins the user's unit when the server names it.
             foreach (var (userId, team) in new[] { ((short)1, Team.Team0), ((short)2, Team.Team1) })

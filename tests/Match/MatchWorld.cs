@@ -23,21 +23,34 @@ namespace Game.Tests.Match
         private static readonly Dictionary<GameObjectConfig, GameObject> prefabs = new Dictionary<GameObjectConfig, GameObject>();
 
         /// <summary>
-        /// The match as the program reaches it: the start runs and signs in; once the profile is
-        /// loaded the client searches for a game, as the menu's play button does, joins the
-        /// game-server stand-in's game (water defence, its default) and loads the match scene that
-        /// the start creates. Returns when the game has started and the matching screen has faded out.
+        /// The match as the program reaches it, with the game's content given (object, affector and
+        /// skill configs, in the start's configs asset, and each object config's network prefab
+        /// among the network manager's spawnable prefabs): the start runs and signs in; once the
+        /// profile is loaded the client searches for a game, as the menu's play button does, joins
+        /// the game-server stand-in's game (water defence, its default, or the match type given) and
+        /// loads the match scene that the start creates. Returns when the game has started and the
+        /// matching screen has faded out.
         /// </summary>
-        public static void Enter(Core.Matchmaking.MatchType? matchType = null)
+        public static void Enter(params ScriptableObject[] content)
+        {
+            Enter(null, content);
+        }
+
+        public static void Enter(Core.Matchmaking.MatchType? matchType, params ScriptableObject[] content)
         {
             // As in a new process: no game is being played or cached yet.
             Client.StatusManager.SetStatus(ClientStatusType.StateUndefined);
             Client.CachedGamesHandler.CachedServers.Clear();
             GameServerStandIn.LocalGameServer.Start();
+            global::Start.Program.GameConfigs.AddRange(content);
             Action play = null;
             play = () =>
             {
                 PlayFabCtrl.onLoadBasic -= play;
+                foreach (var config in System.Linq.Enumerable.OfType<GameObjectConfig>(content))
+                {
+                    Client.UnityNetworkController.CustomNetworkManager.spawnPrefabs.Add(Prefab(config));
+                }
                 if (matchType != null)
                 {
                     // A game with bots (the bot slot's toggle), of the match type whose page the player
@@ -48,7 +61,14 @@ namespace Game.Tests.Match
                 SharedSingletons.CoroutinesController.StartSimpleTimeOffsetCoroutine(() => Client.MatchmakingController.StartMatchmake(), 1f);
             };
             PlayFabCtrl.onLoadBasic += play;
-            global::Start.Program.Run(300);
+            try
+            {
+                global::Start.Program.Run(300);
+            }
+            finally
+            {
+                global::Start.Program.GameConfigs.Clear();
+            }
         }
 
         /// <summary>
@@ -148,27 +168,6 @@ namespace Game.Tests.Match
         }
 
         /// <summary>
-        /// Loads the configs as the configs scene object does, and returns it.
-        /// </summary>
-        public static ConfigsContainer Configs(params ScriptableObject[] configs)
-        {
-            var lists = GameConfigsContainer.Instance;
-            if (lists == null)
-            {
-                lists = new GameObject("GameConfigs").AddComponent<GameConfigsContainer>();
-            }
-            lists.GameObjectConfigs = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<GameObjectConfig>(configs));
-            lists.AffectorsConfigs = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<Core.Shared.GameLogic.GameObjects.AffectorConfig>(configs));
-            lists.SkillsConfigs = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<Core.Shared.GameLogic.GameObjects.SkillConfig>(configs));
-            lists.UpgradesConfigs = new Core.Shared.GameLogic.Configures.Upgrades.UpgradesConfig[0];
-            lists.GunConfigs = new Core.GameLogic.Guns.GunConfig[0];
-            lists.ParticleConfigs = new Core.Shared.Visual.Particles.ParticleConfig[0];
-            lists.HatConfigs = new Core.Visual.HatConfig[0];
-            lists.RaycastHelperConfig = ScriptableObject.CreateInstance<global::Shared.UnityHelpers.RaycastHelperConfig>();
-            return new GameObject("Configs").AddComponent<ConfigsContainer>();
-        }
-
-        /// <summary>
         /// A spawned network object as the server sends it: a spawn message for the config's prefab
         /// (the object and its aspects) with the initial snapshot, read by the client scene.
         /// </summary>
@@ -233,7 +232,7 @@ namespace Game.Tests.Match
 
         /// <summary>
         /// The config's prefab, as the game's prefab holds it: the network identity, the object and
-        /// its network aspects; registered as spawnable.
+        /// its network aspects.
         /// </summary>
         private static GameObject Prefab(GameObjectConfig config)
         {
@@ -244,13 +243,13 @@ namespace Game.Tests.Match
             var prefab = new GameObject(config.name);
             prefabs[config] = prefab;
             prefab.SetActive(false);
+            UnityEngine.Object.DontDestroyOnLoad(prefab);
             prefab.AddComponent<NetworkIdentity>().localPlayerAuthority = true;
             prefab.AddComponent<Core.Shared.GameLogic.GameObjects.NetworkObject>();
             foreach (var container in config.GetAspects())
             {
                 prefab.AddComponent(container.AspectConfig.ObjectType);
             }
-            ClientScene.RegisterPrefab(prefab);
             return prefab;
         }
     }

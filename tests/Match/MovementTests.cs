@@ -49,9 +49,9 @@ namespace Game.Tests.Match
         [Fact]
         public void ServerPositionsMoveAnotherPlayersUnit()
         {
-            InMatch();
+            TestWorld.Reset();
             var hero = Hero();
-            MatchWorld.Configs(hero);
+            InMatch(hero);
             var go = MatchWorld.Spawn(hero, 51, 2, UnitState);
             var movable = go.GetComponent<ClassicMovableAspect>();
 
@@ -73,13 +73,12 @@ namespace Game.Tests.Match
         }
 
         /// <summary>
-        /// The start with the player joining a match: the match scene up and the clock synced
-        /// with the game server.
+        /// The start with the player joining a match with the given content: the match scene up
+        /// and the clock synced with the game server.
         /// </summary>
-        private static void InMatch()
+        private static void InMatch(params GameObjectConfig[] content)
         {
-            TestWorld.Reset();
-            MatchWorld.Enter();
+            MatchWorld.Enter(content);
             Assert.True(Client.UnityNetworkController.IsConnected);
             Assert.True(SynhStatic.TimeSynhronisedComplete);
         }
@@ -87,13 +86,12 @@ namespace Game.Tests.Match
         [Fact]
         public void PlayersMovementGoesToTheServerAsCommands()
         {
-            InMatch();
-
+            TestWorld.Reset();
             var player = MatchWorld.ObjectConfig("Player", ScriptableObject.CreateInstance<PlayerControlAspectConfig>(), ScriptableObject.CreateInstance<UserUnitRespawnControlConfig>());
             player.GameObjectType = GameObjectType.UserObject;
             TestWorld.Set(player, "ClientAspectsConfigs", new[] { new AspectsConfigContainer { IsStarted = true, AspectConfig = ScriptableObject.CreateInstance<UserUIAspectConfig>() } });
             var hero = Hero(ScriptableObject.CreateInstance<UserUnitControlAspectConfig>());
-            MatchWorld.Configs(player, hero);
+            InMatch(player, hero);
             // The server's side of the commands: hash, sender and arguments, as the server reads them.
             var directions = new List<Vector3>();
             var positions = new List<Vector3>();

@@ -14,12 +14,11 @@ namespace Game.Tests.Match
         public void SpawnSnapshotRegistersTheObjectWithItsAspects()
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
-            var mode = Core.Client.Game.Data.ModeData;
             var health = ScriptableObject.CreateInstance<HealthAspectConfig>();
             health.MaxHealth = new ComplexFloatData { BaseValue = 250 };
             var unit = MatchWorld.ObjectConfig("Unit", health);
-            MatchWorld.Configs(unit);
+            MatchWorld.Enter(unit);
+            var mode = Core.Client.Game.Data.ModeData;
 
             var go = MatchWorld.Spawn(unit, 7, 3, w =>
             {
@@ -40,10 +39,9 @@ namespace Game.Tests.Match
         public void OwnerMessageGivesTheLocalPlayerAndAuthority()
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
-            var mode = Core.Client.Game.Data.ModeData;
             var user = MatchWorld.ObjectConfig("User", ScriptableObject.CreateInstance<UserUnitRespawnControlConfig>());
-            MatchWorld.Configs(user);
+            MatchWorld.Enter(user);
+            var mode = Core.Client.Game.Data.ModeData;
             System.Action<UnityEngine.Networking.NetworkWriter> state = w =>
             {
                 w.Write(true); w.Write("Hero"); w.Write(0); w.Write(false); w.Write(false);

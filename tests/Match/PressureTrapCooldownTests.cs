@@ -19,9 +19,8 @@ namespace Game.Tests.Match
         public void TrapCooldownOfWholeSecondsCountsDownToReady()
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
             var config = MatchWorld.ObjectConfig("Trap", ScriptableObject.CreateInstance<PressureTrapAspectConfig>());
-            MatchWorld.Configs(config);
+            MatchWorld.Enter(config);
 
             var texts = UIBattleManager.Instance.TextManager;
 

@@ -19,10 +19,10 @@ namespace Game.Tests.Match
         public void AffectorsArriveStackByHashAndLeave()
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
             var blinding = ScriptableObject.CreateInstance<BlindingAffectorConfig>();
             var unit = MatchWorld.ObjectConfig("Unit", ScriptableObject.CreateInstance<ReceiveAffectorAspectConfig>());
-            var configs = MatchWorld.Configs(unit, blinding);
+            MatchWorld.Enter(unit, blinding);
+            var configs = Core.SharedSingletons.ConfigsContainer;
             int blindingId = configs.GetConfigNumber(blinding);
             var go = MatchWorld.Spawn(unit, 61, 1, w =>
             {

@@ -20,8 +20,6 @@ namespace Game.Tests.Match
         public void FinishRpcEndsTheMatchAndTheResultsShowTheWin()
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
-            var finisher = MatchWorld.SpawnMode(new short[0]).SessionFinisher;
             // The player's user object, with its team and camera, as the server's content gives it.
             var camera = ScriptableObject.CreateInstance<CameraVisualConfig>();
             camera.DefaultCameraSettings = new CameraSettings();
@@ -29,7 +27,8 @@ namespace Game.Tests.Match
             var user = MatchWorld.ObjectConfig("User", ScriptableObject.CreateInstance<UserUnitRespawnControlConfig>(), ScriptableObject.CreateInstance<TeamAspectConfig>());
             user.GameObjectType = GameObjectType.UserObject;
             TestWorld.Set(user, "ClientAspectsConfigs", new[] { new AspectsConfigContainer { IsStarted = true, AspectConfig = camera } });
-            MatchWorld.Configs(user);
+            MatchWorld.Enter(user);
+            var finisher = MatchWorld.SpawnMode(new short[0]).SessionFinisher;
             var player = Client.Game.Data.Users.GetCurrent().InGameUserModel;
             MatchWorld.Own(MatchWorld.Spawn(user, 41, player.UniqueId, w =>
             {

@@ -15,11 +15,10 @@ namespace Game.Tests.Match
         public void DamageShowsAtOnceAndTheTrailCatchesUp()
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
             var health = ScriptableObject.CreateInstance<HealthAspectConfig>();
             health.MaxHealth = new ComplexFloatData { BaseValue = 120 };
             var unit = MatchWorld.ObjectConfig("Unit", health, ScriptableObject.CreateInstance<HealthVisualAspectConfig>());
-            MatchWorld.Configs(unit);
+            MatchWorld.Enter(unit);
             var go = MatchWorld.Spawn(unit, 11, 1, w =>
             {
                 // MaxHealth, ChanceMissModificator, IsDealDamage, ExtraHealth; then the current health.

@@ -12,10 +12,9 @@ namespace Game.Tests.Match
         public void RespawnCountsDownUntilTheUnitArrives()
         {
             TestWorld.Reset();
-            MatchWorld.Enter();
             var user = MatchWorld.ObjectConfig("User", ScriptableObject.CreateInstance<UserUnitRespawnControlConfig>());
             var hero = MatchWorld.ObjectConfig("Hero");
-            MatchWorld.Configs(user, hero);
+            MatchWorld.Enter(user, hero);
             var go = MatchWorld.Spawn(user, 41, 1, w =>
             {
                 w.Write(true);
