@@ -39,7 +39,40 @@ namespace Start
                 "Core.GameLogic.SessionFinisher.FinishGameControl+Core.GameLogic.SessionFinisher.CameraPositionGetter.OppositeTeamCameraPositionGetter",
                 "Core.GameLogic.UI.UiManager",
                 "Assets.Scripts.UI.Common.UIController",
+                "RensaNor.TowersGhostHelper",
             }, modeRoots));
+        }
+
+        /// <summary>
+        /// The game's emoticons that a player has without buying them (the catalog's emoticon).
+        /// </summary>
+        private static readonly string[] Emoticones = { "Emoticone-Smile" };
+
+        /// <summary>
+        /// The match's parts in other scenes and its prefabs' components: the emoticons' back-end
+        /// controller on the main menu, the respawn timer's label and the switch panel's hero
+        /// buttons.
+        /// </summary>
+        static partial void AddMatchSceneParts()
+        {
+            AddRoots("frontend", "SolleTia.BackEnd.PlayFabCtrl", "SolleTia.BackEnd.PlayFabEmoticonesCtrl");
+            Companions["Assets.Scripts.UI.UGUI.HUD.RespawnTimeVisualControl"] = new[] { typeof(UnityEngine.UI.Text) };
+            PrefabComponents["buttonsPrefab"] = "Assets.Scripts.UI.UGUI.HUD.SelectedCharacterElementButton";
+        }
+
+        /// <summary>
+        /// The given number of button slots under a component.
+        /// </summary>
+        private static RectTransform[] ButtonSlots(Component owner, string name, int count)
+        {
+            var slots = new RectTransform[count];
+            for (var i = 0; i < count; i++)
+            {
+                var slot = Child(owner.transform, name + i);
+                slot.AddComponent(Game.GetType("Core.UI.SlotsElements.SlotButtonElement"));
+                slots[i] = (RectTransform)slot.transform;
+            }
+            return slots;
         }
 
         /// <summary>
@@ -85,8 +118,32 @@ namespace Start
                 component.gameObject.AddComponent<Animator>();
             }
 
+            // A button's icons: a blank one, which it shows for any id (the icons are art).
+            if (Game.GetType("Assets.Scripts.UI.Abilities.UIUnlockableButton").IsInstanceOfType(component))
+            {
+                Game.GetType("Assets.Scripts.UI.Abilities.UIUnlockableButton").GetField("iconPrefabs", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .SetValue(component, new[] { Child(Assets(), "Icon").AddComponent<UnityEngine.UI.Image>() });
+            }
+
             switch (component.GetType().FullName)
             {
+                case "SolleTia.BackEnd.PlayFabEmoticonesCtrl":
+                    SetField(component, "defaultEmoticonesIds", new List<string>(Emoticones));
+                    break;
+                case "Assets.Scripts.UI.Common.UIDynamicPartController":
+                    // The water defence's water bars.
+                    var waterParts = System.Activator.CreateInstance(Game.GetType("Assets.Scripts.UI.Common.UILocationParts"));
+                    SetField(waterParts, "sceneType", System.Enum.Parse(Game.GetType("Core.ScenesLoading.SceneType"), "WaterDefenceShared"));
+                    var waterBars = System.Activator.CreateInstance(Game.GetType("Assets.Scripts.UI.Common.UIDynamicPart"));
+                    SetField(waterBars, "prefabName", "WaterProgress");
+                    SetField(waterBars, "holder", Child(component.transform, "WaterProgress").transform);
+                    var parts = System.Array.CreateInstance(waterBars.GetType(), 1);
+                    parts.SetValue(waterBars, 0);
+                    SetField(waterParts, "parts", parts);
+                    var locationParts = System.Array.CreateInstance(waterParts.GetType(), 1);
+                    locationParts.SetValue(waterParts, 0);
+                    SetField(component, "locationParts", locationParts);
+                    break;
                 case "Core.Shared.GameLogic.Aspects.Configs.GameConfigsContainer":
                     // Each config list holds the given configs of its kind.
                     foreach (var list in component.GetType().GetFields())
@@ -155,11 +212,84 @@ namespace Start
                         "Assets.Scripts.UI.Common.UIDynamicPartController", "Core.MinimapPing.MinimapPingController",
                         "Assets.Scripts.UI.Common.UITouchManager", "Assets.Scripts.UI.NGUI.HUD.TimerVisualController",
                         "Assets.Scripts.UI.Progress.MoneyLabel", "Assets.Scripts.UI.Weapons.AmmoLabel",
-                        "Assets.Scripts.UI.Progress.UIPlayerStateInformations",
+                        "Assets.Scripts.UI.Progress.UIPlayerStateInformations", "Assets.Scripts.UI.UGUI.HUD.RespawnTimeVisualControl",
+                        "Assets.Scripts.UI.UGUI.HUD.SwitchCharacterVisualControl", "Assets.Scripts.UI.UGUI.HUD.ReviewCharacterByConsumableWindow",
                     })
                     {
                         AddChild(component, part);
                     }
+                    // The move and attack sticks, each a slot of its type with the hints that a
+                    // low-level player gets.
+                    foreach (var (field, stickType, hintType) in new[] { ("movementJoystick", "MovementJoystick", "Move"), ("attackJoystick", "AttackJoystick", "Attack") })
+                    {
+                        var stick = AddChild(component, "Assets.Scripts.UI.PlayerControll.Joystick");
+                        stick.name = field;
+                        SetField(component, field, stick);
+                        var slot = stick.gameObject.AddComponent(Game.GetType("Core.UI.SlotsElements.SlotJoystickElement"));
+                        SetField(slot, "joystickType", System.Enum.Parse(Game.GetType("Core.UI.SlotsElements.JoysticksType"), stickType));
+                        var hint = AddChild(stick, "InGameTutorialsAssistants.SticksAssistants.InGameStickTutorialAssistant");
+                        SetField(hint, "sticksAssistantShared", AddChild(hint, "InGameTutorialsAssistants.SticksAssistants." + hintType + "StickTutorialAssistant"));
+                    }
+                    // The art of the battle icons: a blank one for each of the game's emoticons.
+                    var spriteManager = Resources.Load<GameObject>("Singletones/UISpriteManager");
+                    var battleIcons = spriteManager.transform.Find("BattleUI").gameObject.GetComponent(Game.GetType("Assets.Scripts.UI.Common.UISpriteCollection"));
+                    SetField(battleIcons, "collectionName", "BattleUI");
+                    var icons = (List<Sprite>)GetField(battleIcons, "sprites");
+                    icons.Clear();
+                    foreach (var emoticone in Emoticones)
+                    {
+                        icons.Add(new Sprite { name = emoticone });
+                    }
+                    var collections = System.Array.CreateInstance(battleIcons.GetType(), 1);
+                    collections.SetValue(battleIcons, 0);
+                    SetField(spriteManager.GetComponent(Game.GetType("Assets.Scripts.UI.Common.UISpriteManager")), "spriteCollections", collections);
+                    break;
+                case "Assets.Scripts.UI.Weapons.EquipmentController":
+                    // The weapon, reinforcement and tower slots: each a button slot holding the
+                    // place of its button.
+                    var equipmentSlots = new RectTransform[6];
+                    for (var i = 0; i < equipmentSlots.Length; i++)
+                    {
+                        var equipmentSlot = Child(component.transform, "Slot" + i);
+                        equipmentSlot.AddComponent(Game.GetType("Core.UI.SlotsElements.SlotButtonElement"));
+                        equipmentSlots[i] = (RectTransform)Child(equipmentSlot.transform, "Place").transform;
+                    }
+                    SetField(component, "slots", equipmentSlots);
+                    break;
+                case "Assets.Scripts.UI.Abilities.UIAbilityController":
+                    // The ability, ultimate and consumable holders, each a button slot.
+                    SetField(component, "abilitiesHolder", ButtonSlots(component, "Ability", 3));
+                    SetField(component, "ultimateAbility", ButtonSlots(component, "Ultimate", 1)[0]);
+                    SetField(component, "consumableItemHolders", ButtonSlots(component, "Consumable", 2));
+                    break;
+                case "Core.MinimapPing.MinimapPingController":
+                    component.gameObject.AddComponent<UnityEngine.UI.Image>();
+                    // A ping place on each team's base.
+                    var pings = (System.Collections.IList)GetField(component, "pingElements");
+                    foreach (var team in new[] { 1, 2 })
+                    {
+                        var ping = AddChild(component, "Core.MinimapPing.UIPingBaseElement");
+                        SetField(ping, "currentTeam", System.Enum.ToObject(Game.GetType("Core.Team"), team));
+                        pings.Add(ping);
+                    }
+                    break;
+                case "Assets.Scripts.UI.Healthbars.AffectorsIcon.UIPlayerAffectorIcon":
+                    // The icons' pool template is held hidden.
+                    SetField(component, "affectorIcon", AddChild(component, "Assets.Scripts.UI.Healthbars.AffectorsIcon.UIAffectorIcon", false));
+                    break;
+                case "RensaNor.TowersGhostHelper":
+                    // A tower's ghost while it is dragged: a blank one for each tower type.
+                    var ghostType = Game.GetType("RensaNor.TowerGhostElement");
+                    var towerTypes = System.Enum.GetValues(Game.GetType("Tower+Type"));
+                    var ghosts = System.Array.CreateInstance(ghostType, towerTypes.Length);
+                    for (var i = 0; i < towerTypes.Length; i++)
+                    {
+                        var ghost = System.Activator.CreateInstance(ghostType);
+                        ghostType.GetField("TowerType").SetValue(ghost, towerTypes.GetValue(i));
+                        ghostType.GetField("GhostPrefab").SetValue(ghost, Child(Assets(), "TowerGhost"));
+                        ghosts.SetValue(ghost, i);
+                    }
+                    SetField(component, "TowerGhosts", ghosts);
                     break;
                 case "Assets.Scripts.UI.Common.UIPanelsController":
                     // The panels that the controller instantiates when first shown.
@@ -240,9 +370,6 @@ namespace Start
                     {
                         SetField(component, "timeType", System.Enum.ToObject(Game.GetType("Core.Shared.GameLogic.TimeType"), 1));
                     }
-                    break;
-                case "Core.MinimapPing.MinimapPingController":
-                    component.gameObject.AddComponent<UnityEngine.UI.Image>();
                     break;
             }
         }

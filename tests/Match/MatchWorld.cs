@@ -119,10 +119,48 @@ namespace Game.Tests.Match
             data.Write(users.Length);
             foreach (var user in users)
             {
-                data.Write(user.Id); data.Write(0); data.Write(user.Name); data.Write("Hero"); data.Write("PF" + user.Id);
-                data.Write(false); data.Write((byte)user.Team); data.Write(1); data.Write("Hero"); data.Write("Hero");
-                data.Write(0); data.Write(0); data.Write(0); data.Write(0); data.Write(0); data.Write(0); data.Write(0);
+                WriteUser(data, user.Id, user.Name, user.Team, new string[0], new string[0], new string[0]);
             }
+            SendUsersEvent(data);
+        }
+
+        /// <summary>
+        /// The users-models event for this client's user alone, its hero "Hero" equipped as the
+        /// player's loadout: the guns (by prototype), towers and abilities.
+        /// </summary>
+        public static void SendLoadout(string[] guns, string[] towers, string[] abilities)
+        {
+            var me = Client.Game.Data.Users.GetCurrent().InGameUserModel;
+            var data = new NetworkWriter();
+            data.Write(me.UniqueId);
+            data.Write(1);
+            WriteUser(data, me.UniqueId, me.UserName, me.Team, guns, towers, abilities);
+            SendUsersEvent(data);
+        }
+
+        private static void WriteUser(NetworkWriter data, short id, string name, Team team, string[] guns, string[] towers, string[] abilities)
+        {
+            data.Write(id); data.Write(0); data.Write(name); data.Write("Hero"); data.Write("PF" + id);
+            data.Write(false); data.Write((byte)team); data.Write(1); data.Write("Hero"); data.Write("Hero");
+            foreach (var list in new[] { towers, abilities, new string[0], new string[0] })
+            {
+                data.Write(list.Length);
+                foreach (var item in list)
+                {
+                    data.Write(item);
+                }
+            }
+            data.Write(0);
+            data.Write(guns.Length);
+            foreach (var gun in guns)
+            {
+                data.Write(gun); data.Write(gun); data.Write(0);
+            }
+            data.Write(0);
+        }
+
+        private static void SendUsersEvent(NetworkWriter data)
+        {
             var writer = new NetworkWriter();
             writer.StartMessage(901);
             writer.WritePackedUInt32(4);
@@ -232,9 +270,9 @@ namespace Game.Tests.Match
 
         /// <summary>
         /// The config's prefab, as the game's prefab holds it: the network identity, the object and
-        /// its network aspects.
+        /// its network aspects (a test adds the parts that its content's prefab holds beside them).
         /// </summary>
-        private static GameObject Prefab(GameObjectConfig config)
+        public static GameObject Prefab(GameObjectConfig config)
         {
             if (prefabs.TryGetValue(config, out var cached) && cached != null)
             {

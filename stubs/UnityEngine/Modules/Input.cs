@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Input, Touch, TouchPhase, KeyCode, LocationService): a device with nothing pressed and no touches.
+// Stand-in for the Unity engine (UnityEngine.Input, Touch, TouchPhase, KeyCode, LocationService): a device with nothing pressed, whose touch screen reports the fingers that it is given (TouchScreen, the stand-in's own class).
 namespace UnityEngine
 {
     /// <summary>Phases of a finger touch.</summary>
@@ -41,21 +41,33 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The input device: no key, button or touch is ever down; the mouse stays at zero.</summary>
+    /// <summary>
+    /// The device's touch screen (the stand-in's own class, not an engine API): the fingers on it now, as a test puts
+    /// them there as a player's fingers would be; none at first.
+    /// </summary>
+    public static class TouchScreen
+    {
+        public static Touch[] Touches = new Touch[0];
+    }
+
+    /// <summary>The input device: no key or button is ever down and the mouse stays at zero; the touches are the touch
+    /// screen's.</summary>
     public static class Input
     {
-        private static readonly Touch[] noTouches = new Touch[0];
-
         public static bool simulateMouseWithTouches = true;
 
         public static Vector3 mousePosition => Vector3.zero;
-        public static int touchCount => 0;
-        public static Touch[] touches => noTouches;
+        public static int touchCount => TouchScreen.Touches.Length;
+        public static Touch[] touches => (Touch[])TouchScreen.Touches.Clone();
         public static LocationService location { get; } = new LocationService();
 
         public static Touch GetTouch(int index)
         {
-            throw new System.ArgumentException("Index out of bounds.");
+            if (index < 0 || index >= TouchScreen.Touches.Length)
+            {
+                throw new System.ArgumentException("Index out of bounds.");
+            }
+            return TouchScreen.Touches[index];
         }
 
         public static bool GetKeyDown(KeyCode key) => false;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (physics: Rigidbody, colliders, Physics, RaycastHit, Collision): keeps what is set; the scene has no physics world, so Physics queries find no hits; non-kinematic bodies move by their velocity each fixed step.
+// Stand-in for the Unity engine (physics: Rigidbody, colliders, Physics, RaycastHit, Collision): keeps what is set; there is no physics world, so a ray tests each collider's bounds (Collider.Raycast, Physics.RaycastAll) and the other Physics queries find no hits; non-kinematic bodies move by their velocity each fixed step.
 namespace UnityEngine
 {
     /// <summary>How a rigidbody's drawn position follows the physics steps.</summary>
@@ -161,7 +161,8 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
     }
 
-    /// <summary>Physics queries. The stand-in has no physics world, so casts and overlaps find nothing.</summary>
+    /// <summary>Physics queries. The stand-in has no physics world: RaycastAll tests the scene's colliders as Collider.Raycast
+    /// does; the other casts and overlaps find nothing.</summary>
     public static class Physics
     {
         public const int DefaultRaycastLayers = -5;
@@ -185,14 +186,23 @@ namespace UnityEngine
             return false;
         }
 
+        /// <summary>Every hit of the ray on a collider of the scene whose layer the mask holds, in no order.</summary>
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            return new RaycastHit[0];
+            var hits = new System.Collections.Generic.List<RaycastHit>();
+            foreach (var collider in Object.FindObjectsOfType<Collider>())
+            {
+                if ((layerMask & (1 << collider.gameObject.layer)) != 0 && collider.Raycast(ray, out var hit, maxDistance))
+                {
+                    hits.Add(hit);
+                }
+            }
+            return hits.ToArray();
         }
 
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            return new RaycastHit[0];
+            return RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
         }
 
         /// <summary>With no physics world there are no contacts to ignore.</summary>
