@@ -173,6 +173,11 @@ namespace Start
                     gameTeams.SetValue(System.Enum.ToObject(Game.GetType("Core.Team"), 1), 0);
                     gameTeams.SetValue(System.Enum.ToObject(Game.GetType("Core.Team"), 2), 1);
                     SetField(component, "gameTeams", gameTeams);
+                    // The water a team starts with, which its bar is measured against, and the
+                    // ticks at which it loses water.
+                    SetField(component, "BaseWaterCount", 100);
+                    SetField(component, "WaterTickTime", 10);
+                    SetField(component, "BaseWaterLossPerTick", 1);
                     break;
                 case "Core.GameLogic.SessionFinisher.FinishGameControl":
                     SetField(component, "cameraPositionGetter", component.gameObject.GetComponent(Game.GetType("Core.GameLogic.SessionFinisher.CameraPositionGetter.FinishGameCameraPositionGetter")));
@@ -243,6 +248,13 @@ namespace Start
                     var collections = System.Array.CreateInstance(battleIcons.GetType(), 1);
                     collections.SetValue(battleIcons, 0);
                     SetField(spriteManager.GetComponent(Game.GetType("Assets.Scripts.UI.Common.UISpriteManager")), "spriteCollections", collections);
+                    break;
+                case "Assets.Scripts.UI.MiniMap.UIMiniMapController":
+                    // The level's square (the fog grid's default 128 x 128 level) and the map's
+                    // place on the screen, which the markers' places are scaled between.
+                    SetField(GetField(component, "worldBounds"), "leftBottom", new Vector2(-64, -64));
+                    SetField(GetField(component, "worldBounds"), "rightTop", new Vector2(64, 64));
+                    SetField(GetField(component, "containerBounds"), "rightTop", new Vector2(200, 200));
                     break;
                 case "Assets.Scripts.UI.Weapons.EquipmentController":
                     // The weapon, reinforcement and tower slots: each a button slot holding the

@@ -207,16 +207,17 @@ namespace Game.Tests.Match
 
         /// <summary>
         /// A spawned network object as the server sends it: a spawn message for the config's prefab
-        /// (the object and its aspects) with the initial snapshot, read by the client scene.
+        /// (the object and its aspects) with the initial snapshot, read by the client scene; at
+        /// (1, 0, 2) unless a place is given.
         /// </summary>
-        public static GameObject Spawn(GameObjectConfig config, uint netId, short userId, Action<NetworkWriter> aspectsState)
+        public static GameObject Spawn(GameObjectConfig config, uint netId, short userId, Action<NetworkWriter> aspectsState, Vector3? place = null)
         {
             var payload = new NetworkWriter();
             payload.Write(false);
             payload.Write(netId);
             payload.Write(Core.SharedSingletons.ConfigsContainer.GetConfigNumber(config));
             payload.Write(userId);
-            payload.Write(new Vector3(1, 0, 2));
+            payload.Write(place ?? new Vector3(1, 0, 2));
             payload.Write(Vector3.zero);
             aspectsState?.Invoke(payload);
 
@@ -224,7 +225,7 @@ namespace Game.Tests.Match
             writer.StartMessage(MsgType.ObjectSpawn);
             writer.Write(new NetworkInstanceId(netId));
             writer.Write(Prefab(config).GetComponent<NetworkIdentity>().assetId);
-            writer.Write(new Vector3(1, 0, 2));
+            writer.Write(place ?? new Vector3(1, 0, 2));
             writer.WriteBytesFull(payload.ToArray());
             writer.Write(Quaternion.identity);
             Send(writer);
@@ -253,6 +254,28 @@ namespace Game.Tests.Match
             writer.Write(spawned.GetComponent<NetworkIdentity>().netId);
             writer.WritePackedUInt32(0);
             Send(writer);
+        }
+
+        /// <summary>
+        /// A finger's event on the HUD, as the event system hands it on: to each handler of the
+        /// kind on the nearest object, from the one touched up, that has one; a frame runs after it.
+        /// </summary>
+        public static void Touch<THandler>(GameObject touched, Vector2 position, Action<THandler, UnityEngine.EventSystems.PointerEventData> handle)
+        {
+            var data = new UnityEngine.EventSystems.PointerEventData(null) { position = position };
+            for (var target = touched.transform; target != null; target = target.parent)
+            {
+                var handlers = target.gameObject.GetComponents<THandler>();
+                if (handlers.Length > 0)
+                {
+                    foreach (var handler in handlers)
+                    {
+                        handle(handler, data);
+                    }
+                    break;
+                }
+            }
+            FrameLoop.RunFrame();
         }
 
         /// <summary>
