@@ -228,6 +228,33 @@ namespace Game.Tests.Match
             Assert.Equal(new[] { SharedSingletons.ConfigsContainer.GetConfigNumber(buyTower) }, casts);
         }
 
+        /// <summary>E8: a tap on the player's own tower offers it for sale at its share of the price; the sale is asked of the server.</summary>
+        [Fact]
+        public void ATapOnTheirTowerOffersItsSaleAndSellingAsksTheServer()
+        {
+            TestWorld.Reset();
+            var sale = ScriptableObject.CreateInstance<SellObjectAspectConfig>();
+            sale.SellСoefficient = 0.5f;
+            var tower = MatchWorld.ObjectConfig("Tower", sale);
+            tower.GameObjectType = GameObjectType.Tower;
+            MatchWorld.Prefab(tower).AddComponent<BoxCollider>();
+            Play(false, tower);
+            var sold = new List<uint>();
+            NetworkServer.RegisterHandler(800, message => sold.Add(message.reader.ReadPackedUInt32()));
+            var built = MatchWorld.Spawn(tower, 70, Client.Game.Data.Users.GetCurrent().InGameUserModel.UniqueId, w => { w.Write(100f); w.Write(false); }, new Vector3(0, 0, 10));
+
+            TouchScreen.Touches = new[] { new Touch { fingerId = 1, position = Camera.main.WorldToScreenPoint(built.transform.position), phase = TouchPhase.Began } };
+            FrameLoop.RunFrame();
+            TouchScreen.Touches = new Touch[0];
+
+            var sell = Object.FindObjectOfType<UISellObjectButton>();
+            Assert.True(sell.IsShowed);
+            Assert.Equal("50", TestWorld.Widget<UnityEngine.UI.Text>(sell, "costLabel").text);
+            sell.OnSell();
+            FrameLoop.RunFrame();
+            Assert.Equal(new[] { 70u }, sold);
+        }
+
         /// <summary>E13, E15: a player who joins while respawning sees the respawn timer count down; the hero that arrives is the camera's and the minimap's.</summary>
         [Fact]
         public void TheRespawnTimerCountsAndTheArrivingHeroReachesTheCameraAndTheMinimap()

@@ -10,7 +10,7 @@ namespace Game.Tests.Match
 {
     public class UIHealthBarTests
     {
-        /// <summary>E15: a spawned unit gets its status bar on the battle HUD; a hit that the server syncs shows on the health bar at once, and the trailing fill follows.</summary>
+        /// <summary>E15, E10: a spawned unit gets its status bar on the battle HUD, with no affector icon while it has no affector; a hit that the server syncs shows on the health bar at once, and the trailing fill follows.</summary>
         [Fact]
         public void DamageShowsAtOnceAndTheTrailCatchesUp()
         {
@@ -24,7 +24,9 @@ namespace Game.Tests.Match
                 // MaxHealth, ChanceMissModificator, IsDealDamage, ExtraHealth; then the current health.
                 w.Write(120f); w.Write(0f); w.Write(true); w.Write(0f); w.Write(true); w.Write(120f);
             });
-            var bar = TestWorld.Get(TestWorld.Get(go.GetComponent<HealthVisualAspect>(), "statusBar"), "healthBar");
+            var statusBar = (Component)TestWorld.Get(go.GetComponent<HealthVisualAspect>(), "statusBar");
+            Assert.Empty(statusBar.GetComponentsInChildren<Assets.Scripts.UI.Healthbars.AffectorsIcon.UIAffectorIcon>());
+            var bar = TestWorld.Get(statusBar, "healthBar");
             var progress = ((UnityEngine.UI.Image)TestWorld.Get(bar, "progressValue")).rectTransform;
             var trail = ((UnityEngine.UI.Image)TestWorld.Get(bar, "changedValue")).rectTransform;
             float full = progress.sizeDelta.x;
