@@ -259,12 +259,10 @@ namespace Start
                 case "Assets.Scripts.UI.Weapons.EquipmentController":
                     // The weapon, reinforcement and tower slots: each a button slot holding the
                     // place of its button.
-                    var equipmentSlots = new RectTransform[6];
+                    var equipmentSlots = ButtonSlots(component, "Slot", 6);
                     for (var i = 0; i < equipmentSlots.Length; i++)
                     {
-                        var equipmentSlot = Child(component.transform, "Slot" + i);
-                        equipmentSlot.AddComponent(Game.GetType("Core.UI.SlotsElements.SlotButtonElement"));
-                        equipmentSlots[i] = (RectTransform)Child(equipmentSlot.transform, "Place").transform;
+                        equipmentSlots[i] = (RectTransform)Child(equipmentSlots[i], "Place").transform;
                     }
                     SetField(component, "slots", equipmentSlots);
                     break;
@@ -294,11 +292,12 @@ namespace Start
                     var ghostType = Game.GetType("RensaNor.TowerGhostElement");
                     var towerTypes = System.Enum.GetValues(Game.GetType("Tower+Type"));
                     var ghosts = System.Array.CreateInstance(ghostType, towerTypes.Length);
+                    var ghostPrefab = Child(Assets(), "TowerGhost");
                     for (var i = 0; i < towerTypes.Length; i++)
                     {
                         var ghost = System.Activator.CreateInstance(ghostType);
                         ghostType.GetField("TowerType").SetValue(ghost, towerTypes.GetValue(i));
-                        ghostType.GetField("GhostPrefab").SetValue(ghost, Child(Assets(), "TowerGhost"));
+                        ghostType.GetField("GhostPrefab").SetValue(ghost, ghostPrefab);
                         ghosts.SetValue(ghost, i);
                     }
                     SetField(component, "TowerGhosts", ghosts);
