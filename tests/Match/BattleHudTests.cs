@@ -89,8 +89,9 @@ namespace Game.Tests.Match
             Object.DontDestroyOnLoad(marker);
             marker.AddComponent<CanvasGroup>();
             var markerView = marker.AddComponent<UIMiniMapIndicator>();
-            TestWorld.Set(markerView, "content", new GameObject("Content"));
-            ((GameObject)TestWorld.Get(markerView, "content")).transform.SetParent(marker.transform);
+            var markerContent = new GameObject("Content");
+            markerContent.transform.SetParent(marker.transform);
+            TestWorld.Set(markerView, "content", markerContent);
             TestWorld.Set(markerView, "contentCanvas", marker.GetComponent<CanvasGroup>());
             var markerConfig = ScriptableObject.CreateInstance<MinimapIndicatorAspectConfig>();
             markerConfig.indicatorPrefab = markerView;
