@@ -23,21 +23,35 @@ namespace Game.Tests.Match
         private static readonly Dictionary<GameObjectConfig, GameObject> prefabs = new Dictionary<GameObjectConfig, GameObject>();
 
         /// <summary>
-        /// The match as the program reaches it: the start runs and signs in; once the profile is
-        /// loaded the client searches for a game, as the menu's play button does, joins the
-        /// game-server stand-in's game (water defence, its default) and loads the match scene that
-        /// the start creates. Returns when the game has started and the matching screen has faded out.
+        /// The match as the program reaches it, with the game's content given (object, affector and
+        /// skill configs, in the start's configs asset, and each object config's network prefab
+        /// among the network manager's spawnable prefabs): the start runs and signs in; once the
+        /// profile is loaded the client searches for a game, as the menu's play button does, joins
+        /// the game-server stand-in's game (water defence, its default, or the match type given) and
+        /// loads the match scene that the start creates. Returns when the game has started and the
+        /// matching screen has faded out.
         /// </summary>
-        public static void Enter(Core.Matchmaking.MatchType? matchType = null)
+        public static void Enter(params ScriptableObject[] content)
         {
-            // As in a new process: no game is being played or cached yet.
+            Enter(null, content);
+        }
+
+        public static void Enter(Core.Matchmaking.MatchType? matchType, params ScriptableObject[] content)
+        {
+            // As in a new process: no game is being played or cached yet, and no finger is on the screen.
+            TouchScreen.Touches = new Touch[0];
             Client.StatusManager.SetStatus(ClientStatusType.StateUndefined);
             Client.CachedGamesHandler.CachedServers.Clear();
             GameServerStandIn.LocalGameServer.Start();
+            global::Start.Program.GameConfigs.AddRange(content);
             Action play = null;
             play = () =>
             {
                 PlayFabCtrl.onLoadBasic -= play;
+                foreach (var config in System.Linq.Enumerable.OfType<GameObjectConfig>(content))
+                {
+                    Client.UnityNetworkController.CustomNetworkManager.spawnPrefabs.Add(Prefab(config));
+                }
                 if (matchType != null)
                 {
                     // A game with bots (the bot slot's toggle), of the match type whose page the player
@@ -48,7 +62,14 @@ namespace Game.Tests.Match
                 SharedSingletons.CoroutinesController.StartSimpleTimeOffsetCoroutine(() => Client.MatchmakingController.StartMatchmake(), 1f);
             };
             PlayFabCtrl.onLoadBasic += play;
-            global::Start.Program.Run(300);
+            try
+            {
+                global::Start.Program.Run(300);
+            }
+            finally
+            {
+                global::Start.Program.GameConfigs.Clear();
+            }
         }
 
         /// <summary>
@@ -99,10 +120,48 @@ namespace Game.Tests.Match
             data.Write(users.Length);
             foreach (var user in users)
             {
-                data.Write(user.Id); data.Write(0); data.Write(user.Name); data.Write("Hero"); data.Write("PF" + user.Id);
-                data.Write(false); data.Write((byte)user.Team); data.Write(1); data.Write("Hero"); data.Write("Hero");
-                data.Write(0); data.Write(0); data.Write(0); data.Write(0); data.Write(0); data.Write(0); data.Write(0);
+                WriteUser(data, user.Id, user.Name, user.Team, new string[0], new string[0], new string[0]);
             }
+            SendUsersEvent(data);
+        }
+
+        /// <summary>
+        /// The users-models event for this client's user alone, its hero "Hero" equipped as the
+        /// player's loadout: the guns (by prototype), towers and abilities.
+        /// </summary>
+        public static void SendLoadout(string[] guns, string[] towers, string[] abilities)
+        {
+            var me = Client.Game.Data.Users.GetCurrent().InGameUserModel;
+            var data = new NetworkWriter();
+            data.Write(me.UniqueId);
+            data.Write(1);
+            WriteUser(data, me.UniqueId, me.UserName, me.Team, guns, towers, abilities);
+            SendUsersEvent(data);
+        }
+
+        private static void WriteUser(NetworkWriter data, short id, string name, Team team, string[] guns, string[] towers, string[] abilities)
+        {
+            data.Write(id); data.Write(0); data.Write(name); data.Write("Hero"); data.Write("PF" + id);
+            data.Write(false); data.Write((byte)team); data.Write(1); data.Write("Hero"); data.Write("Hero");
+            foreach (var list in new[] { towers, abilities, new string[0], new string[0] })
+            {
+                data.Write(list.Length);
+                foreach (var item in list)
+                {
+                    data.Write(item);
+                }
+            }
+            data.Write(0);
+            data.Write(guns.Length);
+            foreach (var gun in guns)
+            {
+                data.Write(gun); data.Write(gun); data.Write(0);
+            }
+            data.Write(0);
+        }
+
+        private static void SendUsersEvent(NetworkWriter data)
+        {
             var writer = new NetworkWriter();
             writer.StartMessage(901);
             writer.WritePackedUInt32(4);
@@ -148,38 +207,18 @@ namespace Game.Tests.Match
         }
 
         /// <summary>
-        /// Loads the configs as the configs scene object does, and returns it.
-        /// </summary>
-        public static ConfigsContainer Configs(params ScriptableObject[] configs)
-        {
-            var lists = GameConfigsContainer.Instance;
-            if (lists == null)
-            {
-                lists = new GameObject("GameConfigs").AddComponent<GameConfigsContainer>();
-            }
-            lists.GameObjectConfigs = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<GameObjectConfig>(configs));
-            lists.AffectorsConfigs = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<Core.Shared.GameLogic.GameObjects.AffectorConfig>(configs));
-            lists.SkillsConfigs = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<Core.Shared.GameLogic.GameObjects.SkillConfig>(configs));
-            lists.UpgradesConfigs = new Core.Shared.GameLogic.Configures.Upgrades.UpgradesConfig[0];
-            lists.GunConfigs = new Core.GameLogic.Guns.GunConfig[0];
-            lists.ParticleConfigs = new Core.Shared.Visual.Particles.ParticleConfig[0];
-            lists.HatConfigs = new Core.Visual.HatConfig[0];
-            lists.RaycastHelperConfig = ScriptableObject.CreateInstance<global::Shared.UnityHelpers.RaycastHelperConfig>();
-            return new GameObject("Configs").AddComponent<ConfigsContainer>();
-        }
-
-        /// <summary>
         /// A spawned network object as the server sends it: a spawn message for the config's prefab
-        /// (the object and its aspects) with the initial snapshot, read by the client scene.
+        /// (the object and its aspects) with the initial snapshot, read by the client scene; at
+        /// (1, 0, 2) unless a place is given.
         /// </summary>
-        public static GameObject Spawn(GameObjectConfig config, uint netId, short userId, Action<NetworkWriter> aspectsState)
+        public static GameObject Spawn(GameObjectConfig config, uint netId, short userId, Action<NetworkWriter> aspectsState, Vector3? place = null)
         {
             var payload = new NetworkWriter();
             payload.Write(false);
             payload.Write(netId);
             payload.Write(Core.SharedSingletons.ConfigsContainer.GetConfigNumber(config));
             payload.Write(userId);
-            payload.Write(new Vector3(1, 0, 2));
+            payload.Write(place ?? new Vector3(1, 0, 2));
             payload.Write(Vector3.zero);
             aspectsState?.Invoke(payload);
 
@@ -187,7 +226,7 @@ namespace Game.Tests.Match
             writer.StartMessage(MsgType.ObjectSpawn);
             writer.Write(new NetworkInstanceId(netId));
             writer.Write(Prefab(config).GetComponent<NetworkIdentity>().assetId);
-            writer.Write(new Vector3(1, 0, 2));
+            writer.Write(place ?? new Vector3(1, 0, 2));
             writer.WriteBytesFull(payload.ToArray());
             writer.Write(Quaternion.identity);
             Send(writer);
@@ -219,6 +258,28 @@ namespace Game.Tests.Match
         }
 
         /// <summary>
+        /// A finger's event on the HUD, as the event system hands it on: to each handler of the
+        /// kind on the nearest object, from the one touched up, that has one; a frame runs after it.
+        /// </summary>
+        public static void Touch<THandler>(GameObject touched, Vector2 position, Action<THandler, UnityEngine.EventSystems.PointerEventData> handle)
+        {
+            var data = new UnityEngine.EventSystems.PointerEventData(null) { position = position };
+            for (var target = touched.transform; target != null; target = target.parent)
+            {
+                var handlers = target.gameObject.GetComponents<THandler>();
+                if (handlers.Length > 0)
+                {
+                    foreach (var handler in handlers)
+                    {
+                        handle(handler, data);
+                    }
+                    break;
+                }
+            }
+            FrameLoop.RunFrame();
+        }
+
+        /// <summary>
         /// Sends a message to every client of the server and lets the transport deliver it.
         /// </summary>
         public static void Send(NetworkWriter writer)
@@ -233,9 +294,9 @@ namespace Game.Tests.Match
 
         /// <summary>
         /// The config's prefab, as the game's prefab holds it: the network identity, the object and
-        /// its network aspects; registered as spawnable.
+        /// its network aspects (a test adds the parts that its content's prefab holds beside them).
         /// </summary>
-        private static GameObject Prefab(GameObjectConfig config)
+        public static GameObject Prefab(GameObjectConfig config)
         {
             if (prefabs.TryGetValue(config, out var cached) && cached != null)
             {
@@ -244,13 +305,13 @@ namespace Game.Tests.Match
             var prefab = new GameObject(config.name);
             prefabs[config] = prefab;
             prefab.SetActive(false);
+            UnityEngine.Object.DontDestroyOnLoad(prefab);
             prefab.AddComponent<NetworkIdentity>().localPlayerAuthority = true;
             prefab.AddComponent<Core.Shared.GameLogic.GameObjects.NetworkObject>();
             foreach (var container in config.GetAspects())
             {
                 prefab.AddComponent(container.AspectConfig.ObjectType);
             }
-            ClientScene.RegisterPrefab(prefab);
             return prefab;
         }
     }
