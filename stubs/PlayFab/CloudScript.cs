@@ -23,6 +23,7 @@ namespace PlayFab.Internal
         private const string ConditionsKey = "ConditionsKingdom";
         private const string UpgradesKey = "playerUnlockableUpgradeItems";
         private const string NextTimeChestKey = "NextTimeChest";
+        private const string GrantInfoKey = "CharacterGrantInfo";
 
         /// <summary>The opening start of a chest not being opened, or the time of a time chest not due: far ahead.</summary>
         private const long NotOpening = 32503680000000;
@@ -253,7 +254,8 @@ namespace PlayFab.Internal
 
         /// <summary>
         /// Grants a hero of the catalog that is free at the player's level (its catalog data says so: not
-        /// premium, not for sale, unlock level reached) and that the player does not have yet.
+        /// premium, not for sale, unlock level reached) and that the player does not have yet, and records
+        /// the level it was granted on (CharacterGrantInfo).
         /// </summary>
         private static JsonObject GetCharacter(PlayFabStandIn.Account account, string characterId)
         {
@@ -268,6 +270,12 @@ namespace PlayFab.Internal
                 return new JsonObject { ["status"] = "ERROR", ["messageValue"] = "character_not_available" };
             }
             PlayFabStandIn.Grant(account, item);
+            // The grant takes one of the player's hero slots: the level it was taken on is recorded.
+            var grantInfo = account.ReadOnlyData.TryGetValue(GrantInfoKey, out var grants) ? JObject.Parse(grants.Value) : new JObject();
+            var levels = grantInfo["grantedOnLevels"] as JArray ?? new JArray();
+            levels.Add(level);
+            grantInfo["grantedOnLevels"] = levels;
+            account.ReadOnlyData[GrantInfoKey] = new UserDataRecord { Value = grantInfo.ToString(Formatting.None) };
             return Status("OK");
         }
 
