@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace Start
@@ -10,6 +11,30 @@ namespace Start
     /// </summary>
     public static partial class Program
     {
+        /// <summary>
+        /// The progress part's roots, prefabs and companions: the lobby's workshop and miner entries
+        /// with their panels, the rows of the upgrade, miner and workshop lists.
+        /// </summary>
+        static partial void AddProgressSceneParts()
+        {
+            // The workshop and miner panels are shown objects whose content the code shows and hides.
+            AddRoots("frontend", "UI.UGUI.UserPanel", "UI.UGUI.WorkshopPanel", "UI.UGUI.MinerInfoPanel",
+                "UI.UGUI.WorkshopLobbyButton", "UI.UGUI.MinerLobbyButton", "UI.UGUI.MinersPanel");
+            PrefabComponents["roadMapPanelPrefab"] = "Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel";
+            PrefabComponents["seasonRewardCardPrefab"] = "UI.UGUI.SeasonRewardPlaceholderHandler";
+            PrefabComponents["minerPrefab"] = "UI.UGUI.MinerUIHandler";
+            PrefabComponents["workshopItemPrefab"] = "UI.UGUI.WorkshopItemUIHandler";
+            PrefabComponents["levelItemsPrefab"] = "Assets.Scripts.UI.ResultScreen.RoadMapLevelItemsHandler";
+            PrefabComponents["unlockableItemPrefab"] = "Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItem";
+            Companions["Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItem"] = new[] { typeof(Animator) };
+            Companions["UI.UGUI.PanelHider"] = new[] { Game.GetType("UI.UGUI.PositionTweenerReplace") };
+            Companions["Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel"] = new[] { typeof(Animator), Game.GetType("Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItemsDataSource") };
+            Companions["UI.UGUI.ClaimSeasonRewardsPanel"] = new[] { typeof(Animator) };
+            Companions["SolleTia.CharacterUpgrades.IncreaseCharacteristicsButton"] = new[] { typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button) };
+            Companions["SolleTia.CharacterUpgrades.UI.BuyChipPackButton"] = new[] { typeof(UnityEngine.UI.Button) };
+            Companions["UI.UGUI.MinerUIHandler"] = new[] { typeof(Animator) };
+        }
+
         /// <summary>
         /// Sets the serialized fields of the progress objects that the scene file would hold.
         /// </summary>
@@ -109,8 +134,156 @@ namespace Start
                     break;
                 case "UI.UGUI.MatchGamePanel":
                     SetField(component, "notWorkshopObjectsToDisable", new[] { Child(component.transform, "NotWorkshopObjects") });
+                    // The loadout screen: its panel, selectors and slots on one object, which animates its slots.
+                    var equipment = Child(component.transform, "equipment");
+                    var equipmentParts = new List<Component>();
+                    foreach (var partName in new[] { "UI.UGUI.EquipmentAnimator", "UI.UGUI.SelectEquipment", "UI.UGUI.EquipmentSlotsController", "UI.UGUI.CharacterEquipmentPanel" })
+                    {
+                        equipmentParts.Add(equipment.AddComponent(Game.GetType(partName)));
+                    }
+                    foreach (var part in equipmentParts)
+                    {
+                        CreateSerializedObjects(part);
+                        SetSceneFields(part);
+                        CreateWidgets(part);
+                    }
+                    SetField(component, "equipment", equipment);
+                    break;
+                case "UI.UGUI.SelectEquipment":
+                    // A grid of buttons for each kind of item.
+                    foreach (var selectorName in new[] { "weaponsSelector", "abilitiesSelector", "towersSelector", "reinforcementsSelector" })
+                    {
+                        var selector = AddChild(component, "UI.UGUI.EquipmentSelectorGrid");
+                        selector.name = selectorName;
+                        SetField(component, selectorName, selector);
+                    }
+                    break;
+                case "UI.UGUI.EquipmentSlotsController":
+                    // The map's slot; the ability slots, the first two for the hero's own abilities; the
+                    // common slots, the first for the hero's own gun.
+                    foreach (var (slotsName, count, unique) in new[] { ("mapsSlots", 1, 0), ("abilitySlots", 3, 2), ("commonSlots", 4, 1) })
+                    {
+                        var slotList = (System.Collections.IList)GetField(component, slotsName);
+                        for (var i = 0; i < count; i++)
+                        {
+                            var slot = AddChild(component, "UI.UGUI.EquipmentSlot");
+                            slot.name = slotsName + i;
+                            SetField(slot, "isUniqueSlot", i < unique);
+                            slotList.Add(slot);
+                        }
+                    }
+                    break;
+                case "UI.UGUI.EquipmentAnimator":
+                    // The two slot panels slide, and their buttons are images.
+                    foreach (var panelName in new[] { "abilitiesPanel", "commonPanel" })
+                    {
+                        SetField(component, panelName, AddChild(component, "UI.UGUI.PanelHider").gameObject);
+                    }
+                    foreach (var buttonName in new[] { "abilitiesButton", "commonButton" })
+                    {
+                        SetField(component, buttonName, Child(component.transform, buttonName).AddComponent<UnityEngine.UI.Image>());
+                    }
+                    break;
+                case "UI.UGUI.StatisticsPanel":
+                    // The season's window, shown by the season reward button.
+                    SetField(component, "seasonRewardWindow", AddChild(component, "UI.UGUI.SeasonRewardPanel", false).gameObject);
+                    break;
+                case "UI.UGUI.ClaimSeasonRewardsPanel":
+                    // Its place in the window queue: once a login, before the other windows.
+                    SetField(component, "showMoment", Enum.Parse(Game.GetType("UI.UGUI.WindowShowMoment"), "ShowAtLogin"));
+                    SetField(component, "windowPriority", 10);
+                    SetField(component, "maxWindowsStackSizeToShow", ManagedWindows.Count);
+                    break;
+                case "Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel":
+                    // The road is in the content of a scroll view; its line parts are a prefab.
+                    var roadScroll = Child(component.transform, "ScrollView").AddComponent<UnityEngine.UI.ScrollRect>();
+                    var roadContent = Child(roadScroll.transform, "scrollContent");
+                    roadScroll.content = (RectTransform)roadContent.transform;
+                    SetField(component, "scrollContent", roadContent);
+                    SetField(component, "roadMapHolder", Child(roadContent.transform, "roadMapHolder"));
+                    SetField(component, "frontendRoadMapPrefab", Prefab("Assets.Scripts.UI.ResultScreen.RoadMapLinePartHandler").gameObject);
+                    break;
+                case "Assets.Scripts.UI.ResultScreen.RoadMapLinePartHandler":
+                    // A line part plays the experience progress along its five level points, each with
+                    // a place for a small and a big item.
+                    component.gameObject.AddComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("AnimatorControllers/RoadMapLinePart");
+                    var levelPoints = (System.Collections.IList)GetField(component, "levelPoints");
+                    var pointType = levelPoints.GetType().GetGenericArguments()[0];
+                    for (var i = 0; i < 5; i++)
+                    {
+                        var point = Activator.CreateInstance(pointType);
+                        CreateSerializedObjects(point);
+                        SetField(point, "levelPoint", Child(component.transform, "LevelPoint" + i));
+                        SetField(point, "tilePartAnimationProgress", (i + 1) / 5f);
+                        var itemSlots = (System.Collections.IList)GetField(point, "itemSlots");
+                        foreach (var background in Enum.GetValues(Game.GetType("Assets.Scripts.UI.ResultScreen.GameplayItemBackgroundType")))
+                        {
+                            var itemSlot = Activator.CreateInstance(itemSlots.GetType().GetGenericArguments()[0]);
+                            SetField(itemSlot, "backgroundType", background);
+                            SetField(itemSlot, "itemPosition", Activator.CreateInstance(Game.GetType("Assets.Scripts.UI.ResultScreen.LevelItemPosition"), 0f, 0f));
+                            itemSlots.Add(itemSlot);
+                        }
+                        levelPoints.Add(point);
+                    }
+                    break;
+                case "SolleTia.CharacterUpgrades.UI.CharacterUpgradeBlock":
+                    // A row for each characteristic that a hero's upgrades hold.
+                    var characteristics = (System.Collections.IDictionary)GetField(Activator.CreateInstance(Game.GetType("SolleTia.CharacterUpgrades.CharacterUpgradeCharacteristics"), string.Empty), "characteristics");
+                    var rows = Array.CreateInstance(Game.GetType("SolleTia.CharacterUpgrades.UI.UpgradeCharacteristicsElement"), characteristics.Count);
+                    var rowIndex = 0;
+                    foreach (string characteristicName in characteristics.Keys)
+                    {
+                        var row = AddChild(component, rows.GetType().GetElementType().FullName);
+                        row.name = characteristicName;
+                        SetField(row, "characteristicsName", characteristicName);
+                        rows.SetValue(row, rowIndex++);
+                    }
+                    SetField(component, "upgradeCharacteristicsElements", rows);
+                    // The chips window sells packs of one, five and ten chips.
+                    var chipsWindow = Child(component.transform, "buyChipsWindow");
+                    SetField(component, "buyChipsWindow", chipsWindow);
+                    var chipPacks = Array.CreateInstance(component.GetType().GetField("buyChipsButtons", BindingFlags.Instance | BindingFlags.NonPublic).FieldType.GetElementType(), 3);
+                    for (var i = 0; i < chipPacks.Length; i++)
+                    {
+                        var chipPack = Activator.CreateInstance(chipPacks.GetType().GetElementType());
+                        SetField(chipPack, "ChipsCount", new[] { 1, 5, 10 }[i]);
+                        SetField(chipPack, "PackButton", AddChild(chipsWindow.transform, Game.GetType("SolleTia.CharacterUpgrades.UI.BuyChipPackButton")));
+                        chipPacks.SetValue(chipPack, i);
+                    }
+                    SetField(component, "buyChipsButtons", chipPacks);
+                    // The loading overlay plays its showing.
+                    var loading = Child(component.transform, "loadingObject");
+                    loading.AddComponent<Animator>();
+                    SetField(component, "loadingObject", loading);
+                    break;
+                case "SolleTia.CharacterUpgrades.UI.UpgradeStatsLineController":
+                    // The bars of the current and the next level, and the next value's label.
+                    foreach (var lineName in new[] { "currentLine", "predictionLine" })
+                    {
+                        SetField(GetField(component, lineName), "ProgressImage", Child(component.transform, lineName).AddComponent<UnityEngine.UI.Image>());
+                    }
+                    var nextValue = Child(component.transform, "nextValueText");
+                    nextValue.AddComponent<UnityEngine.UI.Text>();
+                    SetField(component, "nextValueTextRectTransform", nextValue.GetComponent<RectTransform>());
+                    break;
+                case "SolleTia.CharacterUpgrades.UI.UpgradeCharacteristicsElement":
+                    // The row's "+" and "-" buttons.
+                    var increase = AddChild(component, "SolleTia.CharacterUpgrades.IncreaseCharacteristicsButton");
+                    increase.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(Listener(component, "IncreaseCharacteristics"));
+                    SetField(component, "increaseCharacteristicsButton", increase);
+                    var decrease = Child(component.transform, "decreaseButton").AddComponent<UnityEngine.UI.Button>();
+                    decrease.onClick.AddListener(Listener(component, "DecreaseCharacteristics"));
+                    SetField(component, "decreaseButton", decrease);
                     break;
             }
+        }
+
+        /// <summary>
+        /// A button's listener that calls a method of a scene object, as the scene file wires it.
+        /// </summary>
+        private static UnityEngine.Events.UnityAction Listener(Component target, string method)
+        {
+            return (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), target, method);
         }
     }
 }
