@@ -12,14 +12,11 @@ namespace Start
     public static partial class Program
     {
         /// <summary>
-        /// The progress part's roots, prefabs and companions: the lobby's workshop and miner entries
-        /// with their panels, the rows of the upgrade, miner and workshop lists.
+        /// The progress part's prefabs and companions: the road map, the season window, the rows of the
+        /// upgrade, miner and workshop lists.
         /// </summary>
         static partial void AddProgressSceneParts()
         {
-            // The workshop and miner panels are shown objects whose content the code shows and hides.
-            AddRoots("frontend", "UI.UGUI.UserPanel", "UI.UGUI.WorkshopPanel", "UI.UGUI.MinerInfoPanel",
-                "UI.UGUI.WorkshopLobbyButton", "UI.UGUI.MinerLobbyButton", "UI.UGUI.MinersPanel");
             PrefabComponents["roadMapPanelPrefab"] = "Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel";
             PrefabComponents["seasonRewardCardPrefab"] = "UI.UGUI.SeasonRewardPlaceholderHandler";
             PrefabComponents["minerPrefab"] = "UI.UGUI.MinerUIHandler";
@@ -89,11 +86,67 @@ namespace Start
                         abilityButtons.Add(abilityButton.gameObject);
                     }
                     SetField(component, "abilities", abilityButtons.ToArray());
+                    // The upgrade cards of the armory, the universal gun art they show, and a perk icon for each
+                    // perk of the catalog.
+                    SetField(component, "gunUpgrade", Prefab("UI.UGUI.GunUpgradeUIHandler").gameObject);
+                    var universalGun = Prefab("UI.UGUI.SpriteIdUIHandler");
+                    SetField(universalGun, "id", (string)Game.GetType("UI.UGUI.GunUpgradeUIHandler").GetField("WEAPON_ID_UNIVERSAL").GetValue(null));
+                    SetField(component, "guns", new[] { universalGun.gameObject });
+                    var perkButtons = new List<GameObject>();
+                    foreach (var item in PlayFab.Internal.PlayFabStandIn.Catalog)
+                    {
+                        if (item.ItemClass == "GunPerk")
+                        {
+                            var perkButton = Prefab("UI.UGUI.PerkUIHandler");
+                            SetField(perkButton, "ids", new[] { item.ItemId });
+                            perkButtons.Add(perkButton.gameObject);
+                        }
+                    }
+                    SetField(component, "perks", perkButtons.ToArray());
                     // The overlay of an item being unlocked: its glow and its timer.
                     var unlockOverlay = Child(component.transform, "unlockItemOverlay");
                     SetField(component, "unlockItemOverlay", unlockOverlay);
                     Child(unlockOverlay.transform, "UnlockingSelectionGlow");
                     Child(unlockOverlay.transform, "UnlockingTimeoutLabel").AddComponent<UnityEngine.UI.Text>();
+                    break;
+                case "UI.UGUI.CharactersPanel":
+                    // The hero's buy button with its prices, in game money with the money's icon, and in the
+                    // store's money.
+                    var buyButton = Child(component.transform, "buyCharacterButton");
+                    buyButton.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(Listener(component, "OnClickBuyCharacterButton"));
+                    SetField(component, "buyCharacterButton", buyButton);
+                    SetField(component, "buyCharacterMoneyPrices", new[] { Child(buyButton.transform, "MoneyPrice").AddComponent<UnityEngine.UI.Text>() });
+                    SetField(component, "moneySprites", new[] { Child(buyButton.transform, "MoneySprite").AddComponent<UnityEngine.UI.Image>() });
+                    SetField(component, "buyCharacterRealPrices", new[] { Child(buyButton.transform, "RealPrice").AddComponent<UnityEngine.UI.Text>() });
+                    break;
+                case "UI.UGUI.CharacterLobbyHandler":
+                    // The selection mark shows only on the selected tile.
+                    var selectionMark = Child(component.transform, "selectionSprite");
+                    selectionMark.SetActive(false);
+                    SetField(component, "selectionSprite", selectionMark);
+                    break;
+                case "UI.UGUI.WorkshopPanel":
+                    // The loading overlay plays its showing.
+                    var workshopLoading = Child(component.transform, "loadingPanel");
+                    workshopLoading.AddComponent<Animator>();
+                    workshopLoading.SetActive(false);
+                    SetField(component, "loadingPanel", workshopLoading);
+                    break;
+                case "UI.UGUI.MinerUIHandler":
+                    // The miner's title is a localized text.
+                    var minerTitle = Child(component.transform, "titleText");
+                    SetField(component, "titleText", minerTitle.AddComponent<UnityEngine.UI.Text>());
+                    AddComponent(minerTitle, "Assets.Scripts.UI.Common.UILocalizedText");
+                    break;
+                case "UI.UGUI.WorkshopLobbyButton":
+                    var workshopButton = Child(component.transform, "mainButton").AddComponent<UnityEngine.UI.Button>();
+                    workshopButton.onClick.AddListener(Listener(component, "OnClick"));
+                    SetField(component, "mainButton", workshopButton);
+                    break;
+                case "UI.UGUI.MinerLobbyButton":
+                    var minerButton = Child(component.transform, "button").AddComponent<UnityEngine.UI.Button>();
+                    minerButton.onClick.AddListener(Listener(component, "OnButtonClick"));
+                    SetField(component, "button", minerButton);
                     break;
                 case "UI.UGUI.CharacterSelectionPanel":
                     // The tiles of the heroes that can be granted, and the button that takes the picked one.
@@ -133,7 +186,16 @@ namespace Start
                     }
                     break;
                 case "UI.UGUI.MatchGamePanel":
-                    SetField(component, "notWorkshopObjectsToDisable", new[] { Child(component.transform, "NotWorkshopObjects") });
+                    var notWorkshopObjects = Child(component.transform, "NotWorkshopObjects");
+                    SetField(component, "notWorkshopObjectsToDisable", new[] { notWorkshopObjects });
+                    // The lobby's workshop and miner entries and its list of miners on sale; the workshop and
+                    // the miner's window, shown objects whose content the code shows and hides.
+                    foreach (var entryName in new[] { "UI.UGUI.WorkshopLobbyButton", "UI.UGUI.MinerLobbyButton", "UI.UGUI.MinersPanel" })
+                    {
+                        AddChild(notWorkshopObjects.transform, Game.GetType(entryName));
+                    }
+                    AddChild(component, "UI.UGUI.WorkshopPanel");
+                    AddChild(component, "UI.UGUI.MinerInfoPanel");
                     // The loadout screen: its panel, selectors and slots on one object, which animates its slots.
                     var equipment = Child(component.transform, "equipment");
                     var equipmentParts = new List<Component>();
