@@ -26,6 +26,8 @@ namespace Game.Tests
             // As in a new process: no hero chosen yet (one chosen would send a new player to the intro).
             PlayFabEquipmentCtrl.OnLogOut();
             EquipmentManager.OnLogOut();
+            // ... and no hero grant counted, as the logout leaves it (the last account's would hide the hero choice).
+            typeof(PlayFabCharacterCtrl).GetField("characterGrantInfo", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         /// <summary>
