@@ -24,6 +24,7 @@ namespace Start
             PrefabComponents["levelItemsPrefab"] = "Assets.Scripts.UI.ResultScreen.RoadMapLevelItemsHandler";
             PrefabComponents["unlockableItemPrefab"] = "Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItem";
             Companions["Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItem"] = new[] { typeof(Animator) };
+            Companions["UI.UGUI.HUD.TemporaryWarning"] = new[] { typeof(CanvasGroup) };
             Companions["UI.UGUI.PanelHider"] = new[] { Game.GetType("UI.UGUI.PositionTweenerReplace") };
             Companions["Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel"] = new[] { typeof(Animator), Game.GetType("Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItemsDataSource") };
             Companions["UI.UGUI.ClaimSeasonRewardsPanel"] = new[] { typeof(Animator) };
@@ -103,6 +104,11 @@ namespace Start
                         }
                     }
                     SetField(component, "perks", perkButtons.ToArray());
+                    // The custom buttons that the code names: an item's level label and the glow of a perk being
+                    // upgraded.
+                    var levelLabel = Child(Assets(), "UpgradableItemLevel");
+                    Child(levelLabel.transform, "Label").AddComponent<UnityEngine.UI.Text>();
+                    SetField(component, "customButtons", new[] { levelLabel, Child(Assets(), "iconPerkUpdateGlow") });
                     // The overlay of an item being unlocked: its glow and its timer.
                     var unlockOverlay = Child(component.transform, "unlockItemOverlay");
                     SetField(component, "unlockItemOverlay", unlockOverlay);

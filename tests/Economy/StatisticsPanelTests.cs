@@ -1,4 +1,7 @@
+using System;
 using System.Linq;
+using Assets.Scripts.UI.ResultScreen;
+using Assets.Scripts.UI.RoadMap;
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
@@ -7,6 +10,7 @@ using UI.UGUI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests.Economy
 {
@@ -53,6 +57,91 @@ namespace Game.Tests.Economy
             var rows = panel.ratingTableGrid.GetComponentsInChildren<RankRatingEntryUIHandler>()
                 .OrderBy(r => r.transform.GetSiblingIndex()).Select(r => r.nameLabel.text);
             Assert.Equal(new[] { "Ann", "Bob", "Cid", "Dan", "Meg", "Eve" }, rows);
+        }
+
+        /// <summary>
+        /// The title's seasons: the last one ended a day ago, the current one runs for ten more days.
+        /// </summary>
+        private static void Seasons()
+        {
+            var now = DateTime.UtcNow;
+            PlayFabStandIn.TitleData["SeasonsData"] = "[{\"id\": 0, \"startDate\": " + PlayFabUtilities.ToJavaScriptMilliseconds(now.AddDays(-30))
+                + ", \"endDate\": " + PlayFabUtilities.ToJavaScriptMilliseconds(now.AddDays(-1)) + "}, {\"id\": 1, \"startDate\": "
+                + PlayFabUtilities.ToJavaScriptMilliseconds(now.AddDays(-1)) + ", \"endDate\": " + PlayFabUtilities.ToJavaScriptMilliseconds(now.AddDays(10).AddHours(1)) + "}]";
+        }
+
+        /// <summary>
+        /// D7: from the lobby, the level road map opens with its line parts from level 2 on, and the
+        /// statistics' season button shows the days left in the season.
+        /// </summary>
+        [Fact]
+        public void TheRoadMapAndTheSeasonWindowOpenFromTheLobby()
+        {
+            TestWorld.Reset();
+            Seasons();
+            TestWorld.SignIn();
+            TestWorld.Lobby();
+            var lobby = WindowManager.GetWindow<MatchGamePanel>();
+
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                lobby.ShowRoadMapFrontendPanel();
+                FrameLoop.Run(3);
+            }));
+            var parts = Object.FindObjectOfType<RoadMapFrontendPanel>().GetComponentsInChildren<RoadMapLinePartHandler>();
+            Assert.Equal(2, parts.Min(part => part.GetLinePartStartingLevel()));
+            Assert.Contains(parts, part => part.GetLevelPointObject(PlayFabUserInfoCtrl.maxLevel + 1) != null);
+            lobby.CloseRoadMapPanel();
+
+            var statistics = TestWorld.Open<StatisticsPanel>(PanelType.StatisticsPanel);
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                statistics.OnPressSeasonReward();
+                FrameLoop.Run(2);
+            }));
+            var season = statistics.seasonRewardWindow.GetComponent<SeasonRewardPanel>();
+            Assert.True(season.gameObject.activeInHierarchy);
+            Assert.True(season.remainingTimeLabel.gameObject.activeSelf);
+            Assert.Equal(10, (int)(PlayFabSeasonCtrl.CurrentSeasonEndDate() - DateTime.Now).TotalDays);
+        }
+
+        /// <summary>
+        /// D7: a player whose season ended starts the game again at level 2: in the lobby, the window
+        /// queue shows the season's claim window, and its claim reaches the back end.
+        /// </summary>
+        [Fact]
+        public void ASecondStartAfterTheSeasonEndedShowsTheSeasonClaimWindow()
+        {
+            TestWorld.Reset();
+            var me = TestWorld.SignIn();
+            TestWorld.Lobby();
+            // A player past every tutorial, whose last season has ended.
+            foreach (TutorialType part in Enum.GetValues(typeof(TutorialType)))
+            {
+                TutorialManager.FinishTutorialPart(part);
+            }
+            FrameLoop.Run(5);
+            PlayFabStandIn.SetReadOnlyData(me, "SeasonStats", "{\"rankedGamesCount\": 12, \"maxRank\": 3002, \"seasonIndex\": 0}");
+            PlayFabStandIn.SetReadOnlyData(me, "level", "1");
+
+            FrameLoop.Reset();
+            PlayFabStandIn.Reset();
+            Seasons();
+            var exceptions = TestWorld.Exceptions(() => global::Start.Program.Run(150));
+
+            Assert.Equal(0, exceptions);
+            Assert.True(WindowManager.GetWindow<MatchGamePanel>().gameObject.activeInHierarchy);
+            var claim = Object.FindObjectOfType<ClaimSeasonRewardsPanel>();
+            Assert.NotNull(claim);
+            Assert.True(claim.gameObject.activeInHierarchy);
+
+            // The claim is the server's to grant; once it has answered, the chest shows.
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                claim.OnClaimSeasonRewardsPressed();
+                FrameLoop.Run(60);
+            }));
+            Assert.True(((GameObject)TestWorld.Get(claim, "chestSlotObject")).activeSelf);
         }
     }
 }
