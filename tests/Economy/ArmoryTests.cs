@@ -1,5 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
+using PlayFab.ClientModels;
+using PlayFab.Internal;
+using SolleTia.BackEnd;
 using UI.UGUI;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Economy
@@ -7,19 +12,35 @@ namespace Game.Tests.Economy
     public class ArmoryTests
     {
         /// <summary>
-        /// D9: the armory, opened from the lobby, shows a button for each gun the player holds.
+        /// D9: the armory, opened with the lobby's button, shows a button for each gun the player holds, and a
+        /// card for the perk the player holds for them.
         /// </summary>
         [Fact]
-        public void TheArmoryOpenedFromTheLobbyShowsTheGunsThePlayerHolds()
+        public void TheArmoryOpenedFromTheLobbyShowsTheGunsAndThePerkThePlayerHolds()
         {
-            TestWorld.Menu();
+            TestWorld.Reset();
+            PlayFabStandIn.Catalog.Add(new CatalogItem
+            {
+                ItemId = "Perk-Damage", ItemClass = "GunPerk", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS, Tags = new List<string>(),
+                CustomData = "{\"WeaponId\": \"Gun-Sword\", \"UpgradeType\": \"Damage\", \"Duration\": 3600, \"PerkValue\": 10, \"Price\": 50}"
+            });
+            var me = TestWorld.SignIn();
+            PlayFabStandIn.GrantItem(me, "Perk-Damage");
             TestWorld.Lobby();
             ArmoryPanel armory = null;
 
-            Assert.Equal(0, TestWorld.Exceptions(() => armory = TestWorld.Open<ArmoryPanel>(PanelType.ArmoryPanel)));
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                WindowManager.GetWindow<MatchGamePanel>().OnArmory();
+                FrameLoop.Run(2);
+                armory = WindowManager.GetWindow<ArmoryPanel>();
+            }));
             Assert.True(armory.gameObject.activeInHierarchy);
             Assert.Equal(new[] { "Gun-Hammer", "Gun-Sword" },
                 armory.yourGuns.GetComponentsInChildren<WeaponUIHandler>(true).Select(button => button.GunId).OrderBy(id => id));
+            var perk = Assert.Single(armory.upgradesGrid.GetComponentsInChildren<GunUpgradeUIHandler>(true));
+            Assert.Equal("Perk-Damage", perk.ItemId);
+            Assert.NotNull(perk.GetComponentInChildren<PerkUIHandler>(true));
         }
     }
 }
