@@ -1,6 +1,10 @@
+using System.Collections.Generic;
+using PlayFab.ClientModels;
 using PlayFab.Internal;
 using SolleTia.BackEnd;
+using UI.UGUI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Economy
@@ -51,6 +55,54 @@ namespace Game.Tests.Economy
             Assert.Equal(1, finished);
             Assert.Equal(1, errors);
             Assert.Equal(2, PlayFabWorkshopCtrl.UsedSlots);
+        }
+
+        /// <summary>
+        /// D11: the lobby's workshop button opens the workshop on its chips, with a place for each slot
+        /// and the chip it makes; the miner button opens the offer of the title's miner, which the
+        /// list of miners on sale shows as well.
+        /// </summary>
+        [Fact]
+        public void TheWorkshopAndTheMinerOfferOpenFromTheLobby()
+        {
+            TestWorld.Reset();
+            PlayFabStandIn.TitleData["workshopSettings"] = "{\"Enabled\": 0, \"BaseSlots\": 2, \"PremiumSlots\": 1, \"Levels\": []}";
+            PlayFabStandIn.Catalog.Add(new CatalogItem
+            {
+                ItemId = "Chip-Character-Armorer", ItemClass = "PersonalChip", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS,
+                Tags = new List<string> { "producible" },
+                CustomData = "{\"workshopInfo\": {\"Currency\": \"MO\", \"Price\": 10, \"Amount\": 1, \"TimeSeconds\": 60, \"Experience\": 5}}"
+            });
+            TestWorld.SignIn();
+            TestWorld.Lobby();
+            var lobby = WindowManager.GetWindow<MatchGamePanel>();
+            var workshop = WindowManager.GetWindow<WorkshopPanel>();
+
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                lobby.GetComponentInChildren<WorkshopLobbyButton>().GetComponentInChildren<Button>().onClick.Invoke();
+                FrameLoop.Run(2);
+            }));
+            Assert.True(((GameObject)TestWorld.Get(workshop, "workshopContent")).activeInHierarchy);
+            Assert.False(MatchGamePanel.NotWorkshopObjectsEnabled);
+            Assert.Equal(3, ((GameObject)TestWorld.Get(workshop, "workShopQueue")).GetComponentsInChildren<WorkshopItemUIHandler>().Length);
+            Assert.Single(((GameObject)TestWorld.Get(workshop, "chipsPanel")).GetComponentsInChildren<WorkshopItemUIHandler>(true));
+            workshop.CloseMainPanel();
+
+            var minerWindow = WindowManager.GetWindow<MinerInfoPanel>();
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                lobby.GetComponentInChildren<MinerLobbyButton>().GetComponentInChildren<Button>().onClick.Invoke();
+                FrameLoop.Run(2);
+            }));
+            Assert.True(((GameObject)TestWorld.Get(minerWindow, "content")).activeInHierarchy);
+            var offer = Assert.Single(minerWindow.GetComponentsInChildren<MinerUIHandler>());
+            Assert.Equal("Miner11", TestWorld.Widget<Text>(offer, "titleText").text);
+            minerWindow.ClosePanel();
+
+            var onSale = lobby.GetComponentInChildren<MinersPanel>();
+            Assert.Equal(0, TestWorld.Exceptions(() => onSale.Show()));
+            Assert.Single(onSale.GetComponentsInChildren<MinerUIHandler>());
         }
     }
 }
