@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace Start
@@ -10,6 +11,28 @@ namespace Start
     /// </summary>
     public static partial class Program
     {
+        /// <summary>
+        /// The progress part's prefabs and companions: the road map, the season window, the rows of the
+        /// upgrade, miner and workshop lists.
+        /// </summary>
+        static partial void AddProgressSceneParts()
+        {
+            PrefabComponents["roadMapPanelPrefab"] = "Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel";
+            PrefabComponents["seasonRewardCardPrefab"] = "UI.UGUI.SeasonRewardPlaceholderHandler";
+            PrefabComponents["minerPrefab"] = "UI.UGUI.MinerUIHandler";
+            PrefabComponents["workshopItemPrefab"] = "UI.UGUI.WorkshopItemUIHandler";
+            PrefabComponents["levelItemsPrefab"] = "Assets.Scripts.UI.ResultScreen.RoadMapLevelItemsHandler";
+            PrefabComponents["unlockableItemPrefab"] = "Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItem";
+            Companions["Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItem"] = new[] { typeof(Animator) };
+            Companions["UI.UGUI.HUD.TemporaryWarning"] = new[] { typeof(CanvasGroup) };
+            Companions["UI.UGUI.PanelHider"] = new[] { Game.GetType("UI.UGUI.PositionTweenerReplace") };
+            Companions["Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel"] = new[] { typeof(Animator), Game.GetType("Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItemsDataSource") };
+            Companions["UI.UGUI.ClaimSeasonRewardsPanel"] = new[] { typeof(Animator) };
+            Companions["SolleTia.CharacterUpgrades.IncreaseCharacteristicsButton"] = new[] { typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button) };
+            Companions["SolleTia.CharacterUpgrades.UI.BuyChipPackButton"] = new[] { typeof(UnityEngine.UI.Button) };
+            Companions["UI.UGUI.MinerUIHandler"] = new[] { typeof(Animator) };
+        }
+
         /// <summary>
         /// Sets the serialized fields of the progress objects that the scene file would hold.
         /// </summary>
@@ -64,11 +87,72 @@ namespace Start
                         abilityButtons.Add(abilityButton.gameObject);
                     }
                     SetField(component, "abilities", abilityButtons.ToArray());
+                    // The upgrade cards of the armory, the universal gun art they show, and a perk icon for each
+                    // perk of the catalog.
+                    SetField(component, "gunUpgrade", Prefab("UI.UGUI.GunUpgradeUIHandler").gameObject);
+                    var universalGun = Prefab("UI.UGUI.SpriteIdUIHandler");
+                    SetField(universalGun, "id", (string)Game.GetType("UI.UGUI.GunUpgradeUIHandler").GetField("WEAPON_ID_UNIVERSAL").GetValue(null));
+                    SetField(component, "guns", new[] { universalGun.gameObject });
+                    var perkButtons = new List<GameObject>();
+                    foreach (var item in PlayFab.Internal.PlayFabStandIn.Catalog)
+                    {
+                        if (item.ItemClass == "GunPerk")
+                        {
+                            var perkButton = Prefab("UI.UGUI.PerkUIHandler");
+                            SetField(perkButton, "ids", new[] { item.ItemId });
+                            perkButtons.Add(perkButton.gameObject);
+                        }
+                    }
+                    SetField(component, "perks", perkButtons.ToArray());
+                    // The custom buttons that the code names: an item's level label and the glow of a perk being
+                    // upgraded.
+                    var levelLabel = Child(Assets(), "UpgradableItemLevel");
+                    Child(levelLabel.transform, "Label").AddComponent<UnityEngine.UI.Text>();
+                    SetField(component, "customButtons", new[] { levelLabel, Child(Assets(), "iconPerkUpdateGlow") });
                     // The overlay of an item being unlocked: its glow and its timer.
                     var unlockOverlay = Child(component.transform, "unlockItemOverlay");
                     SetField(component, "unlockItemOverlay", unlockOverlay);
                     Child(unlockOverlay.transform, "UnlockingSelectionGlow");
                     Child(unlockOverlay.transform, "UnlockingTimeoutLabel").AddComponent<UnityEngine.UI.Text>();
+                    break;
+                case "UI.UGUI.CharactersPanel":
+                    // The hero's buy button with its prices, in game money with the money's icon, and in the
+                    // store's money.
+                    var buyButton = Child(component.transform, "buyCharacterButton");
+                    buyButton.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(Listener(component, "OnClickBuyCharacterButton"));
+                    SetField(component, "buyCharacterButton", buyButton);
+                    SetField(component, "buyCharacterMoneyPrices", new[] { Child(buyButton.transform, "MoneyPrice").AddComponent<UnityEngine.UI.Text>() });
+                    SetField(component, "moneySprites", new[] { Child(buyButton.transform, "MoneySprite").AddComponent<UnityEngine.UI.Image>() });
+                    SetField(component, "buyCharacterRealPrices", new[] { Child(buyButton.transform, "RealPrice").AddComponent<UnityEngine.UI.Text>() });
+                    break;
+                case "UI.UGUI.CharacterLobbyHandler":
+                    // The selection mark shows only on the selected tile.
+                    var selectionMark = Child(component.transform, "selectionSprite");
+                    selectionMark.SetActive(false);
+                    SetField(component, "selectionSprite", selectionMark);
+                    break;
+                case "UI.UGUI.WorkshopPanel":
+                    // The loading overlay plays its showing.
+                    var workshopLoading = Child(component.transform, "loadingPanel");
+                    workshopLoading.AddComponent<Animator>();
+                    workshopLoading.SetActive(false);
+                    SetField(component, "loadingPanel", workshopLoading);
+                    break;
+                case "UI.UGUI.MinerUIHandler":
+                    // The miner's title is a localized text.
+                    var minerTitle = Child(component.transform, "titleText");
+                    SetField(component, "titleText", minerTitle.AddComponent<UnityEngine.UI.Text>());
+                    AddComponent(minerTitle, "Assets.Scripts.UI.Common.UILocalizedText");
+                    break;
+                case "UI.UGUI.WorkshopLobbyButton":
+                    var workshopButton = Child(component.transform, "mainButton").AddComponent<UnityEngine.UI.Button>();
+                    workshopButton.onClick.AddListener(Listener(component, "OnClick"));
+                    SetField(component, "mainButton", workshopButton);
+                    break;
+                case "UI.UGUI.MinerLobbyButton":
+                    var minerButton = Child(component.transform, "button").AddComponent<UnityEngine.UI.Button>();
+                    minerButton.onClick.AddListener(Listener(component, "OnButtonClick"));
+                    SetField(component, "button", minerButton);
                     break;
                 case "UI.UGUI.CharacterSelectionPanel":
                     // The tiles of the heroes that can be granted, and the button that takes the picked one.
@@ -108,9 +192,166 @@ namespace Start
                     }
                     break;
                 case "UI.UGUI.MatchGamePanel":
-                    SetField(component, "notWorkshopObjectsToDisable", new[] { Child(component.transform, "NotWorkshopObjects") });
+                    var notWorkshopObjects = Child(component.transform, "NotWorkshopObjects");
+                    SetField(component, "notWorkshopObjectsToDisable", new[] { notWorkshopObjects });
+                    // The lobby's workshop and miner entries and its list of miners on sale; the workshop and
+                    // the miner's window, shown objects whose content the code shows and hides.
+                    foreach (var entryName in new[] { "UI.UGUI.WorkshopLobbyButton", "UI.UGUI.MinerLobbyButton", "UI.UGUI.MinersPanel" })
+                    {
+                        AddChild(notWorkshopObjects.transform, Game.GetType(entryName));
+                    }
+                    AddChild(component, "UI.UGUI.WorkshopPanel");
+                    AddChild(component, "UI.UGUI.MinerInfoPanel");
+                    // The loadout screen: its panel, selectors and slots on one object, which animates its slots.
+                    var equipment = Child(component.transform, "equipment");
+                    var equipmentParts = new List<Component>();
+                    foreach (var partName in new[] { "UI.UGUI.EquipmentAnimator", "UI.UGUI.SelectEquipment", "UI.UGUI.EquipmentSlotsController", "UI.UGUI.CharacterEquipmentPanel" })
+                    {
+                        equipmentParts.Add(equipment.AddComponent(Game.GetType(partName)));
+                    }
+                    foreach (var part in equipmentParts)
+                    {
+                        CreateSerializedObjects(part);
+                        SetSceneFields(part);
+                        CreateWidgets(part);
+                    }
+                    SetField(component, "equipment", equipment);
+                    break;
+                case "UI.UGUI.SelectEquipment":
+                    // A grid of buttons for each kind of item.
+                    foreach (var selectorName in new[] { "weaponsSelector", "abilitiesSelector", "towersSelector", "reinforcementsSelector" })
+                    {
+                        var selector = AddChild(component, "UI.UGUI.EquipmentSelectorGrid");
+                        selector.name = selectorName;
+                        SetField(component, selectorName, selector);
+                    }
+                    break;
+                case "UI.UGUI.EquipmentSlotsController":
+                    // The map's slot; the ability slots, the first two for the hero's own abilities; the
+                    // common slots, the first for the hero's own gun.
+                    foreach (var (slotsName, count, unique) in new[] { ("mapsSlots", 1, 0), ("abilitySlots", 3, 2), ("commonSlots", 4, 1) })
+                    {
+                        var slotList = (System.Collections.IList)GetField(component, slotsName);
+                        for (var i = 0; i < count; i++)
+                        {
+                            var slot = AddChild(component, "UI.UGUI.EquipmentSlot");
+                            slot.name = slotsName + i;
+                            SetField(slot, "isUniqueSlot", i < unique);
+                            slotList.Add(slot);
+                        }
+                    }
+                    break;
+                case "UI.UGUI.EquipmentAnimator":
+                    // The two slot panels slide, and their buttons are images.
+                    foreach (var panelName in new[] { "abilitiesPanel", "commonPanel" })
+                    {
+                        SetField(component, panelName, AddChild(component, "UI.UGUI.PanelHider").gameObject);
+                    }
+                    foreach (var buttonName in new[] { "abilitiesButton", "commonButton" })
+                    {
+                        SetField(component, buttonName, Child(component.transform, buttonName).AddComponent<UnityEngine.UI.Image>());
+                    }
+                    break;
+                case "UI.UGUI.StatisticsPanel":
+                    // The season's window, shown by the season reward button.
+                    SetField(component, "seasonRewardWindow", AddChild(component, "UI.UGUI.SeasonRewardPanel", false).gameObject);
+                    break;
+                case "UI.UGUI.ClaimSeasonRewardsPanel":
+                    // Its place in the window queue: once a login, before the other windows.
+                    SetField(component, "showMoment", Enum.Parse(Game.GetType("UI.UGUI.WindowShowMoment"), "ShowAtLogin"));
+                    SetField(component, "windowPriority", 10);
+                    SetField(component, "maxWindowsStackSizeToShow", ManagedWindows.Count);
+                    break;
+                case "Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel":
+                    // The road is in the content of a scroll view; its line parts are a prefab.
+                    var roadScroll = Child(component.transform, "ScrollView").AddComponent<UnityEngine.UI.ScrollRect>();
+                    var roadContent = Child(roadScroll.transform, "scrollContent");
+                    roadScroll.content = (RectTransform)roadContent.transform;
+                    SetField(component, "scrollContent", roadContent);
+                    SetField(component, "roadMapHolder", Child(roadContent.transform, "roadMapHolder"));
+                    SetField(component, "frontendRoadMapPrefab", Prefab("Assets.Scripts.UI.ResultScreen.RoadMapLinePartHandler").gameObject);
+                    break;
+                case "Assets.Scripts.UI.ResultScreen.RoadMapLinePartHandler":
+                    // A line part plays the experience progress along its five level points, each with
+                    // a place for a small and a big item.
+                    component.gameObject.AddComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("AnimatorControllers/RoadMapLinePart");
+                    var levelPoints = (System.Collections.IList)GetField(component, "levelPoints");
+                    var pointType = levelPoints.GetType().GetGenericArguments()[0];
+                    for (var i = 0; i < 5; i++)
+                    {
+                        var point = Activator.CreateInstance(pointType);
+                        CreateSerializedObjects(point);
+                        SetField(point, "levelPoint", Child(component.transform, "LevelPoint" + i));
+                        SetField(point, "tilePartAnimationProgress", (i + 1) / 5f);
+                        var itemSlots = (System.Collections.IList)GetField(point, "itemSlots");
+                        foreach (var background in Enum.GetValues(Game.GetType("Assets.Scripts.UI.ResultScreen.GameplayItemBackgroundType")))
+                        {
+                            var itemSlot = Activator.CreateInstance(itemSlots.GetType().GetGenericArguments()[0]);
+                            SetField(itemSlot, "backgroundType", background);
+                            SetField(itemSlot, "itemPosition", Activator.CreateInstance(Game.GetType("Assets.Scripts.UI.ResultScreen.LevelItemPosition"), 0f, 0f));
+                            itemSlots.Add(itemSlot);
+                        }
+                        levelPoints.Add(point);
+                    }
+                    break;
+                case "SolleTia.CharacterUpgrades.UI.CharacterUpgradeBlock":
+                    // A row for each characteristic that a hero's upgrades hold.
+                    var characteristics = (System.Collections.IDictionary)GetField(Activator.CreateInstance(Game.GetType("SolleTia.CharacterUpgrades.CharacterUpgradeCharacteristics"), string.Empty), "characteristics");
+                    var rows = Array.CreateInstance(Game.GetType("SolleTia.CharacterUpgrades.UI.UpgradeCharacteristicsElement"), characteristics.Count);
+                    var rowIndex = 0;
+                    foreach (string characteristicName in characteristics.Keys)
+                    {
+                        var row = AddChild(component, rows.GetType().GetElementType().FullName);
+                        row.name = characteristicName;
+                        SetField(row, "characteristicsName", characteristicName);
+                        rows.SetValue(row, rowIndex++);
+                    }
+                    SetField(component, "upgradeCharacteristicsElements", rows);
+                    // The chips window sells packs of one, five and ten chips.
+                    var chipsWindow = Child(component.transform, "buyChipsWindow");
+                    SetField(component, "buyChipsWindow", chipsWindow);
+                    var chipPacks = Array.CreateInstance(component.GetType().GetField("buyChipsButtons", BindingFlags.Instance | BindingFlags.NonPublic).FieldType.GetElementType(), 3);
+                    for (var i = 0; i < chipPacks.Length; i++)
+                    {
+                        var chipPack = Activator.CreateInstance(chipPacks.GetType().GetElementType());
+                        SetField(chipPack, "ChipsCount", new[] { 1, 5, 10 }[i]);
+                        SetField(chipPack, "PackButton", AddChild(chipsWindow.transform, Game.GetType("SolleTia.CharacterUpgrades.UI.BuyChipPackButton")));
+                        chipPacks.SetValue(chipPack, i);
+                    }
+                    SetField(component, "buyChipsButtons", chipPacks);
+                    // The loading overlay plays its showing.
+                    var loading = Child(component.transform, "loadingObject");
+                    loading.AddComponent<Animator>();
+                    SetField(component, "loadingObject", loading);
+                    break;
+                case "SolleTia.CharacterUpgrades.UI.UpgradeStatsLineController":
+                    // The bars of the current and the next level, and the next value's label.
+                    foreach (var lineName in new[] { "currentLine", "predictionLine" })
+                    {
+                        SetField(GetField(component, lineName), "ProgressImage", Child(component.transform, lineName).AddComponent<UnityEngine.UI.Image>());
+                    }
+                    var nextValue = Child(component.transform, "nextValueText");
+                    nextValue.AddComponent<UnityEngine.UI.Text>();
+                    SetField(component, "nextValueTextRectTransform", nextValue.GetComponent<RectTransform>());
+                    break;
+                case "SolleTia.CharacterUpgrades.UI.UpgradeCharacteristicsElement":
+                    // The row's "+" and "-" buttons.
+                    var increase = AddChild(component, "SolleTia.CharacterUpgrades.IncreaseCharacteristicsButton");
+                    increase.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(Listener(component, "IncreaseCharacteristics"));
+                    SetField(component, "increaseCharacteristicsButton", increase);
+                    var decrease = Child(component.transform, "decreaseButton").AddComponent<UnityEngine.UI.Button>();
+                    decrease.onClick.AddListener(Listener(component, "DecreaseCharacteristics"));
+                    SetField(component, "decreaseButton", decrease);
                     break;
             }
+        }
+
+        /// <summary>
+        /// A button's listener that calls a method of a scene object, as the scene file wires it.
+        /// </summary>
+        private static UnityEngine.Events.UnityAction Listener(Component target, string method)
+        {
+            return (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), target, method);
         }
     }
 }
