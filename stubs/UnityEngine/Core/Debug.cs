@@ -78,7 +78,7 @@ namespace UnityEngine
         {
             string text = message == null ? "Null" : message.ToString();
             string prefix = type == LogType.Log ? string.Empty : "[" + type + "] ";
-            Console.Out.WriteLine(prefix + text);
+            Console.Out.WriteLine(prefix + text + (type == LogType.Exception ? "\n" + stackTrace : ""));
             Application.RaiseLog(text, stackTrace ?? string.Empty, type);
         }
     }
