@@ -11,10 +11,36 @@ namespace Start
     public static partial class Program
     {
         /// <summary>
+        /// The shop's roots, windows and prefabs: the offers popup, the bought offer's info panel
+        /// (which runs the offer purchases), the lobby's offer banners and the coroutines helper.
+        /// </summary>
+        static partial void AddShopSceneParts()
+        {
+            AddRoots("frontend", null, "UI.UGUI.CoroutinesHelper", "UI.UGUI.Offers.OffersPopupPanel", "UI.UGUI.Offers.OfferBoughtInfoPanel", "UI.UGUI.Offers.OfferLobbyBannerHolder");
+            ManagedWindows.Add("UI.UGUI.Offers.OffersPopupPanel");
+            PrefabComponents["offerPrefab"] = "UI.UGUI.Offers.OfferUIHandler";
+            PrefabComponents["offerSlotPrefab"] = "UI.UGUI.OfferSlot";
+            PrefabComponents["bannePrefab"] = "UI.UGUI.Offers.OfferBannerHandler";
+            PrefabComponents["premiumPrefab"] = "UI.UGUI.PremiumUIHandler";
+            Companions["UI.UGUI.MatchPanelChestDetailsWindow"] = new[] { typeof(Animator) };
+        }
+
+        /// <summary>
         /// Sets the serialized fields of the shop objects that the scene file would hold.
         /// </summary>
         static partial void SetShopSceneFields(Component component)
         {
+            if (Game.GetType("UI.UGUI.ShopProductUIHandler").IsInstanceOfType(component))
+            {
+                // The price labels, in game money and in the store's money: each object holds its
+                // text, which the code reads from it while it is hidden.
+                foreach (var priceName in new[] { "priceObj", "priceRMObj" })
+                {
+                    var price = Child(component.transform, priceName);
+                    price.AddComponent<UnityEngine.UI.Text>();
+                    SetField(component, priceName, price);
+                }
+            }
             switch (component.GetType().FullName)
             {
                 case "UI.UGUI.QuestsPanel":
@@ -25,6 +51,10 @@ namespace Start
                         positions.Add(Child(component.transform, "Position" + i).transform);
                     }
                     break;
+                case "UI.UGUI.QuestsUIHandler":
+                    // The quest's picture.
+                    SetField(component, "contentPos", Child(component.transform, "contentPos").AddComponent<UnityEngine.UI.Image>().transform);
+                    break;
                 case "UI.UGUI.ShopPanel":
                     // The product prefabs for the handler types that the catalog's items name.
                     var taggedPrefabs = (System.Collections.IList)GetField(component, "tagedPrefabs");
@@ -32,26 +62,63 @@ namespace Start
                     {
                         var taggedPrefab = Activator.CreateInstance(taggedPrefabs.GetType().GetGenericArguments()[0]);
                         SetField(taggedPrefab, "handlerType", handlerType);
-                        var productPrefab = Prefab(handlerClass);
-                        // The price labels, in game money and in the store's money.
-                        foreach (var priceName in new[] { "priceObj", "priceRMObj" })
-                        {
-                            Child(((GameObject)GetField(productPrefab, priceName)).transform, "Label").AddComponent<UnityEngine.UI.Text>();
-                        }
-                        SetField(taggedPrefab, "prefab", productPrefab.gameObject);
+                        SetField(taggedPrefab, "prefab", Prefab(handlerClass).gameObject);
                         taggedPrefabs.Add(taggedPrefab);
                     }
-                    // The default category, with its button, shows the catalog's items of its name's tag.
+                    // The shop's categories, each with its button, showing the catalog's items of
+                    // its name's tag; offers and premium show their own panels.
+                    var shop = (UI.UGUI.ShopPanel)component;
                     var shopInfo = AddChild(component, "UI.UGUI.ShopInfoContainer");
-                    var shopCategory = Activator.CreateInstance(Game.GetType("UI.UGUI.ShopCategory"));
-                    var categoryName = (string)GetField(component, "defaultCategoryName");
-                    SetField(shopCategory, "Name", categoryName);
-                    SetField(shopCategory, "ShopGroup", Enum.Parse(Game.GetType("UI.UGUI.ShopGroup"), "None"));
-                    SetField(shopCategory, "Button", Child(shopInfo.transform, categoryName));
-                    ((GameObject)GetField(shopCategory, "Button")).AddComponent<UnityEngine.UI.Button>();
-                    ((List<string>)GetField(shopCategory, "DisplayItemsWithTags")).Add(categoryName);
-                    ((System.Collections.IList)GetField(shopInfo, "categories")).Add(shopCategory);
+                    foreach (var categoryName in new[] { "Offers", "Wardrobe", "Premium", "Details", "Money" })
+                    {
+                        var shopCategory = Activator.CreateInstance(Game.GetType("UI.UGUI.ShopCategory"));
+                        SetField(shopCategory, "Name", categoryName);
+                        SetField(shopCategory, "ShopGroup", Enum.Parse(Game.GetType("UI.UGUI.ShopGroup"), "None"));
+                        var categoryButton = Child(shopInfo.transform, categoryName);
+                        categoryButton.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(
+                            categoryName == "Offers" ? shop.OnClickOffers
+                            : categoryName == "Premium" ? shop.OnClickPremiums
+                            : (UnityEngine.Events.UnityAction)(() => shop.OnMenuClickByName(categoryName)));
+                        SetField(shopCategory, "Button", categoryButton);
+                        ((List<string>)GetField(shopCategory, "DisplayItemsWithTags")).Add(categoryName);
+                        ((System.Collections.IList)GetField(shopInfo, "categories")).Add(shopCategory);
+                    }
                     SetField(component, "shopInfoContainer", shopInfo);
+                    break;
+                case "UI.UGUI.Offers.OffersPopupPanel":
+                    // Queued by the offers' own checks; shown below the daily rewards; its panel is
+                    // hidden until it shows.
+                    SetField(component, "showMoment", Enum.Parse(Game.GetType("UI.UGUI.WindowShowMoment"), "ShowAtCustomConditions"));
+                    SetField(component, "maxWindowsStackSizeToShow", 5);
+                    var popupPanel = Child(component.transform, "panel");
+                    popupPanel.SetActive(false);
+                    SetField(component, "panel", popupPanel);
+                    break;
+                case "UI.UGUI.DailyRewardsPanel":
+                    // Shown once a sign-in, first among the lobby's windows.
+                    SetField(component, "windowPriority", 10);
+                    SetField(component, "maxWindowsStackSizeToShow", 5);
+                    break;
+                case "UI.UGUI.Offers.OfferUIHandler":
+                    // A price widget for each currency an offer is paid in.
+                    var prices = Array.CreateInstance(Game.GetType("UI.UGUI.Offers.PriceUIDetails"), 3);
+                    for (var i = 0; i < prices.Length; i++)
+                    {
+                        var currency = new[] { "MO", "GD", "RM" }[i];
+                        var priceDetails = Activator.CreateInstance(prices.GetType().GetElementType());
+                        var buyButton = Child(component.transform, "Buy" + currency);
+                        buyButton.AddComponent<UnityEngine.UI.Button>();
+                        SetField(priceDetails, "currencyName", currency);
+                        SetField(priceDetails, "button", buyButton);
+                        SetField(priceDetails, "price", Child(buyButton.transform, "Price").AddComponent<UnityEngine.UI.Text>());
+                        SetField(priceDetails, "relatedObjects", new GameObject[0]);
+                        prices.SetValue(priceDetails, i);
+                    }
+                    SetField(component, "offerPriceUIDetails", prices);
+                    // The title's text is localized by its own component.
+                    var offerTitle = Child(component.transform, "titleText");
+                    offerTitle.AddComponent(Game.GetType("Assets.Scripts.UI.Common.UILocalizedText"));
+                    SetField(component, "titleText", offerTitle.AddComponent<UnityEngine.UI.Text>());
                     break;
                 case "UI.UGUI.MatchPanelChestsUIHandler":
                     // The timer chest's slot and one for each chest a premium player may hold.
@@ -67,6 +134,34 @@ namespace Start
                         SetField(slot, "indicator", Child(component.transform, "Indicator" + i).AddComponent<UnityEngine.UI.Image>());
                         slots.Add(slot);
                     }
+                    break;
+                case "ChestsPreviewPanelUIHandler":
+                    // A buy button for each chest whose price the panel shows.
+                    var preview = (ChestsPreviewPanelUIHandler)component;
+                    foreach (var chestType in new[] { "Chest_All_In_Common", "Chest_All_In_Rare", "Chest_All_In_Epic" })
+                    {
+                        var chestButton = Child(component.transform, chestType);
+                        var buttonType = (UI.UGUI.ChestUIBtnType)chestButton.AddComponent(Game.GetType("UI.UGUI.ChestUIBtnType"));
+                        buttonType.ChestType = (SolleTia.BackEnd.ChestType)Enum.Parse(typeof(SolleTia.BackEnd.ChestType), chestType);
+                        chestButton.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => preview.OnBuyButton(buttonType));
+                    }
+                    break;
+                case "UI.UGUI.MatchPanelChestDetailsWindow":
+                    // The paid and the free buy button both buy the chest the window shows.
+                    var detailsWindow = (UI.UGUI.MatchPanelChestDetailsWindow)component;
+                    foreach (var buttonName in new[] { "buyChestButton", "buyFreeChestButton" })
+                    {
+                        var button = Child(component.transform, buttonName).AddComponent<UnityEngine.UI.Button>();
+                        button.onClick.AddListener(detailsWindow.OnBuyChestPress);
+                        SetField(component, buttonName, button);
+                    }
+                    break;
+                case "UI.UGUI.MatchPanelChestChipsDetailsWindow":
+                    // The chip chest that the window sells, from the chests' catalog.
+                    var chipChest = (UI.UGUI.ShopProductUIHandler)AddChild(component, "UI.UGUI.ShopProductUIHandler");
+                    chipChest.productId = "Chest_Shop_Chip";
+                    chipChest.catalogId = "chests";
+                    SetField(component, "shopChip", chipChest);
                     break;
                 case "UI.UGUI.OpenChestPanel":
                     // The places of the three reward cards.

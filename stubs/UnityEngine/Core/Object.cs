@@ -454,10 +454,17 @@ namespace UnityEngine
             return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
         }
 
+        /// <summary>
+        /// As the engine: the object it is called on is searched whether active or not; without
+        /// includeInactive, children that are not active in the hierarchy are skipped.
+        /// </summary>
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
-            List<Component> found = new List<Component>();
-            CollectInChildren(type, includeInactive, found);
+            List<Component> found = new List<Component>(GetComponents(type));
+            foreach (Transform child in transform.children.ToArray())
+            {
+                child.gameObject.CollectInChildren(type, includeInactive, found);
+            }
             return found.ToArray();
         }
 
