@@ -120,6 +120,37 @@ namespace Start
                     offerTitle.AddComponent(Game.GetType("Assets.Scripts.UI.Common.UILocalizedText"));
                     SetField(component, "titleText", offerTitle.AddComponent<UnityEngine.UI.Text>());
                     break;
+                case "UI.UGUI.UIFactory":
+                    // A blank picture for each one that the title's catalog names.
+                    var sprites = new Dictionary<string, GameObject>();
+                    foreach (var item in PlayFab.Internal.PlayFabStandIn.Catalog)
+                    {
+                        var customData = string.IsNullOrEmpty(item.CustomData) ? null : Newtonsoft.Json.Linq.JToken.Parse(item.CustomData);
+                        foreach (var spriteName in customData?.SelectTokens("graphic[*]..sprite") ?? Array.Empty<Newtonsoft.Json.Linq.JToken>())
+                        {
+                            if (!sprites.ContainsKey((string)spriteName))
+                            {
+                                sprites[(string)spriteName] = Child(Assets(), (string)spriteName);
+                                sprites[(string)spriteName].AddComponent<UnityEngine.UI.Image>();
+                            }
+                        }
+                    }
+                    SetField(component, "mainList", new List<GameObject>(sprites.Values).ToArray());
+                    break;
+                case "UI.UGUI.OfferSlot":
+                    // Each of the slot's places holds the item's picture and its description.
+                    foreach (var slotName in new[] { "bigSlot", "smallSlot1", "smallSlot2", "inventoryItemSlot" })
+                    {
+                        var slotData = GetField(component, slotName);
+                        var place = Child(component.transform, slotName);
+                        SetField(slotData, "IconHolder", Child(place.transform, "IconHolder"));
+                        SetField(slotData, "ItemDescription", Child(place.transform, "ItemDescription").AddComponent<UnityEngine.UI.Text>());
+                    }
+                    break;
+                case "UI.UGUI.MatchGamePanel":
+                    // The lobby's chests panel, shown with the lobby.
+                    AddChild(component, "UI.UGUI.MatchPanelChestsUIHandler");
+                    break;
                 case "UI.UGUI.MatchPanelChestsUIHandler":
                     // The timer chest's slot and one for each chest a premium player may hold.
                     var slots = (System.Collections.IList)GetField(component, "slots");
@@ -134,6 +165,10 @@ namespace Start
                         SetField(slot, "indicator", Child(component.transform, "Indicator" + i).AddComponent<UnityEngine.UI.Image>());
                         slots.Add(slot);
                     }
+                    // The chests' panel and windows are hidden until the code shows them.
+                    SetField(component, "chestsPreviewPanelUIHandler", AddChild(component, "ChestsPreviewPanelUIHandler", false));
+                    SetField(component, "chestDetailsWindow", AddChild(component, "UI.UGUI.MatchPanelChestDetailsWindow", false));
+                    SetField(component, "chestChipDetailsWindow", AddChild(component, "UI.UGUI.MatchPanelChestChipsDetailsWindow", false));
                     break;
                 case "ChestsPreviewPanelUIHandler":
                     // A buy button for each chest whose price the panel shows.
