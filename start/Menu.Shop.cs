@@ -111,7 +111,6 @@ namespace Start
                         SetField(priceDetails, "currencyName", currency);
                         SetField(priceDetails, "button", buyButton);
                         SetField(priceDetails, "price", Child(buyButton.transform, "Price").AddComponent<UnityEngine.UI.Text>());
-                        SetField(priceDetails, "relatedObjects", new GameObject[0]);
                         prices.SetValue(priceDetails, i);
                     }
                     SetField(component, "offerPriceUIDetails", prices);
@@ -126,12 +125,13 @@ namespace Start
                     foreach (var item in PlayFab.Internal.PlayFabStandIn.Catalog)
                     {
                         var customData = string.IsNullOrEmpty(item.CustomData) ? null : Newtonsoft.Json.Linq.JToken.Parse(item.CustomData);
-                        foreach (var spriteName in customData?.SelectTokens("graphic[*]..sprite") ?? Array.Empty<Newtonsoft.Json.Linq.JToken>())
+                        foreach (var sprite in customData?.SelectTokens("graphic[*]..sprite") ?? Array.Empty<Newtonsoft.Json.Linq.JToken>())
                         {
-                            if (!sprites.ContainsKey((string)spriteName))
+                            var spriteName = (string)sprite;
+                            if (!sprites.ContainsKey(spriteName))
                             {
-                                sprites[(string)spriteName] = Child(Assets(), (string)spriteName);
-                                sprites[(string)spriteName].AddComponent<UnityEngine.UI.Image>();
+                                sprites[spriteName] = Child(Assets(), spriteName);
+                                sprites[spriteName].AddComponent<UnityEngine.UI.Image>();
                             }
                         }
                     }

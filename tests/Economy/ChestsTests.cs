@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
 using SolleTia.BackEnd;
+using Tutorial.DynamicTutorial;
 using UI.UGUI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,37 +12,89 @@ namespace Game.Tests.Economy
 {
     public class ChestsTests
     {
+        /// <summary>
+        /// D4: the lobby's chests panel shows the chests' catalog prices; a chest bought with its
+        /// button opens the details window, whose Buy the server does not confirm: no chest, no
+        /// money taken, the window closed.
+        /// </summary>
         [Fact]
-        public void TheChestShowsItsCatalogPriceAndAnUnconfirmedPurchaseGivesNoChest()
+        public void AChestBoughtFromTheChestsPanelShowsItsPriceAndAnUnconfirmedPurchaseGivesNoChest()
         {
             TestWorld.Reset();
-            PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "Chest_AllIn-Common", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS, CustomData = "{\"PurchaseCost\":250}" });
-            PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "Chest_AllIn-Rare", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS, CustomData = "{\"PurchaseCost\":900}" });
-            var playFabId = TestWorld.SignIn();
-            PlayFabCatalogsCtrl.UpdateCatalog(PlayFabCatalogsCtrl.CATALOG_CHESTS);
-            PlayFabStandIn.AddVirtualCurrency(playFabId, "MO", 1000);
+            PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "Chest_AllIn-Common", ItemClass = "chest", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS, CustomData = "{\"PurchaseCost\":\"250\",\"info\":{\"title\":\"chest_common\"}}" });
+            PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "Chest_AllIn-Rare", ItemClass = "chest", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS, CustomData = "{\"PurchaseCost\":\"900\",\"info\":{\"title\":\"chest_rare\"}}" });
+            var chests = EnterLobby();
+            PlayFabStandIn.AddVirtualCurrency(PlayFabCtrl.PlayFabId, "GD", 1000);
             PlayFabUserInfoCtrl.UpdateUserInfo();
             FrameLoop.Run(3);
-            // The chests' preview on the lobby's chest panel, as the lobby refreshes it.
-            var panel = WindowManager.GetWindow<MatchPanelChestsUIHandler>().GetComponentInChildren<ChestsPreviewPanelUIHandler>(true);
 
-            panel.UpdateChestButtons();
-
+            chests.OnChests();
+            FrameLoop.Run(2);
+            var panel = chests.GetComponentInChildren<ChestsPreviewPanelUIHandler>();
             Assert.Equal("250", TestWorld.Widget<Text>(panel, "allInCommonChestBtnPriceLabel").text);
             Assert.Equal("900", TestWorld.Widget<Text>(panel, "allInRareChestBtnPriceLabel").text);
             Assert.Equal("0", TestWorld.Widget<Text>(panel, "allInEpicChestBtnPriceLabel").text);
             Assert.True(TestWorld.Widget<Transform>(panel, "defaultPanelBack").gameObject.activeSelf);
             Assert.False(TestWorld.Widget<Transform>(panel, "premiumPanelBack").gameObject.activeSelf);
 
-            bool? bought = null;
-            PlayFabChestsCtrl.BuyChestContainerWithType(ChestType.Chest_All_In_Common, (ok, error) => bought = ok, false);
-            FrameLoop.Run(3);
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                TestWorld.Widget<Button>(panel, "Chest_All_In_Common").onClick.Invoke();
+                FrameLoop.Run(2);
+            }));
+            var window = WindowManager.GetWindow<MatchPanelChestDetailsWindow>();
+            Assert.True(window.gameObject.activeInHierarchy);
+            Assert.Equal("250", TestWorld.Widget<Text>(window, "buyChestPriceLabel").text);
 
-            Assert.False(bought);
+            TestWorld.Widget<Button>(window, "buyChestButton").onClick.Invoke();
+            TestWorld.RunUntil(() => !window.gameObject.activeSelf);
+
+            Assert.False(window.gameObject.activeSelf);
             Assert.Empty(PlayFabChestsCtrl.GetAllContainersInfoList());
             PlayFabUserInfoCtrl.UpdateUserInfo();
             FrameLoop.Run(3);
-            Assert.Equal(1000, PlayFabUserInfoCtrl.GetCurrency("MO"));
+            Assert.Equal(1000, PlayFabUserInfoCtrl.GetCurrency("GD"));
+        }
+
+        /// <summary>
+        /// D4: the chip chest window buys the title's chip chest for its price, and the chest, once
+        /// in the inventory, is opened at once.
+        /// </summary>
+        [Fact]
+        public void TheChipChestIsBoughtForItsPriceAndOpened()
+        {
+            TestWorld.Reset();
+            var chests = EnterLobby();
+            PlayFabStandIn.AddVirtualCurrency(PlayFabCtrl.PlayFabId, "GD", 600);
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(3);
+
+            chests.OnBuyChestChipPress();
+            FrameLoop.Run(2);
+            var window = chests.GetComponentInChildren<MatchPanelChestChipsDetailsWindow>();
+            Assert.Equal("500", TestWorld.Widget<Text>(window, "price").text);
+            window.OnBuyChestChip();
+            TestWorld.RunUntil(() => !window.gameObject.activeSelf);
+
+            Assert.True(WindowManager.GetWindow<OpenChestPanel>().gameObject.activeSelf);
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(3);
+            Assert.Equal(100, PlayFabUserInfoCtrl.GetCurrency("GD"));
+        }
+
+        /// <summary>
+        /// A player in the lobby, whose scene holds the first-chest tutorial (its steps are content);
+        /// returns the lobby's chests panel.
+        /// </summary>
+        private static MatchPanelChestsUIHandler EnterLobby()
+        {
+            TestWorld.SignIn();
+            TestWorld.Lobby();
+            var tutorial = new GameObject("OpenFirstChestTutorial").AddComponent<DynamicTutorial>();
+            TestWorld.Set(tutorial, "tutorialType", DynamicTutorialType.OpenFirstChestTutorial);
+            TestWorld.Set(tutorial, "steps", new DynamicTutorialStep[0]);
+            ((List<DynamicTutorial>)TestWorld.Get(DynamicTutorialsController.Instance, "tutorials")).Add(tutorial);
+            return WindowManager.GetWindow<MatchPanelChestsUIHandler>();
         }
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using ClientSideTutorials.Scripts.Tutorial.Actions;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
 using SolleTia.BackEnd;
@@ -27,6 +29,36 @@ namespace Game.Tests.Economy
             Assert.False(claimed);
             Assert.True(PlayFabDailyRewardsCtrl.SomeRewardIsAvailable());
             Assert.Equal(State.Ready, PlayFabDailyRewardsCtrl.Rewards[1].state);
+        }
+
+        /// <summary>
+        /// D5: a player past the tutorials signs in and enters the lobby: the daily rewards window
+        /// shows first, with a tile for each reward. Closed, it shows again when a tutorial step
+        /// checks the rewards, after the step's delay.
+        /// </summary>
+        [Fact]
+        public void TheDailyWindowShowsInTheLobbyAfterSignInAndAgainWhenATutorialStepChecksTheRewards()
+        {
+            TestWorld.Menu();
+            PlayFabStandIn.SetReadOnlyData(PlayFabCtrl.PlayFabId, "level", "1");
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(3);
+            foreach (TutorialType part in Enum.GetValues(typeof(TutorialType)))
+            {
+                TutorialManager.FinishTutorialPart(part);
+            }
+            TestWorld.PickHero();
+
+            var window = WindowManager.GetWindow<DailyRewardsPanel>();
+            Assert.True(window.gameObject.activeInHierarchy);
+            Assert.Equal(PlayFabDailyRewardsCtrl.Rewards.Count, window.GetComponentsInChildren<DailyRewardPreviewUIHandler>().Length);
+
+            window.OnBtnClose();
+            new GameObject("CheckDailyRewards").AddComponent<TutorialAction_CheckDailyRewards>().StartAction();
+            FrameLoop.Run(2);
+            Assert.False(window.gameObject.activeSelf);
+            TestWorld.RunUntil(() => window.gameObject.activeSelf);
+            Assert.True(window.gameObject.activeSelf);
         }
 
         [Theory]

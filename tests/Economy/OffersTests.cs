@@ -1,7 +1,10 @@
+using System;
+using System.Linq;
 using Network.Purchases;
 using Network.Purchases.PurchaseManagers;
 using PlayFab.Internal;
 using SolleTia.BackEnd;
+using UI.UGUI;
 using UI.UGUI.Offers;
 using UnityEngine;
 using Xunit;
@@ -10,30 +13,85 @@ namespace Game.Tests.Economy
 {
     public class OffersTests
     {
-        [Fact]
-        public void OnlyEnabledActiveOffersAreListedAndAnUnconfirmedPurchaseFails()
-        {
-            TestWorld.Reset();
-            var playFabId = TestWorld.SignIn();
-            PlayFabStandIn.SetReadOnlyData(playFabId, "offersInfo",
-                "{\"offers\":[" +
-                "{\"id\":\"offer-1\",\"type\":\"special\",\"enable\":true,\"run\":{\"state\":\"active\"},\"pay\":{\"currency\":\"MO\",\"count\":1,\"price\":100}}," +
-                "{\"id\":\"offer-2\",\"type\":\"special\",\"enable\":false,\"run\":{\"state\":\"active\"}}," +
-                "{\"id\":\"offer-3\",\"type\":\"special\",\"enable\":true,\"run\":{\"state\":\"finished\"}}]," +
-                "\"lastCyclicGenerateLevel\":0,\"currencyOffersRefreshTime\":0,\"contentOffersRefreshTime\":0}");
-            PlayFabUserInfoCtrl.UpdateUserInfo();
-            FrameLoop.Run(10);
+        private const string OffersInfo =
+            "{\"offers\":[" +
+            "{\"id\":\"offer-1\",\"type\":\"content\",\"enable\":true,\"run\":{\"state\":\"active\"},\"pay\":{\"currency\":\"MO\",\"count\":1,\"price\":100},\"items\":[\"chests:Chest_basic\"]}," +
+            "{\"id\":\"offer-2\",\"type\":\"content\",\"enable\":false,\"run\":{\"state\":\"active\"},\"items\":[\"chests:Chest_basic\"]}," +
+            "{\"id\":\"offer-3\",\"type\":\"content\",\"enable\":true,\"run\":{\"state\":\"finished\"},\"items\":[\"chests:Chest_basic\"]}]," +
+            "\"lastCyclicGenerateLevel\":0,\"currencyOffersRefreshTime\":0,\"contentOffersRefreshTime\":0}";
 
+        /// <summary>
+        /// D3: in the lobby, past the daily rewards, the offers popup shows the enabled, active
+        /// offer; bought from it, its ticket is processed by the menu's own purchase loop, which the
+        /// back end does not confirm: the offer stays, with its prices shown again.
+        /// </summary>
+        [Fact]
+        public void TheLobbysPopupShowsTheActiveOfferAndAnUnconfirmedPurchaseKeepsIt()
+        {
+            EnterLobbyWithOffers();
+            WindowManager.GetWindow<DailyRewardsPanel>().OnBtnClose();
+            FrameLoop.Run(2);
+
+            var popup = WindowManager.GetWindow<OffersPopupPanel>();
+            Assert.True(popup.IsOpened);
+            var offer = Assert.Single(popup.GetComponentsInChildren<OfferUIHandler>());
+            Assert.Equal("offer-1", offer.OfferId);
             Assert.Equal(new[] { "offer-1" }, PlayFabOffersCtrl.Offers.Keys);
 
-            // Bought from the menu through its ticket: the back end does not confirm it, so it fails.
-            PurchaseTicketsContainer.OnLogIn(playFabId);
             bool? bought = null;
-            OffersPurchaseManager.StartPurchaseCoroutine((ok, offer, error) => bought = ok);
-            OffersPurchaseManager.CreateTicket(OffersConfigureHelper.GetOfferUIInfoFromOfferJson(PlayFabOffersCtrl.Offers["offer-1"]));
-            FrameLoop.Run(10);
+            Action<bool, OfferUIInfo, PlayFab.PlayFabError> onBought = (ok, info, error) => bought = ok;
+            OffersPurchaseManager.BuyCallBack += onBought;
+            try
+            {
+                offer.OnClickBuyButton();
+                Assert.False(TestWorld.Widget<Transform>(offer, "BuyMO").gameObject.activeSelf);
+                TestWorld.RunUntil(() => bought != null);
+            }
+            finally
+            {
+                OffersPurchaseManager.BuyCallBack -= onBought;
+            }
+
             Assert.False(bought);
+            Assert.Empty(PurchaseTicketsContainer.GeTickets(PurchaseTicket.TicketType.Offer));
             Assert.True(PlayFabOffersCtrl.ContainsOfferWithId("offer-1"));
+            Assert.True(TestWorld.Widget<Transform>(offer, "BuyMO").gameObject.activeSelf);
+        }
+
+        /// <summary>
+        /// D3: the lobby's banner for an offer opens the offers popup on it.
+        /// </summary>
+        [Fact]
+        public void TheLobbysOfferBannerOpensThePopupOnItsOffer()
+        {
+            EnterLobbyWithOffers();
+            var banners = UnityEngine.Object.FindObjectOfType<OfferLobbyBannerHolder>();
+
+            var banner = Assert.Single(banners.GetComponentsInChildren<OfferBannerHandler>());
+            banner.OnClickBanner();
+            FrameLoop.Run(2);
+
+            var popup = WindowManager.GetWindow<OffersPopupPanel>();
+            Assert.True(popup.IsOpened);
+            Assert.Equal("offer-1", Assert.Single(popup.GetComponentsInChildren<OfferUIHandler>()).OfferId);
+        }
+
+        /// <summary>
+        /// D3: the shop's Offers category lists the player's offer.
+        /// </summary>
+        [Fact]
+        public void TheShopsOffersCategoryListsTheOffer()
+        {
+            EnterLobbyWithOffers();
+            WindowManager.GetWindow<MatchGamePanel>().OnShop();
+            FrameLoop.Run(3);
+            var shop = WindowManager.GetWindow<ShopPanel>();
+
+            TestWorld.Widget<UnityEngine.UI.Button>(shop.shopInfoContainer, "Offers").onClick.Invoke();
+            FrameLoop.Run(2);
+
+            Assert.True(ShopPanel.OffersCategorySelected);
+            Assert.Equal("offer-1", Assert.Single(shop.GetComponentsInChildren<OfferUIHandler>()).OfferId);
         }
 
         [Theory]
@@ -49,6 +107,26 @@ namespace Game.Tests.Economy
             };
 
             Assert.Equal(needRefresh, info.NeedRefreshCyclicOffers);
+        }
+
+        /// <summary>
+        /// A player past the tutorials, at level 1, whom the server gives three offers (one
+        /// disabled, one finished), picks a hero and enters the lobby.
+        /// </summary>
+        private static void EnterLobbyWithOffers()
+        {
+            // As in a new process: no offers popup shown yet this session.
+            typeof(OffersPopupPanel).GetProperty(nameof(OffersPopupPanel.FirstPopupShowed)).SetValue(null, false);
+            TestWorld.Menu();
+            PlayFabStandIn.SetReadOnlyData(PlayFabCtrl.PlayFabId, "level", "1");
+            PlayFabStandIn.SetReadOnlyData(PlayFabCtrl.PlayFabId, "offersInfo", OffersInfo);
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(3);
+            foreach (TutorialType part in Enum.GetValues(typeof(TutorialType)))
+            {
+                TutorialManager.FinishTutorialPart(part);
+            }
+            Assert.Equal(0, TestWorld.Exceptions(TestWorld.PickHero));
         }
     }
 }

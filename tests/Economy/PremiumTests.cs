@@ -1,7 +1,10 @@
+using System.Collections.Generic;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
 using SolleTia.BackEnd;
+using UI.UGUI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Economy
@@ -36,6 +39,35 @@ namespace Game.Tests.Economy
             PlayFabUserInfoCtrl.UpdateUserInfo();
             FrameLoop.Run(10);
             Assert.False(PlayFabPremiumCtrl.UserHasPremium());
+        }
+
+        /// <summary>
+        /// D3: the shop's Premium category shows a tile for each premium pass that the catalog sells
+        /// in the store, with its days.
+        /// </summary>
+        [Fact]
+        public void TheShopsPremiumCategoryShowsATileForEachPremiumPassOfTheStore()
+        {
+            TestWorld.Reset();
+            var premium = PlayFabCatalogsCtrl.ANDROID_PURCHASE_ITEM_ID_PATTERN + "premium30";
+            PlayFabStandIn.Catalog.Add(new CatalogItem
+            {
+                ItemId = premium, ItemClass = "premium", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT,
+                Tags = new List<string> { "shop-prem", "android" }, CustomData = "{\"premiumTime\": 2592000}"
+            });
+            TestWorld.SignIn();
+            TestWorld.Lobby();
+            WindowManager.GetWindow<MatchGamePanel>().OnShop();
+            FrameLoop.Run(3);
+            var shop = WindowManager.GetWindow<ShopPanel>();
+
+            TestWorld.Widget<Button>(shop.shopInfoContainer, "Premium").onClick.Invoke();
+            FrameLoop.Run(2);
+
+            Assert.True(ShopPanel.PremiumsCategorySelected);
+            var tile = Assert.Single(shop.GetComponentsInChildren<PremiumUIHandler>());
+            Assert.Equal(premium, tile.Id);
+            Assert.StartsWith("30 ", TestWorld.Widget<Text>(tile, "daysText").text);
         }
     }
 }

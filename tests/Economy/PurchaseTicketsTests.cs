@@ -1,9 +1,7 @@
-using System.Collections.Generic;
+using System.Linq;
 using Network.Purchases;
-using Network.Purchases.PurchaseManagers;
-using PlayFab.ClientModels;
-using PlayFab.Internal;
 using SolleTia.BackEnd;
+using UI.UGUI;
 using UnityEngine;
 using Xunit;
 
@@ -11,39 +9,31 @@ namespace Game.Tests.Economy
 {
     public class PurchaseTicketsTests
     {
+        /// <summary>
+        /// D2: a store product bought in the shop goes through the store, which declines it; the
+        /// shop's own ticket loop closes the failed ticket and gives the Buy button back.
+        /// </summary>
         [Fact]
-        public void ARealMoneyShopTicketGoesThroughTheStoreAndEndsUnpaid()
+        public void AStoreProductBoughtInTheShopEndsUnpaidThroughTheShopsTicketLoop()
         {
-            TestWorld.Reset();
-            var playFabId = TestWorld.SignIn();
-            var gems = PlayFabCatalogsCtrl.ANDROID_PURCHASE_ITEM_ID_PATTERN + "gems100";
-            PlayFabStandIn.Catalog.Add(new CatalogItem
-            {
-                ItemId = gems, CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT, Tags = new List<string>(),
-                VirtualCurrencyPrices = new Dictionary<string, uint> { { PurchaseModule.REAL_MONEY_CODE, 199 } },
-                Bundle = new CatalogItemBundleInfo { BundledVirtualCurrencies = new Dictionary<string, uint> { { "GD", 100 } } }
-            });
-            PlayFabCatalogsCtrl.UpdateCatalog();
-            // The end of the profile load: tickets of this player, then the store starts.
-            PurchaseTicketsContainer.OnLogIn(playFabId);
-            PlayFabCtrl.GetPhotonToken(ok => { });
-            Assert.True(PurchaseModule.IsPurchasableItem(gems));
-
-            SmartPurchasableItemManager.CreateBuyTicket(gems, PurchaseTicket.TicketType.Shop);
-            FrameLoop.Run(3);
-
-            var ticket = Assert.Single(PurchaseTicketsContainer.GeTickets(PurchaseTicket.TicketType.Shop));
-            Assert.Equal(PurchaseTicket.ProcessOwner.FreeWithError, ticket.CurrentOwner);
-            Assert.False(ticket.IsPurchasedAndValidated);
-            PlayFabUserInfoCtrl.UpdateUserInfo();
-            Assert.Equal(0, PlayFabUserInfoCtrl.GetCurrency("GD"));
-
-            // The shop's ticket loop, in the menu, reports the failed ticket and closes it.
-            bool? bought = null;
-            SmartPurchasableItemManager.StartPurchaseCoroutine(PurchaseTicket.TicketType.Shop, (ok, items, error) => bought = ok);
+            var shop = ShopTests.OpenShop();
+            var storeProduct = shop.grid.GetComponentsInChildren<ShopProductUIHandler>().Single(p => p.productId == ShopTests.StoreGems);
+            storeProduct.OnPointerClick(null);
             FrameLoop.Run(2);
-            Assert.False(bought);
+            Assert.True(storeProduct.Selected);
+            Assert.True(shop.btnBuy.activeSelf);
+
+            shop.OnBuy();
+            var ticket = Assert.Single(PurchaseTicketsContainer.GeTickets(PurchaseTicket.TicketType.Shop));
+            Assert.False(shop.btnBuy.activeSelf);
+            FrameLoop.Run(5);
+
+            Assert.False(ticket.IsPurchasedAndValidated);
             Assert.Empty(PurchaseTicketsContainer.GeTickets(PurchaseTicket.TicketType.Shop));
+            Assert.True(shop.btnBuy.activeSelf);
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(3);
+            Assert.Equal(0, PlayFabUserInfoCtrl.GetCurrency("GD"));
         }
     }
 }
