@@ -15,7 +15,7 @@ namespace Game.Tests.Economy
         /// <summary>
         /// D4: the lobby's chests panel shows the chests' catalog prices; a chest bought with its
         /// button opens the details window, whose Buy the server does not confirm: no chest, no
-        /// money taken, the window closed.
+        /// money taken, the window closed; the chests button closes the panel.
         /// </summary>
         [Fact]
         public void AChestBoughtFromTheChestsPanelShowsItsPriceAndAnUnconfirmedPurchaseGivesNoChest()
@@ -54,6 +54,8 @@ namespace Game.Tests.Economy
             PlayFabUserInfoCtrl.UpdateUserInfo();
             FrameLoop.Run(3);
             Assert.Equal(1000, PlayFabUserInfoCtrl.GetCurrency("GD"));
+            chests.OnChests();
+            Assert.False(panel.gameObject.activeSelf);
         }
 
         /// <summary>
