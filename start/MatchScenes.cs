@@ -12,13 +12,17 @@ namespace Start
     public static partial class Program
     {
         /// <summary>
-        /// The root objects of each match scene, in the form of <see cref="SceneRoots"/>.
+        /// The root objects of each match and tutorial scene, in the form of <see cref="SceneRoots"/>.
         /// </summary>
         private static readonly Dictionary<string, string[]> MatchSceneRoots = new Dictionary<string, string[]>
         {
             ["WaterDefence"] = MatchRoots("Core.Shared.GameLogic.GameModes.WaterDefenceMode+Core.Shared.GameLogic.GameModes.WaterDefence.WaterTicksController"),
             ["DeathMatch"] = MatchRoots("Core.Shared.GameLogic.GameModes.DeathMatchMode+Core.Shared.GameLogic.GameModes.DeathMatch.CollectedWaterController", "UI.UGUI.HUD.UIKillsCounter"),
             ["CapturePoints"] = MatchRoots("Core.Shared.GameLogic.GameModes.CapturedPointsMode"),
+            ["Tutorial_01v2"] = TutorialRoots,
+            ["Tutorial_DeathMatch"] = TutorialRoots,
+            ["tutor_schematic"] = SchematicTutorialRoots,
+            ["tutor_schematic_CP"] = SchematicTutorialRoots,
         };
 
         /// <summary>
@@ -47,18 +51,6 @@ namespace Start
         /// The game's emoticons that a player has without buying them (the catalog's emoticon).
         /// </summary>
         private static readonly string[] Emoticones = { "Emoticone-Smile" };
-
-        /// <summary>
-        /// The match's parts in other scenes and its prefabs' components: the emoticons' back-end
-        /// controller on the main menu, the respawn timer's label and the switch panel's hero
-        /// buttons.
-        /// </summary>
-        static partial void AddMatchSceneParts()
-        {
-            AddRoots("frontend", "SolleTia.BackEnd.PlayFabCtrl", "SolleTia.BackEnd.PlayFabEmoticonesCtrl");
-            Companions["Assets.Scripts.UI.UGUI.HUD.RespawnTimeVisualControl"] = new[] { typeof(UnityEngine.UI.Text) };
-            PrefabComponents["buttonsPrefab"] = "Assets.Scripts.UI.UGUI.HUD.SelectedCharacterElementButton";
-        }
 
         /// <summary>
         /// The given number of button slots under a component.

@@ -12,28 +12,6 @@ namespace Start
     public static partial class Program
     {
         /// <summary>
-        /// The progress part's prefabs and companions: the road map, the season window, the rows of the
-        /// upgrade, miner and workshop lists.
-        /// </summary>
-        static partial void AddProgressSceneParts()
-        {
-            PrefabComponents["roadMapPanelPrefab"] = "Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel";
-            PrefabComponents["seasonRewardCardPrefab"] = "UI.UGUI.SeasonRewardPlaceholderHandler";
-            PrefabComponents["minerPrefab"] = "UI.UGUI.MinerUIHandler";
-            PrefabComponents["workshopItemPrefab"] = "UI.UGUI.WorkshopItemUIHandler";
-            PrefabComponents["levelItemsPrefab"] = "Assets.Scripts.UI.ResultScreen.RoadMapLevelItemsHandler";
-            PrefabComponents["unlockableItemPrefab"] = "Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItem";
-            Companions["Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItem"] = new[] { typeof(Animator) };
-            Companions["UI.UGUI.HUD.TemporaryWarning"] = new[] { typeof(CanvasGroup) };
-            Companions["UI.UGUI.PanelHider"] = new[] { Game.GetType("UI.UGUI.PositionTweenerReplace") };
-            Companions["Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel"] = new[] { typeof(Animator), Game.GetType("Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItemsDataSource") };
-            Companions["UI.UGUI.ClaimSeasonRewardsPanel"] = new[] { typeof(Animator) };
-            Companions["SolleTia.CharacterUpgrades.IncreaseCharacteristicsButton"] = new[] { typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button) };
-            Companions["SolleTia.CharacterUpgrades.UI.BuyChipPackButton"] = new[] { typeof(UnityEngine.UI.Button) };
-            Companions["UI.UGUI.MinerUIHandler"] = new[] { typeof(Animator) };
-        }
-
-        /// <summary>
         /// Sets the serialized fields of the progress objects that the scene file would hold.
         /// </summary>
         static partial void SetProgressSceneFields(Component component)
@@ -255,12 +233,6 @@ namespace Start
                 case "UI.UGUI.StatisticsPanel":
                     // The season's window, shown by the season reward button.
                     SetField(component, "seasonRewardWindow", AddChild(component, "UI.UGUI.SeasonRewardPanel", false).gameObject);
-                    break;
-                case "UI.UGUI.ClaimSeasonRewardsPanel":
-                    // Its place in the window queue: once a login, before the other windows.
-                    SetField(component, "showMoment", Enum.Parse(Game.GetType("UI.UGUI.WindowShowMoment"), "ShowAtLogin"));
-                    SetField(component, "windowPriority", 10);
-                    SetField(component, "maxWindowsStackSizeToShow", ManagedWindows.Count);
                     break;
                 case "Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel":
                     // The road is in the content of a scroll view; its line parts are a prefab.

@@ -11,21 +11,6 @@ namespace Start
     public static partial class Program
     {
         /// <summary>
-        /// The shop's roots, windows and prefabs: the offers popup, the bought offer's info panel
-        /// (which runs the offer purchases), the lobby's offer banners and the coroutines helper.
-        /// </summary>
-        static partial void AddShopSceneParts()
-        {
-            AddRoots("frontend", null, "UI.UGUI.CoroutinesHelper", "UI.UGUI.Offers.OffersPopupPanel", "UI.UGUI.Offers.OfferBoughtInfoPanel", "UI.UGUI.Offers.OfferLobbyBannerHolder");
-            ManagedWindows.Add("UI.UGUI.Offers.OffersPopupPanel");
-            PrefabComponents["offerPrefab"] = "UI.UGUI.Offers.OfferUIHandler";
-            PrefabComponents["offerSlotPrefab"] = "UI.UGUI.OfferSlot";
-            PrefabComponents["bannePrefab"] = "UI.UGUI.Offers.OfferBannerHandler";
-            PrefabComponents["premiumPrefab"] = "UI.UGUI.PremiumUIHandler";
-            Companions["UI.UGUI.MatchPanelChestDetailsWindow"] = new[] { typeof(Animator) };
-        }
-
-        /// <summary>
         /// Sets the serialized fields of the shop objects that the scene file would hold.
         /// </summary>
         static partial void SetShopSceneFields(Component component)
@@ -86,18 +71,10 @@ namespace Start
                     SetField(component, "shopInfoContainer", shopInfo);
                     break;
                 case "UI.UGUI.Offers.OffersPopupPanel":
-                    // Queued by the offers' own checks; shown below the daily rewards; its panel is
-                    // hidden until it shows.
-                    SetField(component, "showMoment", Enum.Parse(Game.GetType("UI.UGUI.WindowShowMoment"), "ShowAtCustomConditions"));
-                    SetField(component, "maxWindowsStackSizeToShow", 5);
+                    // Its panel is hidden until it shows.
                     var popupPanel = Child(component.transform, "panel");
                     popupPanel.SetActive(false);
                     SetField(component, "panel", popupPanel);
-                    break;
-                case "UI.UGUI.DailyRewardsPanel":
-                    // Shown once a sign-in, first among the lobby's windows.
-                    SetField(component, "windowPriority", 10);
-                    SetField(component, "maxWindowsStackSizeToShow", 5);
                     break;
                 case "UI.UGUI.Offers.OfferUIHandler":
                     // A price widget for each currency an offer is paid in.

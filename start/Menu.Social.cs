@@ -11,17 +11,6 @@ namespace Start
     public static partial class Program
     {
         /// <summary>
-        /// The chat's message rows (the player's own and the others') hold the handler that the chat
-        /// panels read from them; a friend's row is a button that chooses the friend.
-        /// </summary>
-        static partial void AddSocialSceneParts()
-        {
-            PrefabComponents["messagePrefab"] = "UI.UGUI.FrontendChatMessageUIHandler";
-            PrefabComponents["messageLocalPrefab"] = "UI.UGUI.FrontendChatMessageUIHandler";
-            Companions["UI.UGUI.FriendUnit"] = new[] { typeof(UnityEngine.UI.Button) };
-        }
-
-        /// <summary>
         /// Sets the serialized fields of the account and social objects that the scene file would hold.
         /// </summary>
         static partial void SetSocialSceneFields(Component component)

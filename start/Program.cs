@@ -46,6 +46,7 @@ namespace Start
                 "UI.UGUI.TutorialManager",
                 "Tutorial.DynamicTutorial.DynamicTutorialsController",
                 "UI.UGUI.WindowManager",
+                "SolleTia.BackEnd.PlayFabEmoticonesCtrl",
                 "SolleTia.BackEnd.PlayFabCtrl",
                 "SolleTia.BackEnd.PlayFabBasicLoader",
                 "SolleTia.BackEnd.Inventory.PlayFabInventoryGunsRefresher",
@@ -76,10 +77,16 @@ namespace Start
                 "UI.UGUI.CurrencyDisplay",
                 "UI.UGUI.InvitationsPanel",
                 "UI.UGUI.ArmoryPanel",
-                "UI.UGUI.CharactersPanel+UI.UGUI.MatchGamePanel+UI.UGUI.MatchSlotsHolder+TutorialSystemCtrl",
+                "TutorialEventsCtrl",
+                "TutorialSystemCtrl",
+                "UI.UGUI.CharactersPanel+UI.UGUI.MatchGamePanel+UI.UGUI.MatchSlotsHolder",
                 "UI.UGUI.FriendsOverlayPanel",
                 "UI.UGUI.CharacterSelectionPanel",
                 "UI.UGUI.UserPanel",
+                "UI.UGUI.CoroutinesHelper",
+                "UI.UGUI.Offers.OffersPopupPanel",
+                "UI.UGUI.Offers.OfferBoughtInfoPanel",
+                "UI.UGUI.Offers.OfferLobbyBannerHolder",
             },
         };
 
@@ -96,13 +103,27 @@ namespace Start
         /// <summary>
         /// The popup windows that the scene registers with WindowManager for its queue.
         /// </summary>
-        private static readonly List<string> ManagedWindows = new List<string>
+        private static readonly string[] ManagedWindows =
         {
             "UI.UGUI.DailyRewardsPanel",
             "UI.UGUI.ChooseChestPanel",
             "UI.UGUI.ClaimSeasonRewardsPanel",
             "RateUs.RateUsPanel",
             "UI.UGUI.MinerInfoPanel",
+            "UI.UGUI.Offers.OffersPopupPanel",
+        };
+
+        /// <summary>
+        /// The queue values that the scene gives a window: when it is queued, its priority (the
+        /// highest shows first) and the last place in the queue at which it is kept. The daily
+        /// rewards show first at sign-in, then the season's claim; the offers popup is queued by
+        /// the offers' own checks.
+        /// </summary>
+        private static readonly Dictionary<string, (string Moment, int Priority, int LastPlace)> WindowQueueValues = new Dictionary<string, (string, int, int)>
+        {
+            ["UI.UGUI.DailyRewardsPanel"] = ("ShowAtLogin", 10, ManagedWindows.Length),
+            ["UI.UGUI.ClaimSeasonRewardsPanel"] = ("ShowAtLogin", 5, ManagedWindows.Length),
+            ["UI.UGUI.Offers.OffersPopupPanel"] = ("ShowAtCustomConditions", 0, ManagedWindows.Length),
         };
 
         /// <summary>
@@ -129,13 +150,27 @@ namespace Start
             ["chestPrefab"] = "UI.UGUI.ChestUIHandler",
             ["cardPrefab"] = "UI.UGUI.CardUIHandler",
             ["platformPrefab"] = "MiniGame.MovingPlatform",
+            ["messagePrefab"] = "UI.UGUI.FrontendChatMessageUIHandler",
+            ["messageLocalPrefab"] = "UI.UGUI.FrontendChatMessageUIHandler",
+            ["offerPrefab"] = "UI.UGUI.Offers.OfferUIHandler",
+            ["offerSlotPrefab"] = "UI.UGUI.OfferSlot",
+            ["bannePrefab"] = "UI.UGUI.Offers.OfferBannerHandler",
+            ["premiumPrefab"] = "UI.UGUI.PremiumUIHandler",
+            ["roadMapPanelPrefab"] = "Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel",
+            ["seasonRewardCardPrefab"] = "UI.UGUI.SeasonRewardPlaceholderHandler",
+            ["minerPrefab"] = "UI.UGUI.MinerUIHandler",
+            ["workshopItemPrefab"] = "UI.UGUI.WorkshopItemUIHandler",
+            ["levelItemsPrefab"] = "Assets.Scripts.UI.ResultScreen.RoadMapLevelItemsHandler",
+            ["unlockableItemPrefab"] = "Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItem",
+            ["buttonsPrefab"] = "Assets.Scripts.UI.UGUI.HUD.SelectedCharacterElementButton",
         };
 
         /// <summary>
         /// The fields that the scene leaves empty, as the code allows: the hero's model preview is made
-        /// from the hero's object config, an asset that is not written.
+        /// from the hero's object config, an asset that is not written; the tutorial's building place
+        /// last pressed is none until the player presses one.
         /// </summary>
-        private static readonly HashSet<string> EmptyFields = new HashSet<string> { "renderTextureSetter" };
+        private static readonly HashSet<string> EmptyFields = new HashSet<string> { "renderTextureSetter", "LastArea" };
 
         /// <summary>
         /// The components that the code finds on the same object as one of the game's components.
@@ -153,46 +188,24 @@ namespace Start
             ["UI.UGUI.ArmoryPanel"] = new[] { typeof(Animator), Game.GetType("UI.UGUI.ArmoryPanelVisualCtrl") },
             ["UI.UGUI.ShopPanel"] = new[] { Game.GetType("UI.UGUI.Offers.OffersPanel") },
             ["SolleTia.CharacterUpgrades.UI.CharacterUpgradeBlock"] = new[] { typeof(CanvasGroup) },
+            ["UI.UGUI.FriendUnit"] = new[] { typeof(UnityEngine.UI.Button) },
+            ["UI.UGUI.MatchPanelChestDetailsWindow"] = new[] { typeof(Animator) },
+            ["Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItem"] = new[] { typeof(Animator) },
+            ["UI.UGUI.HUD.TemporaryWarning"] = new[] { typeof(CanvasGroup) },
+            ["UI.UGUI.PanelHider"] = new[] { Game.GetType("UI.UGUI.PositionTweenerReplace") },
+            ["Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel"] = new[] { typeof(Animator), Game.GetType("Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItemsDataSource") },
+            ["UI.UGUI.ClaimSeasonRewardsPanel"] = new[] { typeof(Animator) },
+            ["SolleTia.CharacterUpgrades.IncreaseCharacteristicsButton"] = new[] { typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button) },
+            ["SolleTia.CharacterUpgrades.UI.BuyChipPackButton"] = new[] { typeof(UnityEngine.UI.Button) },
+            ["UI.UGUI.MinerUIHandler"] = new[] { typeof(Animator) },
+            ["Assets.Scripts.UI.UGUI.HUD.RespawnTimeVisualControl"] = new[] { typeof(UnityEngine.UI.Text) },
+            ["ClientSideTutorials.Scripts.Tutorial.Elements.TutorialMoneysElement"] = new[] { typeof(UnityEngine.UI.Text) },
         };
 
         /// <summary>
         /// The components of the scene being loaded, by class name.
         /// </summary>
         private static readonly Dictionary<string, Component> SceneObjects = new Dictionary<string, Component>();
-
-        /// <summary>
-        /// Each part of the game adds its own roots, windows, prefabs and companions to the tables
-        /// above, in its file.
-        /// </summary>
-        static Program()
-        {
-            AddSocialSceneParts();
-            AddShopSceneParts();
-            AddProgressSceneParts();
-            AddTutorialSceneParts();
-            AddMatchSceneParts();
-        }
-
-        static partial void AddSocialSceneParts();
-
-        static partial void AddShopSceneParts();
-
-        static partial void AddProgressSceneParts();
-
-        static partial void AddTutorialSceneParts();
-
-        static partial void AddMatchSceneParts();
-
-        /// <summary>
-        /// Adds root objects to a scene, in the scene's order: before the given root, else last.
-        /// </summary>
-        private static void AddRoots(string scene, string before, params string[] roots)
-        {
-            var list = new List<string>(SceneRoots.TryGetValue(scene, out var held) ? held : MatchSceneRoots.GetValueOrDefault(scene) ?? Array.Empty<string>());
-            var index = list.IndexOf(before);
-            list.InsertRange(index < 0 ? list.Count : index, roots);
-            (SceneRoots.ContainsKey(scene) || !MatchSceneRoots.ContainsKey(scene) ? SceneRoots : MatchSceneRoots)[scene] = list.ToArray();
-        }
 
         public static int Main(string[] args)
         {
@@ -541,6 +554,12 @@ namespace Start
                 if (string.IsNullOrEmpty((string)GetField(window, "windowId")))
                 {
                     SetField(window, "windowId", window.GetType().Name);
+                }
+                if (WindowQueueValues.TryGetValue(className, out var queueValues))
+                {
+                    SetField(window, "showMoment", Enum.Parse(Game.GetType("UI.UGUI.WindowShowMoment"), queueValues.Moment));
+                    SetField(window, "windowPriority", queueValues.Priority);
+                    SetField(window, "maxWindowsStackSizeToShow", queueValues.LastPlace);
                 }
                 windows.Add(window.gameObject);
             }

@@ -16,7 +16,7 @@ namespace Start
         /// sticks, the tower and reinforcement buttons, the ammo label, the tower ghosts); their step
         /// chain, spawn points, way points and building places are level content and are not written.
         /// </summary>
-        private static readonly string[] TutorialRoots =
+        private static string[] TutorialRoots => new[]
         {
             "ClientSideTutorials.Scripts.TutorialCameraManager+CameraConstrain",
             "TutorialEventsCtrl+ClientSideTutorials.Scripts.Tutorial.TutorialTargetingController",
@@ -38,36 +38,11 @@ namespace Start
         /// <summary>
         /// The rules tutorials: the schematic parts' view and the way back to the menu.
         /// </summary>
-        private static readonly string[] SchematicTutorialRoots =
+        private static string[] SchematicTutorialRoots => new[]
         {
             "UI.UGUI.TutorialSchematicCtrl",
             "ClientSideTutorials.Scripts.ETC.MenuExiter",
         };
-
-        /// <summary>
-        /// The tutorial scenes are loaded as the match scenes are. In the menu, the tutorial's step
-        /// driver is a root of its own that wakes before the lobby (which configures it), beside the
-        /// tutorial events.
-        /// </summary>
-        static partial void AddTutorialSceneParts()
-        {
-            MatchSceneRoots["Tutorial_01v2"] = TutorialRoots;
-            MatchSceneRoots["Tutorial_DeathMatch"] = TutorialRoots;
-            MatchSceneRoots["tutor_schematic"] = SchematicTutorialRoots;
-            MatchSceneRoots["tutor_schematic_CP"] = SchematicTutorialRoots;
-
-            var frontend = SceneRoots["frontend"];
-            var lobby = Array.FindIndex(frontend, root => Array.IndexOf(root.Split('+'), "TutorialSystemCtrl") > 0);
-            if (lobby >= 0)
-            {
-                frontend[lobby] = string.Join("+", Array.FindAll(frontend[lobby].Split('+'), className => className != "TutorialSystemCtrl"));
-                AddRoots("frontend", frontend[lobby], "TutorialEventsCtrl", "TutorialSystemCtrl");
-            }
-
-            Companions["ClientSideTutorials.Scripts.Tutorial.Elements.TutorialMoneysElement"] = new[] { typeof(Text) };
-            // The area last pressed: none until the player presses one.
-            EmptyFields.Add("LastArea");
-        }
 
         /// <summary>
         /// Sets the serialized fields of the tutorials' objects that the scene file would hold.

@@ -20,15 +20,19 @@ namespace Game.Tests
         {
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH",
                 Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+            LocalGameServer.Stop();
             FrameLoop.Reset();
             PlayFabStandIn.Reset();
-            LocalGameServer.Stop();
             PlayerPrefs.DeleteAll();
             // As in a new process: no hero chosen yet (one chosen would send a new player to the intro).
             PlayFabEquipmentCtrl.OnLogOut();
             EquipmentManager.OnLogOut();
             // ... and no hero grant counted, as the logout leaves it (the last account's would hide the hero choice).
             typeof(PlayFabCharacterCtrl).GetField("characterGrantInfo", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            // ... no game being played or cached yet, and no offers popup shown this session.
+            Core.Client.StatusManager.SetStatus(Shared.UnityHelpers.ClientStatusType.StateUndefined);
+            Core.Client.CachedGamesHandler.CachedServers.Clear();
+            typeof(UI.UGUI.Offers.OffersPopupPanel).GetProperty("FirstPopupShowed").SetValue(null, false);
         }
 
         /// <summary>
@@ -140,11 +144,12 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Runs frames until the condition holds, as the back end answers on later frames (at most 100).
+        /// Runs frames until the condition holds, as the back end answers on later frames (at most 300,
+        /// ten seconds).
         /// </summary>
         public static void RunUntil(Func<bool> condition)
         {
-            for (var frame = 0; frame < 100 && !condition(); frame++)
+            for (var frame = 0; frame < 300 && !condition(); frame++)
             {
                 FrameLoop.RunFrame();
             }

@@ -83,6 +83,14 @@ namespace UnityEngine.Networking
         }
 
         /// <summary>
+        /// Forgets what is queued.
+        /// </summary>
+        internal static void DropPending()
+        {
+            pending.Clear();
+        }
+
+        /// <summary>
         /// Handles everything queued before this call; what the handlers queue waits a frame.
         /// </summary>
         internal static void Pump()
@@ -111,6 +119,14 @@ namespace UnityEngine.Networking
         private void Update()
         {
             LocalTransport.Pump();
+        }
+
+        /// <summary>
+        /// Destroyed only with the whole world (FrameLoop.Reset): what was still on its way is lost.
+        /// </summary>
+        private void OnDestroy()
+        {
+            LocalTransport.DropPending();
         }
     }
 }

@@ -30,9 +30,10 @@ namespace Game.Tests.Economy
         {
             EnterLobbyWithOffers();
             WindowManager.GetWindow<DailyRewardsPanel>().OnBtnClose();
-            FrameLoop.Run(2);
-
+            // The season's claim, next in the queue, waits its time for the season's data, which a
+            // new player has none of.
             var popup = WindowManager.GetWindow<OffersPopupPanel>();
+            TestWorld.RunUntil(() => popup.IsOpened);
             Assert.True(popup.IsOpened);
             var offer = Assert.Single(popup.GetComponentsInChildren<OfferUIHandler>());
             Assert.Equal("offer-1", offer.OfferId);
@@ -115,8 +116,6 @@ namespace Game.Tests.Economy
         /// </summary>
         private static void EnterLobbyWithOffers()
         {
-            // As in a new process: no offers popup shown yet this session.
-            typeof(OffersPopupPanel).GetProperty(nameof(OffersPopupPanel.FirstPopupShowed)).SetValue(null, false);
             TestWorld.Menu();
             PlayFabStandIn.SetReadOnlyData(PlayFabCtrl.PlayFabId, "level", "1");
             PlayFabStandIn.SetReadOnlyData(PlayFabCtrl.PlayFabId, "offersInfo", OffersInfo);

@@ -131,6 +131,9 @@ namespace Game.Tests.Economy
 
             Assert.Equal(0, exceptions);
             Assert.True(WindowManager.GetWindow<MatchGamePanel>().gameObject.activeInHierarchy);
+            // The daily rewards show first; closed, the season's claim follows.
+            WindowManager.GetWindow<DailyRewardsPanel>().OnBtnClose();
+            FrameLoop.Run(2);
             var claim = Object.FindObjectOfType<ClaimSeasonRewardsPanel>();
             Assert.NotNull(claim);
             Assert.True(claim.gameObject.activeInHierarchy);

@@ -38,10 +38,8 @@ namespace Game.Tests.Match
 
         public static void Enter(Core.Matchmaking.MatchType? matchType, params ScriptableObject[] content)
         {
-            // As in a new process: no game is being played or cached yet, and no finger is on the screen.
+            // As in a new process: no finger is on the screen.
             TouchScreen.Touches = new Touch[0];
-            Client.StatusManager.SetStatus(ClientStatusType.StateUndefined);
-            Client.CachedGamesHandler.CachedServers.Clear();
             GameServerStandIn.LocalGameServer.Start();
             global::Start.Program.GameConfigs.AddRange(content);
             Action play = null;
