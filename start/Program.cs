@@ -44,11 +44,11 @@ namespace Start
             ["frontend"] = new[]
             {
                 "UI.UGUI.TutorialManager",
-                "Tutorial.DynamicTutorial.DynamicTutorialsController",
                 "UI.UGUI.WindowManager",
                 "SolleTia.BackEnd.PlayFabEmoticonesCtrl",
                 "SolleTia.BackEnd.PlayFabCtrl",
                 "SolleTia.BackEnd.PlayFabBasicLoader",
+                "Tutorial.DynamicTutorial.DynamicTutorialsController",
                 "SolleTia.BackEnd.Inventory.PlayFabInventoryGunsRefresher",
                 "SolleTia.BackEnd.PlayFabUpgradeCharacteristicsCtrl",
                 "SolleTia.BackEnd.UnlockableItemsManager",
