@@ -264,6 +264,34 @@ namespace Start
                     SetField(component, "ultimateAbility", ButtonSlots(component, "Ultimate", 1)[0]);
                     SetField(component, "consumableItemHolders", ButtonSlots(component, "Consumable", 2));
                     break;
+                case "Assets.Scripts.UI.UGUI.HUD.SwitchCharacterVisualControl":
+                    // A blank picture for each hero of the title's catalog (the pictures are art).
+                    var infoType = Game.GetType("Assets.Scripts.UI.UGUI.HUD.SelectedCharacterInfo");
+                    var heroInfos = new List<object>();
+                    foreach (var item in PlayFab.Internal.PlayFabStandIn.Catalog)
+                    {
+                        if (item.ItemClass == "character" || item.ItemClass == "characterPremium")
+                        {
+                            var heroInfo = System.Activator.CreateInstance(infoType);
+                            infoType.GetField("CharacterId").SetValue(heroInfo, item.ItemId);
+                            infoType.GetField("CharacterSprite").SetValue(heroInfo, new Sprite { name = item.ItemId });
+                            heroInfos.Add(heroInfo);
+                        }
+                    }
+                    var heroInfoArray = System.Array.CreateInstance(infoType, heroInfos.Count);
+                    ((System.Collections.ICollection)heroInfos).CopyTo(heroInfoArray, 0);
+                    SetField(component, "SelectedCharactersInfo", heroInfoArray);
+                    break;
+                case "Assets.Scripts.UI.UGUI.HUD.SelectedCharacterElementButton":
+                    // A hero's button switches to the hero; its revive button revives it for money.
+                    var selectButton = Child(component.transform, "selectButton");
+                    selectButton.AddComponent<UnityEngine.UI.Button>();
+                    ButtonListener.Add(selectButton, component, "SelectCharacter");
+                    SetField(component, "selectButton", selectButton);
+                    var reviveButton = Child(component.transform, "rewiveButton").AddComponent<UnityEngine.UI.Button>();
+                    ButtonListener.Add(reviveButton.gameObject, component, "ReviweCharacterByMoney");
+                    SetField(component, "rewiveButton", reviveButton);
+                    break;
                 case "Core.MinimapPing.MinimapPingController":
                     component.gameObject.AddComponent<UnityEngine.UI.Image>();
                     // A ping place on each team's base.

@@ -52,6 +52,16 @@ namespace Game.Tests.Match
         /// </summary>
         private readonly List<int> casts = new List<int>();
 
+        /// <summary>
+        /// The heroes that the server asked to switch to.
+        /// </summary>
+        private readonly List<string> switches = new List<string>();
+
+        /// <summary>
+        /// The player's heroes in the match, the first one selected.
+        /// </summary>
+        private string[] heroes = { "Hero" };
+
         private GameObjectConfig heroConfig;
 
         private GameObject hero;
@@ -111,8 +121,12 @@ namespace Game.Tests.Match
                 {
                     casts.Add((int)message.reader.ReadPackedUInt32());
                 }
+                if (hash == Hash<UserUnitRespawnControlAspect>("CmdChangeCharacter"))
+                {
+                    switches.Add(message.reader.ReadString());
+                }
             });
-            MatchWorld.SendLoadout(new[] { "Gun-Sword" }, new[] { "Type_Tesla" }, new[] { "Dash" });
+            MatchWorld.SendLoadout(new[] { "Gun-Sword" }, new[] { "Type_Tesla" }, new[] { "Dash" }, heroes);
             var me = Client.Game.Data.Users.GetCurrent().InGameUserModel;
             var userObject = MatchWorld.Spawn(user, 41, me.UniqueId, w =>
             {
@@ -273,6 +287,29 @@ namespace Game.Tests.Match
             Assert.False(timer.enabled);
             Assert.Same(hero.transform, CameraVisualAspect.TargetTransform);
             Assert.Contains(UIController.Instance.MiniMapController.GetComponentsInChildren<UIMiniMapIndicator>(), marker => marker.name == "HeroMarker(Clone)");
+        }
+
+        /// <summary>E13: a player with two heroes who waits to respawn sees a button for each in the switch panel; the other hero's button asks the server to switch to it.</summary>
+        [Fact]
+        public void ARespawningPlayerSwitchesToTheirOtherHeroFromTheSwitchPanel()
+        {
+            TestWorld.Reset();
+            // The match's hero is one of the catalog's, beside the title's Armorer.
+            PlayFab.Internal.PlayFabStandIn.Catalog.Add(new PlayFab.ClientModels.CatalogItem { ItemId = "Hero", ItemClass = "character", CatalogVersion = "5", Tags = new List<string>(), CustomData = "{\"MinVersion\": \"1.0\"}" });
+            heroes = new[] { "Hero", "Character-Armorer" };
+
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                Play(true);
+                FrameLoop.Run(80);
+            }));
+
+            var panel = Hud.GetComponentInChildren<Assets.Scripts.UI.UGUI.HUD.SwitchCharacterVisualControl>();
+            var buttons = panel.GetComponentsInChildren<Assets.Scripts.UI.UGUI.HUD.SelectedCharacterElementButton>();
+            Assert.Equal(2, buttons.Length);
+            Assert.Equal(0, TestWorld.Exceptions(() => TestWorld.Widget<UnityEngine.UI.Button>(buttons[1], "selectButton").onClick.Invoke()));
+            FrameLoop.RunFrame();
+            Assert.Equal(new[] { "Character-Armorer" }, switches);
         }
 
         /// <summary>

@@ -124,38 +124,44 @@ namespace Game.Tests.Match
         }
 
         /// <summary>
-        /// The users-models event for this client's user alone, its hero "Hero" equipped as the
-        /// player's loadout: the guns (by prototype), towers and abilities.
+        /// The users-models event for this client's user alone, its hero "Hero" (or the heroes
+        /// given, the first one selected) each equipped as the player's loadout: the guns (by
+        /// prototype), towers and abilities.
         /// </summary>
-        public static void SendLoadout(string[] guns, string[] towers, string[] abilities)
+        public static void SendLoadout(string[] guns, string[] towers, string[] abilities, params string[] heroes)
         {
             var me = Client.Game.Data.Users.GetCurrent().InGameUserModel;
             var data = new NetworkWriter();
             data.Write(me.UniqueId);
             data.Write(1);
-            WriteUser(data, me.UniqueId, me.UserName, me.Team, guns, towers, abilities);
+            WriteUser(data, me.UniqueId, me.UserName, me.Team, guns, towers, abilities, heroes.Length > 0 ? heroes : new[] { "Hero" });
             SendUsersEvent(data);
         }
 
-        private static void WriteUser(NetworkWriter data, short id, string name, Team team, string[] guns, string[] towers, string[] abilities)
+        private static void WriteUser(NetworkWriter data, short id, string name, Team team, string[] guns, string[] towers, string[] abilities, string[] heroes = null)
         {
-            data.Write(id); data.Write(0); data.Write(name); data.Write("Hero"); data.Write("PF" + id);
-            data.Write(false); data.Write((byte)team); data.Write(1); data.Write("Hero"); data.Write("Hero");
-            foreach (var list in new[] { towers, abilities, new string[0], new string[0] })
+            heroes = heroes ?? new[] { "Hero" };
+            data.Write(id); data.Write(0); data.Write(name); data.Write(heroes[0]); data.Write("PF" + id);
+            data.Write(false); data.Write((byte)team); data.Write(heroes.Length);
+            foreach (var hero in heroes)
             {
-                data.Write(list.Length);
-                foreach (var item in list)
+                data.Write(hero); data.Write(hero);
+                foreach (var list in new[] { towers, abilities, new string[0], new string[0] })
                 {
-                    data.Write(item);
+                    data.Write(list.Length);
+                    foreach (var item in list)
+                    {
+                        data.Write(item);
+                    }
                 }
+                data.Write(0);
+                data.Write(guns.Length);
+                foreach (var gun in guns)
+                {
+                    data.Write(gun); data.Write(gun); data.Write(0);
+                }
+                data.Write(0);
             }
-            data.Write(0);
-            data.Write(guns.Length);
-            foreach (var gun in guns)
-            {
-                data.Write(gun); data.Write(gun); data.Write(0);
-            }
-            data.Write(0);
         }
 
         private static void SendUsersEvent(NetworkWriter data)
