@@ -75,6 +75,29 @@ namespace Start
         public static readonly List<ScriptableObject> GameConfigs = new List<ScriptableObject>();
 
         /// <summary>
+        /// The game's sound config asset: the audio source that the sounds play through (a
+        /// prefab's), and the commentator's phrases, each a blank clip (the phrases are art).
+        /// </summary>
+        private static ScriptableObject SoundEffectsConfig()
+        {
+            var config = Asset("Core.Sounds.SoundEffectsFactoryConfig");
+            SetField(config, "DefaultSource", Child(Assets(), "DefaultSource").AddComponent<AudioSource>());
+            var commentator = GetField(config, "CommentatorConfigure");
+            foreach (var phrase in commentator.GetType().GetFields())
+            {
+                if (phrase.FieldType == typeof(AudioClip))
+                {
+                    phrase.SetValue(commentator, new AudioClip { name = phrase.Name });
+                }
+                else if (phrase.FieldType == typeof(List<AudioClip>))
+                {
+                    phrase.SetValue(commentator, new List<AudioClip> { new AudioClip { name = phrase.Name } });
+                }
+            }
+            return config;
+        }
+
+        /// <summary>
         /// Sets the serialized fields of a match scene's object that the scene file would hold.
         /// </summary>
         private static void SetMatchSceneFields(Component component)
@@ -302,6 +325,15 @@ namespace Start
                         SetField(ping, "currentTeam", System.Enum.ToObject(Game.GetType("Core.Team"), team));
                         pings.Add(ping);
                     }
+                    break;
+                case "Assets.Scripts.UI.Progress.UIMissedUnits":
+                    // The icons' pool template is held hidden; a missed unit's animation plays on
+                    // its icon.
+                    SetField(component, "missedUnitIcon", AddChild(component, "Assets.Scripts.UI.Progress.UIMissedUnit", false));
+                    var missedAnimation = Child(Assets(), "MissedUnitAnimation");
+                    missedAnimation.AddComponent<Animator>();
+                    Child(missedAnimation.transform, "Icon").AddComponent<UnityEngine.UI.Image>();
+                    SetField(component, "missedUnitAnimationPrefab", missedAnimation);
                     break;
                 case "Assets.Scripts.UI.Healthbars.AffectorsIcon.UIPlayerAffectorIcon":
                     // The icons' pool template is held hidden.

@@ -499,7 +499,7 @@ namespace Start
                     SetField(component, "GameObjectsClientCacheConfig", Asset("Core.Shared.Factories.GameObjectsCacheConfig"));
                     SetField(component, "ParticlesCacheConfig", Asset("Core.Shared.Factories.GameObjectsCacheConfig"));
                     SetField(component, "SkinnedMeshUnitCacheConfig", Asset("Core.Shared.Factories.GameObjectsCacheConfig"));
-                    SetField(component, "SoundEffectsConfig", Asset("Core.Sounds.SoundEffectsFactoryConfig"));
+                    SetField(component, "SoundEffectsConfig", SoundEffectsConfig());
                     break;
                 case "Core.Shared.GameLogic.Aspects.Configs.ConfigsContainer":
                     SetField(component, "gameObjectContainerPrefab", Prefab("Core.Shared.GameLogic.Aspects.Configs.GameConfigsContainer").gameObject);

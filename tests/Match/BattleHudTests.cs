@@ -362,21 +362,34 @@ namespace Game.Tests.Match
             Assert.Equal(Client.Game.Data.Users.GetCurrent().InGameUserModel.UserName, ((UnityEngine.UI.Text)TestWorld.Get(shown, "userNameLabel")).text);
         }
 
-        /// <summary>E18: the water defence's bars show the player's team's water on the left and the other team's on the right.</summary>
+        /// <summary>E18: the water defence's bars show the player's team's water on the left and the other team's on the right, with an icon for each unit that got through to a team.</summary>
         [Fact]
-        public void TheWaterBarsShowEachTeamsWater()
+        public void TheWaterBarsShowEachTeamsWaterAndMissedUnits()
         {
             TestWorld.Reset();
             MatchWorld.Enter();
             var team0IsOurs = Client.Game.Data.Users.GetCurrent().InGameUserModel.Team == Team.Team0;
 
-            // Team 0 has 80 water, team 1 has 40; no loss modifiers.
-            MatchWorld.SpawnMode(new short[0], modeState: w => { w.Write(80); w.Write(0); w.Write(40); w.Write(0); });
+            // Team 0 has 80 water, team 1 has 40; the other team let two units through (a loss
+            // modifier each: until when, how much), the player's team none.
+            Assert.Equal(0, TestWorld.Exceptions(() => MatchWorld.SpawnMode(new short[0], modeState: w =>
+            {
+                foreach (var (water, missed) in new[] { (80, team0IsOurs ? 0 : 2), (40, team0IsOurs ? 2 : 0) })
+                {
+                    w.Write(water); w.Write(missed);
+                    for (var i = 0; i < missed; i++)
+                    {
+                        w.Write(60f); w.Write(1);
+                    }
+                }
+            })));
 
             var bars = Hud.GetComponentInChildren<Assets.Scripts.UI.Progress.UIWaterProgress>();
             Assert.Equal(team0IsOurs ? "80" : "40", TestWorld.Widget<UnityEngine.UI.Text>(bars, "leftCount").text);
             Assert.Equal(team0IsOurs ? "40" : "80", TestWorld.Widget<UnityEngine.UI.Text>(bars, "rightCount").text);
             Assert.Equal(team0IsOurs ? 0.8f : 0.4f, TestWorld.Widget<UnityEngine.UI.Image>(bars, "leftProgressBar").fillAmount, 3);
+            Assert.Empty(bars.allyMissedUnits.GetComponentsInChildren<Assets.Scripts.UI.Progress.UIMissedUnit>());
+            Assert.Equal(2, bars.enemyesMissedUnits.GetComponentsInChildren<Assets.Scripts.UI.Progress.UIMissedUnit>().Length);
         }
 
         /// <summary>F2: a new player's move stick shows its hint while the hero stands, and a press on the stick puts it away.</summary>
