@@ -150,8 +150,9 @@ namespace Game.Tests.Tutorials
 
         /// <summary>
         /// The level's first step hands the scene's sticks to the control and makes the player's hero; a drag on the
-        /// move stick walks the hero; a press on a building place shows the tower buttons, and the tower button builds
-        /// a tower there for its cost; the reinforcement button buys a reinforcement for its own.
+        /// move stick walks the hero (its body moves by the velocity that the movable aspect sets), and it slows to a
+        /// stop once the stick is let go; a press on a building place shows the tower buttons, and the tower button
+        /// builds a tower there for its cost; the reinforcement button buys a reinforcement for its own.
         /// </summary>
         [Fact]
         public void TheIntroHeroWalksByTheMoveStickAndTheHudsButtonsBuyATowerOnThePressedPlaceAndAReinforcement()
@@ -201,6 +202,7 @@ namespace Game.Tests.Tutorials
                 var reinforcementButton = Object.FindObjectOfType<BuyReinforcementBehaviour>();
                 TestWorld.Set(reinforcementButton, "reinforcementConfig", soldier);
 
+                var walked = Vector3.zero;
                 var exceptions = TestWorld.Exceptions(() =>
                 {
                     steps.SetActive(true);
@@ -209,6 +211,7 @@ namespace Game.Tests.Tutorials
                     moveStick.OnPointerDown(press);
                     moveStick.OnDrag(press);
                     FrameLoop.Run(30);
+                    walked = ((Component)TutorialControlHandler.Instance.Unit).transform.position;
                     moveStick.OnPointerUp(press);
 
                     TutorialTowerBuildingManager.Instance.OnPointerDown(new PointerEventData(null));
@@ -216,13 +219,15 @@ namespace Game.Tests.Tutorials
                     towerButton.OnPointerUp(new PointerEventData(null));
                     FrameLoop.Run(1);
                     reinforcementButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-                    FrameLoop.Run(1);
+                    FrameLoop.Run(30);
                 });
 
                 Assert.Equal(0, exceptions);
+                // A second at full speed (6) walks about 6 to the right; let go, the hero stops within a short way.
+                Assert.InRange(walked.x, 5f, 6.5f);
+                Assert.Equal(0f, walked.z, 3);
                 var unit = ((Component)TutorialControlHandler.Instance.Unit).transform;
-                Assert.InRange(unit.position.x, 5f, 7f);
-                Assert.Equal(0f, unit.position.z, 3);
+                Assert.InRange(unit.position.x - walked.x, 0f, 0.5f);
                 var bought = TutorialTargetingController.Instance.GetTargets[Team.Team0];
                 Assert.Equal(3, bought.Count);
                 Assert.Equal(place.transform.position, bought[1].Position);
