@@ -75,6 +75,29 @@ namespace Start
         public static readonly List<ScriptableObject> GameConfigs = new List<ScriptableObject>();
 
         /// <summary>
+        /// The game's sound config asset: the audio source that the sounds play through (a
+        /// prefab's), and the commentator's phrases, each a blank clip (the phrases are art).
+        /// </summary>
+        private static ScriptableObject SoundEffectsConfig()
+        {
+            var config = Asset("Core.Sounds.SoundEffectsFactoryConfig");
+            SetField(config, "DefaultSource", Child(Assets(), "DefaultSource").AddComponent<AudioSource>());
+            var commentator = GetField(config, "CommentatorConfigure");
+            foreach (var phrase in commentator.GetType().GetFields())
+            {
+                if (phrase.FieldType == typeof(AudioClip))
+                {
+                    phrase.SetValue(commentator, new AudioClip { name = phrase.Name });
+                }
+                else if (phrase.FieldType == typeof(List<AudioClip>))
+                {
+                    phrase.SetValue(commentator, new List<AudioClip> { new AudioClip { name = phrase.Name } });
+                }
+            }
+            return config;
+        }
+
+        /// <summary>
         /// Sets the serialized fields of a match scene's object that the scene file would hold.
         /// </summary>
         private static void SetMatchSceneFields(Component component)
@@ -264,6 +287,34 @@ namespace Start
                     SetField(component, "ultimateAbility", ButtonSlots(component, "Ultimate", 1)[0]);
                     SetField(component, "consumableItemHolders", ButtonSlots(component, "Consumable", 2));
                     break;
+                case "Assets.Scripts.UI.UGUI.HUD.SwitchCharacterVisualControl":
+                    // A blank picture for each hero of the title's catalog (the pictures are art).
+                    var infoType = Game.GetType("Assets.Scripts.UI.UGUI.HUD.SelectedCharacterInfo");
+                    var heroInfos = new List<object>();
+                    foreach (var item in PlayFab.Internal.PlayFabStandIn.Catalog)
+                    {
+                        if (item.ItemClass == "character" || item.ItemClass == "characterPremium")
+                        {
+                            var heroInfo = System.Activator.CreateInstance(infoType);
+                            infoType.GetField("CharacterId").SetValue(heroInfo, item.ItemId);
+                            infoType.GetField("CharacterSprite").SetValue(heroInfo, new Sprite { name = item.ItemId });
+                            heroInfos.Add(heroInfo);
+                        }
+                    }
+                    var heroInfoArray = System.Array.CreateInstance(infoType, heroInfos.Count);
+                    ((System.Collections.ICollection)heroInfos).CopyTo(heroInfoArray, 0);
+                    SetField(component, "SelectedCharactersInfo", heroInfoArray);
+                    break;
+                case "Assets.Scripts.UI.UGUI.HUD.SelectedCharacterElementButton":
+                    // A hero's button switches to the hero; its revive button revives it for money.
+                    var selectButton = Child(component.transform, "selectButton");
+                    selectButton.AddComponent<UnityEngine.UI.Button>();
+                    ButtonListener.Add(selectButton, component, "SelectCharacter");
+                    SetField(component, "selectButton", selectButton);
+                    var reviveButton = Child(component.transform, "rewiveButton").AddComponent<UnityEngine.UI.Button>();
+                    ButtonListener.Add(reviveButton.gameObject, component, "ReviweCharacterByMoney");
+                    SetField(component, "rewiveButton", reviveButton);
+                    break;
                 case "Core.MinimapPing.MinimapPingController":
                     component.gameObject.AddComponent<UnityEngine.UI.Image>();
                     // A ping place on each team's base.
@@ -274,6 +325,15 @@ namespace Start
                         SetField(ping, "currentTeam", System.Enum.ToObject(Game.GetType("Core.Team"), team));
                         pings.Add(ping);
                     }
+                    break;
+                case "Assets.Scripts.UI.Progress.UIMissedUnits":
+                    // The icons' pool template is held hidden; a missed unit's animation plays on
+                    // its icon.
+                    SetField(component, "missedUnitIcon", AddChild(component, "Assets.Scripts.UI.Progress.UIMissedUnit", false));
+                    var missedAnimation = Child(Assets(), "MissedUnitAnimation");
+                    missedAnimation.AddComponent<Animator>();
+                    Child(missedAnimation.transform, "Icon").AddComponent<UnityEngine.UI.Image>();
+                    SetField(component, "missedUnitAnimationPrefab", missedAnimation);
                     break;
                 case "Assets.Scripts.UI.Healthbars.AffectorsIcon.UIPlayerAffectorIcon":
                     // The icons' pool template is held hidden.

@@ -52,6 +52,16 @@ namespace Game.Tests.Match
         /// </summary>
         private readonly List<int> casts = new List<int>();
 
+        /// <summary>
+        /// The heroes that the server asked to switch to.
+        /// </summary>
+        private readonly List<string> switches = new List<string>();
+
+        /// <summary>
+        /// The player's heroes in the match, the first one selected.
+        /// </summary>
+        private string[] heroes = { "Hero" };
+
         private GameObjectConfig heroConfig;
 
         private GameObject hero;
@@ -111,8 +121,12 @@ namespace Game.Tests.Match
                 {
                     casts.Add((int)message.reader.ReadPackedUInt32());
                 }
+                if (hash == Hash<UserUnitRespawnControlAspect>("CmdChangeCharacter"))
+                {
+                    switches.Add(message.reader.ReadString());
+                }
             });
-            MatchWorld.SendLoadout(new[] { "Gun-Sword" }, new[] { "Type_Tesla" }, new[] { "Dash" });
+            MatchWorld.SendLoadout(new[] { "Gun-Sword" }, new[] { "Type_Tesla" }, new[] { "Dash" }, heroes);
             var me = Client.Game.Data.Users.GetCurrent().InGameUserModel;
             var userObject = MatchWorld.Spawn(user, 41, me.UniqueId, w =>
             {
@@ -275,6 +289,29 @@ namespace Game.Tests.Match
             Assert.Contains(UIController.Instance.MiniMapController.GetComponentsInChildren<UIMiniMapIndicator>(), marker => marker.name == "HeroMarker(Clone)");
         }
 
+        /// <summary>E13: a player with two heroes who waits to respawn sees a button for each in the switch panel; the other hero's button asks the server to switch to it.</summary>
+        [Fact]
+        public void ARespawningPlayerSwitchesToTheirOtherHeroFromTheSwitchPanel()
+        {
+            TestWorld.Reset();
+            // The match's hero is one of the catalog's, beside the title's Armorer.
+            PlayFab.Internal.PlayFabStandIn.Catalog.Add(new PlayFab.ClientModels.CatalogItem { ItemId = "Hero", ItemClass = "character", CatalogVersion = "5", Tags = new List<string>(), CustomData = "{\"MinVersion\": \"1.0\"}" });
+            heroes = new[] { "Hero", "Character-Armorer" };
+
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                Play(true);
+                FrameLoop.Run(80);
+            }));
+
+            var panel = Hud.GetComponentInChildren<Assets.Scripts.UI.UGUI.HUD.SwitchCharacterVisualControl>();
+            var buttons = panel.GetComponentsInChildren<Assets.Scripts.UI.UGUI.HUD.SelectedCharacterElementButton>();
+            Assert.Equal(2, buttons.Length);
+            Assert.Equal(0, TestWorld.Exceptions(() => TestWorld.Widget<UnityEngine.UI.Button>(buttons[1], "selectButton").onClick.Invoke()));
+            FrameLoop.RunFrame();
+            Assert.Equal(new[] { "Character-Armorer" }, switches);
+        }
+
         /// <summary>
         /// The server passes an in-match message on to every player, as the game server does.
         /// </summary>
@@ -325,21 +362,34 @@ namespace Game.Tests.Match
             Assert.Equal(Client.Game.Data.Users.GetCurrent().InGameUserModel.UserName, ((UnityEngine.UI.Text)TestWorld.Get(shown, "userNameLabel")).text);
         }
 
-        /// <summary>E18: the water defence's bars show the player's team's water on the left and the other team's on the right.</summary>
+        /// <summary>E18: the water defence's bars show the player's team's water on the left and the other team's on the right, with an icon for each unit that got through to a team.</summary>
         [Fact]
-        public void TheWaterBarsShowEachTeamsWater()
+        public void TheWaterBarsShowEachTeamsWaterAndMissedUnits()
         {
             TestWorld.Reset();
             MatchWorld.Enter();
             var team0IsOurs = Client.Game.Data.Users.GetCurrent().InGameUserModel.Team == Team.Team0;
 
-            // Team 0 has 80 water, team 1 has 40; no loss modifiers.
-            MatchWorld.SpawnMode(new short[0], modeState: w => { w.Write(80); w.Write(0); w.Write(40); w.Write(0); });
+            // Team 0 has 80 water, team 1 has 40; the other team let two units through (a loss
+            // modifier each: until when, how much), the player's team none.
+            Assert.Equal(0, TestWorld.Exceptions(() => MatchWorld.SpawnMode(new short[0], modeState: w =>
+            {
+                foreach (var (water, missed) in new[] { (80, team0IsOurs ? 0 : 2), (40, team0IsOurs ? 2 : 0) })
+                {
+                    w.Write(water); w.Write(missed);
+                    for (var i = 0; i < missed; i++)
+                    {
+                        w.Write(60f); w.Write(1);
+                    }
+                }
+            })));
 
             var bars = Hud.GetComponentInChildren<Assets.Scripts.UI.Progress.UIWaterProgress>();
             Assert.Equal(team0IsOurs ? "80" : "40", TestWorld.Widget<UnityEngine.UI.Text>(bars, "leftCount").text);
             Assert.Equal(team0IsOurs ? "40" : "80", TestWorld.Widget<UnityEngine.UI.Text>(bars, "rightCount").text);
             Assert.Equal(team0IsOurs ? 0.8f : 0.4f, TestWorld.Widget<UnityEngine.UI.Image>(bars, "leftProgressBar").fillAmount, 3);
+            Assert.Empty(bars.allyMissedUnits.GetComponentsInChildren<Assets.Scripts.UI.Progress.UIMissedUnit>());
+            Assert.Equal(2, bars.enemyesMissedUnits.GetComponentsInChildren<Assets.Scripts.UI.Progress.UIMissedUnit>().Length);
         }
 
         /// <summary>F2: a new player's move stick shows its hint while the hero stands, and a press on the stick puts it away.</summary>
