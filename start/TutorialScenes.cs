@@ -97,20 +97,6 @@ namespace Start
                     SetField(component, "reinforcementsImages", Marks(component, 3));
                     SetField(component, "reinforcementsColors", new[] { Color.gray, Color.white });
                     break;
-                case "RensaNor.TowersGhostHelper":
-                    // A blank ghost for each tower type.
-                    var ghostType = component.GetType().GetField("TowerGhosts").FieldType.GetElementType();
-                    var towerTypes = Enum.GetValues(Game.GetType("Tower+Type"));
-                    var ghosts = Array.CreateInstance(ghostType, towerTypes.Length);
-                    for (var i = 0; i < towerTypes.Length; i++)
-                    {
-                        var ghost = Activator.CreateInstance(ghostType);
-                        ghostType.GetField("TowerType").SetValue(ghost, towerTypes.GetValue(i));
-                        ghostType.GetField("GhostPrefab").SetValue(ghost, Child(Assets(), "TowerGhost"));
-                        ghosts.SetValue(ghost, i);
-                    }
-                    SetField(component, "TowerGhosts", ghosts);
-                    break;
                 case "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialTowerBuildingManager":
                     // The tower buttons shown over a pressed building place, hidden until then.
                     SetField(component, "towersImage", AddChild(component, "Assets.Scripts.UI.Healthbars.UIAttachedElement", false));
