@@ -138,7 +138,7 @@ namespace Start
                     SetField(grantTiles, "panelState", Enum.Parse(Game.GetType("UI.UGUI.CharactersPanelState"), "GrantNewCharacter"));
                     grantTiles.gameObject.SetActive(true);
                     var pickButton = Child(component.transform, "PickButton").AddComponent<UnityEngine.UI.Button>();
-                    pickButton.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), component, "OnPickCharacter"));
+                    pickButton.onClick.AddListener(Listener(component, "OnPickCharacter"));
                     break;
                 case "UI.UGUI.RankUIHandler":
                     // The badge's layouts of one to five places for the stars and the tier marks, and
@@ -316,14 +316,6 @@ namespace Start
                     SetField(component, "decreaseButton", decrease);
                     break;
             }
-        }
-
-        /// <summary>
-        /// A button's listener that calls a method of a scene object, as the scene file wires it.
-        /// </summary>
-        private static UnityEngine.Events.UnityAction Listener(Component target, string method)
-        {
-            return (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), target, method);
         }
     }
 }

@@ -459,7 +459,7 @@ namespace Start
                     // The lobby's play button starts the search.
                     var matchButton = AddChild(component, "UI.UGUI.InteractiveButtonHandler");
                     matchButton.name = "matchButton";
-                    matchButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), component, "OnMatchGame"));
+                    matchButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(Listener(component, "OnMatchGame"));
                     SetField(component, "matchButton", matchButton);
                     break;
                 case "UI.UGUI.MatchTypeUISelector":
@@ -832,6 +832,14 @@ namespace Start
             return child;
         }
 
+        /// <summary>
+        /// A button's listener that calls a method of a scene object, as the scene file wires it.
+        /// </summary>
+        internal static UnityEngine.Events.UnityAction Listener(Component target, string method)
+        {
+            return (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), target, method);
+        }
+
         private static object GetField(object target, string name)
         {
             return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
@@ -841,6 +849,31 @@ namespace Start
         {
             var field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             field.SetValue(target, value);
+        }
+    }
+
+    /// <summary>
+    /// A listener that the scene file keeps on a button (the engine's persistent listener): it is added
+    /// when the button wakes, so that the copy of a prefab calls its own copy of the target.
+    /// </summary>
+    public class ButtonListener : MonoBehaviour
+    {
+        public Component target;
+        public string method;
+
+        /// <summary>
+        /// Keeps a listener on a button that calls the target's method.
+        /// </summary>
+        public static void Add(GameObject button, Component target, string method)
+        {
+            var listener = button.AddComponent<ButtonListener>();
+            listener.target = target;
+            listener.method = method;
+        }
+
+        private void Awake()
+        {
+            GetComponent<UnityEngine.UI.Button>().onClick.AddListener(Program.Listener(target, method));
         }
     }
 }

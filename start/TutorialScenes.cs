@@ -93,7 +93,7 @@ namespace Start
                     break;
                 case "ClientSideTutorials.Scripts.Skills.BuyReinforcementBehaviour":
                     // A button that buys a reinforcement, with a mark for each one bought.
-                    component.gameObject.AddComponent<Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), component, "BuyReinforcement"));
+                    component.gameObject.AddComponent<Button>().onClick.AddListener(Listener(component, "BuyReinforcement"));
                     SetField(component, "reinforcementsImages", Marks(component, 3));
                     SetField(component, "reinforcementsColors", new[] { Color.gray, Color.white });
                     break;
@@ -133,7 +133,7 @@ namespace Start
                     camera.AddComponent<Camera>();
                     var finishButton = Child(component.transform, "finishButton");
                     var onFinish = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "tutor_schematic" ? "OnStartWDClick" : "OnStartCPClick";
-                    finishButton.AddComponent<Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), component, onFinish));
+                    finishButton.AddComponent<Button>().onClick.AddListener(Listener(component, onFinish));
                     finishButton.SetActive(false);
                     SetField(component, "finishButton", finishButton);
                     break;
@@ -151,31 +151,6 @@ namespace Start
                 marks[i] = Child(owner.transform, "Mark" + i).AddComponent<Image>();
             }
             return marks;
-        }
-    }
-
-    /// <summary>
-    /// A listener that the scene file keeps on a button (the engine's persistent listener): it is added
-    /// when the button wakes, so that the copy of a prefab calls its own copy of the target.
-    /// </summary>
-    public class ButtonListener : MonoBehaviour
-    {
-        public Component target;
-        public string method;
-
-        /// <summary>
-        /// Keeps a listener on a button that calls the target's method.
-        /// </summary>
-        public static void Add(GameObject button, Component target, string method)
-        {
-            var listener = button.AddComponent<ButtonListener>();
-            listener.target = target;
-            listener.method = method;
-        }
-
-        private void Awake()
-        {
-            GetComponent<Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), target, method));
         }
     }
 }
