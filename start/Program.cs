@@ -192,6 +192,7 @@ namespace Start
             ["UI.UGUI.MatchPanelChestDetailsWindow"] = new[] { typeof(Animator) },
             ["Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItem"] = new[] { typeof(Animator) },
             ["UI.UGUI.HUD.TemporaryWarning"] = new[] { typeof(CanvasGroup) },
+            ["UI.UGUI.DailyRewardPreviewUIHandler"] = new[] { typeof(CanvasGroup) },
             ["UI.UGUI.PanelHider"] = new[] { Game.GetType("UI.UGUI.PositionTweenerReplace") },
             ["Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel"] = new[] { typeof(Animator), Game.GetType("Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItemsDataSource") },
             ["UI.UGUI.ClaimSeasonRewardsPanel"] = new[] { typeof(Animator) },
