@@ -78,12 +78,12 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Runs an action and returns the number of exceptions that the code logged meanwhile.
+        /// Runs an action and returns the number of exceptions (or log entries of the type given) that the code logged meanwhile.
         /// </summary>
-        public static int Exceptions(Action action)
+        public static int Exceptions(Action action, LogType counted = LogType.Exception)
         {
             var exceptions = 0;
-            Application.LogCallback onLog = (text, stack, type) => exceptions += type == LogType.Exception ? 1 : 0;
+            Application.LogCallback onLog = (text, stack, type) => exceptions += type == counted ? 1 : 0;
             Application.logMessageReceived += onLog;
             try
             {

@@ -9,7 +9,7 @@ namespace Game.Tests.Match
 {
     public class NetworkObjectTests
     {
-        /// <summary>E3: a spawn snapshot makes the object, starts its aspects and registers it by net id.</summary>
+        /// <summary>E3: a spawn snapshot makes the object, starts its aspects and registers it by net id, with no error logged.</summary>
         [Fact]
         public void SpawnSnapshotRegistersTheObjectWithItsAspects()
         {
@@ -20,11 +20,12 @@ namespace Game.Tests.Match
             MatchWorld.Enter(unit);
             var mode = Core.Client.Game.Data.ModeData;
 
-            var go = MatchWorld.Spawn(unit, 7, 3, w =>
+            GameObject go = null;
+            Assert.Equal(0, TestWorld.Exceptions(() => go = MatchWorld.Spawn(unit, 7, 3, w =>
             {
                 w.Write(250f); w.Write(0f); w.Write(true); w.Write(0f);
                 w.Write(false); // no aspect data: health stays where the started aspect put it
-            });
+            }), LogType.Error));
 
             var registered = mode.ObjectsContainer.GetObject(7);
             Assert.NotNull(registered);

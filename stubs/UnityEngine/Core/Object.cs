@@ -548,7 +548,7 @@ namespace UnityEngine
 
         internal override Object CloneObject(Transform parent)
         {
-            return CloneTree(parent, new Dictionary<object, object>());
+            return CloneTree(parent, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
         }
 
         internal GameObject CloneTree(Transform parent, Dictionary<object, object> map)
@@ -684,7 +684,7 @@ namespace UnityEngine
 
         internal override Object CloneObject(Transform parent)
         {
-            Dictionary<object, object> map = new Dictionary<object, object>();
+            Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = gameObject.CloneTree(parent, map);
             return (Component)map[this];
         }
