@@ -53,6 +53,11 @@ namespace Game.Tests.Match
         private readonly List<int> casts = new List<int>();
 
         /// <summary>
+        /// The data of each cast skill, as the server reads it.
+        /// </summary>
+        private readonly List<Dictionary<string, object>> castData = new List<Dictionary<string, object>>();
+
+        /// <summary>
         /// The heroes that the server asked to switch to.
         /// </summary>
         private readonly List<string> switches = new List<string>();
@@ -120,6 +125,7 @@ namespace Game.Tests.Match
                 if (hash == Hash<PlayerControlAspect>("CmdCastSkill"))
                 {
                     casts.Add((int)message.reader.ReadPackedUInt32());
+                    castData.Add(BinaryFormatHelper.FromByteArrayToDictionary(message.reader.ReadBytesAndSize()));
                 }
                 if (hash == Hash<UserUnitRespawnControlAspect>("CmdChangeCharacter"))
                 {
@@ -213,7 +219,7 @@ namespace Game.Tests.Match
             Assert.Equal(new[] { SharedSingletons.ConfigsContainer.GetConfigNumber(SharedSingletons.ConfigsContainer.GetConfig<SkillConfig>("Dash")) }, casts);
         }
 
-        /// <summary>E8: the Tesla dragged from its button onto a free building place of the player's team buys it there.</summary>
+        /// <summary>E8: the Tesla dragged from its button onto a free building place of the player's team buys it there: the server is told the tower, node and area.</summary>
         [Fact]
         public void ATowerDraggedOntoABuildingPlaceIsBought()
         {
@@ -223,7 +229,7 @@ namespace Game.Tests.Match
             place.GameObjectType = GameObjectType.SceneObject;
             MatchWorld.Prefab(place).AddComponent<BoxCollider>().size = new Vector3(10, 1, 10);
             MatchWorld.Prefab(place).AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Place"));
-            var buyTower = ScriptableObject.CreateInstance<SkillWithIdConfig>();
+            var buyTower = ScriptableObject.CreateInstance<SkillForBuyingTowersConfig>();
             buyTower.playFabId = "BuyTower";
             Play(false, place, buyTower);
             var team = Client.Game.Data.Users.GetCurrent().InGameUserModel.Team;
@@ -241,6 +247,10 @@ namespace Game.Tests.Match
             MatchWorld.Touch<IEndDragHandler>(tower, over, (handler, data) => handler.OnEndDrag(data));
 
             Assert.Equal(new[] { SharedSingletons.ConfigsContainer.GetConfigNumber(buyTower) }, casts);
+            var data = Assert.Single(castData);
+            Assert.Equal("Type_Tesla", data["TypeId"]);
+            Assert.Equal(Client.Game.Data.ModeData.BuildableAreasController.GetNode(over).Index, data["NodeId"]);
+            Assert.Equal(area.GetComponent<BuildableTowersAreaAspect>().Index, data["BuildableAreaId"]);
         }
 
         /// <summary>E8: a tap on the player's own tower offers it for sale at its share of the price; the sale is asked of the server.</summary>

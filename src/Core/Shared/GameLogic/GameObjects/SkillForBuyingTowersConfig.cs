@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Core.Shared.GameLogic.GameObjects
@@ -10,5 +11,19 @@ namespace Core.Shared.GameLogic.GameObjects
     [CreateAssetMenu(fileName = "SkillForBuyingTowersConfig", menuName = "Configs/SkillConfigs/SkillForBuyingTowersConfig")]
     public class SkillForBuyingTowersConfig : SkillConfig
     {
+        /// <summary>
+        /// The tower's type, node and building area (a BuyableTowersSkillData), under the names
+        /// that the server reads them by.
+        /// </summary>
+        public override Dictionary<string, object> GenerateDictionary(object parameter)
+        {
+            var data = (BuyableTowersSkillData)parameter;
+            return new Dictionary<string, object>
+            {
+                {"TypeId", data.TypeId},
+                {"NodeId", data.NodeId},
+                {"BuildableAreaId", data.BuildableAreaId}
+            };
+        }
     }
 }
