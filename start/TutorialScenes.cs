@@ -13,8 +13,9 @@ namespace Start
     {
         /// <summary>
         /// The code objects of the offline tutorial matches and their HUD (the move and attack
-        /// sticks, the tower and reinforcement buttons, the ammo label, the tower ghosts); their step
-        /// chain, spawn points, way points and building places are level content and are not written.
+        /// sticks, the tower and reinforcement buttons, the ammo label, the tower ghosts, the teacher
+        /// and the objectives); their step chain, spawn points, way points and building places are
+        /// level content and are not written.
         /// </summary>
         private static string[] TutorialRoots => new[]
         {
@@ -33,6 +34,7 @@ namespace Start
             "ClientSideTutorials.Scripts.Skills.BuyReinforcementBehaviour",
             "Assets.Scripts.UI.Weapons.AmmoLabel",
             "RensaNor.TowersGhostHelper",
+            "Tutorial.UGUI.UGUITutorialCtrl",
         };
 
         /// <summary>
@@ -92,10 +94,16 @@ namespace Start
                     SetField(component, "towersColors", new[] { Color.gray, Color.white });
                     break;
                 case "ClientSideTutorials.Scripts.Skills.BuyReinforcementBehaviour":
-                    // A button that buys a reinforcement, with a mark for each one bought.
+                    // A button that buys a reinforcement, with a mark for each one bought; each press raises the
+                    // event that the level's chain waits on, named as the purchase's skill.
                     component.gameObject.AddComponent<Button>().onClick.AddListener(Listener(component, "BuyReinforcement"));
+                    SetField(component, "SuccessEventName", Core.GlobalConstants.CastSkillConstants.BuyReinforcementSkillId);
                     SetField(component, "reinforcementsImages", Marks(component, 3));
                     SetField(component, "reinforcementsColors", new[] { Color.gray, Color.white });
+                    break;
+                case "Tutorial.UGUI.UGUITutorialCtrl":
+                    // An objective's row holds its handler.
+                    SetField(component, "objetivePrefab", Prefab("Tutorial.UGUI.UGUIObjectiveHandler").gameObject);
                     break;
                 case "ClientSideTutorials.Scripts.Tutorial.Elements.TutorialTowerBuildingManager":
                     // The tower buttons shown over a pressed building place, hidden until then.

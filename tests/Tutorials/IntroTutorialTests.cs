@@ -15,6 +15,7 @@ using Core.Shared.GameLogic.GameObjects;
 using Core.UI.SlotsElements;
 using ClientSideTutorials.Scripts.Skills;
 using SolleTia.BackEnd;
+using UI.UGUI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -152,10 +153,12 @@ namespace Game.Tests.Tutorials
         /// The level's first step hands the scene's sticks to the control and makes the player's hero; a drag on the
         /// move stick walks the hero (its body moves by the velocity that the movable aspect sets), and it slows to a
         /// stop once the stick is let go; a press on a building place shows the tower buttons, and the tower button
-        /// builds a tower there for its cost; the reinforcement button buys a reinforcement for its own.
+        /// builds a tower there for its cost. The step's teacher line asks for a reinforcement, its objective waits on
+        /// the purchase; the reinforcement button buys one for its own cost and raises the event that the chain waits
+        /// on, whose next step passes the intro and leaves for the menu.
         /// </summary>
         [Fact]
-        public void TheIntroHeroWalksByTheMoveStickAndTheHudsButtonsBuyATowerOnThePressedPlaceAndAReinforcement()
+        public void TheIntroHeroWalksByTheMoveStickBuysATowerOnThePressedPlaceAndAReinforcementThatEndsTheIntro()
         {
             EnterIntroTutorial();
             try
@@ -188,7 +191,24 @@ namespace Game.Tests.Tutorials
                 TestWorld.Set(character, "charactersConfigs", new[] { hero });
                 TestWorld.Set(character, "colonelConfig", Match.MatchWorld.ObjectConfig("Colonel"));
                 TestWorld.Set(character, "colonelTransform", new GameObject("Colonel").transform);
-                TestWorld.Set(first, "Actions", new List<TutorialAction> { control, character });
+                var teacher = first.gameObject.AddComponent<TutorialActionTeacher>();
+                teacher.Text = "tutorial_buy_reinforcement";
+                var objective = first.gameObject.AddComponent<TutorialActionObjectives>();
+                objective.CreateObjectives = new[] { new TutorialActionObjectives.Objective { UniqueName = "Reinforce", Text = "tutorial_objective_reinforcement", TrueEvents = { "BuyReinforcement" } } };
+                objective.RemoveObjectives = new TutorialActionObjectives.ObjectiveToDestroy[0];
+                TestWorld.Set(first, "Actions", new List<TutorialAction> { control, character, teacher, objective });
+                var end = Step(steps.transform, "End");
+                var toEnd = new TutorialTransition();
+                toEnd.Events.Add(new TutorialStep.TransitionEvent { eventName = "BuyReinforcement", requiredValue = true });
+                TestWorld.Set(toEnd, "nextStep", end);
+                TestWorld.Set(first, "Transitions", new List<TutorialTransition> { toEnd });
+                var passed = end.gameObject.AddComponent<TutorialAction_GameState>();
+                passed.setFrontendState = true;
+                TestWorld.Set(passed, "finishTutorialPart", true);
+                TestWorld.Set(passed, "finishTutorialType", TutorialType.TutorialIntro);
+                var toMenu = end.gameObject.AddComponent<TutorialAction_LevelLoader>();
+                toMenu.loadMenu = true;
+                TestWorld.Set(end, "Actions", new List<TutorialAction> { passed, toMenu });
                 // A building place where the player's finger is on the screen.
                 var place = new GameObject("BuildingPlace");
                 place.transform.position = Camera.main.ScreenPointToRay(Input.mousePosition).GetPoint(10f);
@@ -203,6 +223,11 @@ namespace Game.Tests.Tutorials
                 TestWorld.Set(reinforcementButton, "reinforcementConfig", soldier);
 
                 var walked = Vector3.zero;
+                var stopped = Vector3.zero;
+                var line = "";
+                var objectiveDone = false;
+                List<IGameObject> bought = null;
+                var money = "";
                 var exceptions = TestWorld.Exceptions(() =>
                 {
                     steps.SetActive(true);
@@ -213,12 +238,20 @@ namespace Game.Tests.Tutorials
                     FrameLoop.Run(30);
                     walked = ((Component)TutorialControlHandler.Instance.Unit).transform.position;
                     moveStick.OnPointerUp(press);
+                    FrameLoop.Run(30);
+                    stopped = ((Component)TutorialControlHandler.Instance.Unit).transform.position;
+                    line = TestWorld.Widget<UnityEngine.UI.Text>(Object.FindObjectOfType<Tutorial.UGUI.UGUITeacherHandler>(), "label").text;
 
                     TutorialTowerBuildingManager.Instance.OnPointerDown(new PointerEventData(null));
                     FrameLoop.Run(1);
                     towerButton.OnPointerUp(new PointerEventData(null));
                     FrameLoop.Run(1);
                     reinforcementButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    FrameLoop.Run(1);
+                    objectiveDone = Object.FindObjectOfType<Tutorial.UGUI.UGUIObjectiveHandler>().completeSprite.gameObject.activeSelf;
+                    bought = new List<IGameObject>(TutorialTargetingController.Instance.GetTargets[Team.Team0]);
+                    money = TutorialMoneysElement.Instance.GetComponent<UnityEngine.UI.Text>().text;
+                    TestWorld.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == GlobalConstants.LoadingController.MainMenuScene);
                     FrameLoop.Run(30);
                 });
 
@@ -226,12 +259,15 @@ namespace Game.Tests.Tutorials
                 // A second at full speed (6) walks about 6 to the right; let go, the hero stops within a short way.
                 Assert.InRange(walked.x, 5f, 6.5f);
                 Assert.Equal(0f, walked.z, 3);
-                var unit = ((Component)TutorialControlHandler.Instance.Unit).transform;
-                Assert.InRange(unit.position.x - walked.x, 0f, 0.5f);
-                var bought = TutorialTargetingController.Instance.GetTargets[Team.Team0];
+                Assert.InRange(stopped.x - walked.x, 0f, 0.5f);
+                Assert.Equal("tutorial_buy_reinforcement", line);
+                Assert.True(objectiveDone);
                 Assert.Equal(3, bought.Count);
                 Assert.Equal(place.transform.position, bought[1].Position);
-                Assert.Equal("964", TutorialMoneysElement.Instance.GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Equal("964", money);
+                Assert.Equal(GlobalConstants.LoadingController.MainMenuScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                TutorialManager.LoadTutorialState(MenuTutorialTests.SavedUserData());
+                Assert.True(TutorialManager.IsTutorialPartAlreadyPassed(TutorialType.TutorialIntro));
             }
             finally
             {

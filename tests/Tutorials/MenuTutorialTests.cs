@@ -16,7 +16,7 @@ namespace Game.Tests.Tutorials
     /// </summary>
     public class MenuTutorialTests
     {
-        private static Dictionary<string, UserDataRecord> SavedUserData()
+        internal static Dictionary<string, UserDataRecord> SavedUserData()
         {
             Dictionary<string, UserDataRecord> data = null;
             PlayFabClientAPI.GetUserData(new GetUserDataRequest(), result => data = result.Data, error => { });
