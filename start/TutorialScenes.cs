@@ -144,6 +144,10 @@ namespace Start
                     finishButton.AddComponent<Button>().onClick.AddListener(Listener(component, onFinish));
                     finishButton.SetActive(false);
                     SetField(component, "finishButton", finishButton);
+                    // The parts' scroll view, whose content is where the level's parts stand.
+                    var snapper = AddChild(component, "UI.UGUI.DragSnapper");
+                    snapper.GetComponent<ScrollRect>().content = (RectTransform)Child(snapper.transform, "Content").transform;
+                    SetField(component, "dragSnapper", snapper);
                     break;
             }
         }

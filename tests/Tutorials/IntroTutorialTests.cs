@@ -193,6 +193,7 @@ namespace Game.Tests.Tutorials
                 TestWorld.Set(character, "colonelTransform", new GameObject("Colonel").transform);
                 var teacher = first.gameObject.AddComponent<TutorialActionTeacher>();
                 teacher.Text = "tutorial_buy_reinforcement";
+                teacher.Sound = new AudioClip();
                 var objective = first.gameObject.AddComponent<TutorialActionObjectives>();
                 objective.CreateObjectives = new[] { new TutorialActionObjectives.Objective { UniqueName = "Reinforce", Text = "tutorial_objective_reinforcement", TrueEvents = { "BuyReinforcement" } } };
                 objective.RemoveObjectives = new TutorialActionObjectives.ObjectiveToDestroy[0];

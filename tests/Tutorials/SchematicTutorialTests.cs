@@ -15,13 +15,15 @@ namespace Game.Tests.Tutorials
     public class SchematicTutorialTests
     {
         /// <summary>
-        /// The scene's one part (content) plays its animation when shown and, at its end, shows the finish button;
-        /// the button passes the part and takes the player back to the menu, which goes on into the search for a match.
+        /// A part (content) in the scroll view's content plays its animation when shown; the scene's two parts are
+        /// swiped from the first to the second, which at its end shows the finish button; the button passes the part
+        /// and takes the player back to the menu, which goes on into the search for a match.
         /// </summary>
         [Fact]
-        public void TheRulesFinishButtonShownByTheLastPartPassesThePartAndReturnsToTheMenu()
+        public void TheRulesPartsAreSwipedToTheLastWhoseFinishButtonPassesThePartAndReturnsToTheMenu()
         {
             TestWorld.Reset();
+            var finishShownFirst = true;
             var finishShown = false;
             var scenes = new System.Collections.Generic.List<string>();
             UnityEngine.Events.UnityAction<Scene, LoadSceneMode> onLoaded = (scene, mode) =>
@@ -32,18 +34,30 @@ namespace Game.Tests.Tutorials
                 {
                     return;
                 }
-                var part = new GameObject("Part");
-                part.transform.SetParent(rules.transform);
-                part.AddComponent<Animator>().runtimeAnimatorController = RuntimeAnimatorController.FromJson(
-                    "{ \"layers\": [ { \"name\": \"Base Layer\", \"states\": [ { \"name\": \"Idle\" }, { \"name\": \"Play\", \"endEvents\": [ \"OnPlayed\", \"EnableExitButton\" ] } ]," +
-                    " \"transitions\": [ { \"from\": \"Idle\", \"to\": \"Play\", \"ifTrue\": [ \"restart\" ] } ] } ] }");
-                part.AddComponent<TutorialSchematicPart>();
-                // The player reads the part, then takes the finish button once it shows.
+                var scroll = rules.dragSnapper.GetComponent<UnityEngine.UI.ScrollRect>();
+                foreach (var endEvents in new[] { "\"OnPlayed\"", "\"OnPlayed\", \"EnableExitButton\"" })
+                {
+                    var part = new GameObject("Part");
+                    part.transform.SetParent(scroll.content);
+                    part.AddComponent<Animator>().runtimeAnimatorController = RuntimeAnimatorController.FromJson(
+                        "{ \"layers\": [ { \"name\": \"Base Layer\", \"states\": [ { \"name\": \"Idle\" }, { \"name\": \"Play\", \"endEvents\": [ " + endEvents + " ] } ]," +
+                        " \"transitions\": [ { \"from\": \"Idle\", \"to\": \"Play\", \"ifTrue\": [ \"restart\" ] } ] } ] }");
+                    part.AddComponent<TutorialSchematicPart>();
+                }
+                // The player reads the first part and swipes most of the way to the second (the view scrolls as the
+                // finger drags it), reads that, then takes the finish button once it shows.
+                SharedSingletons.CoroutinesController.StartSimpleTimeOffsetCoroutine(() =>
+                {
+                    finishShownFirst = rules.finishButton.activeInHierarchy;
+                    rules.dragSnapper.OnBeginDrag(new UnityEngine.EventSystems.PointerEventData(null));
+                    scroll.horizontalNormalizedPosition = 0.7f;
+                    rules.dragSnapper.OnEndDrag(new UnityEngine.EventSystems.PointerEventData(null));
+                }, 2f);
                 SharedSingletons.CoroutinesController.StartSimpleTimeOffsetCoroutine(() =>
                 {
                     finishShown = rules.finishButton.activeInHierarchy;
                     rules.finishButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-                }, 2f);
+                }, 4f);
             };
             System.Action returning = null;
             returning = () =>
@@ -71,6 +85,7 @@ namespace Game.Tests.Tutorials
                 var exceptions = TestWorld.Exceptions(() => global::Start.Program.Run(500));
 
                 Assert.Equal(0, exceptions);
+                Assert.False(finishShownFirst);
                 Assert.True(finishShown);
                 var rulesScene = scenes.IndexOf(GlobalConstants.LoadingController.SchematicTutorialDeathMatchScene);
                 Assert.InRange(rulesScene, 0, scenes.Count - 1);
