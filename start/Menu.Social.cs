@@ -62,6 +62,33 @@ namespace Start
                 case "UI.UGUI.RedeemPanel":
                     SetTypedText(component, "couponeInput", "couponeCodeLabel");
                     break;
+                case "UI.UGUI.MatchSlotsCharacters":
+                    // The party's slots: the player's first, then the allies' (even) and the enemies' (odd), each
+                    // showing its member with a copy of one handler prefab.
+                    var slots = (System.Collections.IList)GetField(component, "slots");
+                    var slotType = component.GetType().GetNestedType("SlotInfo");
+                    var relations = component.GetType().GetNestedType("CharacterSlotTeamRelation");
+                    var handler = Prefab("UI.UGUI.MatchSlotsCharacterUIHandler");
+                    for (var i = 0; i < 6; i++)
+                    {
+                        var slot = Activator.CreateInstance(slotType);
+                        SetField(slot, "slot", Child(component.transform, "Slot" + i).transform);
+                        SetField(slot, "handlerPrefab", handler);
+                        SetField(slot, "teamRelation", Enum.Parse(relations, i == 0 ? "Player" : i % 2 == 0 ? "Ally" : "Enemy"));
+                        slots.Add(slot);
+                    }
+                    break;
+                case "UI.UGUI.MatchSlotsCharacterUIHandler":
+                    // The member's preview, hidden by its canvas group until shown; the kick button calls its own slot.
+                    var preview = Child(component.transform, "characterRenderTexture");
+                    preview.AddComponent<CanvasGroup>();
+                    SetField(component, "characterRenderTexture", preview.AddComponent<UnityEngine.UI.RawImage>());
+                    var kick = Child(component.transform, "kickBtn");
+                    kick.AddComponent<UnityEngine.UI.Button>();
+                    ButtonListener.Add(kick, component, "OnKick");
+                    SetField(component, "kickBtn", kick);
+                    SetField(component, "kickBtnImage", kick.AddComponent<UnityEngine.UI.Image>());
+                    break;
                 case "UI.UGUI.ChooseFriendPanel":
                     // A button with its label for each friend.
                     var friendButton = Child(Assets(), "FriendButton");

@@ -163,6 +163,8 @@ namespace Start
             ["levelItemsPrefab"] = "Assets.Scripts.UI.ResultScreen.RoadMapLevelItemsHandler",
             ["unlockableItemPrefab"] = "Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItem",
             ["buttonsPrefab"] = "Assets.Scripts.UI.UGUI.HUD.SelectedCharacterElementButton",
+            ["matchSlotsPrefab"] = "UI.UGUI.MatchSlotsCharacters",
+            ["characterCameraPrefab"] = "MenuCharacterAnimCtrl",
         };
 
         /// <summary>
@@ -193,6 +195,8 @@ namespace Start
             ["Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItem"] = new[] { typeof(Animator) },
             ["UI.UGUI.HUD.TemporaryWarning"] = new[] { typeof(CanvasGroup) },
             ["UI.UGUI.DailyRewardPreviewUIHandler"] = new[] { typeof(CanvasGroup) },
+            ["UI.UGUI.MatchSlotsCharacters"] = new[] { typeof(Animator) },
+            ["MenuCharacterAnimCtrl"] = new[] { typeof(Camera) },
             ["UI.UGUI.PanelHider"] = new[] { Game.GetType("UI.UGUI.PositionTweenerReplace") },
             ["Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel"] = new[] { typeof(Animator), Game.GetType("Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItemsDataSource") },
             ["UI.UGUI.ClaimSeasonRewardsPanel"] = new[] { typeof(Animator) },

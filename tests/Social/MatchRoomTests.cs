@@ -28,21 +28,32 @@ namespace Game.Tests.Social
         }
 
         [Fact]
-        public void AnInvitedFriendGetsTheInviteAndAKickCancelsIt()
+        public void AnInvitedFriendGetsTheInviteAndShowsInTheLobbyWhoseKickButtonCancelsIt()
         {
             var (me, friend, friendId) = PartyOwnerWithFriendOnline();
+            TestWorld.Lobby();
             Assert.True(MatchRoomController.IsMasterOfRoom);
             Assert.False(MatchRoomController.IsInGroup);
             Assert.False(MatchRoomController.IsLocalPlayerReadyToMatch());
 
-            MatchRoomNet.InvitePlayer(friendId, "Friend", 0, 1);
-            FrameLoop.Run(2);
+            // The lobby's slots show the owner, each slot's preview in its own camera rig, and the friend.
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                MatchRoomNet.InvitePlayer(friendId, "Friend", 0, 1);
+                FrameLoop.Run(2);
+            }));
             friend.Client.Service();
 
             Assert.True(MatchRoomController.IsInGroup);
             Assert.Contains(friend.Received, m => m.Contains("\"code\":\"I\"") && m.Contains(me));
 
-            MatchRoomController.KickPlayer(friendId);
+            // The friend's slot shows in the owner's lobby, with its name and a kick button.
+            var slot = WindowManager.GetWindow<MatchGamePanel>().GetComponentsInChildren<MatchSlotsCharacterUIHandler>()
+                .Single(h => h.PlayFabId == friendId);
+            var kickButton = TestWorld.Widget<Button>(slot, "kickBtn");
+            Assert.True(kickButton.gameObject.activeInHierarchy);
+            Assert.Equal("Friend", TestWorld.Widget<Text>(slot, "nameLabel").text);
+            kickButton.onClick.Invoke();
             FrameLoop.Run(2);
             friend.Client.Service();
 
