@@ -117,13 +117,14 @@ namespace Start
         /// The queue values that the scene gives a window: when it is queued, its priority (the
         /// highest shows first) and the last place in the queue at which it is kept. The daily
         /// rewards show first at sign-in, then the season's claim; the offers popup is queued by
-        /// the offers' own checks.
+        /// the offers' own checks; the rate-us window is checked each time the lobby is viewed.
         /// </summary>
         private static readonly Dictionary<string, (string Moment, int Priority, int LastPlace)> WindowQueueValues = new Dictionary<string, (string, int, int)>
         {
             ["UI.UGUI.DailyRewardsPanel"] = ("ShowAtLogin", 10, ManagedWindows.Length),
             ["UI.UGUI.ClaimSeasonRewardsPanel"] = ("ShowAtLogin", 5, ManagedWindows.Length),
             ["UI.UGUI.Offers.OffersPopupPanel"] = ("ShowAtCustomConditions", 0, ManagedWindows.Length),
+            ["RateUs.RateUsPanel"] = ("ShowAtViewMatchPanel", 0, ManagedWindows.Length),
         };
 
         /// <summary>
