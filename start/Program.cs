@@ -117,13 +117,14 @@ namespace Start
         /// The queue values that the scene gives a window: when it is queued, its priority (the
         /// highest shows first) and the last place in the queue at which it is kept. The daily
         /// rewards show first at sign-in, then the season's claim; the offers popup is queued by
-        /// the offers' own checks.
+        /// the offers' own checks; the rate-us window is checked each time the lobby is viewed.
         /// </summary>
         private static readonly Dictionary<string, (string Moment, int Priority, int LastPlace)> WindowQueueValues = new Dictionary<string, (string, int, int)>
         {
             ["UI.UGUI.DailyRewardsPanel"] = ("ShowAtLogin", 10, ManagedWindows.Length),
             ["UI.UGUI.ClaimSeasonRewardsPanel"] = ("ShowAtLogin", 5, ManagedWindows.Length),
             ["UI.UGUI.Offers.OffersPopupPanel"] = ("ShowAtCustomConditions", 0, ManagedWindows.Length),
+            ["RateUs.RateUsPanel"] = ("ShowAtViewMatchPanel", 0, ManagedWindows.Length),
         };
 
         /// <summary>
@@ -163,6 +164,8 @@ namespace Start
             ["levelItemsPrefab"] = "Assets.Scripts.UI.ResultScreen.RoadMapLevelItemsHandler",
             ["unlockableItemPrefab"] = "Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItem",
             ["buttonsPrefab"] = "Assets.Scripts.UI.UGUI.HUD.SelectedCharacterElementButton",
+            ["matchSlotsPrefab"] = "UI.UGUI.MatchSlotsCharacters",
+            ["characterCameraPrefab"] = "MenuCharacterAnimCtrl",
         };
 
         /// <summary>
@@ -193,6 +196,8 @@ namespace Start
             ["Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItem"] = new[] { typeof(Animator) },
             ["UI.UGUI.HUD.TemporaryWarning"] = new[] { typeof(CanvasGroup) },
             ["UI.UGUI.DailyRewardPreviewUIHandler"] = new[] { typeof(CanvasGroup) },
+            ["UI.UGUI.MatchSlotsCharacters"] = new[] { typeof(Animator) },
+            ["MenuCharacterAnimCtrl"] = new[] { typeof(Camera) },
             ["UI.UGUI.PanelHider"] = new[] { Game.GetType("UI.UGUI.PositionTweenerReplace") },
             ["Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel"] = new[] { typeof(Animator), Game.GetType("Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItemsDataSource") },
             ["UI.UGUI.ClaimSeasonRewardsPanel"] = new[] { typeof(Animator) },
