@@ -97,19 +97,24 @@ namespace Start
                     SetField(component, "titleText", offerTitle.AddComponent<UnityEngine.UI.Text>());
                     break;
                 case "UI.UGUI.UIFactory":
-                    // A blank picture for each one that the title's catalog names.
-                    var sprites = new Dictionary<string, GameObject>();
+                    // A blank picture for each one that the title's catalog names, and for each
+                    // amount of money and details that the factory draws by name.
+                    var spriteNames = new List<string> { "Shop-Money-01", "Shop-Money-02", "Shop-Money-03", "Shop-Money-04", "Shop-Details-01", "Shop-Details-02", "Shop-Details-03" };
                     foreach (var item in PlayFab.Internal.PlayFabStandIn.Catalog)
                     {
                         var customData = string.IsNullOrEmpty(item.CustomData) ? null : Newtonsoft.Json.Linq.JToken.Parse(item.CustomData);
                         foreach (var sprite in customData?.SelectTokens("graphic[*]..sprite") ?? Array.Empty<Newtonsoft.Json.Linq.JToken>())
                         {
-                            var spriteName = (string)sprite;
-                            if (!sprites.ContainsKey(spriteName))
-                            {
-                                sprites[spriteName] = Child(Assets(), spriteName);
-                                sprites[spriteName].AddComponent<UnityEngine.UI.Image>();
-                            }
+                            spriteNames.Add((string)sprite);
+                        }
+                    }
+                    var sprites = new Dictionary<string, GameObject>();
+                    foreach (var spriteName in spriteNames)
+                    {
+                        if (!sprites.ContainsKey(spriteName))
+                        {
+                            sprites[spriteName] = Child(Assets(), spriteName);
+                            sprites[spriteName].AddComponent<UnityEngine.UI.Image>();
                         }
                     }
                     SetField(component, "mainList", new List<GameObject>(sprites.Values).ToArray());

@@ -15,14 +15,14 @@ namespace Game.Tests.Economy
     {
         private const string OffersInfo =
             "{\"offers\":[" +
-            "{\"id\":\"offer-1\",\"type\":\"content\",\"enable\":true,\"run\":{\"state\":\"active\"},\"pay\":{\"currency\":\"MO\",\"count\":1,\"price\":100},\"items\":[\"chests:Chest_basic\"]}," +
+            "{\"id\":\"offer-1\",\"type\":\"content\",\"enable\":true,\"run\":{\"state\":\"active\"},\"pay\":{\"currency\":\"MO\",\"count\":1,\"price\":100},\"items\":[\"#GD:500\"]}," +
             "{\"id\":\"offer-2\",\"type\":\"content\",\"enable\":false,\"run\":{\"state\":\"active\"},\"items\":[\"chests:Chest_basic\"]}," +
             "{\"id\":\"offer-3\",\"type\":\"content\",\"enable\":true,\"run\":{\"state\":\"finished\"},\"items\":[\"chests:Chest_basic\"]}]," +
             "\"lastCyclicGenerateLevel\":0,\"currencyOffersRefreshTime\":0,\"contentOffersRefreshTime\":0}";
 
         /// <summary>
         /// D3: in the lobby, past the daily rewards, the offers popup shows the enabled, active
-        /// offer; bought from it, its ticket is processed by the menu's own purchase loop, which the
+        /// offer (of details); bought from it, its ticket is processed by the menu's own purchase loop, which the
         /// back end does not confirm: the offer stays, with its prices shown again.
         /// </summary>
         [Fact]
@@ -60,7 +60,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D3: the lobby's banner for an offer opens the offers popup on it.
+        /// D3: the lobby's banner for an offer of details shows their picture and opens the offers popup on it.
         /// </summary>
         [Fact]
         public void TheLobbysOfferBannerOpensThePopupOnItsOffer()
@@ -69,6 +69,7 @@ namespace Game.Tests.Economy
             var banners = UnityEngine.Object.FindObjectOfType<OfferLobbyBannerHolder>();
 
             var banner = Assert.Single(banners.GetComponentsInChildren<OfferBannerHandler>());
+            Assert.Contains(banner.GetComponentsInChildren<Transform>(), picture => picture.name.StartsWith("Shop-Details-01"));
             banner.OnClickBanner();
             FrameLoop.Run(2);
 

@@ -137,7 +137,7 @@ namespace SolleTia.BackEnd
                 if (catalogItem == null)
                     return;
 
-                var jsonObject = JsonWrapper.DeserializeObject<JsonObject>(catalogItem.CustomData);
+                var jsonObject = JsonWrapper.DeserializeObject<object>(catalogItem.CustomData) as JsonObject;
 
                 if (jsonObject == null)
                     return;
