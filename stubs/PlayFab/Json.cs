@@ -51,10 +51,10 @@ namespace PlayFab.Json
             return JsonConvert.SerializeObject(json, Settings);
         }
 
-        /// <summary>The SDK's serializer strategy is not kept: the second argument is ignored.</summary>
+        /// <summary>The SDK's serializer strategy is not kept: the second argument is ignored. No text reads as null, as in the SDK.</summary>
         public static T DeserializeObject<T>(string json, object jsonSerializerStrategy = null)
         {
-            return JsonConvert.DeserializeObject<T>(json, Settings);
+            return json == null ? default(T) : JsonConvert.DeserializeObject<T>(json, Settings);
         }
 
         /// <summary>

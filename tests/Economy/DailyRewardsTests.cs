@@ -61,6 +61,36 @@ namespace Game.Tests.Economy
             Assert.True(window.gameObject.activeSelf);
         }
 
+        /// <summary>
+        /// D5: in the lobby, the daily window shows a tile for each day, the rare day's among them; a
+        /// Claim with the window's button, unconfirmed by the server, turns the ready day's tile.
+        /// </summary>
+        [Fact]
+        public void AClaimWithTheWindowsButtonTurnsTheReadyDaysTileAndKeepsATileADay()
+        {
+            TestWorld.Reset();
+            var playFabId = Rewards(daysAgo: 1, claimedIndex: "0");
+            PlayFabStandIn.SetReadOnlyData(playFabId, "level", "1");
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(3);
+            foreach (TutorialType part in Enum.GetValues(typeof(TutorialType)))
+            {
+                TutorialManager.FinishTutorialPart(part);
+            }
+            var window = WindowManager.GetWindow<DailyRewardsPanel>();
+            Assert.Equal(0, TestWorld.Exceptions(TestWorld.PickHero));
+            var ready = window.GetComponentsInChildren<DailyRewardPreviewUIHandler>().Single(tile => tile.Day == 2);
+
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                window.OnBtnClaim();
+                FrameLoop.Run(30);
+            }));
+            Assert.True(ready == null);
+            Assert.True(window.gameObject.activeInHierarchy);
+            Assert.Equal(new[] { 1, 2, 3 }, window.GetComponentsInChildren<DailyRewardPreviewUIHandler>().Select(tile => tile.Day).OrderBy(day => day));
+        }
+
         [Theory]
         [InlineData(0, "0", false, new[] { State.Geted, State.Closed, State.Closed })]
         [InlineData(1, "2", false, new[] { State.Ready, State.Closed, State.Closed })]
