@@ -180,6 +180,12 @@ namespace Start
                     chipChest.catalogId = "chests";
                     SetField(component, "shopChip", chipChest);
                     break;
+                case "UI.UGUI.CardUIHandler":
+                    // The card's back, whose graphics show the item dealt, with its animator.
+                    var cardBack = Prefab("UI.UGUI.CardBackGraphicHandler");
+                    cardBack.gameObject.AddComponent<Animator>();
+                    SetField(component, "defaultCardGraphicsObject", cardBack.gameObject);
+                    break;
                 case "UI.UGUI.OpenChestPanel":
                     // The places of the three reward cards.
                     var cardSlots = (List<Transform>)GetField(component, "_cardSlots");

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
 using SolleTia.BackEnd;
@@ -60,12 +61,14 @@ namespace Game.Tests.Economy
 
         /// <summary>
         /// D4: the chip chest window buys the title's chip chest for its price, and the chest, once
-        /// in the inventory, is opened at once.
+        /// in the inventory, is opened at once: tapped, it reveals its card.
         /// </summary>
         [Fact]
         public void TheChipChestIsBoughtForItsPriceAndOpened()
         {
             TestWorld.Reset();
+            PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "Chip-Character-Armorer", ItemClass = "PersonalChip", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS, CustomData = "{}" });
+            PlayFabStandIn.Catalog.First(item => item.ItemId == "Chest_Shop_Chip").Container.ItemContents = new List<string> { "Chip-Character-Armorer" };
             var chests = EnterLobby();
             PlayFabStandIn.AddVirtualCurrency(PlayFabCtrl.PlayFabId, "GD", 600);
             PlayFabUserInfoCtrl.UpdateUserInfo();
@@ -78,7 +81,10 @@ namespace Game.Tests.Economy
             window.OnBuyChestChip();
             TestWorld.RunUntil(() => !window.gameObject.activeSelf);
 
-            Assert.True(WindowManager.GetWindow<OpenChestPanel>().gameObject.activeSelf);
+            var openChest = WindowManager.GetWindow<OpenChestPanel>();
+            Assert.True(openChest.gameObject.activeSelf);
+            Assert.Equal(0, TestWorld.Exceptions(() => FrameLoop.Run(150)));
+            Assert.Single(openChest.GetComponentsInChildren<CardUIHandler>(), card => card.GetState() == CardUIHandler.State.Front);
             PlayFabUserInfoCtrl.UpdateUserInfo();
             FrameLoop.Run(3);
             Assert.Equal(100, PlayFabUserInfoCtrl.GetCurrency("GD"));
