@@ -91,6 +91,31 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
+        /// D4: a chest that the player holds shows in a lobby slot; tapped, its details show the
+        /// price of opening it now, from its opening time.
+        /// </summary>
+        [Fact]
+        public void AChestHeldInALobbySlotShowsItsOpenNowPriceInItsDetails()
+        {
+            TestWorld.Reset();
+            PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "Chest_AllIn-Common", ItemClass = "chest", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS, CustomData = "{\"OpeningTime\":\"3600\",\"info\":{\"title\":\"chest_common\"}}" });
+            var chests = EnterLobby();
+            PlayFabStandIn.GrantItem(PlayFabCtrl.PlayFabId, "Chest_AllIn-Common");
+            PlayFabInventoryCtrl.UpdateInventory();
+            TestWorld.RunUntil(() => PlayFabChestsCtrl.GetAllContainersInfoList().Count == 1);
+
+            var chest = chests.GetComponentsInChildren<ChestUIHandler>().Single(slot => slot.CatalogItemId == "Chest_AllIn-Common");
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                chest.ClickOn();
+                FrameLoop.Run(3);
+            }));
+            var window = WindowManager.GetWindow<MatchPanelChestDetailsWindow>();
+            Assert.True(window.gameObject.activeInHierarchy);
+            Assert.Equal("5", TestWorld.Widget<Text>(window, "openNowPriceLabel").text);
+        }
+
+        /// <summary>
         /// A player in the lobby, whose scene holds the first-chest tutorial (its steps are content);
         /// returns the lobby's chests panel.
         /// </summary>
