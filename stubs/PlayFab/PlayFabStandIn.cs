@@ -267,8 +267,15 @@ namespace PlayFab.Internal
             return null;
         }
 
+        /// <summary>Grants a catalog item: a stackable one held already gets its uses added, else a new instance.</summary>
         internal static ItemInstance Grant(Account account, CatalogItem item)
         {
+            var held = item.IsStackable ? account.Inventory.Find(i => i.ItemId == item.ItemId && i.CatalogVersion == item.CatalogVersion) : null;
+            if (held != null)
+            {
+                held.RemainingUses += (int?)item.Consumable?.UsageCount;
+                return held;
+            }
             var instance = new ItemInstance
             {
                 ItemId = item.ItemId,

@@ -78,12 +78,44 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// A player in the lobby, with the title's catalog and a store product among the money
-        /// packs, opens the shop with the lobby's button.
+        /// D1: a stackable item bought twice in the shop is held as one instance with both uses.
         /// </summary>
-        internal static ShopPanel OpenShop()
+        [Fact]
+        public void AStackableItemBoughtTwiceIsHeldAsOneInstanceWithBothUses()
+        {
+            var shop = OpenShop(new CatalogItem
+            {
+                ItemId = "Chip-Character-Armorer", ItemClass = "PersonalChip", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT, IsStackable = true,
+                Consumable = new CatalogItemConsumableInfo { UsageCount = 1 }, Tags = new List<string> { "Details" }, CustomData = "{\"ShopHandler\": \"Chest\"}",
+                VirtualCurrencyPrices = new Dictionary<string, uint> { { "MO", 10 } }
+            });
+            PlayFabStandIn.AddVirtualCurrency(PlayFabCtrl.PlayFabId, "MO", 20);
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(3);
+            TestWorld.Widget<Button>(shop.shopInfoContainer, "Details").onClick.Invoke();
+            FrameLoop.Run(2);
+            shop.grid.GetComponentsInChildren<ShopProductUIHandler>().Single(p => p.productId == "Chip-Character-Armorer").OnPointerClick(null);
+            FrameLoop.Run(2);
+
+            shop.OnBuy();
+            TestWorld.RunUntil(() => PlayFabInventoryCtrl.ConstainsItemId("Chip-Character-Armorer"));
+            shop.OnBuy();
+            TestWorld.RunUntil(() => PlayFabUserInfoCtrl.GetCurrency("MO") == 0);
+            PlayFabInventoryCtrl.UpdateInventory();
+            FrameLoop.Run(3);
+
+            var chips = Assert.Single(PlayFabInventoryCtrl.InventorySnapshot, item => item.ItemId == "Chip-Character-Armorer");
+            Assert.Equal(2, chips.RemainingUses);
+        }
+
+        /// <summary>
+        /// A player in the lobby, with the title's catalog, a store product among the money packs
+        /// and the given items, opens the shop with the lobby's button.
+        /// </summary>
+        internal static ShopPanel OpenShop(params CatalogItem[] items)
         {
             TestWorld.Reset();
+            PlayFabStandIn.Catalog.AddRange(items);
             PlayFabStandIn.Catalog.Add(new CatalogItem
             {
                 ItemId = StoreGems, ItemClass = "currency", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT, Tags = new List<string> { "Money" },
