@@ -180,12 +180,15 @@ namespace UnityEngine.Purchasing
     {
         /// <summary>
         /// Initialises the stand-in store with the configured products (none purchased, no
-        /// receipts) and tells the listener at once.
+        /// receipts), each with the price that the store's price list (StorePrices.json beside the
+        /// stand-in) sets for it, and tells the listener at once.
         /// </summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
+            var prices = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, ProductMetadata>>(
+                System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "UnityEngine.Purchasing", "StorePrices.json")));
             var products = builder.productList
-                .Select(d => new Product(d, new ProductMetadata(string.Empty, d.id, string.Empty, "USD", 0m)))
+                .Select(d => new Product(d, prices.TryGetValue(d.id, out var metadata) ? metadata : new ProductMetadata(string.Empty, d.id, string.Empty, "USD", 0m)))
                 .ToArray();
             var store = new StandInStore(listener, new ProductCollection(products));
             listener.OnInitialized(store, store);

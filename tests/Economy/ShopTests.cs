@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Network.Purchases;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
 using SolleTia.BackEnd;
@@ -16,8 +15,8 @@ namespace Game.Tests.Economy
         internal static readonly string StoreGems = PlayFabCatalogsCtrl.ANDROID_PURCHASE_ITEM_ID_PATTERN + "gems100";
 
         /// <summary>
-        /// D1, D2: the shop, opened from the lobby, shows its default category's products; a store
-        /// product shows the store's localized price.
+        /// D1, D2: the shop, opened from the lobby, shows its default category's products; the
+        /// title's store product shows the price that the store lists.
         /// </summary>
         [Fact]
         public void TheShopOpenedFromTheLobbyShowsItsDefaultCategoryWithTheStoresPrice()
@@ -30,7 +29,7 @@ namespace Game.Tests.Economy
             Assert.Equal(1, products.Count(p => p.Selected));
             var storeProduct = products.Single(p => p.productId == StoreGems);
             Assert.True(storeProduct.priceRMObj.activeSelf);
-            Assert.Equal(PurchaseModule.GetProductLocalizedInfo(StoreGems), storeProduct.priceRMObj.GetComponent<Text>().text);
+            Assert.Equal("$1.99", storeProduct.priceRMObj.GetComponent<Text>().text);
             Assert.False(storeProduct.priceObj.activeSelf);
         }
 
@@ -109,20 +108,13 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// A player in the lobby, with the title's catalog, a store product among the money packs
+        /// A player in the lobby, with the title's catalog (its store product among the money packs)
         /// and the given items, opens the shop with the lobby's button.
         /// </summary>
         internal static ShopPanel OpenShop(params CatalogItem[] items)
         {
             TestWorld.Reset();
             PlayFabStandIn.Catalog.AddRange(items);
-            PlayFabStandIn.Catalog.Add(new CatalogItem
-            {
-                ItemId = StoreGems, ItemClass = "currency", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT, Tags = new List<string> { "Money" },
-                CustomData = "{\"ShopHandler\": \"Currencies\"}",
-                VirtualCurrencyPrices = new Dictionary<string, uint> { { PurchaseModule.REAL_MONEY_CODE, 199 } },
-                Bundle = new CatalogItemBundleInfo { BundledVirtualCurrencies = new Dictionary<string, uint> { { "GD", 100 } } }
-            });
             TestWorld.SignIn();
             TestWorld.Lobby();
             Assert.Equal(0, TestWorld.Exceptions(() =>
