@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): a store that knows the configured products and answers unpaid.
+// Stand-in for Unity IAP (UnityEngine.Purchasing): a store that knows the configured products and their listed prices, and answers unpaid.
 using System;
 using System.Collections.Generic;
 using System.Linq;
