@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
 using SolleTia.BackEnd;
@@ -60,12 +61,14 @@ namespace Game.Tests.Economy
 
         /// <summary>
         /// D4: the chip chest window buys the title's chip chest for its price, and the chest, once
-        /// in the inventory, is opened at once.
+        /// in the inventory, is opened at once: tapped, it reveals its card.
         /// </summary>
         [Fact]
         public void TheChipChestIsBoughtForItsPriceAndOpened()
         {
             TestWorld.Reset();
+            PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "Chip-Character-Armorer", ItemClass = "PersonalChip", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS, CustomData = "{}" });
+            PlayFabStandIn.Catalog.First(item => item.ItemId == "Chest_Shop_Chip").Container.ItemContents = new List<string> { "Chip-Character-Armorer" };
             var chests = EnterLobby();
             PlayFabStandIn.AddVirtualCurrency(PlayFabCtrl.PlayFabId, "GD", 600);
             PlayFabUserInfoCtrl.UpdateUserInfo();
@@ -78,10 +81,38 @@ namespace Game.Tests.Economy
             window.OnBuyChestChip();
             TestWorld.RunUntil(() => !window.gameObject.activeSelf);
 
-            Assert.True(WindowManager.GetWindow<OpenChestPanel>().gameObject.activeSelf);
+            var openChest = WindowManager.GetWindow<OpenChestPanel>();
+            Assert.True(openChest.gameObject.activeSelf);
+            Assert.Equal(0, TestWorld.Exceptions(() => FrameLoop.Run(150)));
+            Assert.Single(openChest.GetComponentsInChildren<CardUIHandler>(), card => card.GetState() == CardUIHandler.State.Front);
             PlayFabUserInfoCtrl.UpdateUserInfo();
             FrameLoop.Run(3);
             Assert.Equal(100, PlayFabUserInfoCtrl.GetCurrency("GD"));
+        }
+
+        /// <summary>
+        /// D4: a chest that the player holds shows in a lobby slot; tapped, its details show the
+        /// price of opening it now, from its opening time.
+        /// </summary>
+        [Fact]
+        public void AChestHeldInALobbySlotShowsItsOpenNowPriceInItsDetails()
+        {
+            TestWorld.Reset();
+            PlayFabStandIn.Catalog.Add(new CatalogItem { ItemId = "Chest_AllIn-Common", ItemClass = "chest", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS, CustomData = "{\"OpeningTime\":\"3600\",\"info\":{\"title\":\"chest_common\"}}" });
+            var chests = EnterLobby();
+            PlayFabStandIn.GrantItem(PlayFabCtrl.PlayFabId, "Chest_AllIn-Common");
+            PlayFabInventoryCtrl.UpdateInventory();
+            TestWorld.RunUntil(() => PlayFabChestsCtrl.GetAllContainersInfoList().Count == 1);
+
+            var chest = chests.GetComponentsInChildren<ChestUIHandler>().Single(slot => slot.CatalogItemId == "Chest_AllIn-Common");
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                chest.ClickOn();
+                FrameLoop.Run(3);
+            }));
+            var window = WindowManager.GetWindow<MatchPanelChestDetailsWindow>();
+            Assert.True(window.gameObject.activeInHierarchy);
+            Assert.Equal("5", TestWorld.Widget<Text>(window, "openNowPriceLabel").text);
         }
 
         /// <summary>
