@@ -181,10 +181,8 @@ namespace Start
                     SetField(component, "shopChip", chipChest);
                     break;
                 case "UI.UGUI.CardUIHandler":
-                    // The card's back, whose graphics show the item dealt, with its animator.
-                    var cardBack = Prefab("UI.UGUI.CardBackGraphicHandler");
-                    cardBack.gameObject.AddComponent<Animator>();
-                    SetField(component, "defaultCardGraphicsObject", cardBack.gameObject);
+                    // The card's back, whose graphics show the item dealt.
+                    SetField(component, "defaultCardGraphicsObject", Prefab("UI.UGUI.CardBackGraphicHandler").gameObject);
                     break;
                 case "UI.UGUI.OpenChestPanel":
                     // The places of the three reward cards.

@@ -197,6 +197,7 @@ namespace Start
             ["UI.UGUI.HUD.TemporaryWarning"] = new[] { typeof(CanvasGroup) },
             ["UI.UGUI.DailyRewardPreviewUIHandler"] = new[] { typeof(CanvasGroup) },
             ["UI.UGUI.MatchSlotsCharacters"] = new[] { typeof(Animator) },
+            ["UI.UGUI.CardBackGraphicHandler"] = new[] { typeof(Animator) },
             ["MenuCharacterAnimCtrl"] = new[] { typeof(Camera) },
             ["UI.UGUI.PanelHider"] = new[] { Game.GetType("UI.UGUI.PositionTweenerReplace") },
             ["Assets.Scripts.UI.RoadMap.RoadMapFrontendPanel"] = new[] { typeof(Animator), Game.GetType("Assets.Scripts.UI.ResultScreen.RoadMapUnlockableItemsDataSource") },
