@@ -4,10 +4,6 @@ using System.Linq;
 using Assets.Scripts.UI.Common;
 using Assets.Scripts.UI.ResultScreen;
 using Core;
-using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.Aspects.CaptureAspects.Visuals;
-using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.GameObjects;
 using Game.Tests.Match;
 using RateUs;
 using Shared.UnityHelpers;
@@ -70,13 +66,7 @@ namespace Game.Tests.Economy
             PlayerPrefs.SetString("BuildVersionRateUs", Application.version);
             PlayerPrefs.SetFloat("BlockDataInYearRateUs", 0);
             PlayerPrefs.SetFloat("BlockDataShowRateUs", 0);
-            // The player's user object, with its camera, as the server's content gives it.
-            var camera = ScriptableObject.CreateInstance<CameraVisualConfig>();
-            camera.DefaultCameraSettings = new CameraSettings();
-            camera.ModeSettings = new List<CameraModeSettings>();
-            var user = MatchWorld.ObjectConfig("User", ScriptableObject.CreateInstance<UserUnitRespawnControlConfig>(), ScriptableObject.CreateInstance<TeamAspectConfig>());
-            user.GameObjectType = GameObjectType.UserObject;
-            TestWorld.Set(user, "ClientAspectsConfigs", new[] { new AspectsConfigContainer { IsStarted = true, AspectConfig = camera } });
+            var user = MatchWorld.UserObject();
             GameServerStandIn.LocalGameServer.Start();
             global::Start.Program.GameConfigs.Add(user);
 
@@ -98,12 +88,7 @@ namespace Game.Tests.Economy
                 {
                     stage = -1;
                     var finisher = MatchWorld.SpawnMode(new short[0]).SessionFinisher;
-                    var player = Client.Game.Data.Users.GetCurrent().InGameUserModel;
-                    MatchWorld.Own(MatchWorld.Spawn(user, 41, player.UniqueId, w =>
-                    {
-                        w.Write(true); w.Write("Hero"); w.Write(0); w.Write(false); w.Write(false); w.Write(0f); // respawn: no unit yet
-                        w.Write(true); w.Write((byte)player.Team);
-                    }));
+                    var player = MatchWorld.SpawnUser(user);
                     Transport.Rpc(finisher, "RpcSyncFinishState", w => w.Write((int)(won == (player.Team == Team.Team0) ? Team.Team0 : Team.Team1)));
                     stage = 1;
                 }

@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Core;
+using Core.Shared.GameLogic.Aspects;
+using Core.Shared.GameLogic.Aspects.CaptureAspects.Visuals;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.GameModes;
 using Core.Shared.GameLogic.Configs;
+using Core.Shared.GameLogic.GameObjects;
 using UnityEngine;
 using UnityEngine.Networking;
 using Shared.UnityHelpers;
@@ -208,6 +211,34 @@ namespace Game.Tests.Match
             groups.Groups = new[] { global::Shared.Core.Groups.ObjectGroup.Player };
             config.SetGroupConfig = groups;
             return config;
+        }
+
+        /// <summary>
+        /// The player's user object, with its team and camera, as the server's content gives it.
+        /// </summary>
+        public static GameObjectConfig UserObject()
+        {
+            var camera = ScriptableObject.CreateInstance<CameraVisualConfig>();
+            camera.DefaultCameraSettings = new CameraSettings();
+            camera.ModeSettings = new List<CameraModeSettings>();
+            var user = ObjectConfig("User", ScriptableObject.CreateInstance<UserUnitRespawnControlConfig>(), ScriptableObject.CreateInstance<TeamAspectConfig>());
+            user.GameObjectType = GameObjectType.UserObject;
+            TestWorld.Set(user, "ClientAspectsConfigs", new[] { new AspectsConfigContainer { IsStarted = true, AspectConfig = camera } });
+            return user;
+        }
+
+        /// <summary>
+        /// The player's own user object spawned in the player's team, with no unit yet; returns the player.
+        /// </summary>
+        public static global::Shared.Models.InGameUserModel SpawnUser(GameObjectConfig user)
+        {
+            var player = Client.Game.Data.Users.GetCurrent().InGameUserModel;
+            Own(Spawn(user, 41, player.UniqueId, w =>
+            {
+                w.Write(true); w.Write("Hero"); w.Write(0); w.Write(false); w.Write(false); w.Write(0f); // respawn: no unit yet
+                w.Write(true); w.Write((byte)player.Team);
+            }));
+            return player;
         }
 
         /// <summary>

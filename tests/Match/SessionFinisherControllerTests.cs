@@ -1,11 +1,6 @@
-using System.Collections.Generic;
 using Assets.Scripts.UI.Common;
 using Assets.Scripts.UI.ResultScreen;
 using Core;
-using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.Aspects.CaptureAspects.Visuals;
-using Core.Shared.GameLogic.Aspects.Configs;
-using Core.Shared.GameLogic.GameObjects;
 using Shared.UnityHelpers;
 using UI.UGUI;
 using UnityEngine;
@@ -20,21 +15,10 @@ namespace Game.Tests.Match
         public void FinishRpcEndsTheMatchAndTheResultsShowTheWin()
         {
             TestWorld.Reset();
-            // The player's user object, with its team and camera, as the server's content gives it.
-            var camera = ScriptableObject.CreateInstance<CameraVisualConfig>();
-            camera.DefaultCameraSettings = new CameraSettings();
-            camera.ModeSettings = new List<CameraModeSettings>();
-            var user = MatchWorld.ObjectConfig("User", ScriptableObject.CreateInstance<UserUnitRespawnControlConfig>(), ScriptableObject.CreateInstance<TeamAspectConfig>());
-            user.GameObjectType = GameObjectType.UserObject;
-            TestWorld.Set(user, "ClientAspectsConfigs", new[] { new AspectsConfigContainer { IsStarted = true, AspectConfig = camera } });
+            var user = MatchWorld.UserObject();
             MatchWorld.Enter(user);
             var finisher = MatchWorld.SpawnMode(new short[0]).SessionFinisher;
-            var player = Client.Game.Data.Users.GetCurrent().InGameUserModel;
-            MatchWorld.Own(MatchWorld.Spawn(user, 41, player.UniqueId, w =>
-            {
-                w.Write(true); w.Write("Hero"); w.Write(0); w.Write(false); w.Write(false); w.Write(0f); // respawn: no unit yet
-                w.Write(true); w.Write((byte)player.Team);
-            }));
+            var player = MatchWorld.SpawnUser(user);
             Team winners = Team.NotSetted;
             finisher.OnGameFinished += team => winners = team;
 
