@@ -170,6 +170,8 @@ namespace Start
                     }
                     break;
                 case "UI.UGUI.MatchGamePanel":
+                    // The lobby is drawn on its canvas, on which a loadout button is dragged.
+                    component.gameObject.AddComponent<Canvas>();
                     var notWorkshopObjects = Child(component.transform, "NotWorkshopObjects");
                     SetField(component, "notWorkshopObjectsToDisable", new[] { notWorkshopObjects });
                     // The lobby's workshop and miner entries and its list of miners on sale; the workshop and
@@ -196,23 +198,27 @@ namespace Start
                     SetField(component, "equipment", equipment);
                     break;
                 case "UI.UGUI.SelectEquipment":
-                    // A grid of buttons for each kind of item.
+                    // A grid of buttons for each kind of item, a drop area whose buttons can be dragged; the
+                    // abilities' grid also holds the hero's own abilities.
                     foreach (var selectorName in new[] { "weaponsSelector", "abilitiesSelector", "towersSelector", "reinforcementsSelector" })
                     {
-                        var selector = AddChild(component, "UI.UGUI.EquipmentSelectorGrid");
+                        var selector = AddChild(component, selectorName == "abilitiesSelector" ? "UI.UGUI.EquipmentSelectorAbilitiesSelection" : "UI.UGUI.EquipmentSelectorGrid");
                         selector.name = selectorName;
+                        AddComponent((GameObject)GetField(selector, "grid"), "UI.UGUI.DragAndDropArea");
                         SetField(component, selectorName, selector);
                     }
                     break;
                 case "UI.UGUI.EquipmentSlotsController":
-                    // The map's slot; the ability slots, the first two for the hero's own abilities; the
-                    // common slots, the first for the hero's own gun.
+                    // The map's slot; the ability slots, the first two for the hero's own abilities, in the
+                    // drop zone that takes an ability dropped on them; the common slots, the first for the
+                    // hero's own gun.
+                    var abilityDropZone = AddChild(component, "UI.UGUI.EquipmentSlotsDropZone");
                     foreach (var (slotsName, count, unique) in new[] { ("mapsSlots", 1, 0), ("abilitySlots", 3, 2), ("commonSlots", 4, 1) })
                     {
                         var slotList = (System.Collections.IList)GetField(component, slotsName);
                         for (var i = 0; i < count; i++)
                         {
-                            var slot = AddChild(component, "UI.UGUI.EquipmentSlot");
+                            var slot = AddChild(slotsName == "abilitySlots" ? abilityDropZone : component, "UI.UGUI.EquipmentSlot");
                             slot.name = slotsName + i;
                             SetField(slot, "isUniqueSlot", i < unique);
                             slotList.Add(slot);
@@ -229,6 +235,14 @@ namespace Start
                     {
                         SetField(component, buttonName, Child(component.transform, buttonName).AddComponent<UnityEngine.UI.Image>());
                     }
+                    break;
+                case "UI.UGUI.UpgradesDescriptionPanel":
+                    // An item's level rows stand in the content of a scroll view.
+                    var levelsScroll = Child(component.transform, "upgradeItemsScrollRect").AddComponent<UnityEngine.UI.ScrollRect>();
+                    var levelRows = Child(levelsScroll.transform, "upgradeItemsContainer");
+                    levelsScroll.content = (RectTransform)levelRows.transform;
+                    SetField(component, "upgradeItemsScrollRect", levelsScroll);
+                    SetField(component, "upgradeItemsContainer", levelRows);
                     break;
                 case "UI.UGUI.StatisticsPanel":
                     // The season's window, shown by the season reward button.

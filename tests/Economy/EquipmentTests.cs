@@ -1,3 +1,4 @@
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using PlayFab;
 using PlayFab.ClientModels;
@@ -83,6 +84,78 @@ namespace Game.Tests.Economy
             var loadout = saved.Data["Character-Armorer" + PlayFabEquipmentCtrl.EquipmentCode].Value;
             Assert.Contains(PlayFabInventoryGuns.GetGunInstanceId("Gun-Sword"), loadout);
             Assert.DoesNotContain(PlayFabInventoryGuns.GetGunInstanceId("Gun-Hammer"), loadout);
+        }
+
+        /// <summary>
+        /// D9: in the lobby's loadout, a double tap on an ability's button in its grid puts the ability
+        /// in the first free ability slot, a second double tap takes no other slot, and going back saves it.
+        /// </summary>
+        [Fact]
+        public void AnAbilityDoubleTappedInTheLoadoutsGridTakesOneFreeSlotAndIsSavedWhenGoingBack()
+        {
+            TestWorld.Reset();
+            // The hero has one ability of its own, so two ability slots are free.
+            PlayFabStandIn.TitleData["UniqueItems"] = PlayFabStandIn.TitleData["UniqueItems"].Replace("\"ability_flame_grenade\", ", "");
+            var lobby = OpenLoadout();
+            var slots = lobby.equipment.GetComponent<EquipmentSlotsController>();
+            var haste = lobby.equipment.GetComponent<SelectEquipment>().GetSelectorButton("ability_haste").GetComponent<UIHandler>();
+
+            // The hero's own ability stands in its slot; the tapped one takes the next slot, once.
+            DoubleTap(haste);
+            DoubleTap(haste);
+            Assert.Equal(new[] { "ability_selfheal", "ability_haste", null }, slots.abilitySlots.Select(slot => slot.Id));
+
+            lobby.equipment.GetComponent<CharacterEquipmentPanel>().ClickBack();
+            FrameLoop.Run(3);
+            GetUserDataResult saved = null;
+            PlayFabClientAPI.GetUserData(new GetUserDataRequest(), result => saved = result, error => { });
+            FrameLoop.Run(2);
+            Assert.Contains("ability_haste", saved.Data["Character-Armorer" + PlayFabEquipmentCtrl.EquipmentCode].Value);
+        }
+
+        /// <summary>
+        /// An ability's button dragged with the pointer from the loadout's grid and dropped on an empty
+        /// ability slot fills it.
+        /// </summary>
+        [Fact]
+        public void AnAbilityDraggedFromTheGridAndDroppedOnAnEmptyAbilitySlotFillsIt()
+        {
+            TestWorld.Reset();
+            var lobby = OpenLoadout();
+            var slots = lobby.equipment.GetComponent<EquipmentSlotsController>();
+            var haste = lobby.equipment.GetComponent<SelectEquipment>().GetSelectorButton("ability_haste");
+            var free = slots.abilitySlots.First(slot => !slot.Filled);
+
+            var drag = new PointerEventData(null) { pointerDrag = haste, position = new Vector2(10, 10) };
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                var button = haste.GetComponent<DraggableButton>();
+                button.OnBeginDrag(drag);
+                button.OnDrag(drag);
+                // The engine hands the drop to the first drop handler from the slot under the pointer up.
+                free.GetComponentInParent<IDropHandler>().OnDrop(drag);
+                button.OnEndDrag(drag);
+            }));
+            Assert.Equal("ability_haste", free.Id);
+        }
+
+        private static MatchGamePanel OpenLoadout()
+        {
+            TestWorld.SignIn();
+            TestWorld.Lobby();
+            var lobby = WindowManager.GetWindow<MatchGamePanel>();
+            lobby.OnEquipment();
+            FrameLoop.Run(3);
+            return lobby;
+        }
+
+        private static void DoubleTap(UIHandler button)
+        {
+            for (var i = 0; i < 2; i++)
+            {
+                button.OnPointerDown(new PointerEventData(null));
+                button.OnPointerClick(new PointerEventData(null));
+            }
         }
     }
 }

@@ -126,9 +126,9 @@ namespace UI.UGUI
                 }
             }
 
-            // A character with no unique abilities is never "created", so it is looked up again
-            // each time; the later Add throws for a key already present.
-            if (created)
+            // A character with no unique abilities has no buttons to show, but its empty list is
+            // kept, so it is not added twice.
+            if (created || uniqueCharactersAbilities.ContainsKey(currentCharacter))
             {
                 return;
             }

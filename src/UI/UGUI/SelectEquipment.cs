@@ -45,6 +45,18 @@ namespace UI.UGUI
         private void Awake()
         {
             instance = this;
+
+            // An item accepted in a selector's grid goes into a free slot of its kind. Subscribed once
+            // here, as Init runs again on each fill.
+            foreach (var selector in Selectors)
+            {
+                selector.OnAcceptSelection += OnAcceptSelection;
+            }
+        }
+
+        private void OnAcceptSelection(string id)
+        {
+            EquipmentSlotsController.instance.AddToSlot(id, true);
         }
 
         public void Init()
