@@ -133,8 +133,9 @@ namespace Assets.Scripts.MatchGameRoom
                 }
                 else
                 {
-                    // The rank argument is not passed to a newly created player.
-                    Players.Add(new MatchRoomPlayer(playFabId, playerEquipment, playerName, memberStatus, teamId, level));
+                    player = new MatchRoomPlayer(playFabId, playerEquipment, playerName, memberStatus, teamId, level);
+                    player.Rank = rank;
+                    Players.Add(player);
                 }
             }
 
