@@ -64,7 +64,7 @@ namespace Assets.Scripts.UI.Abilities
             var unitIsSilenced = false;
             // The silence icon is shown only when the user is silenced and the skill is tagged
             // CanBeSilenced.
-            if (unitObject.GetUserObject().GetActiveAspect<IUserUIAspect>().SilenceModificator.CurrentValue)
+            if (unitObject != null && unitObject.GetUserObject().GetActiveAspect<IUserUIAspect>().SilenceModificator.CurrentValue)
                 if (skillConfig?.SkillTags != null
                     && skillConfig.SkillTags.Contains(SkillTags.CanBeSilenced))
                     unitIsSilenced = true;
