@@ -44,11 +44,12 @@ namespace Assets.Scripts.UI.Abilities
 
             protected set
             {
-                // Compares against the combined getter, so while locked, changing the stored flag
-                // fires no callback even though the flag is updated.
-                if (this.IsInteractable != value)
+                // The stored flag is always updated, even while locked; the callback fires only
+                // when the combined getter changes.
+                var wasInteractable = this.IsInteractable;
+                this.isInteractable = value;
+                if (wasInteractable != this.IsInteractable)
                 {
-                    this.isInteractable = value;
                     this.OnInteractableStateChanged(this.IsInteractable);
                 }
             }
