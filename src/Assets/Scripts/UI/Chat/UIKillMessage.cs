@@ -62,9 +62,9 @@ namespace Assets.Scripts.UI.Chat
             deadLabel.text = Core.Client.Game.Data.Users.GetUser(victim.UserId).InGameUserModel.UserName;
             deadLabel.color = victim.GetActiveAspect<ITeamAspect>().Team.Equals(Core.Team.Team0) ? t0Color : t1Color;
 
-            // A missing killer or a self-kill is shown as a neutral kill. From here on killer is
-            // not null, but killerConfig can still be null and would throw below.
-            if (killer == null || killer == victim || (killer == null && killerConfig == null))
+            // A missing killer or a self-kill is shown as a neutral kill. From here on killer and
+            // killerConfig are both not null.
+            if (killer == null || killer == victim || killerConfig == null)
             {
                 FromNeutral();
                 StartCoroutine(DeathCorotinue(messageLife));
