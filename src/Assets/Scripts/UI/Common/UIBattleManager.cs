@@ -48,7 +48,7 @@ namespace Assets.Scripts.UI.Common
 
         /// <summary>
         /// Static, so player bars requested before the manager exists are stored and added in
-        /// Start. The entries are never cleared here and outlive a destroyed manager.
+        /// Start, which then clears them.
         /// </summary>
         private static Dictionary<HealthAspect, HealthVisualAspectConfig> playersHealthAspects = new Dictionary<HealthAspect, HealthVisualAspectConfig>();
 
@@ -160,6 +160,7 @@ namespace Assets.Scripts.UI.Common
             {
                 StatusBarManager.AddPlayerStatusBar(row.Key, row.Value);
             }
+            playersHealthAspects.Clear();
         }
 
         public static void AddCapturablePointStatusBar(ICapturableAspect pointaAspect)
