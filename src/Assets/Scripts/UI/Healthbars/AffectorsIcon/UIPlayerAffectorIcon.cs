@@ -13,6 +13,7 @@ namespace Assets.Scripts.UI.Healthbars.AffectorsIcon
 
         private MonoBehaviourPool<UIAffectorIcon> affectorsPool;
         private List<UIAffectorIcon> currentAffectors = new List<UIAffectorIcon>();
+        private Dictionary<string, int> affectorCounts = new Dictionary<string, int>();
         [JetBrains.Annotations.UsedImplicitly]
         private void Awake()
         {
@@ -36,6 +37,9 @@ namespace Assets.Scripts.UI.Healthbars.AffectorsIcon
 			}
 
             var config = affectorShow.Config;
+            int shownCount;
+            this.affectorCounts.TryGetValue(config.IconAffector.IconAffector.name, out shownCount);
+            this.affectorCounts[config.IconAffector.IconAffector.name] = shownCount + 1;
             // Find returns null when there is no match, and Unity's implicit bool conversion turns
             // that null into false.
             if (this.currentAffectors.Find(affector => affector.AffectorId == affectorShow.Config.IconAffector.IconAffector.name))
@@ -50,11 +54,19 @@ namespace Assets.Scripts.UI.Healthbars.AffectorsIcon
         }
 
         /// <summary>
-        /// Assumes the affector was shown and that its config and icon are not null. The first icon
-        /// with a matching name is removed and returned to the pool.
+        /// Assumes the affector was shown and that its config and icon are not null. When the last
+        /// shown effect with a matching name is hidden, its icon is removed and returned to the pool.
         /// </summary>
         public void Hide(IAffector affectorHide)
         {
+            var iconName = affectorHide.Config.IconAffector.IconAffector.name;
+            int shownCount;
+            if (this.affectorCounts.TryGetValue(iconName, out shownCount) && shownCount > 1)
+            {
+                this.affectorCounts[iconName] = shownCount - 1;
+                return;
+            }
+            this.affectorCounts.Remove(iconName);
             var affector = this.currentAffectors.Find(a => a.AffectorId == affectorHide.Config.IconAffector.IconAffector.name);
             this.currentAffectors.Remove(affector);
             this.affectorsPool.Release(affector);
