@@ -116,6 +116,7 @@ namespace Assets.Scripts.UI.Healthbars
             if (!isOnScreen || (fogOfWarActor != null && !fogOfWarActor.IsVisible))
             {
                 SetActiveContent(false);
+                isLockerEnabled = false;
                 return;
             }
 
@@ -133,6 +134,7 @@ namespace Assets.Scripts.UI.Healthbars
 
             // Clearing the flag lets the next DisableUIElements call hide this frame's icon again.
             isUIElementsDisabled = false;
+            isLockerEnabled = false;
             SetActiveContent(true);
             SetFillAmount(capturablePoint.GetCapturePercent);
 
