@@ -94,7 +94,7 @@ namespace Assets.Scripts.UI.Healthbars {
 			
 			// With no team aspect, the local user's team is used, so the bar is coloured as an
 			// ally.
-			Team team = teamAspect?.Team ?? Client.Game.Data.Users.GetCurrent().InGameUserModel.Team;
+			Team team = teamAspect?.Team ?? Client.Game.Data.Users.GetCurrent()?.InGameUserModel.Team ?? Team.Team0;
 			OnTeamChanged(team, healthAspect.Owner);
 			
 			// The mode is looked up only once per element instance and kept across pool reuse.
@@ -156,6 +156,11 @@ namespace Assets.Scripts.UI.Healthbars {
 				healthAspect.OnHealthChange -= SetHealthBarValue;
 				healthAspect.OnHealthChange -= SetExtraHealthBarValue;
 				healthAspect.ExtraHealth.OnChangeValue -= OnChangeExtraHealth;
+				healthAspect.Owner.OnDestroy -= OnObjectDestroy;
+				ITeamAspect teamAspect = healthAspect.Owner.GetActiveAspect<ITeamAspect>();
+				if (teamAspect != null) {
+					teamAspect.OnTeamChanged -= OnTeamChanged;
+				}
 			}
 
 			if (rageAspect != null) {
