@@ -37,6 +37,7 @@ namespace Assets.Scripts.UI.LoadingScreen {
 					var rt = levelSplitterObject.GetComponent<RectTransform>();
 					var pos = rt.anchoredPosition;
 					pos.x = step * i;
+					rt.anchoredPosition = pos;
 				}
 			}
 
