@@ -44,8 +44,8 @@ namespace Assets.Scripts.UI.MiniMap
             // at the same world spot.
             normalizedPosition.x = needRotate ? 1 - normalizedPosition.x : normalizedPosition.x;
             normalizedPosition.y = needRotate ? 1 - normalizedPosition.y : normalizedPosition.y;
-            var x = normalizedPosition.x * worldBounds.Size.x;
-            var y = normalizedPosition.y * worldBounds.Size.y;
+            var x = normalizedPosition.x * worldBounds.Size.y;
+            var y = normalizedPosition.y * worldBounds.Size.x;
 
             TouchCtrl.StartTacticCamera();
             if (CameraVisualAspect.Instance == null)
