@@ -91,9 +91,9 @@ namespace Assets.Scripts.UI.MiniMap
                     nextPoint = FindPoint(nextConfig.PointConfig);
                     if (nextPoint == null)
                     {
-                        // Returning while currentPoint is already set skips this whole block on
-                        // later frames, so a missing neighbour found later is never searched
-                        // again.
+                        // currentPoint is cleared so this whole block runs again on later frames
+                        // and the missing neighbour is searched again.
+                        currentPoint = null;
                         return;
                     }
                 }
@@ -104,6 +104,7 @@ namespace Assets.Scripts.UI.MiniMap
                     previousPoint = FindPoint(previousConfig.PointConfig);
                     if (previousPoint == null)
                     {
+                        currentPoint = null;
                         return;
                     }
                 }
