@@ -50,6 +50,7 @@ namespace Assets.Scripts.UI.MiniMap
         {
             bossSpawnerAspect.OnSpawnedValueChanged -= OnSpawnedValueChanged;
             bossObject.OnDestroy -= OnObjectDestroy;
+            bossSpawnerAspect = null;
             // Turning back on restarts the polling in Update, so a spawner that is created again
             // is picked up.
             enabled = true;
