@@ -36,8 +36,8 @@ namespace Assets.Scripts.UI.Mutation
         {
             // Stops any coroutine still waiting, so the newest value is the one applied last.
             StopAllCoroutines();
-            // Inactive objects cannot run coroutines; they read the current value when Awake next
-            // runs.
+            // Inactive objects cannot run coroutines; they read the current value when next
+            // enabled.
             if (gameObject.activeInHierarchy)
             {
                 StartCoroutine(UpdateShowingCoroutine());
@@ -58,6 +58,11 @@ namespace Assets.Scripts.UI.Mutation
         private void Awake()
         {
             UIParts.Add(this);
+            UpdateShowing();
+        }
+
+        private void OnEnable()
+        {
             UpdateShowing();
         }
 
