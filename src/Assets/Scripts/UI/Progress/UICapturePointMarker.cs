@@ -180,7 +180,7 @@ namespace Assets.Scripts.UI.Progress
                 if (rightMarker != null)
                 {
                     var rCaptured = rightMarker.CapturePoint.IsCaptured;
-                    var rCanCaptured = IsCanCapturedByTeam(rightMarker.CapturePoint, rightMarker.leftMarker?.CapturePoint, rightMarker.leftMarker?.CapturePoint, team);
+                    var rCanCaptured = IsCanCapturedByTeam(rightMarker.CapturePoint, rightMarker.leftMarker?.CapturePoint, rightMarker.rightMarker?.CapturePoint, team);
                     if (rCanCaptured && !isCapturedByEnemy)
                     {
                         parameters.right = 3;
