@@ -128,8 +128,8 @@ namespace Assets.Scripts.UI.ResultScreen
 				float deltaTime = Mathf.Clamp01(animationProgressTime / counterAnimationDurationTime);
 				// Counting resumes from the share already shown: with 300 of 1000 total exp shown
 				// and a 200 bonus, the delta starts at 0.3 and the text runs from 300 toward 500.
-				float expDelta = Mathf.Clamp(expCorrectingDelta + deltaTime, 0, 1);
-				string expValueString = ((int)(currentExpValue * expDelta)).ToString();
+				float expShown = expCorrectingDelta * FinishGameInfoContainer.TotalExperience;
+				string expValueString = Mathf.RoundToInt(Mathf.Lerp(expShown, currentExpValue, deltaTime)).ToString();
 				// Assigning Text.text only when it changes avoids rebuilding the label mesh every
 				// frame.
 				if (experienceBonusText.text != expValueString)
