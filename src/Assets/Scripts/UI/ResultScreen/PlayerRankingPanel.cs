@@ -314,7 +314,7 @@ namespace Assets.Scripts.UI.ResultScreen
         private void OnLateUpdateRankStatistic(bool result, List<PlayerLeaderboardEntry> leaderboard)
         {
             // Unity's overloaded equality treats a destroyed object as null here.
-            if (this.gameObject == null)
+            if (this == null)
             {
                 return;
             }
