@@ -551,7 +551,7 @@ namespace Assets.Scripts.UI.ResultScreen
 			{
 				float progressDiff = Mathf.Abs(currentAnimationProgress - levelInfo.tilePartAnimationProgress);
 
-				if (progressDiff < this.levelupMinimalDifference && levelInfo.levelupSent == false && currentAnimationProgress + CORRECTING_DELTA >= levelInfo.tilePartAnimationProgress)
+				if ((progressDiff < this.levelupMinimalDifference || currentAnimationProgress >= levelInfo.tilePartAnimationProgress) && levelInfo.levelupSent == false && currentAnimationProgress + CORRECTING_DELTA >= levelInfo.tilePartAnimationProgress)
 				{
 					levelInfo.levelupSent = true;
 
