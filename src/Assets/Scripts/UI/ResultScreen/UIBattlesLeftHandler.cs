@@ -42,8 +42,8 @@ namespace Assets.Scripts.UI.ResultScreen
 
 			int expNeeder = LevelingSystem.Levels[level] - exp;
 
-			// Integer division rounds down, e.g. 250 needed at 100 per win shows 2.
-			int battlesLeft = expNeeder / expForOneBattle;
+			// Integer division rounded up, e.g. 250 needed at 100 per win shows 3.
+			int battlesLeft = (expNeeder + expForOneBattle - 1) / expForOneBattle;
 
 			battlesLeftCount.text = battlesLeft.ToString();
 		}
