@@ -65,6 +65,7 @@ namespace Assets.Scripts.UI.ResultScreen
         if (level != prevDisplayedLevel)
         {
           unlockableItemsController.OpenLevel(level);
+          prevDisplayedLevel = level;
         }
         experienceBar.UpdateEarnedProgress(earnedExperienceController.CurrentDisplayedLevel);
       }
