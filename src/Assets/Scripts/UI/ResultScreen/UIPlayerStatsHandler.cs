@@ -93,6 +93,12 @@ namespace Assets.Scripts.UI.ResultScreen
                 return;
             }
 
+            if (playerStatistic != null)
+            {
+                playerStatistic.OnDeathCountChanged -= OnDeathCountChanged;
+                playerStatistic.OnKillsCountChanged -= OnKillsCountChanged;
+            }
+
             // This reference is kept so OnDestroy can unsubscribe the same two handlers that are
             // added below.
             this.playerStatistic = stat;
@@ -105,8 +111,8 @@ namespace Assets.Scripts.UI.ResultScreen
             // Renaming the GameObject to the player name makes rows tell apart in the hierarchy.
             this.name = name;
 
-            // Each Load adds handlers without removing earlier ones. Only OnDestroy unsubscribes
-            // them, so loading twice with the same UserData fires each update twice.
+            // Handlers from an earlier Load are removed above, so a reused row only follows the
+            // current UserData. OnDestroy unsubscribes the last ones.
             stat.OnDeathCountChanged += OnDeathCountChanged;
             stat.OnKillsCountChanged += OnKillsCountChanged;
 
