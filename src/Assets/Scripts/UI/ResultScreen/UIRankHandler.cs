@@ -10,8 +10,8 @@ namespace Assets.Scripts.UI.ResultScreen
 {
 	/// <summary>
 	/// Rank badge with the character icon, background tier, stars and tier progress.
-	/// currentRankFullNumber is the rank the badge shows now. It is only updated by SetRank, or by
-	/// the same-rank branches of the animation.
+	/// currentRankFullNumber is the rank the badge shows now. It is updated by SetRank, or by
+	/// the animation when it finishes.
 	/// </summary>
 	public class UIRankHandler : MonoBehaviour
 	{
@@ -324,8 +324,8 @@ namespace Assets.Scripts.UI.ResultScreen
 					yield return StartCoroutine(CoroutineUtilities.WaitForUnscaledTime(0.5f));
 				}
 
-				// The current rank is only stored here. A rank change that finishes the animation
-				// leaves currentRankFullNumber at the old value.
+				// The current rank is stored here for a same-rank change, and at the end of the
+				// animation for a rank change.
 				if (oldRank == newRank)
 				{
 					currentRankFullNumber = newRankFullNumber;
@@ -464,6 +464,7 @@ namespace Assets.Scripts.UI.ResultScreen
 				}
 			}
 
+	        currentRankFullNumber = newRankFullNumber;
 	        FinishAnimation(afterAnimationMethod);
 	    }
 
