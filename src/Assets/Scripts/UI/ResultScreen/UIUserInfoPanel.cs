@@ -138,6 +138,7 @@ namespace Assets.Scripts.UI.ResultScreen
             this.addFriendProgressSprite.SetActive(false);
             this.mutePlayerProgressSprite.SetActive(false);
             this.userName = name;
+            this.savedPlayFabId = null;
             this.nameLabel.text = name;
             // Reset every field so a previous player's values never show while the new lookups are
             // in flight. "???" marks data not yet loaded.
@@ -148,6 +149,8 @@ namespace Assets.Scripts.UI.ResultScreen
             this.positionLabel.text = "???";
             this.rank.gameObject.SetActive(false);
             this.progressSprite.SetActive(true);
+            if (this.banBtn != null) this.banBtn.SetActive(false);
+            if (this.userPlayFabIdText != null) this.userPlayFabIdText.gameObject.SetActive(false);
             // EnableUI needs userName, so it must run after the name is stored above.
             this.EnableUI(true);
 
@@ -157,8 +160,8 @@ namespace Assets.Scripts.UI.ResultScreen
             };
 
             // Account lookup by display name gives the PlayFab id that level, stats, leaderboard
-            // and friend invites need. A failure leaves savedPlayFabId as it was, so add-friend
-            // can still target the id from an earlier lookup.
+            // and friend invites need. A failure leaves savedPlayFabId empty, so add-friend
+            // is ignored.
             PlayFabClientAPI.GetAccountInfo(
                 getAccountInfoRequest,
                 (GetAccountInfoResult getInfoResult) =>
@@ -404,10 +407,10 @@ namespace Assets.Scripts.UI.ResultScreen
                 this.centerActionText.color = !isFriend && enable ? this.enabledGreenColor : this.disabledColor;
             }
 
-            // For yourself, or when enableLike is true, every action is shown but disabled, and
-            // the method returns early. Note that enableLike is true outside matches, so this
-            // branch also applies there.
-            if (isCurrentPlayer || enableLike)
+            // For yourself, or when enableLike is false, every action is shown but disabled, and
+            // the method returns early. Note that enableLike is true outside matches, so there
+            // this branch applies only to yourself.
+            if (isCurrentPlayer || !enableLike)
             {
                 if (GameState.activeState == GameState.State.FinisBoard || GameState.activeState == GameState.State.InGame)
                 {
