@@ -67,10 +67,14 @@ namespace Assets.Scripts.UI.UGUI.HUD
             visualControl = switchVisualControl;
             UnitRespawnAspect = unitRespawnAspect;
             // Marks heroes that are playable only through the free rotation, not owned ones. The
-            // marker is only ever switched on here.
+            // marker is switched on or off here.
             if(PlayFabHeroRotationCtrl.Instance.RotationCharacters.Contains(characterId) && !PlayFabCharacterCtrl.AvaileableCharacters.Contains(characterId))
             {
                 freeCharacterObject.SetActive(true);
+            }
+            else
+            {
+                freeCharacterObject.SetActive(false);
             }
 
             if (TimeToRespawn > 0.0f)
