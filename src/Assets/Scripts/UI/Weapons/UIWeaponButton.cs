@@ -56,8 +56,8 @@ namespace Assets.Scripts.UI.Weapons
         }
 
         /// <summary>
-        /// Slots past the end of perkIds are hidden. The loop stops entirely at the first default
-        /// perk, so that slot and all later slots keep their previous state.
+        /// Slots past the end of perkIds are hidden. A slot holding a default perk is hidden and
+        /// the loop moves on to the next slot.
         /// </summary>
         public void ShowPerks(bool needShow, string[] perkIds, string prototype)
         {
@@ -66,7 +66,10 @@ namespace Assets.Scripts.UI.Weapons
                 bool canShowPerkById = perkIds != null && i < perkIds.Length;
 
                 if (canShowPerkById && IsDefaultPerk(prototype, perkIds[i]))
-                    return;
+                {
+                    perks[i].gameObject.SetActive(false);
+                    continue;
+                }
 
                 perks[i].gameObject.SetActive(needShow && canShowPerkById);
                 if (needShow && canShowPerkById)
