@@ -75,9 +75,8 @@ public class CharacterCustomizer : MonoBehaviour
         //Setup extra
         for (var i = 0; i < parts.Length; i++)
         {
-            // Contains also matches ids that only include the character id somewhere inside them,
-            // not just as a prefix.
-            if (parts[i].id.Contains(characterId) && parts[i].id != characterId + SUFFIX_BODY)
+            // Only ids that begin with the character id followed by a dash are matched.
+            if (parts[i].id.StartsWith(characterId + "-") && parts[i].id != characterId + SUFFIX_BODY)
             {
                 EmbedPart(parts[i]);
             }
@@ -158,6 +157,11 @@ public class CharacterCustomizer : MonoBehaviour
 
     private void CreateBody(PartOptions options)
     {
+        if (_bodyObject != null)
+        {
+            Destroy(_bodyObject);
+        }
+        _currentParts.Clear();
         _bodyObject = Instantiate(options.meshPrefab, transform, false);
         ProcessVisualParts(_bodyObject);
     }
@@ -253,7 +257,10 @@ public class CharacterCustomizer : MonoBehaviour
     private void EmbedAllToHierarchy(Transform baseTransform, Transform target)
     {
         ChangeParent(baseTransform, target);
+        List<Transform> children = new List<Transform>();
         foreach (Transform transform in baseTransform)
+            children.Add(transform);
+        foreach (Transform transform in children)
             CascadeEmbedHierarchy(transform, target);
     }
 
@@ -271,7 +278,10 @@ public class CharacterCustomizer : MonoBehaviour
         {
             if (transform.name == forCopy.name)
             {
+                List<Transform> children = new List<Transform>();
                 foreach (Transform child in forCopy)
+                    children.Add(child);
+                foreach (Transform child in children)
                 {
                     CascadeEmbedHierarchy(child, transform);
                 }
