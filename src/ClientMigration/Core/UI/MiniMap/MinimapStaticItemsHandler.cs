@@ -20,9 +20,10 @@ namespace ClientMigration.Core.UI.MiniMap {
         }
 
         private void OnDestroy() {
-            // Instance is reassigned to this object rather than cleared, so it still refers to the
-            // destroyed handler afterwards.
-            Instance = this;
+            // Instance is cleared only if it still refers to this handler.
+            if (Instance == this) {
+                Instance = null;
+            }
         }
 
         public void ActivateElement(string id) {
