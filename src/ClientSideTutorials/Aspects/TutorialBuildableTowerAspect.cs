@@ -35,10 +35,14 @@ namespace ClientSideTutorials.Aspects
             {
                 // Cuts current health by the configured fraction, e.g. 100 health with 0.6 leaves
                 // 40.
-                healthAspect.DealDamage(healthAspect.CurrentHealth * Config.DecreathHealthPercentage);
-                // Health to restore per second so the remainder is regained over the build, e.g.
-                // 40 over 8 s gives 5 per second. A zero creation time makes this divide by zero.
-                healthValue = healthAspect.CurrentHealth / TotalCreationTime;
+                var cutHealth = healthAspect.CurrentHealth * Config.DecreathHealthPercentage;
+                // Health to restore per second so the cut is regained over the build, e.g.
+                // 60 over 8 s gives 7.5 per second. With no build time nothing is cut.
+                if (TotalCreationTime > 0)
+                {
+                    healthAspect.DealDamage(cutHealth);
+                    healthValue = cutHealth / TotalCreationTime;
+                }
             }
         }
 
