@@ -259,7 +259,7 @@ namespace ClientSideTutorials.Aspects
         private void OnJoystickUpMethod()
         {
             IsFiring = false;
-            OnFireStateChanged?.Invoke(true);
+            OnFireStateChanged?.Invoke(false);
         }
 
         public override void Release()
