@@ -52,7 +52,7 @@ namespace ClientSideTutorials.Aspects
                 // currentSpeed keeps its old value for when movement resumes.
                 if (forbidToMove)
                 {
-                    rigidBody.velocity = Vector3.zero;
+                    RigidBody.velocity = Vector3.zero;
                 }
             }
         }
@@ -97,7 +97,7 @@ namespace ClientSideTutorials.Aspects
         private void OnJoystickUpMethod()
         {
             IsMoving = false;
-            OnChangeMoving?.Invoke(true);
+            OnChangeMoving?.Invoke(false);
         }
 
         private void FixedUpdate()
@@ -110,7 +110,7 @@ namespace ClientSideTutorials.Aspects
 
             // While MoveToPoint is set the unit counts as moving every step. This needs the
             // navmesh helper, which exists only when the config enables it.
-            if (MoveToPoint)
+            if (MoveToPoint && navMeshHelper != null)
             {
                 navMeshHelper.UpdateMovement();
                 IsMoving = true;
