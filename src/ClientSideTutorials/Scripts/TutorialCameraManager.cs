@@ -58,6 +58,7 @@ namespace ClientSideTutorials.Scripts
         public static void MoveCameraTo(Vector3 pos)
         {
             Instance.targetPosition = pos;
+            Instance.holdRequestedTarget = true;
         }
 
         public static void LookAtWorldPos(Vector3 pos, bool instant = false)
@@ -72,6 +73,7 @@ namespace ClientSideTutorials.Scripts
             else
             {
                 Instance.targetPosition = Instance.LookAt(pos);
+                Instance.holdRequestedTarget = true;
             }
         }
 
@@ -101,6 +103,7 @@ namespace ClientSideTutorials.Scripts
 
         private Vector3 facingDir = Vector3.zero;
         private Vector3 curentVelocity = Vector3.zero;
+        private bool holdRequestedTarget;
 
         /// <summary>
         /// Runs in LateUpdate so the follow uses the target's position after this frame's movement.
@@ -114,7 +117,10 @@ namespace ClientSideTutorials.Scripts
             // Smooths toward zero, so facingDir decays to zero over about 0.75 s.
             facingDir = Vector3.SmoothDamp(facingDir, tempFacingDir, ref curentVelocity, 0.75f);
 
-            targetPosition = LookAt(targetTransform.position + facingDir);
+            if (!holdRequestedTarget)
+            {
+                targetPosition = LookAt(targetTransform.position + facingDir);
+            }
             Vector3 finishPos = targetPosition;
 
             float appendSmooth = SLOW_MOVE_SPEED;
@@ -163,6 +169,7 @@ namespace ClientSideTutorials.Scripts
         public static void SetTargetTransform(Transform newTargetTransform)
         {
             Instance.targetTransform = newTargetTransform;
+            Instance.holdRequestedTarget = false;
         }
     }
 }
