@@ -186,9 +186,10 @@ namespace Core
         
         private bool InGameReconnectIsRequered()
         {
-            // While loading, a reconnect counts as required even with a connection up and no
-            // reconnect data.
-            if (Client.StatusManager.IsLoadingState()) return true;
+            // While loading, a reconnect counts as required whenever the connection is down and
+            // reconnect data exists.
+            if (Client.StatusManager.IsLoadingState())
+                return reconnectData != null && customNetworkManager.IsClientConnected() == false;
 
             return reconnectData != null
                    && customNetworkManager.IsClientConnected()==false 
