@@ -51,7 +51,7 @@ namespace Core.FogOfWar.Faders
 			// skipped for them.
 			isParticle = renderer != null && renderer.GetComponent<ParticleSystem>() != null;
 
-			if (isParticle) //Если партикл - пропускаем смену материалов
+			if (isParticle || renderer == null) //Если партикл - пропускаем смену материалов
 				return;
 
 
@@ -60,8 +60,7 @@ namespace Core.FogOfWar.Faders
 
 			Shader unlitShader = Shader.Find("Mobile/Unlit (Supports Lightmap)");
 
-			// A null renderer that is not a particle system leaves savedMaterials null, and this
-			// loop throws.
+			// Saved copies that use a transparent shader are switched to the unlit shader.
 			foreach (var mat in savedMaterials)
 				foreach (var shaderName in TransparentsShadersNames)
 					if (shaderName.Equals(mat.shader.name))
@@ -306,6 +305,11 @@ namespace Core.FogOfWar.Faders
 
 			CreateMaterialSets(CurrentEffectOption);
 			SetMaterialsState(materialsState, force: true);
+			if (colorizedEffectMaterials != null)
+			{
+				colorizedEffectMaterials.SwitchCacheToColorized(сurrentEffectOption);
+				colorizedEffectMaterials.ColorizeFade = currentEffectFade;
+			}
 			UpdateMaterialsAlpha();
 		}
 
