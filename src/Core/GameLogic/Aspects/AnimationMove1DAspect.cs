@@ -62,9 +62,9 @@ namespace Core.GameLogic.Aspects
             walkedDistance = MathHelper.Distance(transform.position, lastPosition, true);
             lastPosition = transform.position;
 
-            // The per-frame distance times the modifier gives the speed. The two floats are
+            // The per-frame distance divided by the frame time, times the modifier, gives the speed. The two floats are
             // clamped to separate ranges from the config's x (min) and y (max).
-            speedValue = walkedDistance * Config.DefaultAnimationSet.MovementSpeedModificator;
+            speedValue = Time.deltaTime > 0f ? walkedDistance / Time.deltaTime * Config.DefaultAnimationSet.MovementSpeedModificator : 0f;
             animator.SetFloat(ANIMATOR_VELOCITY_X, Mathf.Clamp(speedValue, Config.DefaultAnimationSet.VelocitySpeed.x, Config.DefaultAnimationSet.VelocitySpeed.y));
             animator.SetFloat(ANIMATOR_VELOCITY_MAGNITUDE, Mathf.Clamp(speedValue, Config.DefaultAnimationSet.AnimationSpeed.x, Config.DefaultAnimationSet.AnimationSpeed.y));
         }
