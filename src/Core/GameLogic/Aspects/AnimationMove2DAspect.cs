@@ -141,6 +141,8 @@ namespace Core.GameLogic.Aspects
             
             // Normalizes to a fraction of the target speed. Example: 0.08 moved in 0.02 s at a
             // target of 4 gives 1.0, which is full blend.
+            if (Time.deltaTime <= 0f)
+                return;
             walkDistance /= targetMovementSpeed * Time.deltaTime;
                 
             //Smooth result
