@@ -48,11 +48,11 @@ namespace Core.GameLogic.Aspects
         {
             if (meshRenderer != null)
             {
-                Destroy(meshRenderer);
+                DestroyImmediate(meshRenderer);
             }
             if (meshFilter != null)
             {
-                Destroy(meshFilter);
+                DestroyImmediate(meshFilter);
             }
         }
     }
