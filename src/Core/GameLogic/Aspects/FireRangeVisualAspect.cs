@@ -41,8 +41,13 @@ namespace Core.GameLogic.Aspects
             if (respawnAspect != null)
                 respawnAspect.OnUnitCreated -= OnUnitCreated;
 
+            var myUnit = Owner?.GetUserControlledUnit();
+            if (myUnit != null)
+                myUnit.OnDestroy -= OnControlledUnitDestroy;
+
             if (fireRangeObject != null)
                 GameObjectFactory.SendToCache(fireRangeObject);
+            fireRangeObject = null;
         }
 
         private void OnUnitCreated()
@@ -92,10 +97,11 @@ namespace Core.GameLogic.Aspects
         {
             controlledUnit.OnDestroy -= OnControlledUnitDestroy;
 
-            // The reference is kept after caching, so LateUpdate and Show can still reach the
+            // The reference is cleared after caching, so LateUpdate and Show no longer reach the
             // pooled object.
             if (fireRangeObject != null)
                 GameObjectFactory.SendToCache(fireRangeObject);
+            fireRangeObject = null;
         }
 
         private void Show(bool value)
