@@ -67,8 +67,8 @@ namespace Core.GameLogic.Aspects.GameLogic
         }
 
         /// <summary>
-        /// Disposing a line that a caller already disposed runs its teardown again, including any
-        /// death particle.
+        /// Disposing a line that a caller already disposed does nothing, so its teardown, including
+        /// any death particle, runs only once.
         /// </summary>
         public override void Release()
         {
@@ -268,6 +268,7 @@ namespace Core.GameLogic.Aspects.GameLogic
                 if (disposes != null)
                 {
                     disposes.Dispose();
+                    disposes = null;
                 }
             }
         }
