@@ -55,7 +55,7 @@ namespace Core.GameLogic.Aspects
             // A set LayerName wins over the sublayer, e.g. SubLayerName "Hit" gives "Effects.Hit"
             // unless LayerName is set.
             Layer = string.IsNullOrEmpty(Config.SubLayerName) ? LAYER_EFFECTS : $"{LAYER_EFFECTS}.{Config.SubLayerName}";
-            if (Config.LayerName != null)
+            if (!string.IsNullOrEmpty(Config.LayerName))
             {
                 Layer = Config.LayerName;
             }
