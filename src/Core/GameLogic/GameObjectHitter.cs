@@ -72,7 +72,7 @@ namespace Core.GameLogic
                 var gameObject = hit.collider.GetComponent<IGameObject>();
                 if (gameObject != null && subscribes.ContainsKey(gameObject))
                 {
-                    foreach (var action in subscribes[gameObject])
+                    foreach (var action in subscribes[gameObject].ToArray())
                         action?.Invoke();
                 }
             }
