@@ -89,8 +89,7 @@ namespace Core.GameLogic.Guns
 			gunConfig.TargetingConfig.SearchRange.InitializeValue(TargetSearchRange, owner.UserId);
 			gunConfig.IsReloadingInBackpack.InitializeValue(IsReloadingInBackpack, owner.UserId);
 
-			// Forwards backpack reloading changes to the ammo module; it is dereferenced without a
-			// null check.
+			// Forwards backpack reloading changes to the ammo module, if the gun has one.
 			IsReloadingInBackpack.OnChangeValue += OnReloadingInBackpack;
 
 			DamageModule = gunConfig.DamageModuleConfig.Create(this, owner, newGunModel.DamageModificator);
@@ -273,6 +272,7 @@ namespace Core.GameLogic.Guns
 
 		protected void OnReloadingInBackpack(bool value)
 		{
+			if (AmmoModule == null) return;
 			if (value)
 				AmmoModule.IsReloadingInBackpack = true;
 			else
