@@ -48,6 +48,7 @@ namespace Core.GameLogic.UI
 
         private void OnSellableObjectDestroy(IGameObject gameObject)
         {
+            gameObject.OnDestroy -= OnSellableObjectDestroy;
             sellObjectButton.gameObject.SetActive(false);
             sellableGameObject = null;
         }
