@@ -61,7 +61,9 @@ namespace Core.GameLogic.Visual.Bridges
         {
             if (capturableAspect.IsCaptured)
                 return;
-            currentAngle = capturableAspect.GetCapturePercent;
+            float angle = capturableAspect.GetCapturePercentForTeam(Client.Game.Data.Users.GetCurrent().InGameUserModel.Team);
+            transform.Rotate(rotationSpeed * (angle - currentAngle));
+            currentAngle = angle;
             destinationAngle = currentAngle;
             enabled = state;
         }
@@ -71,10 +73,10 @@ namespace Core.GameLogic.Visual.Bridges
         {
             if (!fogOfWarActor.IsVisible)
                 return;
-            // Lerp toward the target; the rotation step uses this value directly with its sign
-            // chosen by direction.
+            // Lerp toward the target; the rotation step is the signed change from the previous
+            // angle.
             currentSpeed = Mathf.Lerp(currentAngle, destinationAngle, speed * Time.deltaTime);
-            transform.Rotate(rotationSpeed * (currentSpeed > currentAngle ? currentSpeed : -currentSpeed));
+            transform.Rotate(rotationSpeed * (currentSpeed - currentAngle));
             currentAngle = currentSpeed;
             // Stops Update once within 0.001 of the target.
             if (Mathf.Abs(currentAngle - destinationAngle) < DestinationEpsilon) enabled = false;
