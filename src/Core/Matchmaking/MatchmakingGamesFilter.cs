@@ -228,8 +228,8 @@ namespace Core.Matchmaking
         }
 
         /// <summary>
-        /// Removes servers for which the start-time check passes; with the validator returning
-        /// true, every server is removed.
+        /// Removes servers for which the start-time check fails; with the validator returning
+        /// true, no server is removed.
         /// </summary>
         public virtual List<GameInfo> FilterByStartTime(List<GameInfo> gameServers)
         {
@@ -237,7 +237,7 @@ namespace Core.Matchmaking
             {
                 var server = gameServers[i];
 
-                if (!ValidateGameServerStartTime(server)) continue;
+                if (ValidateGameServerStartTime(server)) continue;
 
                 gameServers.RemoveAt(i);
                 i--;
@@ -247,8 +247,8 @@ namespace Core.Matchmaking
         }
 
         /// <summary>
-        /// Removes servers for which the lifetime check passes; with the validator returning true,
-        /// every server is removed.
+        /// Removes servers for which the lifetime check fails; with the validator returning true,
+        /// no server is removed.
         /// </summary>
         public virtual List<GameInfo> FilterByLifeTime(List<GameInfo> gameServers)
         {
@@ -256,7 +256,7 @@ namespace Core.Matchmaking
             {
                 var server = gameServers[i];
 
-                if (!ValidateGameServerLifeTime(server)) continue;
+                if (ValidateGameServerLifeTime(server)) continue;
 
                 gameServers.RemoveAt(i);
                 i--;
