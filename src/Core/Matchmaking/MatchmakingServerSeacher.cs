@@ -496,7 +496,7 @@ namespace Core.Matchmaking {
             }
             else
             {
-                FindGames(serverStatus, requestData);
+                FindGames(serverStatus, requestData, findedMatchType);
             }
         }
 
