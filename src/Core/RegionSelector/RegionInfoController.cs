@@ -187,7 +187,7 @@ namespace Core.RegionSelector
             {
                 var pingReply = pingSender.Send(data.adresses[index]);
                 // Other non-success statuses fall through to the else branch and count as a reply
-                // with a round-trip time.
+                // without a round-trip time.
                 if (pingReply == null || pingReply.Status == IPStatus.TimedOut)
                 {
                     data.IpStatus = IPStatus.TimedOut;
@@ -205,7 +205,7 @@ namespace Core.RegionSelector
                 else
                 {
                     data.IpStatus = pingReply.Status;
-                    data.RoundTripTime = pingReply.RoundtripTime;
+                    data.RoundTripTime = pingReply.Status == IPStatus.Success ? pingReply.RoundtripTime : (float?)null;
                     OnPingReceived?.Invoke(data.id, data.RoundTripTime);
                 }
             }
