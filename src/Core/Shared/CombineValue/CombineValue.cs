@@ -51,12 +51,13 @@ namespace Core.Shared.CombineValue
         }
 
         /// <summary>
-        /// Drops every modificator but leaves the key table, so a later keyed removal finds nothing
-        /// in the list and returns false.
+        /// Drops every modificator and the key table, so a later keyed removal finds nothing
+        /// and returns false.
         /// </summary>
         public void Release()
         {
             selfModificators.Clear();
+            modificatorsByKeys.Clear();
             SetCurrentValue(BaseValue);
             isReleased = true;
         }
