@@ -142,9 +142,9 @@ namespace Core.Shared.Factories
             }
             // When the check accepts a ScriptableObject its own fields are not searched.
             if (objectIsScritableObject && checkFunc(asSO)) return;
-            // GetFields without flags returns only public instance fields, so private
-            // [SerializeField] fields are never reached.
-            FieldInfo[] allFields = myValueType.GetFields();
+            // Public and non-public instance fields are listed, so private
+            // [SerializeField] fields are reached.
+            FieldInfo[] allFields = myValueType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             var fields = GetSerializedFileds(allFields);
 
             foreach (var field in fields)
