@@ -220,7 +220,7 @@ namespace Core.Shared.FogOfWar
                             hasForceVisible = visibleParams[observedTeam].ForceVisible;
 
                         forTeams[observedTeam] = hasForceVisible;
-                        result = !hasForceVisible;
+                        result = result || !hasForceVisible;
                         continue;
                     }
                     if (visibleParams.ContainsKey(observedTeam) && visibleParams[observedTeam].ForceVisible)
@@ -233,7 +233,7 @@ namespace Core.Shared.FogOfWar
 
             // Teams no longer observed are forced to false. Every such entry counts as a change,
             // even when it was already false.
-            foreach (var forTeam in forTeams)
+            foreach (var forTeam in new List<KeyValuePair<Team, bool>>(forTeams))
             {
                 if (observedTeams.Contains(forTeam.Key))
                     continue;
