@@ -75,11 +75,13 @@ namespace Core.Shared.FogOfWar
             // Keeps BrushSize between 1 and Width before the brush is drawn.
             BrushBlocker();
 
-            // Width and Height are taken from the manager on every draw, so Pixels must already
-            // have Width * Height entries or the indexing below fails.
+            // Width and Height are taken from the manager on every draw, so drawing is skipped
+            // until Pixels has Width * Height entries.
             var scale = fogOfWarManager.FogScale;
             Width = fogOfWarManager.LevelWidth; 
             Height = fogOfWarManager.LevelHeight;
+            if (!HasGridData)
+                return;
             
             Gizmos.matrix = transform.localToWorldMatrix;
 
@@ -100,7 +102,7 @@ namespace Core.Shared.FogOfWar
             // Moves the cube origin so cell 0 is drawn at the grid's corner instead of its centre.
             drawOffcet = transform.position - scaledOffset / scale;
             // The loops walk cells in Pixels order, so globalcounter equals the flat cell index.
-            for (var i = 0; i < Width; i++)
+            for (var i = 0; i < Height; i++)
             {
                 if (i > brushNotPaintX)
                 {
@@ -108,7 +110,7 @@ namespace Core.Shared.FogOfWar
                     brushNotPaintX = 0;
                 }
 
-                for (var j = 0; j < Height; j++)
+                for (var j = 0; j < Width; j++)
                 {
                     globalcounter++;
 
@@ -155,7 +157,7 @@ namespace Core.Shared.FogOfWar
         {
             var coordinates = new List<int>();
             for (var i = 0; i < Pixels.Length; i++)
-                if (CurrentOfWarArea == FogOfWarAreas.StaticBlockers && Pixels[i].b > 0.5f && Pixels[i].r > 0.5f)
+                if (CurrentOfWarArea == FogOfWarAreas.DynamicAreas && Pixels[i].b > 0.5f && Pixels[i].r > 0.5f)
                     coordinates.Add(i);
             return coordinates.ToArray();
         }
@@ -189,7 +191,7 @@ namespace Core.Shared.FogOfWar
                 return;
             
             for (var i = 0; i < coordinates.Length; i++)
-                SetToPixels(coordinates[i], CurrentOfWarArea, true);
+                SetToPixels(coordinates[i], FogOfWarAreas.DynamicAreas, true);
         }
         
         private void SetToPixels(int coordinate, FogOfWarAreas areaType, bool active)
