@@ -360,7 +360,7 @@ namespace Core.Shared.FogOfWar
                     //Если мы смотрим изнутри куста
                     if (!isBlocked && currentIsBush && centreIsBush)
                     {
-                        forTeamMapData[index].CurrentVisible = currectVisionRangeIsBush;
+                        forTeamMapData[index].CurrentVisible |= currectVisionRangeIsBush;
                     }
                     // A bush blocks the view like a wall when seen from outside beyond the
                     // inside-bush range, or when it is a clearly different bush from the one the
