@@ -26,6 +26,8 @@ namespace Core.Shared.GameLogic.Aspects.CollidableObjects
         private ComplexFloatValue radiusValue = new ComplexFloatValue(1, true);
         private readonly SerializableBool state = new SerializableBool(false, true);
         private readonly SerializableBool isTrigger = new SerializableBool(false, true);
+        private bool hasPendingState;
+        private bool hasPendingTrigger;
 
         private CollidableObjectAspectConfig Config
         {
@@ -56,8 +58,8 @@ namespace Core.Shared.GameLogic.Aspects.CollidableObjects
         public override void InitializeSerializableVariables()
         {
             // Handlers are attached right after registration so later synced changes reach the
-            // collider; changes made before the collider exists are dropped by the null checks in
-            // the handlers.
+            // collider; changes made before the collider exists are kept and applied once the
+            // collider is created.
             AddNewVariable(state);
             state.OnChangeValue += OnStateValueChanged;
 
@@ -85,7 +87,11 @@ namespace Core.Shared.GameLogic.Aspects.CollidableObjects
             Collider = GenerateCollider();
             // When the collider type matches no case, GenerateCollider returns null and this line
             // throws.
-            Collider.isTrigger = Config.IsTrigger;
+            Collider.isTrigger = hasPendingTrigger ? IsTrigger : Config.IsTrigger;
+            if (hasPendingState)
+            {
+                Collider.enabled = State;
+            }
 
             if (Config.IsNeedUseRigidbody == true)
             {
@@ -127,6 +133,10 @@ namespace Core.Shared.GameLogic.Aspects.CollidableObjects
             {
                 Collider.enabled = value;
             }
+            else
+            {
+                hasPendingState = true;
+            }
         }
 
         private void OnTriggerStateChanged(bool value)
@@ -134,6 +144,10 @@ namespace Core.Shared.GameLogic.Aspects.CollidableObjects
             if (Collider != null)
             {
                 Collider.isTrigger = value;
+            }
+            else
+            {
+                hasPendingTrigger = true;
             }
         }
 
