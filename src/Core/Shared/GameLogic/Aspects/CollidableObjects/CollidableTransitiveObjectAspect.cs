@@ -79,9 +79,9 @@ namespace Core.Shared.GameLogic.Aspects.CollidableObjects
         }
 
         /// <summary>
-        /// Only the first Collider component on the element is used. Ignoring is only switched on
-        /// here, so a team change that stops matching a condition leaves the earlier ignore in
-        /// place.
+        /// Only the first Collider component on the element is used. Ignoring is switched off when
+        /// no condition matches, so a team change that stops matching a condition restores the
+        /// collision.
         /// </summary>
         private void SetCollisionIgnoring(IGameObject element)
         {
@@ -98,6 +98,8 @@ namespace Core.Shared.GameLogic.Aspects.CollidableObjects
                         return;
                     }
                 }
+
+                Physics.IgnoreCollision(collider, collision, false);
             }
         }
 
