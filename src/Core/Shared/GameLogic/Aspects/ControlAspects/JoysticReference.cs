@@ -114,11 +114,13 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
         
         private void OnDown(string joystickName)
         {
+            isPressed = true;
             OnDownCallBack?.Invoke();
         }
 
         private void OnUp(string joystickName)
         {
+            isPressed = false;
             OnUpCallBack?.Invoke();
         }
     }
