@@ -142,6 +142,8 @@ namespace Core.Shared.GameLogic.Aspects.ControlAspects
             // delegate that was never added has no effect.
             OnNotHasAuthorityMethods();
             Owner.GetActiveAspect<IUserUIAspect>().OnUIChanged -= OnUIChanged;
+            Owner.GetActiveAspect<IUnitRespawnControlAspect>().OnUnitCreated -= OnUnitsAspectsInitialized;
+            Owner.GetActiveAspect<IUnitRespawnControlAspect>().OnUnitDestroyed -= OnUnitDestroyed;
         }
 
         public override void AllAspectsStarted()
