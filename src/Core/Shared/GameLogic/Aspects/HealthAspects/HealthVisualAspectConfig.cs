@@ -14,7 +14,7 @@ namespace Core.Shared.GameLogic.Aspects.HealthAspects
         /// <summary>
         /// Whether the health bar is hidden, combined from a base of false.
         /// </summary>
-        [SerializeField]
+        [field: SerializeField]
         public CombineBoolData HideHealthBarData { get; set; } = new CombineBoolData() {BaseValue = false};
 
         [SerializeField] public bool ShowName = false;
