@@ -58,11 +58,11 @@ namespace Core.Shared.GameLogic.Aspects
             TransformPartOne = partOne;
             TransformPartTwo = partTwo;
 
-            int xAbs = TransformPartOne >> 16;
+            int xAbs = (int)((uint)TransformPartOne >> 16);
             // Subtracting the shifted high half leaves the low 16 bits, since the encoder sets
             // both halves with non-negative values.
             int yAbs = TransformPartOne - (xAbs << 16);
-            int zAbs = TransformPartTwo >> 16;
+            int zAbs = (int)((uint)TransformPartTwo >> 16);
             int info = TransformPartTwo - (zAbs << 16);
 
             byte newAngle = (byte)(info >> 8);
