@@ -76,7 +76,8 @@ namespace Core.Shared.GameLogic.Aspects
         {
             // Only called after GetGuns has checked the user model; the equipment itself can still
             // be null here.
-            return GetUserEquipment().Guns;
+            var equipmentModel = GetUserEquipment();
+            return equipmentModel == null ? GetDefaultGuns() : equipmentModel.Guns;
         }
 
         public override GameObjectConfig[] GetTowers()
@@ -199,9 +200,9 @@ namespace Core.Shared.GameLogic.Aspects
                 var equipmentModel = GetUserEquipment();
                 if (equipmentModel == null)
                 {
-                    // The cache stays as an empty list here, so every later call returns false
-                    // without retrying.
+                    // The cache is cleared here, so a later call retries once the equipment is known.
                     Debug.LogError("Player equipment are null!");
+                    availeablesSkills = null;
                     return false;
                 }
                 availeablesSkills.AddRange(equipmentModel.Abilities);
