@@ -261,9 +261,10 @@ namespace Core.Shared.GameLogic.Aspects.Visual
 		{
 			if (instant)
 			{
-				// An instant jump only triggers the transition image; targetPosition is left
-				// unchanged here.
+				// An instant jump triggers the transition image and teleports the camera to the
+				// position.
 				Assets.Scripts.UI.Patterns.SingletonMonobehaviour<Assets.Scripts.UI.Common.UIBattleManager>.Instance?.TransitiveImage?.Activate();
+				TeleportTo(LookAt(pos));
 			}
 			else
 			{
