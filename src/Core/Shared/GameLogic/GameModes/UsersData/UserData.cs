@@ -136,18 +136,19 @@ namespace Core.Shared.GameLogic.GameModes.UsersData
 		{
 			// A target in both reinforcement groups still counts once; one in reinforcement and
 			// tower groups counts in both.
+			int reinforcementKills = reinforcementsKills;
+			int towerKills = towersKills;
 			if (objectGroups.Contains(ObjectGroup.Reinforcement) || objectGroups.Contains(ObjectGroup.WDReinforcement))
 			{
-				reinforcementsKills++;
+				reinforcementKills++;
 			}
 			if (objectGroups.Contains(ObjectGroup.Tower))
 			{
-				towersKills++;
+				towerKills++;
 			}
 			
-			// Counters are already bumped here, so the equality check inside never passes and the
-			// kills event always fires.
-			UpdateOtherKills(reinforcementsKills, towersKills);
+			// The new counts are passed in, so the kills event fires whenever a count changed.
+			UpdateOtherKills(reinforcementKills, towerKills);
 		}
 		
 		public bool CanBuy(int price)
