@@ -41,6 +41,7 @@ namespace Core.Shared.GameLogic.GameObjects
         {
             var newObj = new ContextFloatValue(Value, Creator)
             {
+                lastId  = lastId,
                 context = context?.ToDictionary(entry => entry.Key,
                                                 entry => entry.Value)
             };
