@@ -366,13 +366,25 @@ namespace Core.Shared.GameLogic.GameObjects
 
             if (owner != null)
             {
-                // Assumes the unit has fire, cast and death aspects; a missing one throws.
-                owner.GetActiveAspect<IFireControlAspect>().OnChangeActiveGun -= OnChangeGun;
-                owner.GetActiveAspect<ICastSkillsAspect>().OnSkillStateChange -= OnSkillStateChange;
+                // Fire and cast aspects are optional; the death aspect is assumed present.
+                var fireControlAspect = owner.GetActiveAspect<IFireControlAspect>();
+                if (fireControlAspect != null)
+                {
+                    fireControlAspect.OnChangeActiveGun -= OnChangeGun;
+                }
+                var castSkillsAspect = owner.GetActiveAspect<ICastSkillsAspect>();
+                if (castSkillsAspect != null)
+                {
+                    castSkillsAspect.OnSkillStateChange -= OnSkillStateChange;
+                }
                 owner.GetActiveAspect<IDeathAspect>().OnDeath -= OnDeath;
             }
 
-            userObject.GetActiveAspect<ICastSkillsAspect>().OnSkillStateChange -= OnSkillStateChange;
+            var userCastSkillsAspect = userObject.GetActiveAspect<ICastSkillsAspect>();
+            if (userCastSkillsAspect != null)
+            {
+                userCastSkillsAspect.OnSkillStateChange -= OnSkillStateChange;
+            }
         }
 
         public void ReleaseAspect()
