@@ -789,7 +789,14 @@ namespace Core.Shared.GameLogic.GameObjects
     private void SwitchActiveAspect(IAspect oldActiveAspect, IAspect newActiveAspect)
     {
       // oldActiveAspect can be null when the interface was never started, because StartAspects
-      // stores null. In that case this call throws.
+      // stores null. In that case the new aspect is simply stored and started.
+      if (oldActiveAspect == null)
+      {
+        this.activeAspects[newActiveAspect.InterfaceType] = newActiveAspect;
+        this.StartOrStopAspect(newActiveAspect, true);
+        return;
+      }
+
       if (oldActiveAspect.Equals(newActiveAspect))
       {
         Debug.LogSomeMagic($"Switch to already active aspect! oldActiveAspect: {oldActiveAspect} newActiveAspect: {newActiveAspect} ");
