@@ -95,14 +95,16 @@ namespace Core.Shared.GameLogic.GameObjects
                         Debug.LogError($"Don't find createObjectTargetType: {createObjectTargetType}");
                         break;
                 }
-                // Release runs after each rule. A later rule in the list reads CurrentValue only
-                // after this release.
-                distanceFloatValue.Release();
+                // Release runs once, after a rule succeeds or after every rule has failed.
                 // defaultVector3 is the "no result" signal. A real position exactly equal to
                 // (-100,-100,-100) would be skipped as a failure.
                 if (targetPosition != defaultVector3)
+                {
+                    distanceFloatValue.Release();
                     return targetPosition;
+                }
             }
+            distanceFloatValue.Release();
             Debug.LogError("Check evaluate object position config settings. Create object in Owner position");
             return GetOwnerPosition(targetObject);
         }
