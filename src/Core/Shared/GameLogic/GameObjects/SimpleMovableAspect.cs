@@ -152,7 +152,7 @@ namespace Core.Shared.GameLogic.GameObjects
             {
                 // Faces along each segment once, when a new offsetter takes over; RotationValue,
                 // when non-zero, is used as the up vector.
-                if(lastRotatedOffsetter != offsetter)
+                if(offsetter != null && lastRotatedOffsetter != offsetter)
                 {
                     transform.rotation = Quaternion.LookRotation(offsetter.EndPoint - offsetter.BeginPoint, !Config.RotationValue.IsZero() ? Config.RotationValue : Vector3.up);
                     lastRotatedOffsetter = offsetter;
