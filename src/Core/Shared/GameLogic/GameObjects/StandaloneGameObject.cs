@@ -335,8 +335,11 @@ namespace Core.Shared.GameLogic.GameObjects
 
 			SwitchActiveAspect(oldActiveAspect, realizedAspect);
 
+			activeAspects[typeof(TAspect)] = realizedAspect;
+
 			StartOrStopAspect(realizedAspect, true);
-			StartOrStopAspect(oldActiveAspect, false);
+			if (oldActiveAspect != null)
+				StartOrStopAspect(oldActiveAspect, false);
 
 			return realizedAspect;
 		}
