@@ -40,12 +40,13 @@ namespace Core.Shared.GameLogic.GameObjects
 
 		protected override void CustomUpdate()
 		{
-			// Once time runs out the effect is destroyed on every following update while the field
-			// still holds it.
+			// Once time runs out the effect is destroyed once and the field is cleared so later
+			// updates and dispose skip it.
 			if(remainingTime < 0)
             {
 				if (particleObject == null) return;
 				particleObject.Destroy();
+				particleObject = null;
 				return;
             }
 			remainingTime -= Time.deltaTime;
