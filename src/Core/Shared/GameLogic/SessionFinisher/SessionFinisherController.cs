@@ -227,9 +227,9 @@ namespace Core.Shared.GameLogic.SessionFinisher
                 var finishGameBonuses = new FinishGameBonusesContainer();
                 finishGameBonuses.Deserialize(reader);
 
-                // Overwritten per entry, so the last player read decides the value, not
-                // necessarily the current user.
-                RateUs.RateUsManager.BestPlayer = finishGameBonuses.ContainsBestPlayerBonus;
+                // Taken only from the current user's entry.
+                if (Data.Users.GetCurrent() != null && uid == Data.Users.GetCurrent().InGameUserModel.UniqueId)
+                    RateUs.RateUsManager.BestPlayer = finishGameBonuses.ContainsBestPlayerBonus;
 
                 gameResults.Add(new FinishGameData(uid, oldRank, newRank, winStreak, chipsCount, mmrPos, grantedItems, additionalItems, levelUp, finishGameBonuses, rankedGame));
             }
