@@ -21,7 +21,8 @@ namespace Core.Shared.ScenesManagment
 
         private void OnDestroy()
         {
-            instance = null;
+            if (instance == this)
+                instance = null;
         }
 
         public static void PlaceSpawnParticle(ParticleConfig particleConfig, Quaternion particleDirection, Vector3 particlePosition, bool castInFogOfWar)
