@@ -195,6 +195,7 @@ namespace Core.Sounds
         private SoundEffectsPlayer GetCachedPlayer(Vector3 position, string layer = LAYER_DEFAULT)
         {
             var layerCache = GetCacheForLayer(layer);
+            layerCache.RemoveAll(p => !p);
 
             SoundEffectsPlayer player;
             // Reuses the first idle player of this layer, otherwise creates a new one named after
@@ -242,8 +243,8 @@ namespace Core.Sounds
         {
             // Reuses an existing player component on obj so repeated calls do not stack
             // components.
-            var player = obj.GetComponent<SoundEffectsPlayer>() ??
-                         obj.AddComponent<SoundEffectsPlayer>();
+            var player = obj.GetComponent<SoundEffectsPlayer>();
+            if (!player) player = obj.AddComponent<SoundEffectsPlayer>();
             return player.GetLayer(layer);
         }
 
