@@ -153,7 +153,7 @@ namespace Core.Sounds
                 yield return new WaitForSeconds(CHECK_PLAYING_END_PERIOD);
                 // Looped sources are treated as ended at once so the callback cannot wait forever;
                 // stopped or finished sources end the loop too.
-                if (source.loop || !source.isPlaying)
+                if (source.loop || !source.isPlaying || source.clip != clip)
                     break;
             }
 
