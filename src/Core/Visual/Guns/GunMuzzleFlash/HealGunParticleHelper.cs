@@ -60,8 +60,12 @@ namespace Core.Visual.Guns.GunMuzzleFlash
                     midlePoint.position = transform.position;
                 }
 
+                var changed = _show != value;
                 _show = value;
-                UpdateLineVision();
+                // LateUpdate moves the width every frame; a set only adds a step on a change, so
+                // repeated sets do not speed up the fade.
+                if (changed)
+                    UpdateLineVision();
             }
         }
 
@@ -94,6 +98,7 @@ namespace Core.Visual.Guns.GunMuzzleFlash
         [UsedImplicitly]
         protected void LateUpdate()
         {
+            UpdateLineVision();
             // Nothing moves while both lines are disabled; UpdateLineVision puts the middle point
             // on its target instead.
             if (!SomeLineIsVisible())
@@ -128,8 +133,8 @@ namespace Core.Visual.Guns.GunMuzzleFlash
         {
             if (line1)
             {
-                // The width only changes when UpdateLineVision runs, on a Show change or a fader
-                // visibility change, so a fade reaches its target only over repeated calls.
+                // The width changes each time UpdateLineVision runs, every frame from LateUpdate and
+                // on a Show or fader visibility change, so a fade reaches its target over frames.
                 _line1CurrentWidth = Vector2.SmoothDamp(_line1CurrentWidth, _show ? line1Width : Vector2.zero,
                     ref _line1CurrentWidthVelocity, Time.deltaTime * widthSmoothMove, float.MaxValue, Time.deltaTime);
                 // Below a width magnitude of 0.01 the renderer is disabled, which also stops
