@@ -156,7 +156,7 @@ namespace Core.Visual.Guns
                 return;
             }
 
-            // The index is stepped back after each removal, so the next entry is not skipped.
+            // The scan restarts after each dispatch, since dispatching may remove other entries.
             for (var i = 0; i < activeOffsetets.Count; i++)
             {
                 if (activeOffsetets[i].Offset > Time.time)
@@ -164,9 +164,10 @@ namespace Core.Visual.Guns
                     continue;
                 }
 
-                ProcessNewEvent(activeOffsetets[i].FirePhase);
+                var phase = activeOffsetets[i].FirePhase;
                 activeOffsetets.RemoveAt(i);
-                i--;
+                ProcessNewEvent(phase);
+                i = -1;
             }
         }
 
