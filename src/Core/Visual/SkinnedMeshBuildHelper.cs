@@ -28,7 +28,7 @@ namespace Core.Visual {
 			}
 
 			var renderers = injectObject.GetComponentsInChildren<Renderer>(true);
-			var skins = injectObject.GetComponentsInChildren<SkinnedMeshRenderer>();
+			var skins = injectObject.GetComponentsInChildren<SkinnedMeshRenderer>(true);
 			
 			InjectAllToHierarchy( injectObject.transform, target );
 			
@@ -91,7 +91,7 @@ namespace Core.Visual {
 		private static void InjectAllToHierarchy( Transform baseTransform, Transform target ) {
 			ChangeParent( baseTransform, target );
 			
-			foreach( Transform forCopy in baseTransform ) {
+			foreach( Transform forCopy in GetChildren( baseTransform ) ) {
 				CascadeInjectHierarchy(forCopy, target);
 			}
 		}
@@ -107,7 +107,7 @@ namespace Core.Visual {
 			
 			foreach( Transform targetChild in target ) {
 				if( targetChild.name == forCopy.name ) {
-					foreach( Transform targetChildChild in forCopy ) {
+					foreach( Transform targetChildChild in GetChildren( forCopy ) ) {
 						CascadeInjectHierarchy( targetChildChild, targetChild );	
 					}
 					return;
@@ -115,6 +115,14 @@ namespace Core.Visual {
 			}
 			
 			ChangeParent( forCopy, target );
+		}
+
+		private static List<Transform> GetChildren( Transform parent ) {
+			var children = new List<Transform>( parent.childCount );
+			for( int i = 0; i < parent.childCount; i++ ) {
+				children.Add( parent.GetChild(i) );
+			}
+			return children;
 		}
 
 		/// <summary>
