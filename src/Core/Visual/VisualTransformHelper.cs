@@ -264,6 +264,9 @@ namespace Core.Visual
 				
 				// The search starts at the parent transform so a node does not find itself. The
 				// nearest IVisualTransform above becomes its parent, otherwise the start node.
+				var localPos = transform.transform.localPosition;
+				var localRot = transform.transform.localRotation;
+				var localScale = transform.transform.localScale;
 				var aboutParentTrans = transform.transform.parent.GetComponentInParent<IVisualTransform>();
 				if (aboutParentTrans != null)
 				{
@@ -273,6 +276,9 @@ namespace Core.Visual
 				{
 					startNode.AddChild(transform, transform.transform.parent);
 				}
+				transform.transform.localPosition = localPos;
+				transform.transform.localRotation = localRot;
+				transform.transform.localScale = localScale;
 			}
 		}
 	}
