@@ -80,7 +80,7 @@ namespace Core.Visuals
 			
 			var skinConfig = gunConfig.GetSkin(clothes);
 			CreateMenuGunVisual(transform, skinConfig, gunId[0]);
-			return skinConfig.SnatchType;
+			return skinConfig != null ? skinConfig.SnatchType : GunAnimationSnatchType.NaN;
 		}
 
 		private static void CreateMenuGunVisual(Transform root, GunSkinConfig config, string weaponId)
