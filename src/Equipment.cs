@@ -259,7 +259,11 @@ public class Equipment
         clothes = ReachArray("clothes", jsonObj);
 
         if (withCharacterId)
-            characterId = ReachArray("characterId", jsonObj)[0];
+        {
+            string[] ids = ReachArray("characterId", jsonObj);
+            if (ids != null && ids.Length > 0)
+                characterId = ids[0];
+        }
 
         string[] tmp = ReachArray("map", jsonObj);
         if (tmp.Length > 0)
