@@ -30,6 +30,12 @@ public class FinishBoardNewChipMessage : MonoBehaviour
     
     public void Activate(int level)
     {
+        foreach (Transform oldItem in chipHolder.transform)
+        {
+            Destroy(oldItem.gameObject);
+        }
+        unlockableButtons.Clear();
+
         // Falls back to the additional granted items when the main list is null or empty.
         var grantedItems = Core.Client.Game.Data.ModeData.SessionFinisher.GetGrantedItems();
         if (grantedItems == null || grantedItems.Length <= 0)
@@ -50,8 +56,8 @@ public class FinishBoardNewChipMessage : MonoBehaviour
             }
         }
 
-        // The list is cleared only in Hide, so buttons from an earlier Activate would be labelled
-        // again if Hide was skipped.
+        // The list and the holder's labels are cleared at the start of each Activate, so only the
+        // buttons created above are labelled here.
         foreach (var lowLevelChip in unlockableButtons)
         {
             var newItem = Instantiate<GameObject>(itemTextPrefab);
