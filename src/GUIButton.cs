@@ -107,7 +107,7 @@ public class GUIButton
                         touch.phase == TouchPhase.Canceled ) 
 					{
 						wasReleased = true;
-						wasReleasedOutside = !currRect.Contains(touch.position);
+						wasReleasedOutside = !currRect.Contains(new Vector2(touch.position.x, Screen.height-touch.position.y));
 						isPressed = false;
 					}
 				}
@@ -120,7 +120,7 @@ public class GUIButton
 				if(Input.GetMouseButtonUp(0))
 				{
 					wasReleased = true;
-					wasReleasedOutside = !currRect.Contains(Input.mousePosition);
+					wasReleasedOutside = !currRect.Contains(new Vector2(Input.mousePosition.x, Screen.height-Input.mousePosition.y));
 					isPressed = false;
 				}
 			}
@@ -132,7 +132,7 @@ public class GUIButton
 		for(int i = 0; i < Input.touchCount; i++)
 		{
 			Touch touch = Input.GetTouch(i);
-			if(touch.phase == TouchPhase.Began && rect.Contains(touch.position))
+			if(touch.phase == TouchPhase.Began && rect.Contains(new Vector2(touch.position.x, Screen.height-touch.position.y)))
 			{
 				//found!
 				return touch.fingerId;
