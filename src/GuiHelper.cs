@@ -18,6 +18,10 @@ public static class GuiHelper
 		if (_coloredLineTexture == null || _coloredLineColor != color)
 		{
 			_coloredLineColor = color;
+			if (_coloredLineTexture != null)
+			{
+				Object.Destroy(_coloredLineTexture);
+			}
 			_coloredLineTexture = new Texture2D(1, 1);
 			_coloredLineTexture.SetPixel(0, 0, _coloredLineColor);
 			_coloredLineTexture.wrapMode = TextureWrapMode.Repeat;
