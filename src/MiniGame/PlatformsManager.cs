@@ -108,8 +108,13 @@ namespace MiniGame
         
         public static void StartNextPlatform()
         {
-            // Loops until a random pick is idle; if every cached platform is moving this never
-            // returns.
+            // Loops until a random pick is idle; if every cached platform is moving no platform
+            // is started.
+            if (_platformsCache.TrueForAll(p => p.IsMoved()))
+            {
+                return;
+            }
+            
             while (true)
             {
                 var platform = _platformsCache[UnityEngine.Random.Range(0, _platformsCache.Count)];
