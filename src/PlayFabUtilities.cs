@@ -73,7 +73,7 @@ public class PlayFabUtilities
         }
         // With pulsation the colon is hidden on odd seconds, so it blinks once per second.
         var dots = !pulsation || span.Seconds % 2 == 0 ? SEPARATOR_VISIBLE : SEPARATOR_INVISIBLE;
-        if (span.TotalHours > 1)
+        if (span.TotalHours >= 1)
         {
             // Outside timer mode, whole hours are shown as hours only and the seconds are ignored.
             if (span.Minutes == 0 && !timerMode)
