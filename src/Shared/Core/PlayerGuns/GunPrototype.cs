@@ -22,7 +22,7 @@ namespace Shared.Core.PlayerGuns
 
             JsonObject gunInfo = PlayFab.Json.JsonWrapper.DeserializeObject<JsonObject>(item.CustomData);
             
-            JsonObject jsonObject = gunInfo[CUSTOM_DATA_GUN_INFO] as JsonObject;
+            JsonObject jsonObject = gunInfo.ContainsKey(CUSTOM_DATA_GUN_INFO) ? (gunInfo[CUSTOM_DATA_GUN_INFO] as JsonObject) : null;
             if(jsonObject == null) {
                 jsonObject = new JsonObject();
             }
