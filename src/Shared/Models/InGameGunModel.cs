@@ -37,7 +37,7 @@ namespace Shared.Models
 		}
        
         public InGameGunModel(GunItemData data) : this() {
-			GunId = data.Id = UnityEngine.Random.value.ToString("#,#############");
+			GunId = Guid.NewGuid().ToString();
 			Prototype = data.Id;
 			Durability = int.MaxValue;
 			PerksCount = data.PerksList.Length;
