@@ -398,9 +398,17 @@ namespace SolleTia.BackEnd.Inventory
 				FunctionName = "sellItem",
 				FunctionParameter = new {ItemInstanceId = itemId},
 			};
-			// Any script result counts as a sale; FunctionResult is only logged.
+			// A script error or a status other than "OK" counts as a failed sale; FunctionResult is logged.
 			System.Action<ExecuteCloudScriptResult> onResult = delegate(ExecuteCloudScriptResult result)
 			{
+				var resultObject = result.FunctionResult as JsonObject;
+				if (result.Error != null
+				    || (resultObject != null && resultObject.ContainsKey("status") && resultObject["status"] as string != "OK"))
+				{
+					Debug.LogError("sellItem error no OK: " + result.FunctionResult + " #eror:" + result.Error);
+					callBack(false);
+					return;
+				}
 				callBack(true);
 				Debug.Log("sell return value: " + result.FunctionResult);
 			};
