@@ -102,6 +102,7 @@ namespace SolleTia.BackEnd.Inventory
 					if (result.Error != null)
 					{
 						Debug.LogErrorPlayFab(result.Error.Message + " " + result.Error.Error + " " + result.Error.StackTrace);
+						PlayFabBasicLoader.Instance.GunRefreshResult = true;
 					}
 					else if (funResult != null)
 					{
@@ -118,6 +119,10 @@ namespace SolleTia.BackEnd.Inventory
 							instance.StartCoroutine(UpdateInventoryWithContinueLoading());
 						}
 
+					}
+					else
+					{
+						PlayFabBasicLoader.Instance.GunRefreshResult = true;
 					}
 				};
 				Action<PlayFabError> onError = error =>
