@@ -732,12 +732,20 @@ namespace SolleTia.BackEnd
                             }
                             else
                             {
+                                if (callBack != null)
+                                {
+                                    callBack(true, null, false);
+                                }
                                 UpdateFriendList(false, updateCallback);
                             }
                         }
                         else
                         {
                             Debug.LogError(result.FunctionResult);
+                            if (callBack != null)
+                            {
+                                callBack(false, null, false);
+                            }
                             if (updateCallback != null)
                             {
                                 updateCallback(true);
@@ -773,6 +781,10 @@ namespace SolleTia.BackEnd
 
                 Action<PlayFabError> errorCallback = error =>
                 {
+                    if (callBack != null)
+                    {
+                        callBack(false, null, false);
+                    }
                     if (updateCallback != null)
                     {
                         updateCallback(true);
@@ -1022,7 +1034,7 @@ namespace SolleTia.BackEnd
                     if (checkForPlayerId)
                     {
                         // With checkForPlayerId, errors other than AccountNotFound, or an id that
-                        // cannot be resolved, end without calling callBack or showing an error.
+                        // cannot be resolved, call callBack with false and show an error.
                         if (error.Error == PlayFabErrorCode.AccountNotFound)
                         {
                             string playfabId = PlayFabCtrl.UniquePlayerIDToPlayfabID(userName);
@@ -1030,6 +1042,22 @@ namespace SolleTia.BackEnd
                             {
                                 SendFriendRequestToPlayer(playfabId, callBack);
                             }
+                            else
+                            {
+                                UIAlertView.ShowNotification("friends_screen_send_invite_wrong_name_param");
+                                if (callBack != null)
+                                {
+                                    callBack(false);
+                                }
+                            }
+                        }
+                        else
+                        {
+                            if (callBack != null)
+                            {
+                                callBack(false);
+                            }
+                            PlayFabErrorCtrl.onError(error);
                         }
                     }
                     else
