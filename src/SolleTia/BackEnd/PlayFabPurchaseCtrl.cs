@@ -94,7 +94,7 @@ namespace SolleTia.BackEnd
 
             // Consumable usage count wins over bundle contents; for a bundle, count is the number
             // of bundled items plus result tables, for example 2 items and 1 table give 3.
-            if (ctItem.Consumable.UsageCount.HasValue)
+            if (ctItem.Consumable != null && ctItem.Consumable.UsageCount.HasValue)
                 itemCount = ctItem.Consumable.UsageCount.Value;
             else if (ctItem.Bundle != null) {
                 if (ctItem.Bundle.BundledItems != null)
@@ -425,11 +425,10 @@ namespace SolleTia.BackEnd
 
             Action<ExecuteCloudScriptResult> onResult = (ExecuteCloudScriptResult result) =>
             {
-                // A null FunctionResult makes the indexer throw inside the callback, and the
-                // caller is then never called back.
+                // A null or non-object FunctionResult is reported to the caller as a failure.
                 JsonObject jsonResult = result.FunctionResult as JsonObject;
 
-                string status = jsonResult["status"] as string;
+                string status = jsonResult != null ? jsonResult["status"] as string : null;
 
                 if (status != "OK")
                 {                                                      
