@@ -578,6 +578,7 @@ namespace SolleTia.BackEnd
                                     "Upgrade",
                                     itemClass
                                 });
+                            return;
                         }
                         else if (resultJson.ContainsKey("messageValue"))
                         {
@@ -639,6 +640,7 @@ namespace SolleTia.BackEnd
                                 if (onFinish != null)
                                    onFinish(true, String.Empty);
                             }, true, true);
+                            return;
                         }
                         else if (resultJson.ContainsKey("messageValue"))
                         {
@@ -711,6 +713,7 @@ namespace SolleTia.BackEnd
                                         itemClass
                                     });
                             }, true, true);
+                            return;
                         }
                         else if (resultJson.ContainsKey("messageValue"))
                         {
