@@ -327,7 +327,7 @@ namespace SolleTia.BackEnd
                     JsonObject jsonResult = result.FunctionResult as JsonObject;
                     string status = jsonResult["status"] as string;
 
-                    // A status other than OK is only logged, and no callback runs on that path.
+                    // A status other than OK is logged and then reported through the callback.
                     if (status == "OK")
                     {
                         // The server's level and remaining EX balance replace the local values, so
@@ -343,6 +343,7 @@ namespace SolleTia.BackEnd
                     else
                     {
                         Debug.LogErrorPlayFab("PlayFabGetRevard: " + result.FunctionResult);
+                        resultAndCallback(false);
                     }
                 }
                 catch (System.Exception e)
