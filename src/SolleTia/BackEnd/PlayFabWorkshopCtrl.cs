@@ -142,7 +142,7 @@ namespace SolleTia.BackEnd
                 if (WorkshopHelper.ValidateCatalogItem(catalogItem))
                 {
                    var info = WorkshopHelper.ParseWorkshopItemInfo(catalogItem);
-                   AvailableProducedItems.Add(catalogItem, info);
+                   AvailableProducedItems[catalogItem] = info;
                 }
             }
         }
