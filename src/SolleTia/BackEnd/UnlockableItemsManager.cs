@@ -266,7 +266,8 @@ namespace SolleTia.BackEnd
                     foreach (List<string> item in items)
                     {
                         GameplayItemInfo info = UnlockableItemFromTitleDataInfo(category, item);
-                        allGameplayItems.Add(info);
+                        if (info != null)
+                            allGameplayItems.Add(info);
                     }
                 }
             }
@@ -504,6 +505,8 @@ namespace SolleTia.BackEnd
                 {
                     string errorMessage = resultObject["messageValue"] as string;
                     NotificationViewManager.ShowErrorWindow(errorMessage);
+
+                    LoadPlayerUnlockableItemsState();
 
                     callBack?.Invoke(false, itemId);
 
