@@ -227,10 +227,10 @@ namespace SolleTia.CharacterUpgrades
             PremiumCharacterAdditionalChips = int.Parse(chipOptions[CHIPS_PREMIUM_ADDITIONAL].ToString());
             chipsLevelsExperiences = JsonWrapper.DeserializeObject<List<int>>(PlayFabTitleDataCtrl.TitleData[CHIPS_LEVELS_EXPERIENCE]);
 
-			// Adds up all per-level chip costs, e.g. costs [1,2,3] give 6.
+			// Counts the per-level chip costs, e.g. costs [1,2,3] give 3.
 			MaxUpgradeLevel = 0;
 			for (int i = 0; i < ChipsCharacteristicsCosts.Count; i++)
-				MaxUpgradeLevel += ChipsCharacteristicsCosts[i];
+				MaxUpgradeLevel++;
         }
 
         private static void ReadChipsCharacteristics(JsonObject upgradableItemOptions)
