@@ -120,10 +120,9 @@ namespace SolleTia.CharacterUpgrades.UI
 
 		private void WriteTimeToActivate()
 		{
-			// Hides the timer only when the upgrade is neither flagged as running nor still in the
-			// future.
-			if (!currentCharacteristicsValue.IsUnderUpgrade &&
-			    currentCharacteristicsValue.TimeToActivate < PlayFabCtrl.ServerTime)
+			// Hides the timer once the upgrade time has passed, even while it is still flagged as
+			// running.
+			if (currentCharacteristicsValue.TimeToActivate < PlayFabCtrl.ServerTime)
 			{
 				if (characteristicsUpgradeRemainingTime.gameObject.activeSelf)
 				{
