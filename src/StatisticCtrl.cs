@@ -221,7 +221,7 @@ public class StatisticCtrl : MonoBehaviour
  public static void SendPurchaseEvent(Product product)
  {
     var currency = product.metadata.isoCurrencyCode;
-    var amount = decimal.ToInt32(product.metadata.localizedPrice);
+    var amount = decimal.ToInt32(product.metadata.localizedPrice * 100);
     var store_specific_id = product.definition.storeSpecificId;
     
     GameAnalytics.NewBusinessEvent(currency, amount, string.Empty, store_specific_id, string.Empty);
