@@ -91,7 +91,11 @@ public class TouchManager : MonoBehaviour
 
         // mouse support for debug
         Vector2 mousePos = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
-        if (Input.GetMouseButtonDown(0))
+        if (Input.simulateMouseWithTouches && Input.touchCount > 0)
+        {
+            // The mouse is simulated from touches that were already reported above.
+        }
+        else if (Input.GetMouseButtonDown(0))
         {
             // The mouse is reported as touch id 1.
             onTouchBegin.Send(this, 1, mousePos);
