@@ -61,7 +61,7 @@ public class TutorialAction_GameObjects : TutorialAction
     GameObject FindInSaved(string goName)
     {
         foreach (GameObject go in savedObjects)
-            if (go.name == goName)
+            if (go != null && go.name == goName)
                 return go;
         return null;
     }
