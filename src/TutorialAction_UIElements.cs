@@ -144,14 +144,14 @@ public partial class TutorialAction_UIElements : TutorialAction
     }
 
     /// <summary>
-    /// Exact, case-sensitive name match over the cache only; there is no scene search. It does not
-    /// skip destroyed entries the way FindUIElemrnt does.
+    /// Exact, case-sensitive name match over the cache only; there is no scene search. Destroyed
+    /// entries are skipped the way FindUIElemrnt does.
     /// </summary>
     private GameObject UIElementWithName(string name)
     {
         foreach (GameObject go in uiElements)
         {
-            if (go.name.Equals(name))
+            if (go != null && go.name.Equals(name))
             {
                 return go;
             }
@@ -220,9 +220,9 @@ public partial class TutorialAction_UIElements : TutorialAction
             button.interactable = activate;
         }
 
-        // Without the includeInactive flag, inactive DraggableButtons keep their previous enabled
-        // state.
-        var dragableButtons = elementGO.GetComponentsInChildren<DraggableButton>();
+        // Inactive DraggableButtons are included as well, so they do not keep their previous
+        // enabled state.
+        var dragableButtons = elementGO.GetComponentsInChildren<DraggableButton>(true);
         foreach (var dragable in dragableButtons)
         {
             dragable.enabled = activate;
