@@ -145,8 +145,8 @@ namespace UI.ResultScreen
         }
 
         /// <summary>
-        /// Waits the remove duration and then drops the element from the list; the element is
-        /// neither moved nor destroyed, and the other cards are not repositioned.
+        /// Waits the remove duration and then drops the element from the list and destroys it;
+        /// the other cards are not repositioned.
         /// </summary>
         protected IEnumerator AnimateRemovingElementCoroutine(GameObject element)
         {
@@ -161,6 +161,7 @@ namespace UI.ResultScreen
             }
 
             gridElements.Remove(element);
+            Destroy(element);
 		
             if(removeElementCoroutine != null)
             {
