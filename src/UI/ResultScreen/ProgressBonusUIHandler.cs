@@ -306,6 +306,8 @@ namespace UI.ResultScreen
             if(progressBonus.Received) 
             {
                 SafeEnableObject(nonReceivedBonusActionText, false);
+                SafeEnableObject(nonReceivedAdsBonusSprite, false);
+                SafeEnableObject(nonReceivedPremuiumBonusSprite, false);
 
                 SafeEnableObject(matchBonusSprite, false);
                 SafeEnableObject(adsBonusSprite, false);
