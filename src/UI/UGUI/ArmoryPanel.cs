@@ -715,10 +715,21 @@ namespace UI.UGUI
                 return;
             }
 
-            // Falls back to the first child of the grid. This assumes at least one gun button
-            // exists. If the first child has been hidden as another character's unique gun, it is
-            // still selected.
-            var btn = yourGuns.transform.GetChild(0).gameObject;
+            // Falls back to the first visible child of the grid. Buttons hidden as another
+            // character's unique gun are skipped. Nothing is selected when no button is visible.
+            GameObject btn = null;
+            foreach (Transform child in yourGuns.transform)
+            {
+                if (child.gameObject.activeSelf)
+                {
+                    btn = child.gameObject;
+                    break;
+                }
+            }
+            if (btn == null)
+            {
+                return;
+            }
             OnClickYourGun(btn, forceScrollToItem);
         }
 
