@@ -68,7 +68,7 @@ namespace UI.UGUI
  
         public void HidePerksPanel()
         {
-            perksLayouotPanel.SetActive(true);
+            perksLayouotPanel.SetActive(false);
         }
 
         public void ShowPerksPanel()
