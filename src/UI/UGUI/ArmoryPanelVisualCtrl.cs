@@ -158,7 +158,7 @@ namespace UI.UGUI
 
         public void SetCalibratedGun(InGameGunModel calibratedGun, bool forceSliders)
         {
-            ShowGunInstance(_gun, forceSliders);
+            ShowGunInstance(calibratedGun, forceSliders);
         }
 
         public void ShowProgression(bool show)
