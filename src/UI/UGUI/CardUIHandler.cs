@@ -148,7 +148,7 @@ namespace UI.UGUI
                 cardGraphicHandler.label1.text = itemInfo.CardTitle;
                 cardGraphicHandler.label2.text = itemInfo.DescriptionShort;
 
-                var customData = JsonWrapper.DeserializeObject<JsonObject>(catalogItem.CustomData);
+                var customData = JsonWrapper.DeserializeObject<JsonObject>(catalogItem.CustomData) ?? new JsonObject();
 
                 bool showCounter = customData.ContainsKey("MaxCountLimit") && catalogItem.Tags != null && catalogItem.Tags.Contains("#$%#$%#");
 
@@ -185,6 +185,10 @@ namespace UI.UGUI
                     // The bundle's currencies are copied so later changes to this dictionary do
                     // not touch the catalog item.
                     virtualCurriencesForGrant = new Dictionary<string, uint>(catalogItem.Bundle.BundledVirtualCurrencies);
+                }
+                else
+                {
+                    virtualCurriencesForGrant = null;
                 }
 
                 // A refill always starts with the duplicate window hidden; ShowDublicateWindow
