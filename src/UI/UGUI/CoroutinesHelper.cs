@@ -63,7 +63,10 @@ namespace UI.UGUI
         /// </summary>
         private void OnDestroy()
         {
-            instance = null;
+            if (instance == this)
+            {
+                instance = null;
+            }
         }
     }
 }
