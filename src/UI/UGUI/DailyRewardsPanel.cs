@@ -390,7 +390,7 @@ namespace UI.UGUI
         {
             RemoveAllRewards();
 
-            _indexOfNext = 0;
+            _indexOfNext = -1;
 
             for (int i = 0; i < PlayFabDailyRewardsCtrl.Rewards.Count; i++)
             {
@@ -437,8 +437,8 @@ namespace UI.UGUI
                 {
                     // After the loop this holds the last collected day. The next day is that index
                     // plus one, clamped to the list. For example, with days 0 to 2 collected out
-                    // of 7, the next index is 3. With none collected it is 1, because the +1 is
-                    // applied to the starting 0.
+                    // of 7, the next index is 3. With none collected it is 0, because the +1 is
+                    // applied to the starting -1.
                     _indexOfNext = i;
                 }
 
