@@ -14,8 +14,8 @@ namespace UI.UGUI
     public class EquipmentAnimator : MonoBehaviour
     {
         /// <summary>
-        /// These values double as Animator bool parameter names, except SLOTS_HIDE, which has no
-        /// reset in AnimateToSelectedCategory.
+        /// These values double as Animator bool parameter names; AnimateToSelectedCategory resets
+        /// them all before setting the selected one.
         /// </summary>
         public const string SLOTS_HIDE = "hide";
         public const string SLOTS_ABILITIES = "abilities";
@@ -132,8 +132,8 @@ namespace UI.UGUI
         }
 
         public void ResetScaleAnchors() {
-            // Skips the equipment-mode check; sets "hide" as the animator bool, which is never
-            // cleared here.
+            // Skips the equipment-mode check; sets "hide" as the animator bool, which is cleared
+            // when another category is selected.
             SelectedCategory = SLOTS_HIDE;
             AnimateToSelectedCategory();
         }
@@ -141,6 +141,7 @@ namespace UI.UGUI
         private void AnimateToSelectedCategory()
         {
             // All bools are cleared first, so only the selected category stays true.
+            pickedSlotsAnimator.SetBool(SLOTS_HIDE, false);
             pickedSlotsAnimator.SetBool(SLOTS_ABILITIES, false);
             pickedSlotsAnimator.SetBool(SLOTS_COMMON, false);
             pickedSlotsAnimator.SetBool(SLOTS_CHARACTERS, false);
