@@ -126,6 +126,8 @@ namespace UI.UGUI
                 // "##.##" prints nothing for 0, and rounds 1.256 to "1.26".
                 clipSize.text = config.ClipSize.ToString("##.##");
                 reloadTime.text = config.ReloadTime.ToString("##.##");
+                clipSize.gameObject.SetActive(true);
+                reloadTime.gameObject.SetActive(true);
             }
         }
 
@@ -167,8 +169,9 @@ namespace UI.UGUI
             if (config != null)
             {
 
-                // The label text is set but its visibility is left as it is.
+                // The label text is set and the label is shown.
                 timeLabel.text = config.CoolDownTime.ToString();
+                timeLabel.gameObject.SetActive(true);
             }
             else if ((bool) timeLabel)
             {
