@@ -122,10 +122,10 @@ namespace UI.UGUI
             foreach (var slot in instance.commonSlots)
             {
                 if (slot.IsSlotForbidden)
-                    return;
+                    break;
 
                 if (slot.Filled && instance.selectEquipment.IsWeapon(slot.Id))
-                    return;
+                    break;
 
                 slot.Clear();
             }
@@ -138,7 +138,7 @@ namespace UI.UGUI
                 foreach (var slot in instance.commonSlots)
                 {
                     if (slot.IsSlotForbidden || !slot.Filled)
-                        return;
+                        break;
 
                     slot.Clear();
                 }
@@ -490,9 +490,8 @@ namespace UI.UGUI
                 && !String.IsNullOrEmpty(previusItemId))
             {
                 var newItemSlot = FindCommonSlots(newItemId);
-                // FindCommonSlots returns a new list, so this reference comparison with
-                // commonSlots is always true and the method returns early.
-                if (newItemSlot != commonSlots)
+                // Only items that FindCommonSlots places in the common slots are checked.
+                if (newItemSlot == null || selectEquipment.IsAbility(newItemId))
                     return true;
 
                 var isTowerEquipment = selectEquipment.IsTower(newItemId)
