@@ -136,7 +136,7 @@ namespace UI.UGUI
 			set
 			{
 				cardPreview = value;
-				countLabel.gameObject.SetActive(false);
+				countLabel.gameObject.SetActive(!value);
 			}
 		}
 
