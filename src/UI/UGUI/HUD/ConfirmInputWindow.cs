@@ -20,8 +20,8 @@ namespace UI.UGUI.HUD
         {
             if (onConfirm != null)
             {
-                // The value passed is confirmInputLabel.text, not input.text.
-                onConfirm(true, confirmInputLabel.text);
+                // The value passed is input.text, the text the user typed.
+                onConfirm(true, input.text);
             }
 
             gameObject.SetActive(false);
