@@ -16,9 +16,9 @@ namespace UI.UGUI.HUD
 
         public void Show()
         {
-            // Calls on an inactive object are ignored, so the object must already be active in the
-            // hierarchy for Show to take effect.
-            if (!gameObject.activeInHierarchy)
+            // Calls while a parent is inactive are ignored, so the parent must already be active in
+            // the hierarchy for Show to take effect.
+            if (transform.parent != null && !transform.parent.gameObject.activeInHierarchy)
                 return;
             
             showing = true;
