@@ -131,6 +131,8 @@ namespace UI.UGUI
 					Destroy(inviteHandler.gameObject);
 				}
 			}
+
+			uiBlocker.raycastTarget = false;
 		}
 	}
 }
