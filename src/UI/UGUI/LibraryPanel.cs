@@ -311,6 +311,9 @@ namespace UI.UGUI
             if (selectedButton != socialButton.gameObject)
                 ScaleTweenerReplace.Begin(socialButton.gameObject, duration, deselectScale);
 
+            if (selectedButton != tutorialBtn.gameObject)
+                ScaleTweenerReplace.Begin(tutorialBtn.gameObject, duration, deselectScale);
+
             if (selectedButton != null)
                 ScaleTweenerReplace.Begin(selectedButton, duration, selectScale);
         }
