@@ -173,18 +173,13 @@ namespace UI.UGUI
                 if(!localPlayerMemberStatus.HasValue)
                     localPlayerMemberStatus = MatchRoomController.GetLocalPlayerMemberStatus();
 
-                // For a non-master, the buttons are turned on only while canUpdateButtons is still
-                // false. Once it is true, the group state comes from the Default group as computed
-                // above.
-                if (MatchRoomController.Room != null &&
+                // For a non-master, the buttons stay on only while in a named room with everyone
+                // present, with no pending status change and no leave in progress.
+                matchButtonsState &= MatchRoomController.Room != null &&
                     !string.IsNullOrEmpty(MatchRoomController.Room.Name) &&
                     MatchRoomController.IsAllInMatchRoom &&
                     !waitingOfChangeMemberStatus &&
-                    !leaveInProgress && 
-                    !canUpdateButtons)
-                {
-                    matchButtonsState = true;
-                }
+                    !leaveInProgress;
 
                 ChangeReadyButtonsState();
 
