@@ -221,7 +221,7 @@ namespace UI.UGUI
                     }
                     else
                     {
-                        var character = PlayFabEquipmentCtrl.SelectedCharacter;
+                        var character = PlayFabCtrl.PlayFabId == _playfabId ? PlayFabEquipmentCtrl.SelectedCharacter : player.Equipment.characterId;
                         requestInProgress = false;
                         // Rebuild the preview only when character, team or visual flag changed, or
                         // the texture is gone; rebuilding each frame would recreate the camera and
