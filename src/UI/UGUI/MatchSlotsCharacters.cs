@@ -404,10 +404,15 @@ namespace UI.UGUI
         }
 
         /// <summary>
-        /// Unlike LateUpdate, this does not check that a room exists before rebuilding.
+        /// Like LateUpdate, this only rebuilds while a room exists; otherwise the rebuild waits for LateUpdate.
         /// </summary>
         private void OnEnable()
         {
+            if (MatchRoomController.Room == null)
+            {
+                needUpdate = true;
+                return;
+            }
             UpdateSlots();
         }
     }
