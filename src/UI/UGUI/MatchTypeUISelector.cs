@@ -51,7 +51,10 @@ namespace UI.UGUI
             }
             
             gameObject.SetActive(value);
-            OnSelectionChangeEnd(scrollSnap.CurrentPage);
+            if (value)
+            {
+                OnSelectionChangeEnd(scrollSnap.CurrentPage);
+            }
         }
         
         private void Awake()
