@@ -79,6 +79,11 @@ namespace UI.UGUI
 			GameState.onStateChanged += OnStateChanged;
 		}
 
+		private void OnDestroy()
+		{
+			GameState.onStateChanged -= OnStateChanged;
+		}
+
 
 		private void OnStateChanged(GameState.State state)
 		{
