@@ -144,6 +144,7 @@ namespace UI.UGUI
                 PlayFabMinerCtrl.GetMinerUIInfo(showedMinerInfo.Id, showedMinerInfo.MinerViewMode);
             if (newMinerInfo != null)
             {
+                showedMinerInfo = newMinerInfo;
                 newMinerInfo.DiscountMiner = PlayFabMinerCtrl.DiscountMiner;
                 showedMinerUIHandler?.ConfigureMinerUI(newMinerInfo);
             }
