@@ -146,19 +146,26 @@ namespace UI.UGUI.Offers
             {
                 return true;
             }
-            if (CanShowOffer(ShowedOfferType.Common))
+            if (CanShowOfferWithoutStoringTime(ShowedOfferType.Common))
             {
                 return true;
             }
-            if (CanShowOffer(ShowedOfferType.Content))
+            if (CanShowOfferWithoutStoringTime(ShowedOfferType.Content))
             {
                 return true;
             }
-            if (CanShowOffer(ShowedOfferType.Currency))
+            if (CanShowOfferWithoutStoringTime(ShowedOfferType.Currency))
             {
                 return true;
             }
             return false;
+        }
+
+        // Same as CanShowOffer, but a type with no stored time counts as due and nothing is written
+        private static bool CanShowOfferWithoutStoringTime(ShowedOfferType offerType)
+        {
+            return OffersForPopupExists(offerType)
+                && (!PlayerPrefs.HasKey(PlayFabCtrl.PlayFabId + offerType.ToString()) || NeedShowOfferInPopupByCooldown(offerType));
         }
 
         // Is Offer from type: exist and regular for show
