@@ -69,6 +69,7 @@ namespace UI.UGUI.Offers
                 return;
             }
 
+            SubmitShowedCommons(nextAvailableOffers);
             ConfigureUI(nextAvailableOffers);
         }
 
