@@ -67,6 +67,10 @@ namespace UI.UGUI
             // Values may arrive as strings or numbers or bools, so non-strings go through ToString
             // first.
             string strValue = json[key] as string ?? json[key].ToString();
+            if (strValue == "0" || strValue == "1")
+            {
+                return strValue == "1";
+            }
             return bool.Parse(strValue);
         }
 
