@@ -20,6 +20,7 @@ namespace UI.UGUI
 
         public virtual bool ProcessNotificationEvent()
         {
+            notificationStatus = ProcessNotificationLogic();
             return notificationStatus;
         }
 
