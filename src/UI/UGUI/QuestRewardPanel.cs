@@ -82,6 +82,10 @@ namespace UI.UGUI {
             
             // The changed quest map is copied, so later updates to the controller do not alter the
             // sequence being shown.
+            foreach (QuestsUIHandler oldQuest in quests)
+            {
+                Destroy(oldQuest.gameObject);
+            }
             quests.Clear();
             changedQuests.Clear();
             if (PlayFabQuestsCtrl.Instance.ChangedQuests.Count != 0)
