@@ -515,6 +515,8 @@ namespace UI.UGUI
 					}
 				}
 			}
+
+			currentRankFullNumber = newRankFullNumber;
 		}
 
 		/// <summary>
