@@ -104,7 +104,7 @@ namespace UI.UGUI
                 int stopElementIndex = elements.IndexOf(stopElement);
                 // Keeps spinning for at least one second, and until the target reaches the
                 // selected index in the rotating list. After that, it only closes in.
-                if (centerElementIsSet || stopElementIndex < selectedElementIndex || Time.unscaledTime - startTime < 1)
+                if (!centerElementIsSet && (stopElementIndex < selectedElementIndex || Time.unscaledTime - startTime < 1))
                 {
                     LoopMove(currentSpeed * Time.deltaTime);
                 }
