@@ -158,8 +158,9 @@ namespace UI.UGUI
             float position = scroll.horizontalNormalizedPosition;
             // Maps the scroll's normalized position (0..1) to a product index. Example: 5 products
             // at position 0.6 give Lerp(0, 4, 0.6) = 2.4, which rounds to index 2. With one
-            // product it is always 0. With an empty list it is -1, which differs from the start
-            // value of lastIndex only if a snap has already run.
+            // product it is always 0. With an empty list there is nothing to select.
+            if (products.Count == 0)
+                return;
             int index = Mathf.RoundToInt(Mathf.Lerp(0, products.Count - 1, position));
 
             // Selection and button refresh run only when the rounded index changes, not every
@@ -1073,13 +1074,17 @@ namespace UI.UGUI
                         continue;
 
                     // The handler is added to the grid before IsAvailable is checked. A rejected
-                    // one stays as a child of the grid but is not added to the category.
+                    // one is hidden and destroyed and is not added to the category.
                     GameObject uiHanlder = UIHelper.AddChild(grid, catalogPrefab);
 
                     ShopProductUIHandler product = uiHanlder.GetComponent<ShopProductUIHandler>();
 
                     if (!product.IsAvailable(catalogItem))
+                    {
+                        uiHanlder.SetActive(false);
+                        Destroy(uiHanlder);
                         continue;
+                    }
 
                     // Ids come from the catalog item, overwriting any values set on the prefab.
                     product.productId = catalogItem.ItemId;
