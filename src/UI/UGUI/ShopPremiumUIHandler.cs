@@ -20,7 +20,7 @@ namespace UI.UGUI
                 period = System.Convert.ToUInt32(jData["premiumTime"]);
             else
             {
-                if (catalogItem.Consumable.UsagePeriod != null)
+                if (catalogItem.Consumable != null && catalogItem.Consumable.UsagePeriod != null)
                     period = (uint)catalogItem.Consumable.UsagePeriod;
             }
             // The period is in seconds and integer division drops partial days, so 259200 becomes
