@@ -135,13 +135,19 @@ namespace UI.UGUI
         }
 
         /// <summary>
-        /// Clears only the global around and top lists on log out; with them null, the next
-        /// OnRatingTable uses the shorter wait before fetching.
+        /// Clears all cached boards and fetch timers on log out, so the next tab press fetches
+        /// fresh data for the new account.
         /// </summary>
         private void OnLogOut()
         {
             _savedLeaderboard = null;
             _savedTopLeaderboard = null;
+            _savedSelfLeaderboard = null;
+            _savedFriendsSelfLeaderboard = null;
+            _savedFriendsLeaderboard = null;
+            _savedFriendsTopLeaderboard = null;
+            _lastUpdateTableTime = float.MinValue;
+            _lastUpdateFriendTableTime = float.MinValue;
         }
 
         public void OnBack()
