@@ -613,9 +613,9 @@ namespace UI.UGUI
 
         private void InitLevelBlock()
         {
-            // Weapons get no level block, so levelText stays null for them and the level label is
-            // never written.
-            if(IsPlayerUnlockableItem() && !DontShowLevelAndTimer && !(this is WeaponUIHandler))
+            // Every unlockable item, weapons included, gets a level block, so levelText is set
+            // whenever the level can be shown.
+            if(IsPlayerUnlockableItem() && !DontShowLevelAndTimer)
             {
                 var levelObj = UIHelper.AddChild(levelHolder, GameButtonPrefabs.CustomIdToButton("UpgradableItemLevel"));
                 levelText = levelObj.GetComponentInChildren<Text>();
