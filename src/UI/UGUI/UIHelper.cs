@@ -139,7 +139,7 @@ namespace UI.UGUI
 
             // Playback happens on the listener's object, so the sound is heard at full 2D level
             // regardless of where the listener sits.
-            if (!audioSource)
+            if (!audioSource || audioSource.gameObject != audioListener.gameObject)
             {
                 audioSource = audioListener.GetComponent<AudioSource>();
                 if (audioSource == null)
