@@ -1,6 +1,7 @@
 using System.Text;
 using SolleTia.CharacterUpgrades.UI;
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace UI.UGUI
@@ -55,9 +56,9 @@ namespace UI.UGUI
             }
             catch (FormatException)
             {
-                // float.Parse uses the current culture, so the decimal separator it accepts
-                // depends on the device locale.
-                levelParamFloat = Array.ConvertAll(lvlParameterStrings, float.Parse);
+                // float.Parse uses the invariant culture, so the decimal separator it accepts
+                // does not depend on the device locale.
+                levelParamFloat = Array.ConvertAll(lvlParameterStrings, s => float.Parse(s, CultureInfo.InvariantCulture));
                 isInt = false;
             }
             string formattedString = Localization.Get(localizeString, true);
