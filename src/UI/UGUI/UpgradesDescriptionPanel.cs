@@ -385,9 +385,9 @@ namespace UI.UGUI
             playfabRequestInProgress = false;
             SetUpgradeNowPanelState(false);
 
-            // When the panel is fully visible the refresh is left to OnItemUpgraded and its scroll
-            // animation; otherwise the info is redrawn here.
-            bool needScroll = canvasGroup.alpha >= 1f;
+            // When the request succeeds and the panel is fully visible the refresh is left to
+            // OnItemUpgraded and its scroll animation; otherwise the info is redrawn here.
+            bool needScroll = result && canvasGroup.alpha >= 1f;
             if (!needScroll)
                 ShowInfoByLevel(selectedItem.ItemId, false);
             UpdateUpgradableItemState(selectedItem.ItemId);
@@ -401,6 +401,8 @@ namespace UI.UGUI
             }
             playfabRequestInProgress = false;
             SetUpgradeNowPanelState(false);
+            if (!result)
+                ShowInfoByLevel(selectedItem.ItemId, false);
             UpdateUpgradableItemState(selectedItem.ItemId);
         }
 
