@@ -304,11 +304,11 @@ namespace UI.UGUI
 		protected void ReinitPanel()
 		{
 			// LoginTypeSelect and Manual keep their current panels so the player can retry at
-			// once. A NameChange state restarts name validation, which sends a new name request.
+			// once. A NameChange state returns to the guest choice.
 			switch (_state)
 			{
 			case State.NameChange:
-				ValidateName();
+				ShowGuestOrExistingAccPanels();
 				break;
 			case State.AndroidAccount:
 			case State.GameCenter:
@@ -705,6 +705,7 @@ namespace UI.UGUI
 		
 		public void BreakLogin()
 		{
+			StopAutoLogin();
 			StatisticCtrl.BreakLoginProgress();
 			// Once loading has passed the point of no return, Back is locked and the wait flag
 			// stays set. The state becomes Manual so ReinitPanel leaves the panels as they are.
