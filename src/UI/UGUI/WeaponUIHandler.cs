@@ -106,16 +106,16 @@ namespace UI.UGUI
 
         /// <summary>
         /// A negative rank hides the weapon sprite and clears the rank, and the early return then
-        /// keeps the current back. sourceBack is used without a null check when setting the button
-        /// target.
+        /// keeps the current back. The button target is only set when sourceBack is assigned.
         /// </summary>
         public void SetSourceBack()
         {
             UpdateMainBack(-1);
             if(sourceBack != null)
+            {
                 sourceBack.SetActive(true);
-
-            GetComponent<Button>().targetGraphic = sourceBack.GetComponent<Image>();
+                GetComponent<Button>().targetGraphic = sourceBack.GetComponent<Image>();
+            }
             selectionSprite.sprite = orangeSelectionSprite;
         }
 
@@ -326,6 +326,8 @@ namespace UI.UGUI
                 selectionSprite.color = image.color;
             }
 
+            if (ranksOptions == null || savedRank >= ranksOptions.Length)
+                return;
             var subWeaponSprite = ranksOptions[savedRank].backSpriteObj;
             var imageSub = subWeaponSprite.GetComponent<Image>();
             if (imageSub != null)
