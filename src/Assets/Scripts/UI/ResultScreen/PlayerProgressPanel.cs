@@ -137,8 +137,7 @@ namespace Assets.Scripts.UI.ResultScreen
 					experienceBonusText.text = expValueString;
 				}
 
-				float detailsDelta = Mathf.Clamp(detailsCorrectingDelta + deltaTime, 0, 1);
-				string detailsValueString = ((int)(currentDetailsValue * detailsDelta)).ToString();
+				string detailsValueString = Mathf.RoundToInt(Mathf.Lerp(detailsCorrectingDelta, currentDetailsValue, deltaTime)).ToString();
 				if (detailsBonusText.text != detailsValueString)
 				{
 					detailsBonusText.text = detailsValueString;
@@ -280,11 +279,10 @@ namespace Assets.Scripts.UI.ResultScreen
 			ConfigureColors(true);
 
 			long totalExp = FinishGameInfoContainer.TotalExperience;
-			long totalDetails = FinishGameInfoContainer.TotalDetails;
-			// Computed before the handler's amounts are added, so the delta is the share already
-			// shown; a zero total gives NaN or infinity.
+			// Computed before the handler's amounts are added, so the exp delta is the share already
+			// shown (a zero total gives NaN or infinity) and the details delta the details shown.
 			expCorrectingDelta = (float)currentExpValue / (float)totalExp;
-			detailsCorrectingDelta =  (float)currentDetailsValue / (float)totalDetails;
+			detailsCorrectingDelta = currentDetailsValue;
 
 			currentExpValue += handler.GetExperienceAmount();
 			currentDetailsValue += handler.GetDetailsAmount();
@@ -341,9 +339,9 @@ namespace Assets.Scripts.UI.ResultScreen
 
 			FinishGameBonus adsbonus = FinishGameInfoContainer.Bonuses.FirstOrDefault(bonus => bonus.IsAdvertisementBonus);
 
-			// The divisor adds the ad details because TotalDetails does not include them before
-			// SubmitIsReceived; with 40 shown and totals 100+50 the count starts at 40/150.
-			this.detailsCorrectingDelta = (float)this.currentDetailsValue / (FinishGameInfoContainer.TotalDetails + adsbonus.Details);
+			// The count runs from the details already shown; with 40 shown and a 50 ad bonus it
+			// runs from 40 to 90.
+			this.detailsCorrectingDelta = this.currentDetailsValue;
 			this.currentDetailsValue += adsbonus.Details;
 			adsbonus.SubmitIsReceived();
 			this.animationProgressTime = 0.0f;
