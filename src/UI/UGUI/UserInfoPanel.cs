@@ -171,6 +171,14 @@ namespace UI.UGUI
             Rank?.gameObject.SetActive(false);
 
             progressSprite.SetActive(true);
+            if (banButton != null)
+            {
+                banButton.SetActive(false);
+            }
+            if (userPlayFabIdText != null)
+            {
+                userPlayFabIdText.gameObject.SetActive(false);
+            }
 
             EnableUI(true);
 
