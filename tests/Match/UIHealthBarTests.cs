@@ -39,5 +39,38 @@ namespace Game.Tests.Match
             FrameLoop.Run(5);
             Assert.Equal(full / 4, trail.sizeDelta.x, 3);
         }
+
+        /// <summary>E10: two effects that share an icon show it once above the unit; it stays while one of them is still on and leaves with the last.</summary>
+        [Fact]
+        public void AnIconSharedByTwoEffectsStaysUntilTheLastLeaves()
+        {
+            TestWorld.Reset();
+            var health = ScriptableObject.CreateInstance<HealthAspectConfig>();
+            health.MaxHealth = new ComplexFloatData { BaseValue = 120 };
+            var blinding = ScriptableObject.CreateInstance<Core.Shared.GameLogic.GameObjects.BlindingAffectorConfig>();
+            blinding.IconAffector = ScriptableObject.CreateInstance<Core.Shared.Visual.IconAffectorConfig>();
+            blinding.IconAffector.IconAffector = new Sprite { name = "Blind" };
+            blinding.AffectorTags = new Core.Shared.GameLogic.GameObjects.AffectorTag[0];
+            var unit = MatchWorld.ObjectConfig("Unit", health, ScriptableObject.CreateInstance<HealthVisualAspectConfig>(), ScriptableObject.CreateInstance<Core.GameLogic.Aspects.ReceiveAffectorAspectConfig>());
+            MatchWorld.Enter(unit, blinding);
+            var go = MatchWorld.Spawn(unit, 12, 1, w =>
+            {
+                w.Write(120f); w.Write(0f); w.Write(true); w.Write(0f); w.Write(true); w.Write(120f);
+                w.Write(true); w.Write((byte)0);   // no affectors yet
+            });
+            var statusBar = (Component)TestWorld.Get(go.GetComponent<HealthVisualAspect>(), "statusBar");
+            var affectors = go.GetComponent<Core.Shared.GameLogic.Aspects.ReceiveAffectorAspect>();
+            uint blindingId = (uint)Core.SharedSingletons.ConfigsContainer.GetConfigNumber(blinding);
+            int Icons() => System.Linq.Enumerable.Count(statusBar.GetComponentsInChildren<Assets.Scripts.UI.Healthbars.AffectorsIcon.UIAffectorIcon>());
+
+            foreach (var hash in new uint[] { 77, 78 })
+                Transport.Rpc(affectors, "RpcImposeAffector", w => { w.WritePackedUInt32(blindingId); w.WritePackedUInt32(hash); w.WritePackedUInt32(0); w.WritePackedUInt32(1); });
+            Assert.Equal(1, Icons());
+
+            Transport.Rpc(affectors, "RpcDisposeAffector", w => { w.WritePackedUInt32(blindingId); w.WritePackedUInt32(77); });
+            Assert.Equal(1, Icons());
+            Transport.Rpc(affectors, "RpcDisposeAffector", w => { w.WritePackedUInt32(blindingId); w.WritePackedUInt32(78); });
+            Assert.Equal(0, Icons());
+        }
     }
 }
