@@ -276,6 +276,67 @@ namespace Game.Tests.Tutorials
             }
         }
 
+        /// <summary>
+        /// A step that stops the tutorial's machine, run as the hero is made, freezes the hero: a drag on the move
+        /// stick does not walk it.
+        /// </summary>
+        [Fact]
+        public void AStepThatStopsTheMachineFreezesTheNewHero()
+        {
+            EnterIntroTutorial();
+            try
+            {
+                var moveStick = GameObject.Find("MovementJoystick").GetComponent<SlotJoystickElement>();
+                var team = ScriptableObject.CreateInstance<TutorialTeamAspectConfig>();
+                team.BaseTeam = Team.Team0;
+                var body = ScriptableObject.CreateInstance<TutorialCollidableObjectAspectConfig>();
+                body.ColliderType = CollidersTypes.BoxCollider;
+                body.IsNeedUseRigidbody = true;
+                var movable = ScriptableObject.CreateInstance<TutorialMovableAspectConfig>();
+                movable.IsBelongsToUser = true;
+                movable.MaxSpeed = 6f;
+                var hero = Match.MatchWorld.ObjectConfig("Tutorial-Character-Armorer");
+                hero.GameObjectType = GameObjectType.Unit;
+                TestWorld.Set(hero, "playFabId", "Tutorial-Character-Armorer");
+                TestWorld.Set(hero, "ClientAspectsConfigs", new[] { Started(team), Started(body), Started(movable) });
+
+                var steps = new GameObject("Steps");
+                steps.SetActive(false);
+                steps.AddComponent<TutorialStepsController>();
+                var first = Step(steps.transform, "Start");
+                var control = first.gameObject.AddComponent<ConfigureTutorialControlAction>();
+                TestWorld.Set(control, "movementJoystick", moveStick);
+                TestWorld.Set(control, "firingJoystick", GameObject.Find("AttackJoystick").GetComponent<SlotJoystickElement>());
+                var character = first.gameObject.AddComponent<TutorialGenerateCharacterAction>();
+                TestWorld.Set(character, "spawnPosition", new GameObject("Spawn").transform);
+                TestWorld.Set(character, "charactersConfigs", new[] { hero });
+                TestWorld.Set(character, "colonelConfig", Match.MatchWorld.ObjectConfig("Colonel"));
+                TestWorld.Set(character, "colonelTransform", new GameObject("Colonel").transform);
+                var freeze = first.gameObject.AddComponent<TutorialActionSetStateMachine>();
+                TestWorld.Set(first, "Actions", new List<TutorialAction> { control, character, freeze });
+
+                var walked = Vector3.one;
+                var exceptions = TestWorld.Exceptions(() =>
+                {
+                    steps.SetActive(true);
+                    FrameLoop.Run(2);
+                    var press = new PointerEventData(null) { position = (Vector2)moveStick.transform.position + new Vector2(100f, 0f) };
+                    moveStick.OnPointerDown(press);
+                    moveStick.OnDrag(press);
+                    FrameLoop.Run(30);
+                    walked = ((Component)TutorialControlHandler.Instance.Unit).transform.position;
+                    moveStick.OnPointerUp(press);
+                });
+
+                Assert.Equal(0, exceptions);
+                Assert.Equal(0f, walked.x, 3);
+            }
+            finally
+            {
+                GameState.OnLaunchFrontend();
+            }
+        }
+
         /// <summary>A step with OneToGo moves on when any event of a transition holds; without it, only when all do.</summary>
         [Theory]
         [InlineData(true, true, false, true)]
