@@ -67,7 +67,7 @@ namespace Core.Visual.Guns.GunMuzzleFlash
 			}
 
 			var gun = Gun.Owner.GetActiveAspect<IFireControlAspect>();
-			if (gun?.CurrentActiveTarget == null)
+			if (gun?.CurrentActiveTarget == null || gun.CurrentActiveTarget.Collider == null)
 			{
 				particleHelper.Show = false;
 				return;
