@@ -20,7 +20,8 @@ namespace UI.UGUI
         /// </summary>
         public static ScaleTweenerReplace Begin(GameObject go, float duration, Vector3 scale)
         {
-            var tween = go.GetComponent<ScaleTweenerReplace>() ?? go.AddComponent<ScaleTweenerReplace>();
+            var tween = go.GetComponent<ScaleTweenerReplace>();
+            if (!tween) tween = go.AddComponent<ScaleTweenerReplace>();
             tween.duration = duration;
             tween.from = go.transform.localScale;
             tween.to = scale;
