@@ -24,6 +24,12 @@ namespace Game.Tests.Economy
                 ItemId = "Perk-Damage", ItemClass = "GunPerk", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS, Tags = new List<string>(),
                 CustomData = "{\"WeaponId\": \"Gun-Sword\", \"UpgradeType\": \"Damage\", \"Duration\": 3600, \"PerkValue\": 10, \"Price\": 50}"
             });
+            // A gun whose custom data holds no gun info.
+            PlayFabStandIn.Catalog.Add(new CatalogItem
+            {
+                ItemId = "Gun-Bow", ItemClass = "Gun", CatalogVersion = "5", DisplayName = "Bow", Tags = new List<string>(),
+                CustomData = "{\"MinVersion\": \"1.0\"}"
+            });
             var me = TestWorld.SignIn();
             PlayFabStandIn.GrantItem(me, "Perk-Damage");
             TestWorld.Lobby();
@@ -36,7 +42,7 @@ namespace Game.Tests.Economy
                 armory = WindowManager.GetWindow<ArmoryPanel>();
             }));
             Assert.True(armory.gameObject.activeInHierarchy);
-            Assert.Equal(new[] { "Gun-Hammer", "Gun-Sword" },
+            Assert.Equal(new[] { "Gun-Bow", "Gun-Hammer", "Gun-Sword" },
                 armory.yourGuns.GetComponentsInChildren<WeaponUIHandler>(true).Select(button => button.GunId).OrderBy(id => id));
             var perk = Assert.Single(armory.upgradesGrid.GetComponentsInChildren<GunUpgradeUIHandler>(true));
             Assert.Equal("Perk-Damage", perk.ItemId);
