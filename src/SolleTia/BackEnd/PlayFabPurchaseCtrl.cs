@@ -477,7 +477,7 @@ namespace SolleTia.BackEnd
             {
                 JsonObject jsonResult = result.FunctionResult as JsonObject;
 
-                string status = jsonResult["status"] as string;
+                string status = jsonResult != null ? jsonResult["status"] as string : null;
 
                 if (status != "OK")
                 {
