@@ -88,7 +88,7 @@ namespace Game.Tests.Economy
 
         /// <summary>
         /// D9: in the lobby's loadout, a double tap on an ability's button in its grid puts the ability
-        /// in the first free ability slot, a second double tap takes no other slot, and going back saves it.
+        /// in the first free ability slot, a second double tap takes no other slot but warns, and going back saves it.
         /// </summary>
         [Fact]
         public void AnAbilityDoubleTappedInTheLoadoutsGridTakesOneFreeSlotAndIsSavedWhenGoingBack()
@@ -100,10 +100,13 @@ namespace Game.Tests.Economy
             var slots = lobby.equipment.GetComponent<EquipmentSlotsController>();
             var haste = lobby.equipment.GetComponent<SelectEquipment>().GetSelectorButton("ability_haste").GetComponent<UIHandler>();
 
-            // The hero's own ability stands in its slot; the tapped one takes the next slot, once.
+            // The hero's own ability stands in its slot; the tapped one takes the next slot, once: the
+            // second double tap shows the warning that it is already picked.
             DoubleTap(haste);
+            Assert.False(slots.alreadySelectedWarning.gameObject.activeInHierarchy);
             DoubleTap(haste);
             Assert.Equal(new[] { "ability_selfheal", "ability_haste", null }, slots.abilitySlots.Select(slot => slot.Id));
+            Assert.True(slots.alreadySelectedWarning.gameObject.activeInHierarchy);
 
             lobby.equipment.GetComponent<CharacterEquipmentPanel>().ClickBack();
             FrameLoop.Run(3);
