@@ -123,8 +123,8 @@ namespace UI.UGUI
 		public void SendCoupon()
 		{
 			SetBlocksState(inputBlockState: false, cardsBlockState: false, loadingProgressBlockState: true, errorBlockState: false, backState: false);
-			// The code is read from the label, not the input field.
-			string couponCode = couponeCodeLabel.text;
+			// The code is read from the input field, the text the user typed.
+			string couponCode = couponeInput.text;
             string codeCatalog = "chests";
             if (couponCode.Length > 1 && couponCode[couponCode.Length - 2].Equals('#'))
             {
