@@ -34,14 +34,19 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D1: the Details category shows the title's soft-currency chest. With too little money the
-        /// Buy shows the insufficient-funds window and charges nothing; once closed, the shop buys
-        /// it when the money is there.
+        /// D1: the Details category shows the title's soft-currency chest, and not a product of the
+        /// category that the catalog hides. With too little money the Buy shows the insufficient-funds
+        /// window and charges nothing; once closed, the shop buys it when the money is there.
         /// </summary>
         [Fact]
         public void AChestFromTheDetailsCategoryIsRefusedWithTooLittleMoneyAndBoughtWithEnough()
         {
-            var shop = OpenShop();
+            var shop = OpenShop(new CatalogItem
+            {
+                ItemId = "Chest_hidden", ItemClass = "Chest", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_DEFAULT,
+                Tags = new List<string> { "Details", ShopProductUIHandler.TAG_HIDED_ITEM }, CustomData = "{\"ShopHandler\": \"Chest\"}",
+                VirtualCurrencyPrices = new Dictionary<string, uint> { { "MO", 10 } }
+            });
             PlayFabStandIn.AddVirtualCurrency(PlayFabCtrl.PlayFabId, "MO", 60);
             PlayFabUserInfoCtrl.UpdateUserInfo();
             FrameLoop.Run(3);
