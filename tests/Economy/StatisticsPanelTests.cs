@@ -57,6 +57,19 @@ namespace Game.Tests.Economy
             var rows = panel.ratingTableGrid.GetComponentsInChildren<RankRatingEntryUIHandler>()
                 .OrderBy(r => r.transform.GetSiblingIndex()).Select(r => r.nameLabel.text);
             Assert.Equal(new[] { "Ann", "Bob", "Cid", "Dan", "Meg", "Eve" }, rows);
+
+            // Another player, signed in on the device at once, sees the table around his own rating.
+            var next = TestWorld.NewGuest();
+            PlayFabClientAPI.UpdateUserTitleDisplayName(new UpdateUserTitleDisplayNameRequest { DisplayName = "Nat" }, r => { }, e => { });
+            PlayFabStandIn.SetStatistic(next, "MMRstat", 750);
+            FrameLoop.Run(3);
+            panel = TestWorld.Open<StatisticsPanel>(PanelType.StatisticsPanel);
+            FrameLoop.Run(3);
+
+            Assert.False(panel.waitingTableSprite.activeSelf);
+            rows = panel.ratingTableGrid.GetComponentsInChildren<RankRatingEntryUIHandler>()
+                .OrderBy(r => r.transform.GetSiblingIndex()).Select(r => r.nameLabel.text);
+            Assert.Contains("Nat", rows);
         }
 
         /// <summary>
