@@ -27,7 +27,7 @@ namespace Start
 
         /// <summary>
         /// The roots that every match scene holds: the mode with its network parts, time sync, fog,
-        /// the main camera, in-match messages, the finish with its camera getter (a camera place for
+        /// the main camera and the touch control that presses on the game field reach, in-match messages, the finish with its camera getter (a camera place for
         /// each team's win; the level's capture points that the other getters follow are level
         /// content), and the battle UI; then the mode's own roots (the deathmatch's water counter).
         /// </summary>
@@ -39,6 +39,7 @@ namespace Start
                 "Core.Shared.GameLogic.SynchronicTime+Core.Shared.GameLogic.TimeController",
                 "Core.Shared.FogOfWar.FogOfWarManager",
                 "CameraConstrain",
+                "TouchCtrl",
                 "Core.GameLogic.InGameMessages.InGameMessagesController",
                 "Core.GameLogic.SessionFinisher.FinishGameControl+Core.GameLogic.SessionFinisher.CameraPositionGetter.OppositeTeamCameraPositionGetter",
                 "Core.GameLogic.UI.UiManager",
