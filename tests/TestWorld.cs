@@ -33,6 +33,9 @@ namespace Game.Tests
             Core.Client.StatusManager.SetStatus(Shared.UnityHelpers.ClientStatusType.StateUndefined);
             Core.Client.CachedGamesHandler.CachedServers.Clear();
             typeof(UI.UGUI.Offers.OffersPopupPanel).GetProperty("FirstPopupShowed").SetValue(null, false);
+            // ... no match won or best player's bonus yet (a won match's rate-us window stands before the popups).
+            RateUs.RateUsManager.WinGame = false;
+            RateUs.RateUsManager.BestPlayer = false;
             // ... and no match type chosen (a rules tutorial's choice sends the lobby straight to a match).
             Core.MatchTypeHandler.CurrentMatchTypeHandler.UpdateLockedState(false);
             Core.MatchTypeHandler.CurrentMatchTypeHandler.SetMatchType(Core.Matchmaking.MatchType.Any);

@@ -253,7 +253,11 @@ namespace Game.Tests.Match
             Assert.Equal(area.GetComponent<BuildableTowersAreaAspect>().Index, data["BuildableAreaId"]);
         }
 
-        /// <summary>E8: a tap on the player's own tower offers it for sale at its share of the price; the sale is asked of the server.</summary>
+        /// <summary>
+        /// E8: a tap on the player's own tower offers it for sale at its share of the price, and a press on the game field
+        /// hides the offer; the end of that tower leaves the sale that a tap on another tower offers next, which is asked of
+        /// the server.
+        /// </summary>
         [Fact]
         public void ATapOnTheirTowerOffersItsSaleAndSellingAsksTheServer()
         {
@@ -266,18 +270,31 @@ namespace Game.Tests.Match
             Play(false, tower);
             var sold = new List<uint>();
             NetworkServer.RegisterHandler(800, message => sold.Add(message.reader.ReadPackedUInt32()));
-            var built = MatchWorld.Spawn(tower, 70, Client.Game.Data.Users.GetCurrent().InGameUserModel.UniqueId, w => { w.Write(100f); w.Write(false); }, new Vector3(0, 0, 10));
+            var owner = Client.Game.Data.Users.GetCurrent().InGameUserModel.UniqueId;
+            var first = MatchWorld.Spawn(tower, 70, owner, w => { w.Write(100f); w.Write(false); }, new Vector3(-4, 0, 10));
+            var second = MatchWorld.Spawn(tower, 71, owner, w => { w.Write(100f); w.Write(false); }, new Vector3(4, 0, 10));
+            void Tap(GameObject built)
+            {
+                TouchScreen.Touches = new[] { new Touch { fingerId = 1, position = Camera.main.WorldToScreenPoint(built.transform.position), phase = TouchPhase.Began } };
+                FrameLoop.RunFrame();
+                TouchScreen.Touches = new Touch[0];
+            }
 
-            TouchScreen.Touches = new[] { new Touch { fingerId = 1, position = Camera.main.WorldToScreenPoint(built.transform.position), phase = TouchPhase.Began } };
-            FrameLoop.RunFrame();
-            TouchScreen.Touches = new Touch[0];
-
+            Tap(first);
             var sell = Object.FindObjectOfType<UISellObjectButton>();
             Assert.True(sell.IsShowed);
             Assert.Equal("50", TestWorld.Widget<UnityEngine.UI.Text>(sell, "costLabel").text);
+            var field = Object.FindObjectOfType<UITouchManager>().gameObject;
+            MatchWorld.Touch<IPointerDownHandler>(field, Vector2.zero, (handler, data) => handler.OnPointerDown(data));
+            MatchWorld.Touch<IPointerUpHandler>(field, Vector2.zero, (handler, data) => handler.OnPointerUp(data));
+            Assert.False(sell.gameObject.activeSelf);
+
+            Tap(second);
+            Transport.Rpc(first.GetComponent<NetworkObject>(), "RpcReleaseCache", w => { w.Write(Vector3.zero); w.Write(Vector3.zero); });
+            Assert.True(sell.gameObject.activeSelf);
             sell.OnSell();
             FrameLoop.RunFrame();
-            Assert.Equal(new[] { 70u }, sold);
+            Assert.Equal(new[] { 71u }, sold);
         }
 
         /// <summary>E13, E15: a player who joins while respawning sees the respawn timer count down; the hero that arrives is the camera's and the minimap's.</summary>

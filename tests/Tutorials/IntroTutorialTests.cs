@@ -30,6 +30,54 @@ namespace Game.Tests.Tutorials
     public class IntroTutorialTests
     {
         /// <summary>
+        /// The level's first step under an inactive step chain, as the level's asset holds it: the control action given the
+        /// scene's sticks and the action that makes the player's hero (a unit of the player's team with a body and a movable
+        /// aspect); the step's other actions are the test's.
+        /// </summary>
+        private static TutorialStepElement HeroStep(out GameObject steps, out TutorialTeamAspectConfig team, out List<TutorialAction> actions)
+        {
+            var moveStick = GameObject.Find("MovementJoystick").GetComponent<SlotJoystickElement>();
+            team = ScriptableObject.CreateInstance<TutorialTeamAspectConfig>();
+            team.BaseTeam = Team.Team0;
+            var body = ScriptableObject.CreateInstance<TutorialCollidableObjectAspectConfig>();
+            body.ColliderType = CollidersTypes.BoxCollider;
+            body.IsNeedUseRigidbody = true;
+            var movable = ScriptableObject.CreateInstance<TutorialMovableAspectConfig>();
+            movable.IsBelongsToUser = true;
+            movable.MaxSpeed = 6f;
+            var hero = Match.MatchWorld.ObjectConfig("Tutorial-Character-Armorer");
+            hero.GameObjectType = GameObjectType.Unit;
+            TestWorld.Set(hero, "playFabId", "Tutorial-Character-Armorer");
+            TestWorld.Set(hero, "ClientAspectsConfigs", new[] { Started(team), Started(body), Started(movable) });
+            steps = new GameObject("Steps");
+            steps.SetActive(false);
+            steps.AddComponent<TutorialStepsController>();
+            var first = Step(steps.transform, "Start");
+            var control = first.gameObject.AddComponent<ConfigureTutorialControlAction>();
+            TestWorld.Set(control, "movementJoystick", moveStick);
+            TestWorld.Set(control, "firingJoystick", GameObject.Find("AttackJoystick").GetComponent<SlotJoystickElement>());
+            var character = first.gameObject.AddComponent<TutorialGenerateCharacterAction>();
+            TestWorld.Set(character, "spawnPosition", new GameObject("Spawn").transform);
+            TestWorld.Set(character, "charactersConfigs", new[] { hero });
+            TestWorld.Set(character, "colonelConfig", Match.MatchWorld.ObjectConfig("Colonel"));
+            TestWorld.Set(character, "colonelTransform", new GameObject("Colonel").transform);
+            actions = new List<TutorialAction> { control, character };
+            return first;
+        }
+
+        /// <summary>
+        /// The move stick pressed and dragged to its right for 30 frames: where the player's hero then stands, the stick still held.
+        /// </summary>
+        private static Vector3 HoldMoveStick(SlotJoystickElement moveStick, out PointerEventData press)
+        {
+            press = new PointerEventData(null) { position = (Vector2)moveStick.transform.position + new Vector2(100f, 0f) };
+            moveStick.OnPointerDown(press);
+            moveStick.OnDrag(press);
+            FrameLoop.Run(30);
+            return ((Component)TutorialControlHandler.Instance.Unit).transform.position;
+        }
+
+        /// <summary>
         /// The program started by a new player, who takes the hero that the hero choice offers with its button: the
         /// tutorial manager sends the player to the intro tutorial's scene, whose code objects the start creates.
         /// </summary>
@@ -164,40 +212,17 @@ namespace Game.Tests.Tutorials
             try
             {
                 var moveStick = GameObject.Find("MovementJoystick").GetComponent<SlotJoystickElement>();
-                var team = ScriptableObject.CreateInstance<TutorialTeamAspectConfig>();
-                team.BaseTeam = Team.Team0;
-                var body = ScriptableObject.CreateInstance<TutorialCollidableObjectAspectConfig>();
-                body.ColliderType = CollidersTypes.BoxCollider;
-                body.IsNeedUseRigidbody = true;
-                var movable = ScriptableObject.CreateInstance<TutorialMovableAspectConfig>();
-                movable.IsBelongsToUser = true;
-                movable.MaxSpeed = 6f;
-                var hero = Match.MatchWorld.ObjectConfig("Tutorial-Character-Armorer");
-                hero.GameObjectType = GameObjectType.Unit;
-                TestWorld.Set(hero, "playFabId", "Tutorial-Character-Armorer");
-                TestWorld.Set(hero, "ClientAspectsConfigs", new[] { Started(team), Started(body), Started(movable) });
+                var first = HeroStep(out var steps, out var team, out var actions);
                 var tower = Match.MatchWorld.ObjectConfig("Tutorial-Tower");
                 TestWorld.Set(tower, "ClientAspectsConfigs", new[] { Started(team) });
-
-                var steps = new GameObject("Steps");
-                steps.SetActive(false);
-                steps.AddComponent<TutorialStepsController>();
-                var first = Step(steps.transform, "Start");
-                var control = first.gameObject.AddComponent<ConfigureTutorialControlAction>();
-                TestWorld.Set(control, "movementJoystick", moveStick);
-                TestWorld.Set(control, "firingJoystick", GameObject.Find("AttackJoystick").GetComponent<SlotJoystickElement>());
-                var character = first.gameObject.AddComponent<TutorialGenerateCharacterAction>();
-                TestWorld.Set(character, "spawnPosition", new GameObject("Spawn").transform);
-                TestWorld.Set(character, "charactersConfigs", new[] { hero });
-                TestWorld.Set(character, "colonelConfig", Match.MatchWorld.ObjectConfig("Colonel"));
-                TestWorld.Set(character, "colonelTransform", new GameObject("Colonel").transform);
                 var teacher = first.gameObject.AddComponent<TutorialActionTeacher>();
                 teacher.Text = "tutorial_buy_reinforcement";
                 teacher.Sound = new AudioClip();
                 var objective = first.gameObject.AddComponent<TutorialActionObjectives>();
                 objective.CreateObjectives = new[] { new TutorialActionObjectives.Objective { UniqueName = "Reinforce", Text = "tutorial_objective_reinforcement", TrueEvents = { "BuyReinforcement" } } };
                 objective.RemoveObjectives = new TutorialActionObjectives.ObjectiveToDestroy[0];
-                TestWorld.Set(first, "Actions", new List<TutorialAction> { control, character, teacher, objective });
+                actions.AddRange(new TutorialAction[] { teacher, objective });
+                TestWorld.Set(first, "Actions", actions);
                 var end = Step(steps.transform, "End");
                 var toEnd = new TutorialTransition();
                 toEnd.Events.Add(new TutorialStep.TransitionEvent { eventName = "BuyReinforcement", requiredValue = true });
@@ -233,11 +258,7 @@ namespace Game.Tests.Tutorials
                 {
                     steps.SetActive(true);
                     FrameLoop.Run(2);
-                    var press = new PointerEventData(null) { position = (Vector2)moveStick.transform.position + new Vector2(100f, 0f) };
-                    moveStick.OnPointerDown(press);
-                    moveStick.OnDrag(press);
-                    FrameLoop.Run(30);
-                    walked = ((Component)TutorialControlHandler.Instance.Unit).transform.position;
+                    walked = HoldMoveStick(moveStick, out var press);
                     moveStick.OnPointerUp(press);
                     FrameLoop.Run(30);
                     stopped = ((Component)TutorialControlHandler.Instance.Unit).transform.position;
@@ -287,44 +308,17 @@ namespace Game.Tests.Tutorials
             try
             {
                 var moveStick = GameObject.Find("MovementJoystick").GetComponent<SlotJoystickElement>();
-                var team = ScriptableObject.CreateInstance<TutorialTeamAspectConfig>();
-                team.BaseTeam = Team.Team0;
-                var body = ScriptableObject.CreateInstance<TutorialCollidableObjectAspectConfig>();
-                body.ColliderType = CollidersTypes.BoxCollider;
-                body.IsNeedUseRigidbody = true;
-                var movable = ScriptableObject.CreateInstance<TutorialMovableAspectConfig>();
-                movable.IsBelongsToUser = true;
-                movable.MaxSpeed = 6f;
-                var hero = Match.MatchWorld.ObjectConfig("Tutorial-Character-Armorer");
-                hero.GameObjectType = GameObjectType.Unit;
-                TestWorld.Set(hero, "playFabId", "Tutorial-Character-Armorer");
-                TestWorld.Set(hero, "ClientAspectsConfigs", new[] { Started(team), Started(body), Started(movable) });
-
-                var steps = new GameObject("Steps");
-                steps.SetActive(false);
-                steps.AddComponent<TutorialStepsController>();
-                var first = Step(steps.transform, "Start");
-                var control = first.gameObject.AddComponent<ConfigureTutorialControlAction>();
-                TestWorld.Set(control, "movementJoystick", moveStick);
-                TestWorld.Set(control, "firingJoystick", GameObject.Find("AttackJoystick").GetComponent<SlotJoystickElement>());
-                var character = first.gameObject.AddComponent<TutorialGenerateCharacterAction>();
-                TestWorld.Set(character, "spawnPosition", new GameObject("Spawn").transform);
-                TestWorld.Set(character, "charactersConfigs", new[] { hero });
-                TestWorld.Set(character, "colonelConfig", Match.MatchWorld.ObjectConfig("Colonel"));
-                TestWorld.Set(character, "colonelTransform", new GameObject("Colonel").transform);
+                var first = HeroStep(out var steps, out _, out var actions);
                 var freeze = first.gameObject.AddComponent<TutorialActionSetStateMachine>();
-                TestWorld.Set(first, "Actions", new List<TutorialAction> { control, character, freeze });
+                actions.Add(freeze);
+                TestWorld.Set(first, "Actions", actions);
 
                 var walked = Vector3.one;
                 var exceptions = TestWorld.Exceptions(() =>
                 {
                     steps.SetActive(true);
                     FrameLoop.Run(2);
-                    var press = new PointerEventData(null) { position = (Vector2)moveStick.transform.position + new Vector2(100f, 0f) };
-                    moveStick.OnPointerDown(press);
-                    moveStick.OnDrag(press);
-                    FrameLoop.Run(30);
-                    walked = ((Component)TutorialControlHandler.Instance.Unit).transform.position;
+                    walked = HoldMoveStick(moveStick, out var press);
                     moveStick.OnPointerUp(press);
                 });
 
