@@ -681,10 +681,10 @@ namespace UI.UGUI
                 case WindowShowState.ResultNotReady:
                     waitForNonReadyWindowCoroutine = StartCoroutine(WaitForNonReadyWindowCoroutine(window));
                     break;
-                // ShowWindow shows nothing in this case, so the queue stalls until another check
-                // rebuilds it.
+                // The window is skipped as if it had closed, so the next one is shown or the
+                // after-actions run.
                 case WindowShowState.ShouldBeNotShown:
-                    windowsStack.Remove(window);
+                    OnWindowClosedCallback(window);
                     break;
             }
         }
@@ -702,8 +702,9 @@ namespace UI.UGUI
                 yield return new WaitForSecondsRealtime(0.5f);
             }
 
-            // Stopping the coroutine that is running here would end it before the decision below;
-            // because the field holds this coroutine, the code after this block may never run.
+            // Stopping this coroutine from inside ends it only at its next yield, so the decision
+            // below still runs; a newer wait that the field holds is stopped, and this one decides
+            // in its place.
             if (waitForNonReadyWindowCoroutine != null)
             {
                 StopCoroutine(waitForNonReadyWindowCoroutine);
