@@ -52,10 +52,13 @@ namespace UI.UGUI.Workshop
 
 				CatalogItem catalogItem = PlayFabCatalogsCtrl.GetCatalogItem(inProductionItem.CatalogName, inProductionItem.ItemId);
 				WorkshopItemInfo itemInfo = ParseWorkshopItemInfo(catalogItem);
+				if (itemInfo == null)
+				{
+					return WorkshopHandlerState.InProduction;
+				}
 				TimeSpan productionTime = new TimeSpan(0, 0, itemInfo.TimeSeconds);
 				// If the time remaining is longer than one full production run, the item is still
-				// waiting behind another one. A catalog item without workshopInfo makes itemInfo
-				// null here.
+				// waiting behind another one.
 				if (readyTime - PlayFabCtrl.ServerTime > productionTime)
 				{
 					return WorkshopHandlerState.InProductionReady;
