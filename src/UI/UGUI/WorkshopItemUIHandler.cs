@@ -218,7 +218,12 @@ namespace UI.UGUI
         {
             if (workshopItemUiInfo.HandlerState.NeedGraphic())
             {
+                Image previousSprite = graphicSprite;
                 workshopItemUiInfo.CreateGraphic(factoryItemsHolder, charcaterIconsHolder, out graphicSprite);
+                if (graphicSprite != previousSprite)
+                {
+                    materialIsCloned = false;
+                }
                 contentAmountText.text = workshopItemUiInfo.Amount.ToString();
             }
         }
@@ -341,7 +346,7 @@ namespace UI.UGUI
 
         private void PrepareGrayScaleMaterials()
         {
-            // The copy is made at most once per handler; later calls reuse it.
+            // The copy is made at most once per graphic; later calls reuse it.
             if (materialIsCloned)
             {
                 return;
