@@ -333,6 +333,11 @@ namespace UI.UGUI
 
             if (producedItems.Count > 0)
             {
+                // Only the last finished item's index is used to start the next timer, and it is
+                // looked up before any finished item has been removed.
+                var lastProducedItem = producedItems.LastOrDefault();
+                StartTimerForNextItemInProduction(lastProducedItem);
+
                 foreach (var producedItem in producedItems)
                 {
                     producedItem.ItemUIInfo.SetProducedItemState();
@@ -340,10 +345,6 @@ namespace UI.UGUI
                     itemsInProduction.Remove(producedItem);
                 }
 
-                // Only the last finished item's index is used to start the next timer, and it is
-                // looked up after every finished item has been removed.
-                var lastProducedItem = producedItems.LastOrDefault();
-                StartTimerForNextItemInProduction(lastProducedItem);
                 producedItems.Clear();
             }
         }
@@ -355,8 +356,8 @@ namespace UI.UGUI
                 return;
             }
 
-            // Called after the produced item has left itemsInProduction, so the index is normally
-            // -1 and this returns.
+            // Called before the produced item leaves itemsInProduction, so its index is found and
+            // the next item in the queue follows it.
             var producedItemIndex = itemsInProduction.IndexOf(producedItem);
             if (producedItemIndex == -1)
             {
@@ -364,7 +365,7 @@ namespace UI.UGUI
             }
 
             var nextItemIndex = producedItemIndex + 1;
-            if (itemsInProduction.Count < nextItemIndex)
+            if (itemsInProduction.Count <= nextItemIndex)
             {
                 return;
             }
