@@ -202,6 +202,7 @@ namespace UI.UGUI
                 // TimeSeconds of zero never divides.
                 if (currentTimeSpanToProduction > requiredTimeSpan)
                 {
+                    realPrice = basicPrice;
                     SetValues(currencyName, basicPrice, requiredTimeSpan);
                     return;
                 }
