@@ -72,8 +72,8 @@ public partial class UITutorialDescription : MonoBehaviour
             return;
 
         var screenPos = Camera.main.WorldToScreenPoint(worldPosition);
-        // Uses the screen point as the local position directly, so it lines up only when the
-        // parent's origin matches screen space.
-        transform.localPosition = screenPos;
+        // Uses the screen point plus the pixel offset as the local position, so it lines up only
+        // when the parent's origin matches screen space.
+        transform.localPosition = screenPos + pixelOffcet;
     }
 }
