@@ -97,10 +97,10 @@ public class WeaponSliderCtrl : MonoBehaviour {
 
         if (isRedSlider) {
             // The red slider's area is scaled to the base fill; at 50% that is 338 * 0.5 = 169.
-            var fillAreaNewWidth = fillAreaSaveWidth * baseSlider.CurrentPercent;
+            var fillAreaNewWidth = fillAreaSaveWidth * baseSlider.ComputeTargetPercent();
             redSliderHandleAreaTransform.sizeDelta = new Vector2(fillAreaNewWidth, redSliderHandleAreaTransform.rect.height);
             
-            fillAreaNewWidth = mySaveWidth * baseSlider.CurrentPercent;
+            fillAreaNewWidth = mySaveWidth * baseSlider.ComputeTargetPercent();
             redSliderTransform.sizeDelta = new Vector2(fillAreaNewWidth, redSliderTransform.rect.height);
         }
 
@@ -123,6 +123,14 @@ public class WeaponSliderCtrl : MonoBehaviour {
         fillAreaSaveWidth = 338f; 
         mySaveWidth = 358f; 
         initilized = true;
+    }
+
+    private float ComputeTargetPercent() {
+        var p = Mathf.Abs((_targetValue - _minValue) / (_maxValue - _minValue));
+        if (useEdgeValue) {
+            p = edgeValue + (1f - edgeValue * 2f) * p;
+        }
+        return p;
     }
 
     void SetValueImpl(float value) {
