@@ -104,14 +104,15 @@ namespace UI.UGUI
 
             if (endOfProduction) return true;
 
-            // A remaining time longer than the item's full production time is not displayed or
-            // priced, so the previous timer and price stay as they are.
+            // A remaining time longer than the item's full production time is not displayed; it is
+            // priced at the catalog instant price that the queued slot shows.
             TimeSpan produceTime = new TimeSpan(0, 0, inProductionItemInfo.ItemUIInfo.ItemInfo.TimeSeconds);
 
             TimeSpan timeToEnd = endProductionTime - PlayFabCtrl.ServerTime;
 
             if (timeToEnd > produceTime)
             {
+                realPrice = inProductionItemInfo.ItemUIInfo.ItemInfo.InstantPrice;
                 return false;
             }
 
