@@ -60,6 +60,27 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
+        /// D3: in the lobby, the player's season stats arrive while the daily rewards are open,
+        /// with no season to claim; closing the daily rewards skips the season's claim and opens
+        /// the offers popup.
+        /// </summary>
+        [Fact]
+        public void ClosingTheDailyRewardsAfterTheSeasonStatsArriveOpensTheOffersPopup()
+        {
+            EnterLobbyWithOffers();
+            PlayFabStandIn.SetReadOnlyData(PlayFabCtrl.PlayFabId, "SeasonStats", "{\"rankedGamesCount\":0,\"maxRank\":0,\"seasonIndex\":0}");
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(3);
+            Assert.Equal(WindowShowState.ShouldBeNotShown, Assert.Single(Resources.FindObjectsOfTypeAll<ClaimSeasonRewardsPanel>()).ShowState);
+
+            WindowManager.GetWindow<DailyRewardsPanel>().OnBtnClose();
+            var popup = WindowManager.GetWindow<OffersPopupPanel>();
+            TestWorld.RunUntil(() => popup.IsOpened);
+
+            Assert.True(popup.IsOpened);
+        }
+
+        /// <summary>
         /// D3: the lobby's banner for an offer of details shows their picture and opens the offers popup on it.
         /// </summary>
         [Fact]
