@@ -55,6 +55,67 @@ namespace Game.Tests.Economy
             Assert.Equal(1, finished);
             Assert.Equal(1, errors);
             Assert.Equal(2, PlayFabWorkshopCtrl.UsedSlots);
+
+            // An item still in production whose catalog entry is missing is not ready.
+            var inAnHour = PlayFabUtilities.ToJavaScriptMilliseconds(PlayFabCtrl.ServerTime.AddHours(1));
+            PlayFabStandIn.SetReadOnlyData(playFabId, "workshopInfo",
+                "{\"Level\":1,\"Experience\":40,\"Progress\":[{\"ItemId\":\"Part-1\",\"CatalogName\":\"5\",\"Amount\":1,\"ReadyTime\":" + inAnHour + "}]}");
+            var readyItems = -1;
+            Assert.Equal(0, TestWorld.Exceptions(() =>
+            {
+                PlayFabUserInfoCtrl.UpdateUserInfo();
+                FrameLoop.Run(10);
+                readyItems = PlayFabWorkshopCtrl.ReadyItemsCount();
+            }));
+            Assert.Equal(0, readyItems);
+            Assert.False(PlayFabWorkshopCtrl.HasReadyItems());
+        }
+
+        /// <summary>
+        /// A player with two chips in production opens the workshop from the lobby: the queued
+        /// second one's instant production, pressed without the money, asks for money; when the
+        /// first ends, the second starts and follows it by its production time, and then ends too.
+        /// </summary>
+        [Fact]
+        public void TheQueuedWorkshopItemIsPricedAndStartsWhenTheOneBeforeItEnds()
+        {
+            TestWorld.Reset();
+            PlayFabStandIn.TitleData["workshopSettings"] = "{\"Enabled\": 0, \"BaseSlots\": 2, \"PremiumSlots\": 1, \"Levels\": []}";
+            PlayFabStandIn.Catalog.Add(new CatalogItem
+            {
+                ItemId = "Chip-Character-Armorer", ItemClass = "PersonalChip", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS,
+                Tags = new List<string> { "producible" },
+                CustomData = "{\"workshopInfo\": {\"Currency\": \"MO\", \"Price\": 10, \"InstantCurrency\": \"MO\", \"InstantPrice\": 50, \"Amount\": 1, \"TimeSeconds\": 3, \"Experience\": 5}}"
+            });
+            var playFabId = TestWorld.SignIn();
+            TestWorld.Lobby();
+            var firstReadyTime = PlayFabUtilities.ToJavaScriptMilliseconds(PlayFabCtrl.ServerTime.AddSeconds(2.5));
+            PlayFabStandIn.SetReadOnlyData(playFabId, "workshopInfo",
+                "{\"Level\":1,\"Experience\":0,\"Progress\":[" +
+                "{\"ItemId\":\"Chip-Character-Armorer\",\"CatalogName\":\"chests\",\"Amount\":1,\"ReadyTime\":" + firstReadyTime + "}," +
+                "{\"ItemId\":\"Chip-Character-Armorer\",\"CatalogName\":\"chests\",\"Amount\":1,\"ReadyTime\":" + (firstReadyTime + 6000) + "}]}");
+            PlayFabUserInfoCtrl.UpdateUserInfo();
+            FrameLoop.Run(3);
+            WindowManager.GetWindow<MatchGamePanel>().GetComponentInChildren<WorkshopLobbyButton>().GetComponentInChildren<Button>().onClick.Invoke();
+            FrameLoop.Run(2);
+            var slots = ((GameObject)TestWorld.Get(WindowManager.GetWindow<WorkshopPanel>(), "workShopQueue")).GetComponentsInChildren<WorkshopItemUIHandler>();
+            Assert.Equal(WorkshopHandlerState.InProduction, slots[0].State);
+            Assert.Equal(WorkshopHandlerState.InProductionReady, slots[1].State);
+
+            slots[1].OnInstantProdecuButtonClick();
+            FrameLoop.Run(2);
+            Assert.Single(Object.FindObjectsOfType<InsufficientFundsWindow>());
+
+            // The server's time is the clock's: the first chip ends two and a half seconds after it was set.
+            System.Threading.Thread.Sleep(2600);
+            FrameLoop.Run(2);
+            Assert.Equal(WorkshopHandlerState.Produced, slots[0].State);
+            Assert.Equal(WorkshopHandlerState.InProduction, slots[1].State);
+            Assert.Equal(firstReadyTime + 3000, WorkshopPanel.GetInProductionItemInfoFromSlot(1).InProductionItemInfo.ReadyTime);
+
+            System.Threading.Thread.Sleep(3100);
+            Assert.Equal(0, TestWorld.Exceptions(() => FrameLoop.Run(2)));
+            Assert.Equal(WorkshopHandlerState.Produced, slots[1].State);
         }
 
         /// <summary>
