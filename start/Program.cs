@@ -190,6 +190,7 @@ namespace Start
             ["MiniGame.MiniGamePlayer"] = new[] { typeof(UnityEngine.UI.RawImage), Game.GetType("UI.UGUI.HUD.UIRawImageAnimation") },
             ["UI.UGUI.ArmoryPanel"] = new[] { typeof(Animator), Game.GetType("UI.UGUI.ArmoryPanelVisualCtrl") },
             ["UI.UGUI.ShopPanel"] = new[] { Game.GetType("UI.UGUI.Offers.OffersPanel") },
+            ["UI.UGUI.WorkshopPanel"] = new[] { Game.GetType("UI.UGUI.WorkshopSpeedUpProductionWindow") },
             ["SolleTia.CharacterUpgrades.UI.CharacterUpgradeBlock"] = new[] { typeof(CanvasGroup) },
             ["UI.UGUI.FriendUnit"] = new[] { typeof(UnityEngine.UI.Button) },
             ["UI.UGUI.MatchPanelChestDetailsWindow"] = new[] { typeof(Animator) },
