@@ -73,8 +73,9 @@ namespace Game.Tests.Economy
 
         /// <summary>
         /// A player with two chips in production opens the workshop from the lobby: the queued
-        /// second one's instant production, pressed without the money, asks for money; when the
-        /// first ends, the second starts and follows it by its production time, and then ends too.
+        /// second one's instant production, pressed without the money, asks for money; the first
+        /// one's opens the speed-up window with its price; when the first ends, the second starts
+        /// and follows it by its production time, and then ends too.
         /// </summary>
         [Fact]
         public void TheQueuedWorkshopItemIsPricedAndStartsWhenTheOneBeforeItEnds()
@@ -105,6 +106,11 @@ namespace Game.Tests.Economy
             slots[1].OnInstantProdecuButtonClick();
             FrameLoop.Run(2);
             Assert.Single(Object.FindObjectsOfType<InsufficientFundsWindow>());
+            slots[0].OnInstantProdecuButtonClick();
+            FrameLoop.Run(2);
+            var speedUp = Object.FindObjectOfType<WorkshopSpeedUpProductionWindow>();
+            Assert.True(((GameObject)TestWorld.Get(speedUp, "panel")).activeSelf);
+            Assert.NotEqual("", TestWorld.Widget<Text>(speedUp, "instantProductionPriceText").text);
 
             // The server's time is the clock's: the first chip ends two and a half seconds after it was set.
             System.Threading.Thread.Sleep(2600);
