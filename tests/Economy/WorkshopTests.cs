@@ -80,16 +80,7 @@ namespace Game.Tests.Economy
         [Fact]
         public void TheQueuedWorkshopItemIsPricedAndStartsWhenTheOneBeforeItEnds()
         {
-            TestWorld.Reset();
-            PlayFabStandIn.TitleData["workshopSettings"] = "{\"Enabled\": 0, \"BaseSlots\": 2, \"PremiumSlots\": 1, \"Levels\": []}";
-            PlayFabStandIn.Catalog.Add(new CatalogItem
-            {
-                ItemId = "Chip-Character-Armorer", ItemClass = "PersonalChip", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS,
-                Tags = new List<string> { "producible" },
-                CustomData = "{\"workshopInfo\": {\"Currency\": \"MO\", \"Price\": 10, \"InstantCurrency\": \"MO\", \"InstantPrice\": 50, \"Amount\": 1, \"TimeSeconds\": 3, \"Experience\": 5}}"
-            });
-            var playFabId = TestWorld.SignIn();
-            TestWorld.Lobby();
+            var playFabId = SignInWithAChip("\"InstantCurrency\": \"MO\", \"InstantPrice\": 50, \"TimeSeconds\": 3");
             var firstReadyTime = PlayFabUtilities.ToJavaScriptMilliseconds(PlayFabCtrl.ServerTime.AddSeconds(2.5));
             PlayFabStandIn.SetReadOnlyData(playFabId, "workshopInfo",
                 "{\"Level\":1,\"Experience\":0,\"Progress\":[" +
@@ -132,16 +123,7 @@ namespace Game.Tests.Economy
         [Fact]
         public void TheWorkshopAndTheMinerOfferOpenFromTheLobby()
         {
-            TestWorld.Reset();
-            PlayFabStandIn.TitleData["workshopSettings"] = "{\"Enabled\": 0, \"BaseSlots\": 2, \"PremiumSlots\": 1, \"Levels\": []}";
-            PlayFabStandIn.Catalog.Add(new CatalogItem
-            {
-                ItemId = "Chip-Character-Armorer", ItemClass = "PersonalChip", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS,
-                Tags = new List<string> { "producible" },
-                CustomData = "{\"workshopInfo\": {\"Currency\": \"MO\", \"Price\": 10, \"Amount\": 1, \"TimeSeconds\": 60, \"Experience\": 5}}"
-            });
-            TestWorld.SignIn();
-            TestWorld.Lobby();
+            SignInWithAChip("\"TimeSeconds\": 60");
             var lobby = WindowManager.GetWindow<MatchGamePanel>();
             var workshop = WindowManager.GetWindow<WorkshopPanel>();
 
@@ -170,6 +152,26 @@ namespace Game.Tests.Economy
             var onSale = lobby.GetComponentInChildren<MinersPanel>();
             Assert.Equal(0, TestWorld.Exceptions(() => onSale.Show()));
             Assert.Single(onSale.GetComponentsInChildren<MinerUIHandler>());
+        }
+
+        /// <summary>
+        /// A new player, whose workshop has two slots and one for premium, signs in and enters the
+        /// lobby; the catalog's chests hold a producible chip whose workshop info adds the given
+        /// fields to its price of 10 MO. Returns the player's id.
+        /// </summary>
+        private static string SignInWithAChip(string workshopInfo)
+        {
+            TestWorld.Reset();
+            PlayFabStandIn.TitleData["workshopSettings"] = "{\"Enabled\": 0, \"BaseSlots\": 2, \"PremiumSlots\": 1, \"Levels\": []}";
+            PlayFabStandIn.Catalog.Add(new CatalogItem
+            {
+                ItemId = "Chip-Character-Armorer", ItemClass = "PersonalChip", CatalogVersion = PlayFabCatalogsCtrl.CATALOG_CHESTS,
+                Tags = new List<string> { "producible" },
+                CustomData = "{\"workshopInfo\": {\"Currency\": \"MO\", \"Price\": 10, \"Amount\": 1, \"Experience\": 5, " + workshopInfo + "}}"
+            });
+            var playFabId = TestWorld.SignIn();
+            TestWorld.Lobby();
+            return playFabId;
         }
     }
 }
