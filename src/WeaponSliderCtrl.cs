@@ -97,10 +97,10 @@ public class WeaponSliderCtrl : MonoBehaviour {
 
         if (isRedSlider) {
             // The red slider's area is scaled to the base fill; at 50% that is 338 * 0.5 = 169.
-            var fillAreaNewWidth = fillAreaSaveWidth * baseSlider.ComputeTargetPercent();
+            var fillAreaNewWidth = fillAreaSaveWidth * baseSlider.PercentOf(baseSlider.TargetValue);
             redSliderHandleAreaTransform.sizeDelta = new Vector2(fillAreaNewWidth, redSliderHandleAreaTransform.rect.height);
             
-            fillAreaNewWidth = mySaveWidth * baseSlider.ComputeTargetPercent();
+            fillAreaNewWidth = mySaveWidth * baseSlider.PercentOf(baseSlider.TargetValue);
             redSliderTransform.sizeDelta = new Vector2(fillAreaNewWidth, redSliderTransform.rect.height);
         }
 
@@ -125,8 +125,9 @@ public class WeaponSliderCtrl : MonoBehaviour {
         initilized = true;
     }
 
-    private float ComputeTargetPercent() {
-        var p = Mathf.Abs((_targetValue - _minValue) / (_maxValue - _minValue));
+    private float PercentOf(float value) {
+        // If min equals max this divides by zero.
+        var p = Mathf.Abs((value - _minValue) / (_maxValue - _minValue));
         if (useEdgeValue) {
             p = edgeValue + (1f - edgeValue * 2f) * p;
         }
@@ -137,12 +138,7 @@ public class WeaponSliderCtrl : MonoBehaviour {
         _currentValue = value;
         thumbLabel.text = value.ToString(NUMBER_FORMAT);
 
-        // If min equals max this divides by zero.
-        percent = Mathf.Abs((value - _minValue) / (_maxValue - _minValue));
-        
-        if (useEdgeValue) {
-            percent = edgeValue + (1f - edgeValue * 2f) * percent;
-        }
+        percent = PercentOf(value);
         if (isRedSlider) {
             // The percent becomes relative to the base slider's fill; a base of 0 divides by zero.
             percent = 1f - percent/baseSlider.CurrentPercent;
