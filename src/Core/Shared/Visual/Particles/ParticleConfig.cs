@@ -1,6 +1,8 @@
 using System;
 using Core.Factories;
+using Core.GameLogic;
 using Core.GameLogic.Aspects.Configs.Visual;
+using Core.Shared.Factories;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Behaviours;
@@ -8,6 +10,11 @@ using Core.Visual;
 using Core.Visual.Particles;
 using JetBrains.Annotations;
 using UnityEngine;
+using Object = UnityEngine.Object;
+
+#if UNITY_EDITOR
+using UnityEditor;
+#endif
 
 namespace Core.Shared.Visual.Particles
 {
