@@ -100,7 +100,7 @@ namespace Core.Shared.GameLogic.Aspects.Visual
 			}
 			// Seeable statuses are refreshed at most once per this interval from LateUpdate, not
 			// every frame.
-			updateSeeableTimeout = new UpdateTimeout(0.16f);
+			updateSeeableTimeout = new UpdateTimeout(UPDATE_SEEABLE_TIMEOUT);
 		}
 
 		/// <summary>
@@ -237,10 +237,10 @@ namespace Core.Shared.GameLogic.Aspects.Visual
 			// Widens the screen rect by 10% on each side. For a 1000x500 screen it becomes x=-100,
 			// y=-50, 1200x600, so objects just off-screen still count as seen.
 			Rect pixelRect = Camera.main.pixelRect;
-			pixelRect.x -= 0.1f * pixelRect.width;
-			pixelRect.y -= 0.1f * pixelRect.height;
-			pixelRect.width += 0.1f * pixelRect.width * 2f;
-			pixelRect.height += 0.1f * pixelRect.height * 2f;
+			pixelRect.x -= CAMERA_FX_ADDITIONAL_RANGE * pixelRect.width;
+			pixelRect.y -= CAMERA_FX_ADDITIONAL_RANGE * pixelRect.height;
+			pixelRect.width += CAMERA_FX_ADDITIONAL_RANGE * pixelRect.width * 2f;
+			pixelRect.height += CAMERA_FX_ADDITIONAL_RANGE * pixelRect.height * 2f;
 			seeanCameraRect = pixelRect;
 			if (seeableSubscribers == null)
 			{
@@ -300,11 +300,11 @@ namespace Core.Shared.GameLogic.Aspects.Visual
 		{
 			Plane plane = new Plane(Vector3.up, Vector3.zero);
 			Vector3 position = PlayerInputController.PlaneRayIntersection(plane, new Ray(at, base.transform.forward));
-			Vector3 vector = at;
+			Vector3 lookAt = at;
 			// Only the height is clamped; the result is the clamped point plus the team-dependent
 			// moving offset.
-			vector.y = Mathf.Clamp(vector.y, CameraSettings.HeightRange.x, CameraSettings.HeightRange.y);
-			return vector + movingCameraOffset;
+			lookAt.y = Mathf.Clamp(lookAt.y, CameraSettings.HeightRange.x, CameraSettings.HeightRange.y);
+			return lookAt + movingCameraOffset;
 		}
 
 		private void LateUpdate()
@@ -314,34 +314,34 @@ namespace Core.Shared.GameLogic.Aspects.Visual
 			{
 				return;
 			}
-			if (!IsInTacticsMode && PlayerModeAvaileable && (bool)TargetTransform)
+			if (!IsInTacticsMode && PlayerModeAvaileable && TargetTransform)
 			{
-				IGameObject gameObject = (Config.IsTutorialCamera ? ((IGameObject)base.Owner) : global::Core.Client.Game.Data.Users.GetCurrent().InGameUserModel?.GetUserObject().GetActiveAspect<IUnitRespawnControlAspect>().GetDependentObject(UserUnitRespawnType.Player));
+				IGameObject userUnit = (Config.IsTutorialCamera ? base.Owner : global::Core.Client.Game.Data.Users.GetCurrent().InGameUserModel?.GetUserObject().GetActiveAspect<IUnitRespawnControlAspect>().GetDependentObject(UserUnitRespawnType.Player));
 				// Look-ahead is the facing direction times 3 times the coefficient, 6 units by
 				// default, smoothed over CameraTimeDelta.
-				Vector3 v = CalculateAdditionalOffset(gameObject) * CameraSettings.AdditionalCameraOffsetCoefficient;
-				facingDir = Vector3.SmoothDamp(facingDir, v, ref curentVelocity, CameraSettings.CameraTimeDelta);
+				Vector3 additionalOffset = CalculateAdditionalOffset(userUnit) * CameraSettings.AdditionalCameraOffsetCoefficient;
+				facingDir = Vector3.SmoothDamp(facingDir, additionalOffset, ref curentVelocity, CameraSettings.CameraTimeDelta);
 				targetPosition = LookAt(TargetTransform.position + facingDir);
 			}
-			Vector3 vector = targetPosition;
-			float num = 3f;
-			// With num equal to 3, cameraSmooth always ends at 3, so the lerp factor is 0.045 per
-			// frame, or 0.09 in tactics mode with the default modificator of 2.
-			if (cameraSmooth > num)
+			Vector3 finishPos = targetPosition;
+			float appendSmooth = SLOW_MOVE;
+			// With appendSmooth equal to SLOW_MOVE (3), cameraSmooth always ends at 3, so the lerp
+			// factor is 0.045 per frame, or 0.09 in tactics mode with the default modificator of 2.
+			if (cameraSmooth > appendSmooth)
 			{
-				cameraSmooth = num;
+				cameraSmooth = appendSmooth;
 			}
 			else
 			{
-				cameraSmooth = Mathf.Clamp(cameraSmooth += 0.08f, 3f, num);
+				cameraSmooth = Mathf.Clamp(cameraSmooth += 0.08f, SLOW_MOVE, appendSmooth);
 			}
-			vector.y = Mathf.Clamp(vector.y, CameraSettings.HeightRange.x, CameraSettings.HeightRange.y);
-			float num2 = 0.015f * cameraSmooth;
+			finishPos.y = Mathf.Clamp(finishPos.y, CameraSettings.HeightRange.x, CameraSettings.HeightRange.y);
+			float lerpFactor = 0.015f * cameraSmooth;
 			if (IsInTacticsMode)
 			{
-				num2 *= CameraSettings.TacticsModeMobileSpeedModificator;
+				lerpFactor *= CameraSettings.TacticsModeMobileSpeedModificator;
 			}
-			newPosition = Vector3.Lerp(currentPosition, vector, num2);
+			newPosition = Vector3.Lerp(currentPosition, finishPos, lerpFactor);
 			// currentPosition keeps the unconstrained value, and only the applied camera position
 			// is clamped into the CameraConstrain polygon.
 			currentPosition = newPosition;
@@ -372,7 +372,7 @@ namespace Core.Shared.GameLogic.Aspects.Visual
 				{
 					lastFaceDirection = faceDirection;
 				}
-				result = faceDirection * 3f;
+				result = faceDirection * CAMERA_MOVE_DIRECTION_OFFSET;
 			}
 			return result;
 		}
@@ -407,7 +407,7 @@ namespace Core.Shared.GameLogic.Aspects.Visual
 			if (Instance == null || !Instance.Config.IsTutorialCamera)
 			{
 				SlotJoystickElement joystick = global::Core.Client.Game.UI.SlotsElementsManager.GetJoystickByType(JoysticksType.MovementJoystick);
-				if ((bool)joystick)
+				if (joystick)
 				{
 					joystick.OnDown -= DisableTacticsMode;
 					joystick.OnDown += DisableTacticsMode;
@@ -440,10 +440,10 @@ namespace Core.Shared.GameLogic.Aspects.Visual
 
 			public event Action<bool> OnChange;
 
-			public SeeableSubscriber(CameraVisualAspect parent, MonoBehaviour @object)
+			public SeeableSubscriber(CameraVisualAspect parent, MonoBehaviour item)
 			{
 				based = parent;
-				subject = @object;
+				subject = item;
 				Update(true);
 			}
 
