@@ -691,16 +691,16 @@ namespace Core.Shared.GameLogic.Aspects
 		{
 			// On morph the new form takes over direction, velocity, position, speed and recent
 			// server history so movement carries on without a jump.
-			var e2 = newObject.GetActiveAspect<IMovableAspect>() as ClassicMovableAspect;
-			if (e2)
+			var newMovableAspect = newObject.GetActiveAspect<IMovableAspect>() as ClassicMovableAspect;
+			if (newMovableAspect)
 			{
 				var direction = Owner.GetActiveAspect<IFaceDirectionAspect>()?.FaceDirection ?? MovementDirection;
-				e2.RigidbodyHelper.SynhMorphState(direction, MovementDirection);
-				e2.RigidbodyHelper.Velocity = RigidbodyHelper.Velocity;
-				e2.RigidbodyHelper.Position = RigidbodyHelper.Position;
-				e2.MoveSpeedSynchronical = MoveSpeedSynchronical;
+				newMovableAspect.RigidbodyHelper.SynhMorphState(direction, MovementDirection);
+				newMovableAspect.RigidbodyHelper.Velocity = RigidbodyHelper.Velocity;
+				newMovableAspect.RigidbodyHelper.Position = RigidbodyHelper.Position;
+				newMovableAspect.MoveSpeedSynchronical = MoveSpeedSynchronical;
 				// Only up to 5 history entries are copied into the new form.
-				e2.historyServerMove.Add(historyServerMove, 5);
+				newMovableAspect.historyServerMove.Add(historyServerMove, 5);
 			}
 		}
 
