@@ -24,7 +24,7 @@ namespace Core.Shared.GameLogic.Aspects
         private const float floatDelta = 0.01f;
         
         private IGameObject owner;
-        private ClassicMovableAspectConfig config2;
+        private ClassicMovableAspectConfig movableConfig;
         private float lastCheckAvoidanceTime = 0;
         private bool isRunRoundObstacle;
 
@@ -53,12 +53,12 @@ namespace Core.Shared.GameLogic.Aspects
         /// </summary>
         public float NavMeshMaxSampleRangeAnyWay
         {
-            get { return this.config2 != null ? this.config2.NavMeshMaxSampleRange : 5.0f; }
+            get { return this.movableConfig != null ? this.movableConfig.NavMeshMaxSampleRange : 5.0f; }
         }
         
         public float NavMeshStoppingDistance
         {
-            get { return this.config2 != null ? this.config2.NavMeshStoppingDistance : 2f; }
+            get { return this.movableConfig != null ? this.movableConfig.NavMeshStoppingDistance : 2f; }
         }
 
         public bool HasInvalidPath
@@ -78,7 +78,7 @@ namespace Core.Shared.GameLogic.Aspects
         public void Initialize(IGameObject owner, ClassicMovableAspectConfig config)
         {
             this.owner = owner;
-            this.config2 = config;
+            this.movableConfig = config;
             this.movementDirection = Vector3.zero;
         }
 
