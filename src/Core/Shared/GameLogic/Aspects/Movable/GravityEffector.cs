@@ -115,12 +115,12 @@ namespace Core.Shared.GameLogic.Aspects.Movable
             if (options == null)
                 options = new SimulateOptions();
             
-            var num = 0;
+            var iteration = 0;
             var point1 = startPoint;
             var point2 = Vector3.zero;
             while (true)
             {
-                num++;
+                iteration++;
                 // The first sample is one step ahead, so time 0 is never tested.
                 options.TimeOffset += options.TimeDeley;
                 point2 = startPoint + GravityOffsetter.InterpolateImpulce(impulce, options.TimeOffset, options.GravityFactor);
@@ -148,7 +148,7 @@ namespace Core.Shared.GameLogic.Aspects.Movable
                 
                 // A MaxIteration of 0 or less means no limit. The loop then stops only on a hit or
                 // on falling below MinimalHeight.
-                if (options.MaxIteration > 0 && num >= options.MaxIteration)
+                if (options.MaxIteration > 0 && iteration >= options.MaxIteration)
                     break;
                 
                 if (point2.y <= options.MinimalHeight)
