@@ -15,14 +15,14 @@ namespace Core.Shared.GameLogic.SessionFinisher
             var cnt = reader.ReadInt32();
             for (var i = 0; i < cnt; i++)
             {
-                var val1 = reader.ReadInt32();
-                var cnt1 = reader.ReadInt32();
-                var arr1 = new string[cnt1];
-                for (var j = 0; j < cnt1; j++)
+                var key = reader.ReadInt32();
+                var stringCount = reader.ReadInt32();
+                var strings = new string[stringCount];
+                for (var j = 0; j < stringCount; j++)
                 {
-                    arr1[j] = reader.ReadString();
+                    strings[j] = reader.ReadString();
                 }
-                dict[val1] = arr1;
+                dict[key] = strings;
             }
             return dict;
         }
