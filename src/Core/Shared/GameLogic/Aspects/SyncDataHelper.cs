@@ -86,7 +86,7 @@ namespace Core.Shared.GameLogic.Aspects
             // 255/360, so 90 degrees becomes (90+180)*0.708 = 191.
             byte newAngle = (byte)((Mathf.DeltaAngle(0, syncedTransform.eulerAngles.y) + 180) * 0.7083333f);
 
-            int info = (int)(newAngle << 8);
+            int info = newAngle << 8;
             // A sign bit is set only for strictly positive values, so zero decodes as negative
             // zero, which is still zero.
             info |= (newSyncedPosition.x > 0 ? 1 : 0) << 2;
