@@ -22,8 +22,7 @@ namespace Core.Shared.GameLogic.GameModes.UsersData
 		public UserData(int moneyCount, short uniqueId)
 		{
 			MoneyCount = moneyCount;
-			int em = default;
-			Death = em;
+			Death = default;
 			Assists = Death;
 			PlayersKills = Death;
 			UniqueId = uniqueId;
