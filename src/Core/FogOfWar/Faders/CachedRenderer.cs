@@ -33,7 +33,7 @@ namespace Core.FogOfWar.Faders
 		private TransparentMaterialsSet transparentMaterials;
 		private ColorizedEffectMaterialsSet colorizedEffectMaterials;
 
-		private EffectOptionConfig сurrentEffectOption;
+		private EffectOptionConfig currentEffectOption;
 		private float currentAlpha = 1.0f;
 
 		private float currentEffectFade = 0f;
@@ -104,12 +104,12 @@ namespace Core.FogOfWar.Faders
 
 		public EffectOptionConfig CurrentEffectOption
 		{
-			get { return сurrentEffectOption; }
+			get { return currentEffectOption; }
 			set
 			{
 				// The effect is stored even when there is no renderer, so the getter still returns
 				// it.
-				сurrentEffectOption = value;
+				currentEffectOption = value;
 
 				if (renderer == null) return; //Если оигнал был от партикла - не нужно производить смен материалов
 
@@ -120,7 +120,7 @@ namespace Core.FogOfWar.Faders
 				// The colorized set only exists after the first switch to the Colorized state, so
 				// it can be null here.
 				if (colorizedEffectMaterials != null)
-					colorizedEffectMaterials.SwitchCacheToColorized(сurrentEffectOption); //В комплекте с цветными материалами должны быть эффекты
+					colorizedEffectMaterials.SwitchCacheToColorized(currentEffectOption); //В комплекте с цветными материалами должны быть эффекты
 
 				UpdateMaterialsAlpha(); //Оставляем прозрачность объек4та той же самой
 			}
@@ -307,7 +307,7 @@ namespace Core.FogOfWar.Faders
 			SetMaterialsState(materialsState, force: true);
 			if (colorizedEffectMaterials != null)
 			{
-				colorizedEffectMaterials.SwitchCacheToColorized(сurrentEffectOption);
+				colorizedEffectMaterials.SwitchCacheToColorized(currentEffectOption);
 				colorizedEffectMaterials.ColorizeFade = currentEffectFade;
 			}
 			UpdateMaterialsAlpha();
