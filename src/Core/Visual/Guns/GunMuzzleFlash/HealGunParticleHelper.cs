@@ -231,20 +231,19 @@ namespace Core.Visual.Guns.GunMuzzleFlash
         /// </summary>
         private Vector3 GetHermiteInternal(int idxFirstPoint, float t)
         {
-            float num1 = t * t;
-            float num2 = num1 * t;
-            Vector3 position1 = mNodes[idxFirstPoint - 1].position;
-            Vector3 position2 = mNodes[idxFirstPoint].position;
-            Vector3 position3 = mNodes[idxFirstPoint + 1].position;
-            Vector3 position4 = mNodes[idxFirstPoint + 2].position;
-            float num3 = 0.5f;
-            Vector3 vector3_1 = num3 * (position3 - position1);
-            Vector3 vector3_2 = num3 * (position4 - position2);
-            float num4 = (float)(2.0 * num2 - 3.0 * num1 + 1.0);
-            float num5 = (float)(-2.0 * num2 + 3.0 * num1);
-            float num6 = num2 - 2f * num1 + t;
-            float num7 = num2 - num1;
-            return num4 * position2 + num5 * position3 + num6 * vector3_1 + num7 * vector3_2;
+            float tSquared = t * t;
+            float tCubed = tSquared * t;
+            Vector3 previous = mNodes[idxFirstPoint - 1].position;
+            Vector3 start = mNodes[idxFirstPoint].position;
+            Vector3 end = mNodes[idxFirstPoint + 1].position;
+            Vector3 next = mNodes[idxFirstPoint + 2].position;
+            Vector3 startTangent = 0.5f * (end - previous);
+            Vector3 endTangent = 0.5f * (next - start);
+            float startWeight = (float)(2.0 * tCubed - 3.0 * tSquared + 1.0);
+            float endWeight = (float)(-2.0 * tCubed + 3.0 * tSquared);
+            float startTangentWeight = tCubed - 2f * tSquared + t;
+            float endTangentWeight = tCubed - tSquared;
+            return startWeight * start + endWeight * end + startTangentWeight * startTangent + endTangentWeight * endTangent;
         }
     }
 }
