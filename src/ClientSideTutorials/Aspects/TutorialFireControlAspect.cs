@@ -236,9 +236,9 @@ namespace ClientSideTutorials.Aspects
         /// A centered stick (exactly zero) keeps aiming along the current facing rather than
         /// storing a zero direction.
         /// </summary>
-        private void OnJoystickMoveMethod(Vector3 vector3)
+        private void OnJoystickMoveMethod(Vector3 direction)
         {
-            if (vector3.Equals(Vector3.zero))
+            if (direction.Equals(Vector3.zero))
             {
                 var moveAspect = Owner?.GetActiveAspect<IFaceDirectionAspect>();
                 if (moveAspect != null)
@@ -247,7 +247,7 @@ namespace ClientSideTutorials.Aspects
                 return;
             }
 
-            joystickDirection = vector3;
+            joystickDirection = direction;
         }
 
         private void OnJoystickDownMethod()

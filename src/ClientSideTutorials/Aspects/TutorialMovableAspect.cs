@@ -72,20 +72,20 @@ namespace ClientSideTutorials.Aspects
                     navMeshHelper.Initialize(Owner, null);
                     // Navmesh steering only changes the direction while IsMoving is true, so it
                     // cannot move a unit that is standing still.
-                    navMeshHelper.OnChangeMovementDirection += vector3 =>
+                    navMeshHelper.OnChangeMovementDirection += direction =>
                     {
                         if (IsMoving)
                         {
-                            MovementDirection = vector3;
+                            MovementDirection = direction;
                         }
                     };
                 }
             }
         }
 
-        private void OnJoystickMoveMethod(Vector3 vector3)
+        private void OnJoystickMoveMethod(Vector3 direction)
         {
-            MovementDirection = vector3;
+            MovementDirection = direction;
         }
 
         private void OnJoystickDownMethod()

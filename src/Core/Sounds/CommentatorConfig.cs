@@ -262,16 +262,16 @@ namespace Core.Sounds
                 lastValue = f;
             }
 
-            private void OnLoosed(Team obj)
+            private void OnLoosed(Team team)
             {
                 if (IsActive)
-                    owner.OnLoosed(obj, Point);
+                    owner.OnLoosed(team, Point);
             }
 
-            private void OnCaptured(Team obj, ICapturableAspect capturableAspect)
+            private void OnCaptured(Team team, ICapturableAspect capturableAspect)
             {
                 if (IsActive)
-                    owner.OnCaptured(obj, Point);
+                    owner.OnCaptured(team, Point);
             }
 
             /// <summary>
