@@ -19,8 +19,8 @@ namespace ClientSideTutorials.Scripts.Tutorial.Actions
 			var aspect = TutorialControlHandler.Instance.Unit.GetActiveAspect<Core.Shared.GameLogic.Aspects.FireAspects.IFireControlAspect>();
 			if (aspect != null)
 			{
-				var aspect2 = (TutorialFireControlAspect)aspect;
-				aspect2.ReloadAllGuns();
+				var tutorialFireControl = (TutorialFireControlAspect)aspect;
+				tutorialFireControl.ReloadAllGuns();
 				// activeGunIndex -1 keeps the current weapon; values are narrowed to a byte, so
 				// 256 would select gun 0.
 				if (activeGunIndex >= 0)

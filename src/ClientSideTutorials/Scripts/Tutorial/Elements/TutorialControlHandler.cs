@@ -202,11 +202,11 @@ namespace ClientSideTutorials.Scripts.Tutorial.Elements
                 }
             }
 
-            var tmpObject2 = (GameObject)Resources.Load(FLAME_GRENADE_PATH);
-            var tmpBehaviour2 = Object.Instantiate(tmpObject2).GetComponent<TutorialFireGrenadeBehaviour>();
-            tmpBehaviour2.Initialize(this.Unit, this.abilitiesTargetingConfig);
-            this.FlameGrenades.Add(tmpBehaviour2);
-            tmpBehaviour2.OnDestroy += this.OnGrenadeDestroy;
+            var tmpObject = (GameObject)Resources.Load(FLAME_GRENADE_PATH);
+            var tmpBehaviour = Object.Instantiate(tmpObject).GetComponent<TutorialFireGrenadeBehaviour>();
+            tmpBehaviour.Initialize(this.Unit, this.abilitiesTargetingConfig);
+            this.FlameGrenades.Add(tmpBehaviour);
+            tmpBehaviour.OnDestroy += this.OnGrenadeDestroy;
         }
 
         public IGameObject GetTarget()
