@@ -15,8 +15,7 @@ namespace ClientSideTutorials.Aspects
         public static bool IsMachineActive = true;
         public override bool OnSerialize(NetworkWriter writer, bool forceAll)
         {
-            bool result = base.OnSerialize(writer, forceAll);
-            return result;
+            return base.OnSerialize(writer, forceAll);
         }
 
         public override void OnDeserialize(NetworkReader reader, bool initialState)

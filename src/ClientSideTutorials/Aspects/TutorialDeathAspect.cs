@@ -68,8 +68,7 @@ namespace ClientSideTutorials.Aspects
 
         public override bool OnSerialize(NetworkWriter writer, bool forceAll)
         {
-            var rBuffer = base.OnSerialize(writer, forceAll);
-            return rBuffer;
+            return base.OnSerialize(writer, forceAll);
         }
 
         public override void OnDeserialize(NetworkReader reader, bool initialState)

@@ -114,8 +114,7 @@ namespace Core.GameLogic.Aspects
             IOverridersContainer overridersContainer = Owner;
             // The owner can replace the affector's animation config with an overridden one; the
             // override is looked up per object.
-            SimpleAnimationsSetConfig cfg = overridersContainer.GetOverrideForObject<SimpleAnimationsSetConfig>(affectorConfig.AnimationConfig);
-            return cfg;
+            return overridersContainer.GetOverrideForObject<SimpleAnimationsSetConfig>(affectorConfig.AnimationConfig);
         }
 
         void UpdateState()

@@ -13,8 +13,7 @@ namespace Shared.UnityHelpers.NetworkExtension
             var x = (short) Mathf.Clamp(normalizedVector.x * accuracy, short.MinValue, short.MaxValue);
             var z = (short) Mathf.Clamp(normalizedVector.z * accuracy, short.MinValue, short.MaxValue);
             // Masking z keeps its sign bits from overwriting x.
-            var value = (x << 16) | (z & 0xffff);
-            return value;
+            return (x << 16) | (z & 0xffff);
         }
 
         public static Vector3 DecodeDirectionVectorXZ(this int value, uint accuracy = 1000)
