@@ -202,9 +202,9 @@ namespace Core.Visual.Guns.GunMuzzleFlash
             {
                 float p = 0;
                 if (i < midleIndex)
-                    p = (float)i / (float)midleIndex;
+                    p = (float)i / midleIndex;
                 else
-                    p = (float)(i - midleIndex) / (float)midleIndex;
+                    p = (float)(i - midleIndex) / midleIndex;
                 ref Vector3 point = ref points[i];
                 point = GetInterpPos(p, i < midleIndex ? 1 : 2);
             }
