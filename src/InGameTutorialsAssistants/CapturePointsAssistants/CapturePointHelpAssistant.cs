@@ -1,6 +1,5 @@
 using Core;
 using Core.Shared.GameLogic.Aspects;
-using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.GameLogic.GameModes;
 using Core.Shared.GameLogic.GameObjects;
 using SolleTia.BackEnd;
@@ -187,7 +186,7 @@ namespace InGameTutorialsAssistants.CapturePointsAssistants
 								{
 									// The navigation arrow is attached to the controlled unit once
 									// and stays there until the helpers are disabled.
-									navigationArrowAssistant.transform.parent = ((IHasTransform)gameObject).transform;
+									navigationArrowAssistant.transform.parent = gameObject.transform;
 									navigationArrowAssistant.transform.localPosition = navigationArrowLocalPosition;
 								}
 								else

@@ -7,7 +7,6 @@ using Core.Shared.CombineValue;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.Visual;
-using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.GameLogic.GameObjects;
 using JetBrains.Annotations;
 using Tutorial.UGUI;
@@ -170,9 +169,7 @@ namespace Core.GameLogic.Aspects
                 var playerObject = Owner.GetActiveAspect<IUnitRespawnControlAspect>()
                     .GetDependentObject(UserUnitRespawnType.Player);
 
-                // The dependent player object is assumed to implement IHasTransform. Otherwise the
-                // cast throws.
-                CameraVisualAspect.SetTargetTransform(((IHasTransform) playerObject).transform);
+                CameraVisualAspect.SetTargetTransform(playerObject.transform);
                 RecreateUI();
             }
         }
@@ -194,7 +191,7 @@ namespace Core.GameLogic.Aspects
         {
             // Only the networked object with authority drives the respawn windows, so remote
             // copies never open them.
-            if (!((IMonoBehaviour) Owner).gameObject.GetComponent<UnityEngine.Networking.NetworkIdentity>().hasAuthority)
+            if (!Owner.gameObject.GetComponent<UnityEngine.Networking.NetworkIdentity>().hasAuthority)
                 return;
 
             var respawnAspect = Owner.GetActiveAspect<IUnitRespawnControlAspect>();

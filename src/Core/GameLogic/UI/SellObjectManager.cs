@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts.UI.Common;
 using Assets.Scripts.UI.Towers;
-using Core.Shared.GameLogic.Behaviours;
 using Core.Shared.GameLogic.GameObjects;
 using UnityEngine;
 
@@ -39,7 +38,7 @@ namespace Core.GameLogic.UI
             sellableGameObject = gameObject;
             sellableGameObject.OnDestroy += OnSellableObjectDestroy;
             
-            canvasPositioningHelper.ResetStartPosition(((IHasTransform) sellableGameObject).transform.position);
+            canvasPositioningHelper.ResetStartPosition(sellableGameObject.transform.position);
             // The button is positioned before it becomes visible, so it never shows at a stale
             // position.
             TryUpdateSellButtonPosition();
@@ -63,7 +62,7 @@ namespace Core.GameLogic.UI
                 return;
 
             sellObjectButton.RectTransform.anchoredPosition =
-                canvasPositioningHelper.GetCanvasAnchorPosition(((IHasTransform) sellableGameObject).transform.position);
+                canvasPositioningHelper.GetCanvasAnchorPosition(sellableGameObject.transform.position);
         }
     }
 }

@@ -17,8 +17,7 @@ namespace Shared.Core.Groups
 
     public override void Use(ContextFloatValue damageContext, IGameObject owner)
     {
-      // The owner must implement IGroupHolder or the cast throws.
-      var groups = ((IGroupHolder)owner).GetGroups;
+      var groups = owner.GetGroups;
       var currentHitingGroupsCount = 0;
       foreach (var group in groups)
         if (this.Groups.Contains(group))
