@@ -1,4 +1,3 @@
-using Core.Shared.GameLogic.Behaviours;
 using UnityEngine;
 
 
@@ -34,7 +33,7 @@ namespace ClientSideTutorials.Scripts.Tutorial.Elements
 			state = newState;
 			if (state) {
 				// Parenting to the player's transform makes the arrow follow the unit.
-				arrow.transform.parent = ((IHasTransform)TutorialControlHandler.Instance.Unit).transform;
+				arrow.transform.parent = TutorialControlHandler.Instance.Unit.transform;
 				arrow.transform.localPosition = localOffset;
 			}
 			destination = newDestination;
@@ -52,12 +51,12 @@ namespace ClientSideTutorials.Scripts.Tutorial.Elements
 				return;
 			}
 
-			var distance = Vector3.Distance(((IHasTransform)TutorialControlHandler.Instance.Unit).transform.position, destination);
+			var distance = Vector3.Distance(TutorialControlHandler.Instance.Unit.transform.position, destination);
 
 			// Within minDistance of the destination the arrow is hidden.
 			if (distance > minDistance)
 			{
-				var direction = (destination - ((IHasTransform)TutorialControlHandler.Instance.Unit).transform.position).normalized;
+				var direction = (destination - TutorialControlHandler.Instance.Unit.transform.position).normalized;
 				arrow.transform.forward = direction;
 				waitOffset -= Time.deltaTime;
 				if (waitOffset <= 0)

@@ -56,7 +56,7 @@ namespace Scripts.Core.GameLogic.Aspects
             {
                 foreach (var areaWithStatus in Config.DynamicAreas)
                 {
-                    areasStates.Add((IFogOfWarDynamicArea)areaWithStatus.DynamicArea, areaWithStatus.IsActive);
+                    areasStates.Add(areaWithStatus.DynamicArea, areaWithStatus.IsActive);
                 }
             }
 
