@@ -127,7 +127,7 @@ namespace Core.GameLogic.Guns
 
         protected bool IsInFogOfWarImitation()
         {
-            var target = (Shared.GameLogic.GameObjects.IGameObject)Owner.GetActiveAspect<IFireControlAspect>()?.CurrentActiveTarget;
+            var target = Owner.GetActiveAspect<IFireControlAspect>()?.CurrentActiveTarget;
             // Uses the visibility of the current target when there is one, otherwise the owner's;
             // with no fog aspect at all the hit counts as hidden.
             var fog = target?.GetActiveAspect<IFogOfWarActorAspect>() ?? Owner.GetActiveAspect<IFogOfWarActorAspect>();
