@@ -572,19 +572,19 @@ namespace Core.Metrica
       int offer_duration, int offer_purchase_time, string offer_action)
     {
       string contentStr = String.Empty;
-      foreach (string obj in content)
+      foreach (string entry in content)
       {
         string s = String.Empty;
 
         // Entries with '#' keep all parts, with ':' turned into '_'. Entries with only ':' keep
         // the text after the first ':'. Other entries add an empty segment.
-        if (obj.Contains("#"))
+        if (entry.Contains("#"))
         {
-          s = obj.Replace(":", "_").Replace("#", String.Empty);
+          s = entry.Replace(":", "_").Replace("#", String.Empty);
         }
-        else if (obj.Contains(":"))
+        else if (entry.Contains(":"))
         {
-          s = obj.Substring(obj.IndexOf(':') + 1);
+          s = entry.Substring(entry.IndexOf(':') + 1);
         }
 
         if (String.IsNullOrEmpty(contentStr))

@@ -69,7 +69,7 @@ namespace ClientSideTutorials.Scripts.Skills
 			TutorialTowerBuildingManager.OnSetLastArea -= OnSetLastArea;
 		}
 
-		private void OnSetLastArea(TutorialBuildableAreaAspect obj)
+		private void OnSetLastArea(TutorialBuildableAreaAspect area)
 		{
 			lastNode = TutorialTowerBuildingManager.Instance.LastArea;
 		}

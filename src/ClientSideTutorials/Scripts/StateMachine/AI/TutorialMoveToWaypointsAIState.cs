@@ -41,7 +41,7 @@ namespace ClientSideTutorials.Scripts.StateMachine.AI
         /// <summary>
         /// Any health change, not only damage, releases the hold.
         /// </summary>
-        private void OnHealthChange(float obj) {
+        private void OnHealthChange(float health) {
             waitForDamage = false;
         }
 
