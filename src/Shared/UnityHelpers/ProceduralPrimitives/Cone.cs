@@ -56,7 +56,7 @@ namespace Shared.UnityHelpers.ProceduralPrimitives
             // and closes the cap.
             while (pos <= NB_SIDES)
             {
-                var rad = (float) pos / (float) NB_SIDES * tauRad;
+                var rad = (float) pos / NB_SIDES * tauRad;
                 vertices[pos] = new Vector3(Mathf.Cos(rad) * BOTTOM_RADIUS, 0f, Mathf.Sin(rad) * BOTTOM_RADIUS);
                 pos++;
             }
@@ -64,7 +64,7 @@ namespace Shared.UnityHelpers.ProceduralPrimitives
             vertices[pos++] = new Vector3(0f, 1f, 0f);
             while (pos < nbVertices)
             {
-                var rad = (float) (pos - NB_SIDES - 1) / (float) NB_SIDES * tauRad;
+                var rad = (float) (pos - NB_SIDES - 1) / NB_SIDES * tauRad;
                 vertices[pos] = new Vector3(Mathf.Cos(rad) * TOP_RADIUS, 1f, Mathf.Sin(rad) * TOP_RADIUS);
                 pos++;
             }
