@@ -56,7 +56,7 @@ namespace Core.LoadTestBots
                 using (var writer = new BinaryWriter(memoryStream))
                 {
                     // Layout: type byte 0, int32 pid, status byte.
-                    writer.Write((byte)0); //message type
+                    writer.Write((byte)MessageType.Status);
                     writer.Write(pidId);
                     writer.Write((byte)status);
                     dataSend = memoryStream.ToArray();
@@ -105,7 +105,7 @@ namespace Core.LoadTestBots
                 {
                     // Layout: type byte 2, int32 pid, then the length-prefixed string written by
                     // BinaryWriter.
-                    writer.Write((byte)2); //message type
+                    writer.Write((byte)MessageType.DeviceIdRequest);
                     writer.Write(pidId);
                     writer.Write(deviceId);
                     dataSend = memoryStream.ToArray();
@@ -126,7 +126,7 @@ namespace Core.LoadTestBots
                 using (var writer = new BinaryWriter(memoryStream))
                 {
                     // Layout: type byte 1, int32 pid.
-                    writer.Write((byte)1); //message type
+                    writer.Write((byte)MessageType.MatchingRequests);
                     writer.Write(pidId);
                     dataSend = memoryStream.ToArray();
                 }
