@@ -30,27 +30,27 @@ namespace UI.UGUI
                     gameObject.name = jsonObject[CUSTOM_DATA_CODE_SORTING_NAME] as string;
                 }
             }
-            bool flag = catalogItem.RealCurrencyPrices != null && catalogItem.RealCurrencyPrices.Count > 0;
-            bool flag2 = catalogItem.VirtualCurrencyPrices != null && catalogItem.VirtualCurrencyPrices.Count > 0;
+            bool hasRealCurrencyPrices = catalogItem.RealCurrencyPrices != null && catalogItem.RealCurrencyPrices.Count > 0;
+            bool hasVirtualCurrencyPrices = catalogItem.VirtualCurrencyPrices != null && catalogItem.VirtualCurrencyPrices.Count > 0;
            
-            if ((bool)exclusiveObj)
+            if (exclusiveObj)
             {
                 exclusiveObj.SetActive(exclusiveItem);
             }
           
-            if (exclusiveItem || defaultItem || (!flag && !flag2))
+            if (exclusiveItem || defaultItem || (!hasRealCurrencyPrices && !hasVirtualCurrencyPrices))
             {
                 HidePrice();
                 return;
             }
             // Real-currency prices take precedence over virtual ones when both exist. Only the
             // first key is used.
-            Dictionary<string, uint> obj = (flag ? catalogItem.RealCurrencyPrices : catalogItem.VirtualCurrencyPrices);
-            List<string> list = new List<string>(obj.Keys);
-            if (list.Count > 0)
+            Dictionary<string, uint> prices = (hasRealCurrencyPrices ? catalogItem.RealCurrencyPrices : catalogItem.VirtualCurrencyPrices);
+            List<string> currencyNames = new List<string>(prices.Keys);
+            if (currencyNames.Count > 0)
             {
-                ProductCurrencyName = list[0];
-                ProductPrice = obj[ProductCurrencyName];
+                ProductCurrencyName = currencyNames[0];
+                ProductPrice = prices[ProductCurrencyName];
             }
             // Prices in "RM" are divided by 100, so 499 shows as 4.99. Every other currency is
             // shown as is.
