@@ -34,8 +34,7 @@ namespace UI.UGUI
 		{
 			get
 			{
-				bool? flag = this.savedMinerUIInfo?.IsNextPartReady();
-				return flag != null && flag.Value;
+				return this.savedMinerUIInfo?.IsNextPartReady() == true;
 			}
 		}
 
