@@ -363,8 +363,7 @@ namespace UI.UGUI.Offers
                 return currency;
             }
 
-            CatalogItem item1 = PlayFabCatalogsCtrl.GetCatalogItem(split[0], split[1]);
-            return item1;
+            return PlayFabCatalogsCtrl.GetCatalogItem(split[0], split[1]);
         }
 
         private OfferSlot CreateOfferSlot()
