@@ -155,8 +155,7 @@ namespace UI.UGUI
 
             // Assumes the character key exists; the public overloads check it with
             // ValidateCharacter first.
-            List<UniqueItem> result1 = uniqueItems[character];
-            return result1.Where(predicate).Select(item => item.ItemId).ToArray();
+            return uniqueItems[character].Where(predicate).Select(item => item.ItemId).ToArray();
         }
 
 		/// <summary>
