@@ -992,8 +992,8 @@ namespace SolleTia.BackEnd
                 {
                     if ((ContainsFriendWithPlayfabId(name) || (name == PlayFabCtrl.PlayFabId)))
                     {
-                        string text2 = ContainsFriendWithPlayfabId(name) ? "friends_screen_send_invite_already_friend" : "friends_screen_send_invite_wrong_name_param";
-                        UIAlertView.ShowNotification(text2);
+                        string messageKey = ContainsFriendWithPlayfabId(name) ? "friends_screen_send_invite_already_friend" : "friends_screen_send_invite_wrong_name_param";
+                        UIAlertView.ShowNotification(messageKey);
                         if (callBack != null)
                         {
                             callBack(false);
