@@ -35,7 +35,7 @@ namespace UI.UGUI
         {
             // Checks that the instance is alive, since Unity's bool conversion is false for
             // destroyed objects.
-            get { return (bool) This ? This.gameObject.activeSelf : false; }
+            get { return This ? This.gameObject.activeSelf : false; }
             set
             {
                 if (!This)

@@ -158,7 +158,7 @@ namespace UI.UGUI
 
             if (abilityHandler == null)
             {
-                if ((bool) timeLabel)
+                if (timeLabel)
                 {
                     timeLabel.gameObject.SetActive(false);
                 }
@@ -173,7 +173,7 @@ namespace UI.UGUI
                 timeLabel.text = config.CoolDownTime.ToString();
                 timeLabel.gameObject.SetActive(true);
             }
-            else if ((bool) timeLabel)
+            else if (timeLabel)
             {
                 timeLabel.gameObject.SetActive(false);
             }
