@@ -75,15 +75,15 @@ namespace UI.UGUI
 
 					var abilities = GameButtonPrefabs.CommonAbilities;
 					var randomAbilityBtn = abilities[Random.Range(0, abilities.Length)];
-					var ability1 = randomAbilityBtn.name;
-					ability1 = ability1.Replace("Button_", string.Empty);
+					var randomAbility = randomAbilityBtn.name;
+					randomAbility = randomAbility.Replace("Button_", string.Empty);
 
 					// The random common ability is used only if it is owned and unlocked;
 					// otherwise the first common ability is used.
-					if (UnlockableItemsManager.PlayerHasItem(ability1) &&
-						UnlockableItemsManager.FrontendStateForUnlockableItemWithId(ability1) == UnlockableItemFrontendState.ItemUnlocked)
+					if (UnlockableItemsManager.PlayerHasItem(randomAbility) &&
+						UnlockableItemsManager.FrontendStateForUnlockableItemWithId(randomAbility) == UnlockableItemFrontendState.ItemUnlocked)
 					{
-						abils.Add(ability1);
+						abils.Add(randomAbility);
 					} 
 					else
 					{
