@@ -86,11 +86,11 @@ namespace UI.UGUI
         /// </summary>
         public void OnSelectionChangeEnd(int page)
         {
-            var page2 = scrollSnap.ChildObjects[page];
+            var pageObject = scrollSnap.ChildObjects[page];
 
             foreach (var info in matchTypeInfo)
             {
-                if (info.page == page2)
+                if (info.page == pageObject)
                 {
                     SetNewMatchType(info.MatchType);
                 }
