@@ -137,9 +137,9 @@ namespace UI.UGUI
             var uniqueAbilitiesInstances = new List<GameObject>();
             foreach (var ability in uniqueAbilities)
             {
-                var obj = InitIcon(ability, true);
-                ProcessNew(obj);
-                uniqueAbilitiesInstances.Add(obj);
+                var icon = InitIcon(ability, true);
+                ProcessNew(icon);
+                uniqueAbilitiesInstances.Add(icon);
             }
             
             // Key is the character at the time of the call; a repeated key makes Dictionary.Add
