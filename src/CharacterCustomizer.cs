@@ -312,8 +312,8 @@ public class CharacterCustomizer : MonoBehaviour
     public static Transform FindDescendentTransform(Transform searchTransform, string descendantName, bool useInactive = true)
     {
         Transform _descendantTransform = null;
-        int num = searchTransform.childCount;
-        for (int i = 0; i < num; ++i)
+        int childCount = searchTransform.childCount;
+        for (int i = 0; i < childCount; ++i)
         {
             Transform child = searchTransform.GetChild(i);
 
