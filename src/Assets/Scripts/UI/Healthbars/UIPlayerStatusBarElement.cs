@@ -229,7 +229,7 @@ namespace Assets.Scripts.UI.Healthbars {
 				UserInfo currentUser = Client.Game.Data.Users.GetCurrent();
 				bool myTeam;
 				bool myName = true;
-				string playerName1 = string.Empty;
+				string ownerName = string.Empty;
 				if (currentUser == null) {
 					Debug.Log("User are null! Is this tutorial?");
 					// With no current user, Team0 counts as the ally team.
@@ -238,13 +238,13 @@ namespace Assets.Scripts.UI.Healthbars {
 					myTeam = team.IsAlly(Client.Game.Data.Users.GetCurrent().InGameUserModel.Team);
 
 					UserInfo user = Client.Game.Data.Users.GetUser(healthAspect.Owner.UserId);
-					playerName1 = healthVisualConfig.ShowName
+					ownerName = healthVisualConfig.ShowName
 						? (user == null ? string.Empty : user.InGameUserModel.UserName)
 						: string.Empty;
 					myName = Client.Game.Data.Users.GetCurrent().InGameUserModel.UniqueId == healthAspect.Owner.UserId;
 				}
 
-				playerName.Initialize(playerName1, myTeam, myName, healthVisualConfig.ShowName);
+				playerName.Initialize(ownerName, myTeam, myName, healthVisualConfig.ShowName);
 				bool showEnergy = healthVisualConfig.ShowRage && rageAspect != null;
 				manaBar.gameObject.SetActive(showEnergy);
 				if (showEnergy) {
