@@ -55,10 +55,10 @@ namespace Assets.Scripts.UI.LoadingScreen {
 			elvl += (float)PlayFabUserInfoCtrl.currentLevelPoints / PlayFabUserInfoCtrl.LevelPointsToLevel((int)elvl + 1);
 			// Progress is the share of the range reached. For example, 4.25 in range 1 to 10 gives
 			// (4.25 + 1 - 1) / 9, about 0.47.
-			float frog = Mathf.Clamp01((elvl + 1 - startLevel) / (endLevel - startLevel));
+			float progress = Mathf.Clamp01((elvl + 1 - startLevel) / (endLevel - startLevel));
 			// Width never drops below minProgressWidth, so the line stays visible at zero
 			// progress.
-			progressLine.rectTransform.sizeDelta = new Vector2(Mathf.Clamp(frog * totalProgressWidth, minProgressWidth, float.MaxValue), cs.y);
+			progressLine.rectTransform.sizeDelta = new Vector2(Mathf.Clamp(progress * totalProgressWidth, minProgressWidth, float.MaxValue), cs.y);
 		}
 	}
 }
