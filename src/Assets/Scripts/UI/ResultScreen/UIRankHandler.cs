@@ -224,8 +224,8 @@ namespace Assets.Scripts.UI.ResultScreen
 
 	        foreach (var holder in holders)
 	        {
-	            var staI = holder.gameObject.AddChild(starPrefab);
-	            var star = staI.GetComponent<UIRankStarHandler>();
+	            var starObject = holder.gameObject.AddChild(starPrefab);
+	            var star = starObject.GetComponent<UIRankStarHandler>();
 				stars.Add(star);
 
 	            if (progress < filledCount)
