@@ -1123,7 +1123,7 @@ namespace Assets.Scripts.MatchGameRoom
         private IEnumerator WaitForMembersInRoomCoroutine(float waitingTime)
         {
             groupWaitingTime = waitingTime;
-            while (groupWaitingTime > default(float))
+            while (groupWaitingTime > 0f)
             {
                 groupWaitingTime -= 0.1f;
                 yield return new WaitForSecondsRealtime(.10f);
