@@ -395,7 +395,7 @@ public class PhotonChatCtrl : MonoBehaviour
         if (friendsStatus.ContainsKey(playFabId))
             return (int) friendsStatus[playFabId];
         // Friends that have never been reported read as Offline.
-        return (int) ChatUserStatus.Offline;
+        return ChatUserStatus.Offline;
     }
 
 

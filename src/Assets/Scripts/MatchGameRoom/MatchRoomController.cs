@@ -215,7 +215,7 @@ namespace Assets.Scripts.MatchGameRoom
             if (string.IsNullOrEmpty(playFabId)) return;
             // Invites go only to friends whose chat status is Online; otherwise nothing is sent
             // and inviteErrorCallback is never called.
-            if (PhotonChatCtrl.GetFriendStatus(playFabId) == (int)ExitGames.Client.Photon.Chat.ChatUserStatus.Online)
+            if (PhotonChatCtrl.GetFriendStatus(playFabId) == ExitGames.Client.Photon.Chat.ChatUserStatus.Online)
                 MatchRoomNet.InvitePlayer(playFabId, friendName, team, 0);
         }
 
@@ -265,7 +265,7 @@ namespace Assets.Scripts.MatchGameRoom
                 // Other players count as ready only when loaded, not marked notready and Online in
                 // chat; the local player's own status is ignored.
                 if (!member.IsFullyLoaded || member.MemberStatus == MatchRoomPlayer.MembersStatus.notReady ||
-                    PhotonChatCtrl.GetFriendStatus(member.PlayFabId) != (int)ExitGames.Client.Photon.Chat.ChatUserStatus.Online)
+                    PhotonChatCtrl.GetFriendStatus(member.PlayFabId) != ExitGames.Client.Photon.Chat.ChatUserStatus.Online)
                 {
                     return false;
                 }
