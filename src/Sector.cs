@@ -39,7 +39,7 @@ public class Sector : MonoBehaviour {
     private void Init()
     {
         meshFilter = gameObject.AddComponent<MeshFilter>();
-        meshRenderer = gameObject.AddComponent<MeshRenderer>() as MeshRenderer;
+        meshRenderer = gameObject.AddComponent<MeshRenderer>();
         mat = new Material(Shader.Find("Transparent/Diffuse"));
         mat.color = new Color(0f, 1f, 1f, 0.33f);
         meshRenderer.material = mat;

@@ -29,8 +29,8 @@ public class WeaponChangesPanel : MonoBehaviour, IManageableWindow {
         UIExtensions.DestroyAllChilds(gunsGrid);
         foreach(PlayFabInventoryGuns.ChangedGun changedGun in PlayFabInventoryGuns.gunLosingPerks) {
             GameObject unit = UIHelper.AddChild(gunsGrid, GameButtonPrefabs.WeaponIdToButton(changedGun.gun.GunId));
-            (unit.GetComponent<WeaponUIHandler>() as WeaponUIHandler).Refresh();
-            (unit.GetComponent<WeaponUIHandler>() as WeaponUIHandler).MarkPerksAsRemoved(changedGun.lostPerks);
+            unit.GetComponent<WeaponUIHandler>().Refresh();
+            unit.GetComponent<WeaponUIHandler>().MarkPerksAsRemoved(changedGun.lostPerks);
         }
         // Cleared after drawing, which makes ShowState return ShouldBeNotShown and keeps the same
         // losses from being shown again.

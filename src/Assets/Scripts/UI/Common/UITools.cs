@@ -9,7 +9,7 @@ namespace Assets.Scripts.UI.Common
     {
         public static GameObject AddChild(this GameObject parent, GameObject prefab)
         {
-            GameObject go = Object.Instantiate(prefab) as GameObject;
+            GameObject go = Object.Instantiate(prefab);
 
             // Without a parent the copy is returned unparented and with the prefab's transform.
             if (go != null && parent != null)
