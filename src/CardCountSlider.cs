@@ -86,7 +86,7 @@ public class CardCountSlider : MonoBehaviour {
         // Example: from 2 to 8 at t=0.5, the value is 2 + (int)3 = 5.
         var value = (int)(temp * (_target - _start)) + _start;
         // A max of 0 divides by zero.
-        progressSprite.fillAmount = ((float)_start / (float)_max) + temp * (float)(_target - _start) / (float)_max;
+        progressSprite.fillAmount = ((float)_start / _max) + temp * (_target - _start) / _max;
         progressLabel.text = value + "/" + _max;
 
         // Sound and the animator trigger fire only when the shown number changes, not on every

@@ -103,7 +103,7 @@ namespace Assets.Scripts.UI.ResultScreen
             // Progress is a 0..1 fraction of the points needed for the next level; at max level it
             // is forced to 0 so LevelPointsToLevel is never asked for a level past the cap.
             initialPlayerLevelProgress = PlayFabUserInfoCtrl.currentLevel < PlayFabUserInfoCtrl.maxLevel ? 
-                (float)PlayFabUserInfoCtrl.currentLevelPoints / (float)(PlayFabUserInfoCtrl.LevelPointsToLevel(PlayFabUserInfoCtrl.currentLevel + 1)) : 0f;
+                (float)PlayFabUserInfoCtrl.currentLevelPoints / PlayFabUserInfoCtrl.LevelPointsToLevel(PlayFabUserInfoCtrl.currentLevel + 1) : 0f;
             
             currentPlayerLevel      = initialPlayerLevel;
             currentPlayerLevelProgress = initialPlayerLevelProgress;

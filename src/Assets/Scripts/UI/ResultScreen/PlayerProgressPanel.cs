@@ -281,7 +281,7 @@ namespace Assets.Scripts.UI.ResultScreen
 			long totalExp = FinishGameInfoContainer.TotalExperience;
 			// Computed before the handler's amounts are added, so the exp delta is the share already
 			// shown (a zero total gives NaN or infinity) and the details delta the details shown.
-			expCorrectingDelta = (float)currentExpValue / (float)totalExp;
+			expCorrectingDelta = (float)currentExpValue / totalExp;
 			detailsCorrectingDelta = currentDetailsValue;
 
 			currentExpValue += handler.GetExperienceAmount();
