@@ -390,11 +390,7 @@ public class Equipment
         if (dict == null || !dict.ContainsKey(itemName))
             return new string[0];
 
-        string[] array = null;
-
-        array = JsonWrapper.DeserializeObject<string[]>(dict[itemName] as string);
-
-        return array;
+        return JsonWrapper.DeserializeObject<string[]>(dict[itemName] as string);
     }
 
     private bool Equals(string[] a, string[] b)

@@ -46,8 +46,7 @@ public static class SecurePlayerPrefs
     public static bool HasKey(string key)
     {
         string newKey = GenerateMD5(key);
-        bool hasKey = PlayerPrefs.HasKey(newKey);
-        return hasKey;
+        return PlayerPrefs.HasKey(newKey);
     }
 
     /// <summary>
