@@ -50,8 +50,7 @@ public partial class TutorialAction_MoveObject : TutorialAction
 
     private GameObject FindObject(string objName)
     {
-        GameObject obj = null;
-        obj = GameObject.Find(objName);
+        GameObject obj = GameObject.Find(objName);
         if (obj == null)
             Debug.LogError("can't find Object for move: " + objName);
         return obj;

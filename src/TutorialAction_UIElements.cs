@@ -258,8 +258,7 @@ public partial class TutorialAction_UIElements : TutorialAction
                 return element;
             }
         }
-        GameObject elementNew = null;
-        elementNew = GameObject.Find(elementName);
+        GameObject elementNew = GameObject.Find(elementName);
         if (elementNew != null)
         {
             TutorialAction_UIElements.uiElements.Add(elementNew);
