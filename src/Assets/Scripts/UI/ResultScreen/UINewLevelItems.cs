@@ -205,7 +205,7 @@ namespace Assets.Scripts.UI.ResultScreen
       foreach (var unlockableButton in unlockableButtons)
       {
         var isWeapon = unlockableButton is UIWeaponButton;
-        NewItemsCtrl.AddNewItem(unlockableButton.Id, unlockableButton is UIWeaponButton);
+        NewItemsCtrl.AddNewItem(unlockableButton.Id, isWeapon);
       }
     }
 
