@@ -819,7 +819,7 @@ namespace Assets.Scripts.MatchGameRoom
                 FunctionParameter = new { memberPlayfabId = playFabId }
             };
 
-            Action<ExecuteCloudScriptResult> result = delegate (ExecuteCloudScriptResult request2) // result give server response
+            Action<ExecuteCloudScriptResult> result = delegate (ExecuteCloudScriptResult response) // result give server response
             {
                 try
                 {
@@ -833,9 +833,9 @@ namespace Assets.Scripts.MatchGameRoom
                 }
             };
 
-            Action<PlayFabError> error = delegate (PlayFabError error2)
+            Action<PlayFabError> error = delegate (PlayFabError playFabError)
             {
-                Debug.LogErrorPlayFab("Error" + error2.ErrorMessage);
+                Debug.LogErrorPlayFab("Error" + playFabError.ErrorMessage);
                 CreateGroup();
             };
 
@@ -870,7 +870,7 @@ namespace Assets.Scripts.MatchGameRoom
                 FunctionParameter = new { _groupName = groupId, _teamId = teamId}
             };
 
-            Action<ExecuteCloudScriptResult> result = delegate (ExecuteCloudScriptResult request2)
+            Action<ExecuteCloudScriptResult> result = delegate (ExecuteCloudScriptResult response)
             {
                 try
                 {
@@ -887,9 +887,9 @@ namespace Assets.Scripts.MatchGameRoom
                 }
             };
 
-            Action<PlayFabError> error = delegate (PlayFabError error2)
+            Action<PlayFabError> error = delegate (PlayFabError playFabError)
             {
-                Debug.LogErrorPlayFab("Error" + error2.ErrorMessage);
+                Debug.LogErrorPlayFab("Error" + playFabError.ErrorMessage);
                 CreateGroup();
             };
 
@@ -906,7 +906,7 @@ namespace Assets.Scripts.MatchGameRoom
                 FunctionName = "createGroup"
             };
 
-            Action<ExecuteCloudScriptResult> result = delegate (ExecuteCloudScriptResult ssss)
+            Action<ExecuteCloudScriptResult> result = delegate (ExecuteCloudScriptResult response)
             {
                 try
                 {
@@ -918,9 +918,9 @@ namespace Assets.Scripts.MatchGameRoom
                 }
             };
 
-            Action<PlayFabError> error = delegate (PlayFabError error2)
+            Action<PlayFabError> error = delegate (PlayFabError playFabError)
             {
-                Debug.LogErrorPlayFab("Error" + error2.ErrorMessage);
+                Debug.LogErrorPlayFab("Error" + playFabError.ErrorMessage);
             };
 
             PlayFabClientAPI.ExecuteCloudScript(request, result, error);
@@ -1013,7 +1013,7 @@ namespace Assets.Scripts.MatchGameRoom
                 FunctionParameter = new { isGroupDeleteRequest = false, message = string.Empty, isPrivateRoom = true }
             };
 
-            Action<ExecuteCloudScriptResult> result = delegate (ExecuteCloudScriptResult ssss)
+            Action<ExecuteCloudScriptResult> result = delegate (ExecuteCloudScriptResult response)
             {
                 try
                 {
@@ -1030,9 +1030,9 @@ namespace Assets.Scripts.MatchGameRoom
                 }
             };
 
-            Action<PlayFabError> error = delegate (PlayFabError error2)
+            Action<PlayFabError> error = delegate (PlayFabError playFabError)
             {
-                Debug.LogErrorPlayFab("Error" + error2.ErrorMessage);
+                Debug.LogErrorPlayFab("Error" + playFabError.ErrorMessage);
                 CreateGroup();
                 SendLeaveGroup();
                 OnPlayerLeaveGroup?.Invoke();
@@ -1061,11 +1061,11 @@ namespace Assets.Scripts.MatchGameRoom
                 FunctionParameter = new { playerIdToChange = memberId, playerStatusId = statusId }
             };
 
-            Action<ExecuteCloudScriptResult> result = delegate (ExecuteCloudScriptResult request2) // result give server response
+            Action<ExecuteCloudScriptResult> result = delegate (ExecuteCloudScriptResult response) // result give server response
             {
                 try
                 {
-                    JsonObject jsonResult = request2.FunctionResult as JsonObject;
+                    JsonObject jsonResult = response.FunctionResult as JsonObject;
                     if (int.Parse(jsonResult["statusCode"].ToString()) == 0)
                     {
                         var player = MatchRoomController.GetPlayer(memberId);
@@ -1087,9 +1087,9 @@ namespace Assets.Scripts.MatchGameRoom
                 }
             };
 
-            Action<PlayFabError> error = delegate (PlayFabError error2)
+            Action<PlayFabError> error = delegate (PlayFabError playFabError)
             {
-                Debug.LogErrorPlayFab("Error" + error2.ErrorMessage);
+                Debug.LogErrorPlayFab("Error" + playFabError.ErrorMessage);
                 CreateGroup();
             };
             PlayFabClientAPI.ExecuteCloudScript(request, result, error);
