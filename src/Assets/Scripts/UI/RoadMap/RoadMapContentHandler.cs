@@ -24,7 +24,7 @@ namespace Assets.Scripts.UI.RoadMap
             }
 
             // Scroll is restored only when a RoadMapFrontendPanel is among the parents.
-            var roadMapFrontendPanel = base.gameObject.GetComponentInParent<RoadMapFrontendPanel>();
+            var roadMapFrontendPanel = gameObject.GetComponentInParent<RoadMapFrontendPanel>();
             if (roadMapFrontendPanel != null)
             {
                 roadMapFrontendPanel.RestoreScrollPosition();
