@@ -377,10 +377,10 @@ public class PhotonChatCtrl : MonoBehaviour
     {
         if (!friendsStatus.ContainsKey(playFabId))
             return;
-        // Status 0 is the stored offline value; only then is a friend forced to 2. A friend whose
-        // status was never reported is left alone.
-        if ((int) friendsStatus[playFabId] == 0)
-            NewUserStatus(playFabId, 2);
+        // Only a friend stored as Offline is forced to Online. A friend whose status was never
+        // reported is left alone.
+        if ((int) friendsStatus[playFabId] == ChatUserStatus.Offline)
+            NewUserStatus(playFabId, ChatUserStatus.Online);
     }
 
     private void NewUserStatus(string user, int status)

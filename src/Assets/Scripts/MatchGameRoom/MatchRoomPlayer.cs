@@ -160,8 +160,8 @@ namespace Assets.Scripts.MatchGameRoom
         {
             get
             {
-                // Any friend status other than zero counts as online.
-                return PhotonChatCtrl.GetFriendStatus(PlayFabId) != 0;
+                // Any friend status other than Offline counts as online.
+                return PhotonChatCtrl.GetFriendStatus(PlayFabId) != ExitGames.Client.Photon.Chat.ChatUserStatus.Offline;
             }
         }
 
