@@ -35,10 +35,10 @@ namespace Assets.Scripts.UI.ResultScreen
          var localPlayerTeam = Core.Client.Game.Data.Users.GetCurrent().InGameUserModel.Team;
          var waterTicksController = (Core.Client.Game.Data.ModeData as WaterDefenceMode).WaterTicksController;
 
-         // The player bar gets t0Color when the local team is not the default Team value, and the
+         // The player bar gets t0Color whenever the local team is set (not Team.NotSetted), and the
          // enemy bar always gets the other colour.
-         playerBar.color = localPlayerTeam != default(Team) ? t0Color : t1Color;
-         enemyBar.color = localPlayerTeam == default(Team) ? t0Color : t1Color;
+         playerBar.color = localPlayerTeam != Team.NotSetted ? t0Color : t1Color;
+         enemyBar.color = localPlayerTeam == Team.NotSetted ? t0Color : t1Color;
 
          var playerWaterLevel = waterTicksController.TeamWaters[localPlayerTeam].WaterCount;
          var enemyWaterLevel = waterTicksController.TeamWaters[localPlayerTeam == Team.Team0 ? Team.Team1 : Team.Team0].WaterCount;
