@@ -12,7 +12,7 @@ namespace Game.Tests.Economy
     public class ArmoryTests
     {
         /// <summary>
-        /// D9: the armory, opened with the lobby's button, shows a button for each gun the player holds, and a
+        /// The armory, opened with the lobby's button, shows a button for each gun the player holds, and a
         /// card for the perk the player holds for them.
         /// </summary>
         [Fact]

@@ -14,7 +14,7 @@ namespace Game.Tests.Economy
     public class CharacterSelectionTests
     {
         /// <summary>
-        /// D10: a new guest sees the heroes that can be granted, taps a free one and takes it; the hero is
+        /// A new guest sees the heroes that can be granted, taps a free one and takes it; the hero is
         /// granted and selected, its slot is used (the choice does not come back while another free hero
         /// is left), the lobby becomes the root panel, and the new player's intro begins.
         /// </summary>
@@ -47,7 +47,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D10: the lobby's heroes mark only the selected one; a hero on sale, tapped, shows its price on
+        /// The lobby's heroes mark only the selected one; a hero on sale, tapped, shows its price on
         /// the buy button. Bought with too little money, the insufficient-funds window shows, the
         /// purchase is closed and hero switching is free again.
         /// </summary>

@@ -14,7 +14,7 @@ namespace Game.Tests.Economy
     public class ChestsTests
     {
         /// <summary>
-        /// D4: the lobby's chests panel shows the chests' catalog prices; a chest bought with its
+        /// The lobby's chests panel shows the chests' catalog prices; a chest bought with its
         /// button opens the details window, whose Buy the server does not confirm: no chest, no
         /// money taken, the window closed; the chests button closes the panel.
         /// </summary>
@@ -60,7 +60,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D4: the chip chest window buys the title's chip chest for its price, and the chest, once
+        /// The chip chest window buys the title's chip chest for its price, and the chest, once
         /// in the inventory, is opened at once: tapped, it reveals its card.
         /// </summary>
         [Fact]
@@ -91,7 +91,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D4: a chest that the player holds shows in a lobby slot; tapped, its details show the
+        /// A chest that the player holds shows in a lobby slot; tapped, its details show the
         /// price of opening it now, from its opening time.
         /// </summary>
         [Fact]

@@ -32,7 +32,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D5: a player past the tutorials signs in and enters the lobby: the daily rewards window
+        /// A player past the tutorials signs in and enters the lobby: the daily rewards window
         /// shows first, with a tile for each reward. Closed, it shows again when a tutorial step
         /// checks the rewards, after the step's delay.
         /// </summary>
@@ -62,7 +62,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D5: in the lobby, the daily window shows a tile for each day, the rare day's among them; a
+        /// In the lobby, the daily window shows a tile for each day, the rare day's among them; a
         /// Claim with the window's button, unconfirmed by the server, turns the ready day's tile.
         /// </summary>
         [Fact]

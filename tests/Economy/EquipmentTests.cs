@@ -44,7 +44,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D9: the lobby's loadout screen shows the hero's own gun in its slot; the player drops another
+        /// The lobby's loadout screen shows the hero's own gun in its slot; the player drops another
         /// gun on it, and going back saves the changed loadout at the back end.
         /// </summary>
         [Fact]
@@ -87,7 +87,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D9: in the lobby's loadout, a double tap on an ability's button in its grid puts the ability
+        /// In the lobby's loadout, a double tap on an ability's button in its grid puts the ability
         /// in the first free ability slot, a second double tap takes no other slot but warns, and going back saves it.
         /// </summary>
         [Fact]

@@ -21,7 +21,7 @@ namespace Game.Tests.Economy
             "\"lastCyclicGenerateLevel\":0,\"currencyOffersRefreshTime\":0,\"contentOffersRefreshTime\":0}";
 
         /// <summary>
-        /// D3: in the lobby, past the daily rewards, the offers popup shows the enabled, active
+        /// In the lobby, past the daily rewards, the offers popup shows the enabled, active
         /// offer (of details); bought from it, its ticket is processed by the menu's own purchase loop, which the
         /// back end does not confirm: the offer stays, with its prices shown again.
         /// </summary>
@@ -60,7 +60,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D3: in the lobby, the player's season stats arrive while the daily rewards are open,
+        /// In the lobby, the player's season stats arrive while the daily rewards are open,
         /// with no season to claim; closing the daily rewards skips the season's claim and opens
         /// the offers popup.
         /// </summary>
@@ -81,7 +81,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D3: the lobby's banner for an offer of details shows their picture and opens the offers popup on it.
+        /// The lobby's banner for an offer of details shows their picture and opens the offers popup on it.
         /// </summary>
         [Fact]
         public void TheLobbysOfferBannerOpensThePopupOnItsOffer()
@@ -100,7 +100,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D3: the shop's Offers category lists the player's offer.
+        /// The shop's Offers category lists the player's offer.
         /// </summary>
         [Fact]
         public void TheShopsOffersCategoryListsTheOffer()

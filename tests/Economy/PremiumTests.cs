@@ -42,7 +42,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D3: the shop's Premium category shows a tile for each premium pass that the catalog sells
+        /// The shop's Premium category shows a tile for each premium pass that the catalog sells
         /// in the store, with its days.
         /// </summary>
         [Fact]

@@ -10,7 +10,7 @@ namespace Game.Tests.Economy
     public class PurchaseTicketsTests
     {
         /// <summary>
-        /// D2: a store product bought in the shop goes through the store, which declines it; the
+        /// A store product bought in the shop goes through the store, which declines it; the
         /// shop's own ticket loop closes the failed ticket and gives the Buy button back.
         /// </summary>
         [Fact]

@@ -17,7 +17,7 @@ namespace Game.Tests.Economy
             "\"replaceCost\":[0,10],\"lastChange\":0,\"changeCount\":0}";
 
         /// <summary>
-        /// D6: the quests panel, opened from the lobby, shows the server's finished quest with its
+        /// The quests panel, opened from the lobby, shows the server's finished quest with its
         /// Claim button; the Claim sends the claim, and the server, which does not confirm it, pays
         /// nothing and keeps the quest.
         /// </summary>

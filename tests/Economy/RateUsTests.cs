@@ -17,7 +17,7 @@ namespace Game.Tests.Economy
     public class RateUsTests
     {
         /// <summary>
-        /// D14: a player who has had this build a while goes back to the lobby after a lost match: no
+        /// A player who has had this build a while goes back to the lobby after a lost match: no
         /// rate-us window; after a won one, the window queue shows it, and its "excellent" button
         /// closes it and reports the rating.
         /// </summary>

@@ -15,7 +15,7 @@ namespace Game.Tests.Economy
         internal static readonly string StoreGems = PlayFabCatalogsCtrl.ANDROID_PURCHASE_ITEM_ID_PATTERN + "gems100";
 
         /// <summary>
-        /// D1, D2: the shop, opened from the lobby, shows its default category's products; the
+        /// The shop, opened from the lobby, shows its default category's products; the
         /// title's store product shows the price that the store lists.
         /// </summary>
         [Fact]
@@ -34,7 +34,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D1: the Details category shows the title's soft-currency chest, and not a product of the
+        /// The Details category shows the title's soft-currency chest, and not a product of the
         /// category that the catalog hides. With too little money the Buy shows the insufficient-funds
         /// window and charges nothing; once closed, the shop buys it when the money is there.
         /// </summary>
@@ -82,7 +82,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D1: a stackable item bought twice in the shop is held as one instance with both uses.
+        /// A stackable item bought twice in the shop is held as one instance with both uses.
         /// </summary>
         [Fact]
         public void AStackableItemBoughtTwiceIsHeldAsOneInstanceWithBothUses()

@@ -84,7 +84,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D7: from the lobby, the level road map opens with its line parts from level 2 on, and the
+        /// From the lobby, the level road map opens with its line parts from level 2 on, and the
         /// statistics' season button shows the days left in the season.
         /// </summary>
         [Fact]
@@ -119,7 +119,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D7: a player whose season ended starts the game again at level 2: in the lobby, the window
+        /// A player whose season ended starts the game again at level 2: in the lobby, the window
         /// queue shows the season's claim window, and its claim reaches the back end.
         /// </summary>
         [Fact]

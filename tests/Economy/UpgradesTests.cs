@@ -44,7 +44,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D8: the "+" of the hero's life row, with a chip to pay, asks the server to start the upgrade; not
+        /// The "+" of the hero's life row, with a chip to pay, asks the server to start the upgrade; not
         /// confirmed, the window shows the error and takes away its loading overlay.
         /// </summary>
         [Fact]
@@ -67,7 +67,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D8: without a chip, the "+" offers the chip packs; buying the missing chips asks the server
+        /// Without a chip, the "+" offers the chip packs; buying the missing chips asks the server
         /// (buyChips), and its unconfirmed answer shows the error and takes away the loading overlay.
         /// </summary>
         [Fact]

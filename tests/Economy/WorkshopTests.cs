@@ -116,7 +116,7 @@ namespace Game.Tests.Economy
         }
 
         /// <summary>
-        /// D11: the lobby's workshop button opens the workshop on its chips, with a place for each slot
+        /// The lobby's workshop button opens the workshop on its chips, with a place for each slot
         /// and the chip it makes; the miner button opens the offer of the title's miner, which the
         /// list of miners on sale shows as well.
         /// </summary>

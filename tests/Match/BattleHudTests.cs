@@ -31,8 +31,8 @@ namespace Game.Tests.Match
 {
     /// <summary>
     /// The battle HUD that the start makes, used as a player uses it in a water defence match: the
-    /// sticks (E4, E5), the loadout's buttons (E5, E8, E9), tower drag (E8), respawn (E13), the
-    /// minimap and pings (E15), emoticons (E14), the water bars (E18) and the stick hints (F2).
+    /// sticks, the loadout's buttons, tower drag, respawn, the minimap and pings, emoticons, the water
+    /// bars and the stick hints.
     /// </summary>
     public class BattleHudTests
     {
@@ -175,7 +175,7 @@ namespace Game.Tests.Match
             return Hud.transform.Find(name).gameObject;
         }
 
-        /// <summary>E4, E5: the hero moves the way its move stick is dragged, and fires while its attack stick is held.</summary>
+        /// <summary>The hero moves the way its move stick is dragged, and fires while its attack stick is held.</summary>
         [Fact]
         public void TheHeroMovesByItsMoveStickAndFiresByItsAttackStick()
         {
@@ -203,7 +203,7 @@ namespace Game.Tests.Match
             Assert.Contains(commands, c => c.Hash == Hash<PlayerControlAspect>("CmdSyncFireDirection"));
         }
 
-        /// <summary>E5, E8, E9: the loadout's weapon, tower and ability get their buttons in the HUD's slots; a press on Dash casts it at the server.</summary>
+        /// <summary>The loadout's weapon, tower and ability get their buttons in the HUD's slots; a press on Dash casts it at the server.</summary>
         [Fact]
         public void TheLoadoutGetsItsButtonsAndADashPressCastsIt()
         {
@@ -219,7 +219,7 @@ namespace Game.Tests.Match
             Assert.Equal(new[] { SharedSingletons.ConfigsContainer.GetConfigNumber(SharedSingletons.ConfigsContainer.GetConfig<SkillConfig>("Dash")) }, casts);
         }
 
-        /// <summary>E8: the Tesla dragged from its button onto a free building place of the player's team buys it there: the server is told the tower, node and area.</summary>
+        /// <summary>The Tesla dragged from its button onto a free building place of the player's team buys it there: the server is told the tower, node and area.</summary>
         [Fact]
         public void ATowerDraggedOntoABuildingPlaceIsBought()
         {
@@ -254,7 +254,7 @@ namespace Game.Tests.Match
         }
 
         /// <summary>
-        /// E8: a tap on the player's own tower offers it for sale at its share of the price, and a press on the game field
+        /// A tap on the player's own tower offers it for sale at its share of the price, and a press on the game field
         /// hides the offer; the end of that tower leaves the sale that a tap on another tower offers next, which is asked of
         /// the server.
         /// </summary>
@@ -297,7 +297,7 @@ namespace Game.Tests.Match
             Assert.Equal(new[] { 71u }, sold);
         }
 
-        /// <summary>E13, E15: a player who joins while respawning sees the respawn timer count down; the hero that arrives is the camera's and the minimap's.</summary>
+        /// <summary>A player who joins while respawning sees the respawn timer count down; the hero that arrives is the camera's and the minimap's.</summary>
         [Fact]
         public void TheRespawnTimerCountsAndTheArrivingHeroReachesTheCameraAndTheMinimap()
         {
@@ -316,7 +316,7 @@ namespace Game.Tests.Match
             Assert.Contains(UIController.Instance.MiniMapController.GetComponentsInChildren<UIMiniMapIndicator>(), marker => marker.name == "HeroMarker(Clone)");
         }
 
-        /// <summary>E13: a player with two heroes who waits to respawn sees a button for each in the switch panel; the other hero's button asks the server to switch to it.</summary>
+        /// <summary>A player with two heroes who waits to respawn sees a button for each in the switch panel; the other hero's button asks the server to switch to it.</summary>
         [Fact]
         public void ARespawningPlayerSwitchesToTheirOtherHeroFromTheSwitchPanel()
         {
@@ -348,7 +348,7 @@ namespace Game.Tests.Match
             Transport.Rpc(Object.FindObjectOfType<InGameMessagesController>(), "RpcSendMessage", w => w.WriteBytesFull(message));
         }
 
-        /// <summary>E15: a ping on the enemy base, chosen from the minimap's ping menu, goes to the server, and the relayed ping marks the base to attack.</summary>
+        /// <summary>A ping on the enemy base, chosen from the minimap's ping menu, goes to the server, and the relayed ping marks the base to attack.</summary>
         [Fact]
         public void APingOnTheEnemyBaseMarksItToAttack()
         {
@@ -369,7 +369,7 @@ namespace Game.Tests.Match
             Assert.False(TestWorld.Widget<UnityEngine.UI.Image>(icon, "defendIcon").enabled);
         }
 
-        /// <summary>E14: the emoticon panel shows the player's emoticon; the one picked goes to the server, and the relayed one shows with the player's name.</summary>
+        /// <summary>The emoticon panel shows the player's emoticon; the one picked goes to the server, and the relayed one shows with the player's name.</summary>
         [Fact]
         public void AnEmoticonPickedFromThePanelIsSentAndShown()
         {
@@ -389,7 +389,7 @@ namespace Game.Tests.Match
             Assert.Equal(Client.Game.Data.Users.GetCurrent().InGameUserModel.UserName, ((UnityEngine.UI.Text)TestWorld.Get(shown, "userNameLabel")).text);
         }
 
-        /// <summary>E18: the water defence's bars show the player's team's water on the left and the other team's on the right, with an icon for each unit that got through to a team.</summary>
+        /// <summary>The water defence's bars show the player's team's water on the left and the other team's on the right, with an icon for each unit that got through to a team.</summary>
         [Fact]
         public void TheWaterBarsShowEachTeamsWaterAndMissedUnits()
         {
@@ -419,7 +419,7 @@ namespace Game.Tests.Match
             Assert.Equal(2, bars.enemyesMissedUnits.GetComponentsInChildren<Assets.Scripts.UI.Progress.UIMissedUnit>().Length);
         }
 
-        /// <summary>F2: a new player's move stick shows its hint while the hero stands, and a press on the stick puts it away.</summary>
+        /// <summary>A new player's move stick shows its hint while the hero stands, and a press on the stick puts it away.</summary>
         [Fact]
         public void TheMoveStickHintShowsWhileTheHeroStandsAndThePressHidesIt()
         {

@@ -10,7 +10,7 @@ namespace Game.Tests.Match
 {
     public class BonusAspectTests
     {
-        /// <summary>E11: a bonus spawned from its snapshot keeps its bonus aspect; its message RPC floats the bonus name over it.</summary>
+        /// <summary>A bonus spawned from its snapshot keeps its bonus aspect; its message RPC floats the bonus name over it.</summary>
         [Fact]
         public void BonusMessageRpcFloatsTheBonusNameInTheBattleHud()
         {

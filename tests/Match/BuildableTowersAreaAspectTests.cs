@@ -11,7 +11,7 @@ namespace Game.Tests.Match
 {
     public class BuildableTowersAreaAspectTests
     {
-        /// <summary>E8: the occupied tower places come from the spawn state, deltas add, the remove RPC takes away.</summary>
+        /// <summary>The occupied tower places come from the spawn state, deltas add, the remove RPC takes away.</summary>
         [Fact]
         public void OccupiedNodesFollowStateDeltaAndRpc()
         {

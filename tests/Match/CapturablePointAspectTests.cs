@@ -10,7 +10,7 @@ namespace Game.Tests.Match
 {
     public class CapturablePointAspectTests
     {
-        /// <summary>E7: a point joins captured by its team; the owner-change RPC reports the loss and empties the bar.</summary>
+        /// <summary>A point joins captured by its team; the owner-change RPC reports the loss and empties the bar.</summary>
         [Fact]
         public void JoinedCapturedPointIsLostToTheOtherTeam()
         {

@@ -10,7 +10,7 @@ namespace Game.Tests.Match
 {
     public class CastSkillsAspectTests
     {
-        /// <summary>E9: a skill state the server announces makes the skill known and tells the ability buttons.</summary>
+        /// <summary>A skill state the server announces makes the skill known and tells the ability buttons.</summary>
         [Fact]
         public void SkillStateRpcCreatesTheSkillAndReportsIt()
         {

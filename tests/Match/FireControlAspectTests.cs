@@ -11,7 +11,7 @@ namespace Game.Tests.Match
 {
     public class FireControlAspectTests
     {
-        /// <summary>E5: a shooter's targets and firing come from the server; losing the ability to fire stops it.</summary>
+        /// <summary>A shooter's targets and firing come from the server; losing the ability to fire stops it.</summary>
         [Fact]
         public void FiringFollowsTheServerAndStopsWhenFiringIsTakenAway()
         {

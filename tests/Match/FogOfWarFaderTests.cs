@@ -7,7 +7,7 @@ namespace Game.Tests.Match
 {
     public class FogOfWarFaderTests
     {
-        /// <summary>E12: a unit that the server says the player's team no longer sees fades: an enemy fades out within a fraction of a second and its renderer turns off; an ally stays partly seen.</summary>
+        /// <summary>A unit that the server says the player's team no longer sees fades: an enemy fades out within a fraction of a second and its renderer turns off; an ally stays partly seen.</summary>
         [Theory]
         [InlineData(true, false)]
         [InlineData(false, true)]

@@ -17,7 +17,7 @@ namespace Game.Tests.Match
             return config;
         }
 
-        /// <summary>E6: the state the server syncs sets the health the client shows; a delta reads only its dirty fields.</summary>
+        /// <summary>The state the server syncs sets the health the client shows; a delta reads only its dirty fields.</summary>
         [Fact]
         public void SyncedStateSetsHealthAndDeltaReadsOnlyDirtyHealth()
         {
@@ -48,7 +48,7 @@ namespace Game.Tests.Match
             Assert.Equal(0.2f, health.HealthPercent, 3);
         }
 
-        /// <summary>E6: the death RPC, as the transport delivers it, names the killer from the objects container.</summary>
+        /// <summary>The death RPC, as the transport delivers it, names the killer from the objects container.</summary>
         [Fact]
         public void DeathRpcReportsTheKiller()
         {

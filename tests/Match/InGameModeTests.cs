@@ -14,7 +14,7 @@ namespace Game.Tests.Match
 {
     public class InGameModeTests
     {
-        /// <summary>E18: the mode counts each user's spawned objects by config; an object the level lists no limit for can't be bought, and an unknown user gets no slot.</summary>
+        /// <summary>The mode counts each user's spawned objects by config; an object the level lists no limit for can't be bought, and an unknown user gets no slot.</summary>
         [Fact]
         public void ModeCountsEachUsersObjectsAndGivesNoSlotWithoutALimit()
         {
@@ -36,7 +36,7 @@ namespace Game.Tests.Match
             Assert.False(mode.IsHasFreeSlot(wall, 3));
         }
 
-        /// <summary>E18: a deathmatch chosen by the player (a game with bots) runs in its scene; the water counter shows each team's collected water of the water needed to win, the player's team in the first slot.</summary>
+        /// <summary>A deathmatch chosen by the player (a game with bots) runs in its scene; the water counter shows each team's collected water of the water needed to win, the player's team in the first slot.</summary>
         [Fact]
         public void DeathmatchCounterShowsEachTeamsWaterOfTheWinningAmount()
         {
@@ -54,7 +54,7 @@ namespace Game.Tests.Match
             Assert.Equal(theirs, TestWorld.Widget<Text>(counter, "team1KillsText").text);
         }
 
-        /// <summary>E18: a capture-points match chosen by the player counts down; in its last seconds the clock shows big digits and the team holding fewer of the level's points is told that it is losing.</summary>
+        /// <summary>A capture-points match chosen by the player counts down; in its last seconds the clock shows big digits and the team holding fewer of the level's points is told that it is losing.</summary>
         [Fact]
         public void CapturePointsTellsTheTeamWithFewerPointsInTheLastSeconds()
         {

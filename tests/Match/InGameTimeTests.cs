@@ -6,7 +6,7 @@ namespace Game.Tests.Match
 {
     public class InGameTimeTests
     {
-        /// <summary>E16: the scene's match timer takes the server's time and runs on; later corrections only past 2 s of drift.</summary>
+        /// <summary>The scene's match timer takes the server's time and runs on; later corrections only past 2 s of drift.</summary>
         [Fact]
         public void ServerTimeIsTakenAndSmallDriftIsKept()
         {

@@ -6,7 +6,7 @@ namespace Game.Tests.Match
 {
     public class InterpolationHelperTests
     {
-        /// <summary>E15: a minimap marker plays positions back a fixed delay behind, between the two points around that time.</summary>
+        /// <summary>A minimap marker plays positions back a fixed delay behind, between the two points around that time.</summary>
         [Fact]
         public void MarkerMovesBetweenPointsAtTheDelayedTime()
         {

@@ -16,7 +16,7 @@ namespace Game.Tests.Match
             return (Text)typeof(UIKillMessage).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(message);
         }
 
-        /// <summary>E14: the server's kill message puts "killer - victim" into the battle chat's kill feed.</summary>
+        /// <summary>The server's kill message puts "killer - victim" into the battle chat's kill feed.</summary>
         [Fact]
         public void KillMessageShowsKillerAndVictimInTheFeed()
         {

@@ -13,13 +13,13 @@ using Xunit;
 namespace Game.Tests.Match
 {
     /// <summary>
-    /// Match entry (jobs E1, E2): the search for a game through PlayFab, and the join handshake
+    /// Match entry: the search for a game through PlayFab, and the join handshake
     /// with the game-server stand-in, through the client's own matchmaking and connection classes.
     /// </summary>
     public class MatchEntryTests
     {
         /// <summary>
-        /// E1: the lobby's play button warns of a hero with no weapons; the search finds the game
+        /// The lobby's play button warns of a hero with no weapons; the search finds the game
         /// that the back end lists, and one that finds no free place goes on until it is aborted.
         /// </summary>
         [Fact]
@@ -64,7 +64,7 @@ namespace Game.Tests.Match
         }
 
         /// <summary>
-        /// E2: a link that fails to open is dropped; the player, master of his own room in the menu,
+        /// A link that fails to open is dropped; the player, master of his own room in the menu,
         /// searches again, and the game the back end lists takes him through the handshake.
         /// </summary>
         [Fact]
@@ -85,7 +85,7 @@ namespace Game.Tests.Match
             Assert.Equal(MatchType.WaterDefence, Client.MatchmakingController.MatchmakingData.ServerData.MatchType);
         }
 
-        /// <summary>E2: a link dropped during the match is opened again once, and the game goes on.</summary>
+        /// <summary>A link dropped during the match is opened again once, and the game goes on.</summary>
         [Fact]
         public void ADroppedLinkReconnectsIntoTheStartedGame()
         {

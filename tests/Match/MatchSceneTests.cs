@@ -12,7 +12,7 @@ namespace Game.Tests.Match
 {
     public class MatchSceneTests
     {
-        /// <summary>E2, E12, E16: after the join handshake the client runs in the match scene as the start creates it (the mode with its network parts, time synced with the server, fog of war, the battle HUD with its minimap, the UI manager) and puts the matching screen away; leaving the match ends the fog and the HUD.</summary>
+        /// <summary>After the join handshake the client runs in the match scene as the start creates it (the mode with its network parts, time synced with the server, fog of war, the battle HUD with its minimap, the UI manager) and puts the matching screen away; leaving the match ends the fog and the HUD.</summary>
         [Fact]
         public void AfterTheHandshakeTheMatchSceneRunsAndLeavingItEndsFogAndHud()
         {

@@ -15,7 +15,7 @@ using Xunit;
 namespace Game.Tests.Match
 {
     /// <summary>
-    /// E4: units move by what the server sends, and the player's own input goes to the server.
+    /// Units move by what the server sends, and the player's own input goes to the server.
     /// </summary>
     public class MovementTests
     {

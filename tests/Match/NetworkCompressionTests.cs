@@ -6,7 +6,7 @@ namespace Game.Tests.Match
 {
     public class NetworkCompressionTests
     {
-        /// <summary>E4: the movement direction the control aspect sends packs x and z, signs included.</summary>
+        /// <summary>The movement direction the control aspect sends packs x and z, signs included.</summary>
         [Theory]
         [InlineData(0.6f, -0.8f)]
         [InlineData(-0.6f, 0.8f)]

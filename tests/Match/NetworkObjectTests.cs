@@ -9,7 +9,7 @@ namespace Game.Tests.Match
 {
     public class NetworkObjectTests
     {
-        /// <summary>E3: a spawn snapshot makes the object, starts its aspects and registers it by net id, with no error logged.</summary>
+        /// <summary>A spawn snapshot makes the object, starts its aspects and registers it by net id, with no error logged.</summary>
         [Fact]
         public void SpawnSnapshotRegistersTheObjectWithItsAspects()
         {
@@ -35,7 +35,7 @@ namespace Game.Tests.Match
             Assert.Equal(250f, registered.GetActiveAspect<IHealthAspect>().CurrentHealth);
         }
 
-        /// <summary>E3: the owner message makes the user's object this client's player, with authority; others stay the server's.</summary>
+        /// <summary>The owner message makes the user's object this client's player, with authority; others stay the server's.</summary>
         [Fact]
         public void OwnerMessageGivesTheLocalPlayerAndAuthority()
         {

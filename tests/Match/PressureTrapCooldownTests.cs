@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests.Match
 {
     /// <summary>
-    /// E18: a pressure trap that arrives with a cooldown counts it down over its position in whole seconds, then says
+    /// A pressure trap that arrives with a cooldown counts it down over its position in whole seconds, then says
     /// "Ready"; a cooldown of whole seconds waits zero seconds a step, which resumes on the next frame.
     /// </summary>
     public class PressureTrapCooldownTests

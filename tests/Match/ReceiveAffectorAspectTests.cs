@@ -14,7 +14,7 @@ namespace Game.Tests.Match
             Transport.Rpc(aspect, rpc, w => { foreach (var arg in args) w.WritePackedUInt32(arg); });
         }
 
-        /// <summary>E10: affectors on a unit come with its state and by RPC, stack once per hash, and leave by RPC.</summary>
+        /// <summary>Affectors on a unit come with its state and by RPC, stack once per hash, and leave by RPC.</summary>
         [Fact]
         public void AffectorsArriveStackByHashAndLeave()
         {

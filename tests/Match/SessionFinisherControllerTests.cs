@@ -10,7 +10,7 @@ namespace Game.Tests.Match
 {
     public class SessionFinisherControllerTests
     {
-        /// <summary>E17: the server's finish RPC ends the match on the client, names the winners, turns the player's camera to the finish and, as time slows, shows the results panel with the mode's summary: the player's team won.</summary>
+        /// <summary>The server's finish RPC ends the match on the client, names the winners, turns the player's camera to the finish and, as time slows, shows the results panel with the mode's summary: the player's team won.</summary>
         [Fact]
         public void FinishRpcEndsTheMatchAndTheResultsShowTheWin()
         {

@@ -45,7 +45,7 @@ namespace Game.Tests.Match
             }
         }
 
-        /// <summary>E3: a delta's dirty mask is as wide as the variable count needs, and only flagged values follow it.</summary>
+        /// <summary>A delta's dirty mask is as wide as the variable count needs, and only flagged values follow it.</summary>
         [Theory]
         [InlineData(3)]
         [InlineData(9)]

@@ -10,7 +10,7 @@ namespace Game.Tests.Match
 {
     public class UIHealthBarTests
     {
-        /// <summary>E15, E10: a spawned unit gets its status bar on the battle HUD, with no affector icon while it has no affector; a hit that the server syncs shows on the health bar at once, and the trailing fill follows.</summary>
+        /// <summary>A spawned unit gets its status bar on the battle HUD, with no affector icon while it has no affector; a hit that the server syncs shows on the health bar at once, and the trailing fill follows.</summary>
         [Fact]
         public void DamageShowsAtOnceAndTheTrailCatchesUp()
         {
@@ -40,7 +40,7 @@ namespace Game.Tests.Match
             Assert.Equal(full / 4, trail.sizeDelta.x, 3);
         }
 
-        /// <summary>E10: two effects that share an icon show it once above the unit; it stays while one of them is still on and leaves with the last.</summary>
+        /// <summary>Two effects that share an icon show it once above the unit; it stays while one of them is still on and leaves with the last.</summary>
         [Fact]
         public void AnIconSharedByTwoEffectsStaysUntilTheLastLeaves()
         {

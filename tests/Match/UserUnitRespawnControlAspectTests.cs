@@ -7,7 +7,7 @@ namespace Game.Tests.Match
 {
     public class UserUnitRespawnControlAspectTests
     {
-        /// <summary>E13: a user joining while dead counts down to respawn; the unit's arrival ends it.</summary>
+        /// <summary>A user joining while dead counts down to respawn; the unit's arrival ends it.</summary>
         [Fact]
         public void RespawnCountsDownUntilTheUnitArrives()
         {

@@ -19,7 +19,7 @@ namespace Game.Tests.Match
             return ClientScene.FindLocalObject(new NetworkInstanceId(netId));
         }
 
-        /// <summary>E16: the users' data the mode syncs (money, kills) is what the client reads through Client.UsersDataContainer.</summary>
+        /// <summary>The users' data the mode syncs (money, kills) is what the client reads through Client.UsersDataContainer.</summary>
         [Fact]
         public void SyncedUsersDataReachesTheClient()
         {

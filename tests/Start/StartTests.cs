@@ -46,7 +46,7 @@ namespace Game.Tests.Start
             Assert.True(PlayFabCtrl.IsLogged);
             Assert.Equal(PlayFabStandIn.CurrentPlayFabId, PlayFabCtrl.PlayFabId);
             Assert.True(DeviceIdController.HasCurrentDeviceId());
-            // The profile loaded (B7) and the chat connected with the token it got.
+            // The profile loaded and the chat connected with the token it got.
             Assert.True(PlayFabBasicLoader.Instance.IsAbleToUpdateUserData());
             Assert.True(PhotonChatCtrl.IsReady());
             var deviceId = DeviceIdController.GetCurrentDeviceId();

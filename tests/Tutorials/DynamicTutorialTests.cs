@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests.Tutorials
 {
     /// <summary>
-    /// F2: the dynamic tutorials' controller, a root of the menu scene, raises the suitable tutorial when the player
+    /// The dynamic tutorials' controller, a root of the menu scene, raises the suitable tutorial when the player
     /// leaves a menu panel; its teachers show the steps.
     /// </summary>
     public class DynamicTutorialTests

@@ -23,7 +23,7 @@ using Xunit;
 namespace Game.Tests.Tutorials
 {
     /// <summary>
-    /// F1: the offline intro tutorial, in its scene as the start creates it: the level's step chain (scene
+    /// The offline intro tutorial, in its scene as the start creates it: the level's step chain (scene
     /// content, given here) runs on the scene's events and targeting controllers; a wave action spawns standalone
     /// bots (team, health, death and AI aspects from their config) and the next step starts once the wave is killed.
     /// </summary>

@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests.Tutorials
 {
     /// <summary>
-    /// F2: the menu-scripted tutorial: TutorialManager, a root of the menu scene, starts the part that is due
+    /// The menu-scripted tutorial: TutorialManager, a root of the menu scene, starts the part that is due
     /// when the lobby configures it with its TutorialSystemCtrl, and keeps each part's state in the back end.
     /// </summary>
     public class MenuTutorialTests

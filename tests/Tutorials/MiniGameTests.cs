@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests.Tutorials
 {
     /// <summary>
-    /// F3: the mini game that MiniGameCreator places on the matching screen, played on the frame loop by its buttons.
+    /// The mini game that MiniGameCreator places on the matching screen, played on the frame loop by its buttons.
     /// </summary>
     public class MiniGameTests
     {

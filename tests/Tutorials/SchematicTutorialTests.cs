@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests.Tutorials
 {
     /// <summary>
-    /// F2: the capture points' rules tutorial, a scene of schematic parts that a returning player at the fourth level
+    /// The capture points' rules tutorial, a scene of schematic parts that a returning player at the fourth level
     /// is sent to from the lobby.
     /// </summary>
     public class SchematicTutorialTests
