@@ -76,7 +76,7 @@ namespace Game.Tests.Match
             return (int)typeof(TAspect).GetField("kCmd" + command, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
         }
 
-        private static GameObject Hud => ((Component)UIBattleManager.Instance).gameObject;
+        private static GameObject Hud => UIBattleManager.Instance.gameObject;
 
         /// <summary>
         /// The player in a water defence match, with the game's content: the user object (control,
@@ -269,7 +269,7 @@ namespace Game.Tests.Match
             MatchWorld.Prefab(tower).AddComponent<BoxCollider>();
             Play(false, tower);
             var sold = new List<uint>();
-            NetworkServer.RegisterHandler(800, message => sold.Add(message.reader.ReadPackedUInt32()));
+            NetworkServer.RegisterHandler(Shared.Core.GameServerMsgTypes.OnSellObjectEvent, message => sold.Add(message.reader.ReadPackedUInt32()));
             var owner = Client.Game.Data.Users.GetCurrent().InGameUserModel.UniqueId;
             var first = MatchWorld.Spawn(tower, 70, owner, w => { w.Write(100f); w.Write(false); }, new Vector3(-4, 0, 10));
             var second = MatchWorld.Spawn(tower, 71, owner, w => { w.Write(100f); w.Write(false); }, new Vector3(4, 0, 10));

@@ -170,8 +170,8 @@ namespace Game.Tests.Match
         private static void SendUsersEvent(NetworkWriter data)
         {
             var writer = new NetworkWriter();
-            writer.StartMessage(901);
-            writer.WritePackedUInt32(4);
+            writer.StartMessage(global::Shared.Core.GameServerMsgTypes.OnServerEvent);
+            writer.WritePackedUInt32((uint)global::Shared.Core.ServerEvents.ServerEventsTypes.TransferUsersModels);
             writer.WriteBytesFull(data.ToArray());
             Send(writer);
         }
