@@ -186,8 +186,8 @@ namespace Start
                 case "Core.Shared.GameLogic.GameModes.WaterDefence.WaterTicksController":
                     // The two teams whose water the game counts.
                     var gameTeams = System.Array.CreateInstance(Game.GetType("Core.Team"), 2);
-                    gameTeams.SetValue(System.Enum.ToObject(Game.GetType("Core.Team"), 1), 0);
-                    gameTeams.SetValue(System.Enum.ToObject(Game.GetType("Core.Team"), 2), 1);
+                    gameTeams.SetValue(System.Enum.Parse(Game.GetType("Core.Team"), "Team0"), 0);
+                    gameTeams.SetValue(System.Enum.Parse(Game.GetType("Core.Team"), "Team1"), 1);
                     SetField(component, "gameTeams", gameTeams);
                     // The water a team starts with, which its bar is measured against, and the
                     // ticks at which it loses water.
@@ -320,10 +320,10 @@ namespace Start
                     component.gameObject.AddComponent<UnityEngine.UI.Image>();
                     // A ping place on each team's base.
                     var pings = (System.Collections.IList)GetField(component, "pingElements");
-                    foreach (var team in new[] { 1, 2 })
+                    foreach (var team in new[] { "Team0", "Team1" })
                     {
                         var ping = AddChild(component, "Core.MinimapPing.UIPingBaseElement");
-                        SetField(ping, "currentTeam", System.Enum.ToObject(Game.GetType("Core.Team"), team));
+                        SetField(ping, "currentTeam", System.Enum.Parse(Game.GetType("Core.Team"), team));
                         pings.Add(ping);
                     }
                     break;
@@ -432,7 +432,7 @@ namespace Start
                     // points is told that it is losing.
                     if (SceneObjects.ContainsKey("Core.Shared.GameLogic.GameModes.CapturedPointsMode"))
                     {
-                        SetField(component, "timeType", System.Enum.ToObject(Game.GetType("Core.Shared.GameLogic.TimeType"), 1));
+                        SetField(component, "timeType", System.Enum.Parse(Game.GetType("Core.Shared.GameLogic.TimeType"), "Decreasing"));
                     }
                     break;
             }
