@@ -1,4 +1,4 @@
-// Stand-in for the Unity UI module (UnityEngine.UI.BaseMeshEffect, Shadow, Outline, Mask, RectMask2D): keep their settings; nothing is drawn.
+// Stand-in for the Unity UI module (UnityEngine.UI.BaseMeshEffect, Shadow, Outline, RectMask2D): keep their settings; nothing is drawn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
