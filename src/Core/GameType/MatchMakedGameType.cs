@@ -60,7 +60,7 @@ namespace Core.GameType
             };
 
             // 200 is the message id under which this auth message is sent to the server.
-            Client.UnityNetworkController.SendMessageToServer(200, authTicketMessage);
+            Client.UnityNetworkController.SendMessageToServer(GameServerMsgTypes.Authenticate, authTicketMessage);
             Debug.LogNetworkMessage("Send Authenticate");
         }
 

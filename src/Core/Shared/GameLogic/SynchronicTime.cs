@@ -38,7 +38,7 @@ namespace Core.Shared.GameLogic
 
         protected void OnStartClient(NetworkClient newClient)
         {
-            newClient.RegisterHandler(1000, OnReceiveSyncTime);
+            newClient.RegisterHandler(GameServerMsgTypes.OnTimeSynch, OnReceiveSyncTime);
         }
 
         protected void OnConnect()
@@ -57,7 +57,7 @@ namespace Core.Shared.GameLogic
         {
             var msg = new OnTimeSynchMessage();
             msg.ClientTime = UnityEngine.Network.time;
-            UnityNetworkController.SendMessageToServer(1000, msg);
+            UnityNetworkController.SendMessageToServer(GameServerMsgTypes.OnTimeSynch, msg);
         }
 
         protected void Update()

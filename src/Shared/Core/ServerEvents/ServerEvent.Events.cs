@@ -107,7 +107,7 @@ namespace Shared.Core.ServerEvents
             // Readiness is sent to the server only while matchmaking.
             if (Client.StatusManager.IsStatus(ClientStatusType.StateMatchmaking))
             {
-                UnityNetworkController.SendMessageToServer(400, new PlayerPlayFabMessage(){PlayFabId = PlayFabCtrl.PlayFabId});
+                UnityNetworkController.SendMessageToServer(GameServerMsgTypes.OnPlayerReadyToLoad, new PlayerPlayFabMessage(){PlayFabId = PlayFabCtrl.PlayFabId});
                 Debug.LogNetworkMessage("Send OnPlayerReadyToLoad");
             }
         }

@@ -83,7 +83,7 @@ namespace Core.Shared.GameLogic.Aspects
 
             // 800 is the message id the server must route to its sell handler; the client does not
             // mark IsSold itself.
-            Client.UnityNetworkController.SendMessageToServer(800, message);
+            Client.UnityNetworkController.SendMessageToServer(GameServerMsgTypes.OnSellObjectEvent, message);
             Debug.LogNetworkMessage($"Send OnSellObjectEvent");
         }
 
