@@ -89,9 +89,6 @@ namespace Core.Shared.GameLogic.Aspects
         {
             try
             {
-                // Data arriving before Initialize is dropped unread, so later fields in the same
-                // stream may be misaligned.
-                if (AspectConfig == null) return;
                 base.OnDeserialize(reader, isInitialState);
                 bool needAspectDeserialization = true;
                 if (isInitialState)
