@@ -3,7 +3,9 @@ using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Configures;
 using Core.Shared.GameLogic.GameModes;
 using Core.Shared.GameLogic.GameObjects;
+using Core.GameLogic.Aspects;
 using UnityEngine;
+using UnityEngine.Networking;
 using Xunit;
 
 namespace Game.Tests.Match
@@ -34,6 +36,39 @@ namespace Game.Tests.Match
             Assert.Same(skills.GetSkill("Dash"), reported);
             Assert.Equal(SkillState.InCoolDown, reportedState);
             Assert.Equal(SkillState.InCoolDown, reported.State);
+        }
+
+        /// <summary>
+        /// A unit's current skills come from its equipment, each slot as the server's state names it.
+        /// </summary>
+        [Fact]
+        public void EquipmentSkillsFollowTheStateAndASwapStaysWithItsUnit()
+        {
+            TestWorld.Reset();
+            SkillConfig Skill(string id)
+            {
+                var skill = ScriptableObject.CreateInstance<SkillWithIdConfig>();
+                skill.playFabId = id;
+                return skill;
+            }
+            var dash = Skill("Dash");
+            var dash2 = Skill("Dash-2");
+            var blink = Skill("Blink");
+            var blink2 = Skill("Blink-2");
+            var equipment = ScriptableObject.CreateInstance<CustomEquipmentAspectConfig>();
+            equipment.Skills = new[] { dash, blink };
+            var tower = MatchWorld.ObjectConfig("Tower", equipment);
+            MatchWorld.Enter(tower, dash, dash2, blink, blink2);
+            var configs = Core.SharedSingletons.ConfigsContainer;
+            // The state names Dash's upgrade in the first slot and Blink in the second.
+            System.Action<NetworkWriter> upgraded = w =>
+            {
+                w.Write(true); w.Write((byte)2); w.Write(configs.GetConfigNumber(dash2)); w.Write(configs.GetConfigNumber(blink));
+            };
+
+            var first = MatchWorld.Spawn(tower, 81, 0, upgraded).GetComponent<CustomEquipmentAspect>();
+
+            Assert.Equal(new[] { dash2, blink }, first.GetCurrentSkill());
         }
     }
 }

@@ -160,7 +160,8 @@ namespace Core.Shared.GameLogic.Aspects
         }
 
         /// <summary>
-        /// Reads a byte count followed by that many Int32 skill ids.
+        /// Reads a byte count followed by that many Int32 skill ids, one for each current skill slot
+        /// in order; a slot whose skill is not already current takes the one sent for it.
         /// </summary>
         protected override void OnDeserializeAspect(NetworkReader reader, bool isInitialState)
         {
@@ -177,10 +178,9 @@ namespace Core.Shared.GameLogic.Aspects
 
                 if (!currentSkillConfig.Contains(config))
                 {
-                    var index = Array.IndexOf(currentSkillConfig, config);
-                    if (index != -1)
+                    if (i < currentSkillConfig.Length)
                     {
-                        currentSkillConfig[index] = config;
+                        currentSkillConfig[i] = config;
                     }
                 }
             }
