@@ -39,7 +39,8 @@ namespace Game.Tests.Match
         }
 
         /// <summary>
-        /// A unit's current skills come from its equipment, each slot as the server's state names it.
+        /// A unit's current skills come from its equipment, each slot as the server's state names it; a swap by
+        /// RPC changes that unit's skills alone, not another unit's of the same content nor the content itself.
         /// </summary>
         [Fact]
         public void EquipmentSkillsFollowTheStateAndASwapStaysWithItsUnit()
@@ -67,8 +68,12 @@ namespace Game.Tests.Match
             };
 
             var first = MatchWorld.Spawn(tower, 81, 0, upgraded).GetComponent<CustomEquipmentAspect>();
+            var second = MatchWorld.Spawn(tower, 82, 0, w => w.Write(false)).GetComponent<CustomEquipmentAspect>();
+            Transport.Rpc(second, "RpcChangeSkill", w => { w.Write("Blink"); w.Write("Blink-2"); });
 
             Assert.Equal(new[] { dash2, blink }, first.GetCurrentSkill());
+            Assert.Equal(new[] { dash, blink2 }, second.GetCurrentSkill());
+            Assert.Equal(new[] { dash, blink }, equipment.Skills);
         }
     }
 }

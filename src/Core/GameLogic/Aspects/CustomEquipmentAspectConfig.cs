@@ -27,8 +27,7 @@ namespace Core.GameLogic.Aspects
         public SkillConfig Ultimate;
         
         /// <summary>
-        /// This array is also used as the live current-skill list, so skill swaps change its
-        /// entries.
+        /// Each aspect copies this array as its current-skill list, so skill swaps leave it as it is.
         /// </summary>
         [SerializeField]
         public SkillConfig[] Skills;

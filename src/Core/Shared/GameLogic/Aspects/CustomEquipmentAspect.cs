@@ -34,9 +34,9 @@ namespace Core.Shared.GameLogic.Aspects
         {
             base.Initialize(owner, aspectConfig);
             currentSkillConfig = new SkillConfig[0];
-            // The current skills are the config's Skills array itself. Swaps in AddCurrentSkill
-            // write into that array and so change the shared config asset.
-            currentSkillConfig = GetSkills();
+            // A copy of the config's Skills array, so swaps in AddCurrentSkill change this unit's
+            // skills and not the shared config asset.
+            currentSkillConfig = GetSkills()?.ToArray();
         }
 
         /// <summary>
