@@ -59,7 +59,8 @@ namespace Game.Tests.Match
             var equipment = ScriptableObject.CreateInstance<CustomEquipmentAspectConfig>();
             equipment.Skills = new[] { dash, blink };
             var tower = MatchWorld.ObjectConfig("Tower", equipment);
-            MatchWorld.Enter(tower, dash, dash2, blink, blink2);
+            var hero = MatchWorld.ObjectConfig("Hero", ScriptableObject.CreateInstance<UserEquipmentAspectConfig>());
+            MatchWorld.Enter(tower, hero, dash, dash2, blink, blink2);
             var configs = Core.SharedSingletons.ConfigsContainer;
             // The state names Dash's upgrade in the first slot and Blink in the second.
             System.Action<NetworkWriter> upgraded = w =>
@@ -74,6 +75,11 @@ namespace Game.Tests.Match
             Assert.Equal(new[] { dash2, blink }, first.GetCurrentSkill());
             Assert.Equal(new[] { dash, blink2 }, second.GetCurrentSkill());
             Assert.Equal(new[] { dash, blink }, equipment.Skills);
+
+            // The player's hero, equipped with Dash and Blink.
+            MatchWorld.SendLoadout(new string[0], new string[0], new[] { "Dash", "Blink" });
+            var me = Core.Client.Game.Data.Users.GetCurrent().InGameUserModel.UniqueId;
+            Assert.Equal(new[] { dash2, blink }, MatchWorld.Spawn(hero, 83, me, upgraded).GetComponent<UserEquipmentAspect>().GetCurrentSkill());
         }
     }
 }

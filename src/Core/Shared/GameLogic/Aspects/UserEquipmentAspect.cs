@@ -252,13 +252,11 @@ namespace Core.Shared.GameLogic.Aspects
             {
                 var id = reader.ReadInt32();
                 var skillConfig = SharedSingletons.ConfigsContainer.GetConfig<SkillConfig>(id);
-                // A skill already present is skipped, and one not present has no index to replace,
-                // so this loop leaves the list unchanged; the ids are still read to keep the
-                // stream in step.
+                // Each id stands for the current skill slot of its position; a skill already
+                // present is skipped, and one not present takes that slot.
                 if (currentSkillConfig.Contains(skillConfig)) continue;
-                var index = System.Array.IndexOf(currentSkillConfig, skillConfig);
-                if (index != -1)
-                    currentSkillConfig[index] = skillConfig;
+                if (i < currentSkillConfig.Length)
+                    currentSkillConfig[i] = skillConfig;
             }
         }
         #endregion
