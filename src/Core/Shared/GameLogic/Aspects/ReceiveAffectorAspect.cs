@@ -107,11 +107,12 @@ namespace Core.Shared.GameLogic.Aspects
             newAffector.CountStackAffectors = countStackAffectors;
             OnAddAffector?.Invoke(newAffector);
 
-            // Configs that implement the client callback are told here as well as on removal.
+            // Configs that implement the client callback are told of the start here and of the
+            // end on removal.
             switch (config)
             {
                 case IAffectorClientCallback callback:
-                    callback.OnEndAtClient(Owner);
+                    callback.OnStartAtClient(Owner);
                     break;
             }
         }
