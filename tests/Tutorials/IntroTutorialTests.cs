@@ -101,12 +101,13 @@ namespace Game.Tests.Tutorials
             return new AspectsConfigContainer { IsStarted = true, AspectConfig = config };
         }
 
-        private static GameObjectConfig BotConfig()
+        private static GameObjectConfig BotConfig(bool invincible = false)
         {
             var team = ScriptableObject.CreateInstance<TutorialTeamAspectConfig>();
             team.BaseTeam = Team.Neutral;
             var health = ScriptableObject.CreateInstance<TutorialHealthAspectConfig>();
             health.MaxHealth = 50f;
+            health.IsInvincible = invincible;
             var idle = ScriptableObject.CreateInstance<TutorialEmptyAIStateConfig>();
             var ai = ScriptableObject.CreateInstance<TutorialAIControlAspectConfig>();
             ai.AiControlConfig = new AiControlConfig();
@@ -190,6 +191,43 @@ namespace Game.Tests.Tutorials
 
                 Assert.False(TutorialTargetingController.Instance.HasTargets());
                 Assert.True(victory.activeSelf);
+            }
+            finally
+            {
+                GameState.OnLaunchFrontend();
+            }
+        }
+
+        /// <summary>A bot of the wave whose config marks it invincible keeps its health when hit; the other one dies.</summary>
+        [Fact]
+        public void AnInvincibleBotOfTheWaveKeepsItsHealthWhenHit()
+        {
+            EnterIntroTutorial();
+            try
+            {
+                var spawnPoint = new GameObject("Spawn").transform;
+                var steps = new GameObject("Steps");
+                steps.SetActive(false);
+                steps.AddComponent<TutorialStepsController>();
+                var wave = Step(steps.transform, "Wave");
+                var spawn = wave.gameObject.AddComponent<TutorialActionSpawnWaves>();
+                TestWorld.Set(spawn, "successWaveEvent", "WaveKilled");
+                TestWorld.Set(spawn, "enemies", new List<GameObjectConfig> { BotConfig(invincible: true), BotConfig() });
+                TestWorld.Set(spawn, "transforms", new List<Transform> { spawnPoint });
+                TestWorld.Set(wave, "Actions", new List<TutorialAction> { spawn });
+
+                steps.SetActive(true);
+                FrameLoop.Run(3);
+                var bots = new List<IGameObject>(TutorialTargetingController.Instance.GetTargets[Team.Neutral]);
+                foreach (var bot in bots)
+                {
+                    bot.GetActiveAspect<IHealthAspect>().DealDamage(60f);
+                }
+                FrameLoop.Run(2);
+
+                Assert.False(bots[0].IsDestroyed);
+                Assert.Equal(50f, bots[0].GetActiveAspect<IHealthAspect>().CurrentHealth);
+                Assert.True(bots[1].IsDestroyed);
             }
             finally
             {

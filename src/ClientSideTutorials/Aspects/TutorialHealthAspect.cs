@@ -21,12 +21,14 @@ namespace ClientSideTutorials.Aspects
         }
 
         /// <summary>
-        /// Damage is subtracted with no clamp, so health can go below zero; negative values heal
-        /// past the maximum.
+        /// A unit whose config marks it invincible keeps its health; otherwise the damage is
+        /// subtracted, and the health setter keeps the result between 0 and the maximum. Either
+        /// way every hit raises OnHealthChange with the current health.
         /// </summary>
         public override void DealDamage(float value)
         {
-            CurrentHealth -= value;
+            if (!Config.IsInvincible)
+                CurrentHealth -= value;
 
             OnHealthChange?.Invoke(CurrentHealth);
         }
