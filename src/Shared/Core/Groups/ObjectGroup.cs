@@ -15,11 +15,7 @@ namespace Shared.Core.Groups
         UserObject = 800,
         WDReinforcement = 900,
         Boss = 950,
-        /// <summary>
-        /// Environment and GroundMovable both equal 2000, so they compare equal and ToString may
-        /// return either name.
-        /// </summary>
-        Environment = 2000,
+        Environment = 1000,
         Biological = 1100,
         Mechanical = 1200,
         Building = 1300,
