@@ -4,8 +4,7 @@ namespace Core.Shared.GameLogic.GameObjects
     using UnityEngine;
 
     /// <summary>
-    /// Scales incoming heals by a modifier that starts at 0, so an unchanged modifier cancels heals
-    /// entirely.
+    /// Scales incoming heals by the config's heal modificator, taken when the affector starts.
     /// </summary>
     public class StopHealAffector : BaseAffector<StopHealAffectorConfig>
     {
@@ -18,6 +17,7 @@ namespace Core.Shared.GameLogic.GameObjects
 
         protected override void CustomStart()
         {
+            healModificator.InitializeValue(Config.HealModificator, Caster?.UserId ?? 0);
         }
 
         protected void OnBeforeHeal(ContextFloatValue heal, IGameObject creator, IGameObject target)
