@@ -175,9 +175,10 @@ namespace Core.Shared.GameLogic.GameObjects
 
         private Vector3 GetRandomPointInRadius(IGameObject targetObject)
         {
-            // insideUnitCircle lies in the XY plane, so the offset is on x and y with z=0, not on
-            // the ground plane.
-            Vector3 randomPosition = UnityEngine.Random.insideUnitCircle * distanceFloatValue.CurrentValue;
+            // insideUnitCircle lies in the XY plane; its y becomes z, so the offset lies on the
+            // ground plane around the owner.
+            Vector2 randomCircle = UnityEngine.Random.insideUnitCircle * distanceFloatValue.CurrentValue;
+            Vector3 randomPosition = new Vector3(randomCircle.x, 0f, randomCircle.y);
             var postion = targetObject.gameObject.transform.position + randomPosition;
 
             return postion;
