@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using ClientSideTutorials.Aspects;
 using ClientSideTutorials.Scripts.StateMachine.AI;
@@ -7,6 +8,8 @@ using ClientSideTutorials.Scripts.Tutorial.Actions;
 using ClientSideTutorials.Scripts.Tutorial.Elements;
 using Core;
 using Core.GameLogic.AI;
+using Core.GameLogic.Aspects;
+using Core.GameLogic.Guns;
 using Core.Shared.GameLogic.Aspects;
 using Core.Shared.GameLogic.Aspects.Configs;
 using Core.Shared.GameLogic.Aspects.Configs.AIConfigs;
@@ -32,9 +35,9 @@ namespace Game.Tests.Tutorials
         /// <summary>
         /// The level's first step under an inactive step chain, as the level's asset holds it: the control action given the
         /// scene's sticks and the action that makes the player's hero (a unit of the player's team with a body and a movable
-        /// aspect); the step's other actions are the test's.
+        /// aspect, and the other aspects given); the step's other actions are the test's.
         /// </summary>
-        private static TutorialStepElement HeroStep(out GameObject steps, out TutorialTeamAspectConfig team, out List<TutorialAction> actions)
+        private static TutorialStepElement HeroStep(out GameObject steps, out TutorialTeamAspectConfig team, out List<TutorialAction> actions, params AspectConfig[] heroAspects)
         {
             var moveStick = GameObject.Find("MovementJoystick").GetComponent<SlotJoystickElement>();
             team = ScriptableObject.CreateInstance<TutorialTeamAspectConfig>();
@@ -48,7 +51,7 @@ namespace Game.Tests.Tutorials
             var hero = Match.MatchWorld.ObjectConfig("Tutorial-Character-Armorer");
             hero.GameObjectType = GameObjectType.Unit;
             TestWorld.Set(hero, "playFabId", "Tutorial-Character-Armorer");
-            TestWorld.Set(hero, "ClientAspectsConfigs", new[] { Started(team), Started(body), Started(movable) });
+            TestWorld.Set(hero, "ClientAspectsConfigs", new[] { Started(team), Started(body), Started(movable) }.Concat(heroAspects.Select(Started)).ToArray());
             steps = new GameObject("Steps");
             steps.SetActive(false);
             steps.AddComponent<TutorialStepsController>();
@@ -79,11 +82,13 @@ namespace Game.Tests.Tutorials
 
         /// <summary>
         /// The program started by a new player, who takes the hero that the hero choice offers with its button: the
-        /// tutorial manager sends the player to the intro tutorial's scene, whose code objects the start creates.
+        /// tutorial manager sends the player to the intro tutorial's scene, whose code objects the start creates; the
+        /// game's configs that content makes are in the start's configs asset.
         /// </summary>
-        internal static void EnterIntroTutorial()
+        internal static void EnterIntroTutorial(System.Func<ScriptableObject[]> content = null)
         {
             TestWorld.Reset();
+            global::Start.Program.GameConfigs.AddRange(content?.Invoke() ?? new ScriptableObject[0]);
             System.Action pick = null;
             pick = () =>
             {
@@ -92,7 +97,14 @@ namespace Game.Tests.Tutorials
                     TestWorld.Widget<UnityEngine.UI.Button>(UI.UGUI.WindowManager.GetWindow<UI.UGUI.CharacterSelectionPanel>(), "PickButton").onClick.Invoke(), 1f);
             };
             PlayFabCtrl.onLoadBasic += pick;
-            global::Start.Program.Run(300);
+            try
+            {
+                global::Start.Program.Run(300);
+            }
+            finally
+            {
+                global::Start.Program.GameConfigs.Clear();
+            }
             Assert.Equal(GlobalConstants.LoadingController.DeathMatchTutorialScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
 
@@ -203,16 +215,28 @@ namespace Game.Tests.Tutorials
         /// stop once the stick is let go; a press on a building place shows the tower buttons, and the tower button
         /// builds a tower there for its cost. The step's teacher line asks for a reinforcement, its objective waits on
         /// the purchase; the reinforcement button buys one for its own cost and raises the event that the chain waits
-        /// on, whose next step passes the intro and leaves for the menu.
+        /// on, whose next step passes the intro and leaves for the menu. The hero's sword is shown from the start.
         /// </summary>
         [Fact]
         public void TheIntroHeroWalksByTheMoveStickBuysATowerOnThePressedPlaceAndAReinforcementThatEndsTheIntro()
         {
-            EnterIntroTutorial();
+            GunConfig sword = null;
+            EnterIntroTutorial(() =>
+            {
+                sword = ScriptableObject.CreateInstance<GunConfig>();
+                sword.Prototype = "Gun-Sword";
+                sword.FiringSpeedModificator = new Core.Shared.ComplexValue.ComplexFloatData { BaseValue = 1 };
+                sword.TargetingConfig = ScriptableObject.CreateInstance<Core.Configs.TargetingSystem.TargetingConfig>();
+                sword.DamageModuleConfig = ScriptableObject.CreateInstance<GunToTargetDamageModuleConfig>();
+                return new ScriptableObject[] { sword };
+            });
             try
             {
                 var moveStick = GameObject.Find("MovementJoystick").GetComponent<SlotJoystickElement>();
-                var first = HeroStep(out var steps, out var team, out var actions);
+                var equipment = ScriptableObject.CreateInstance<CustomEquipmentAspectConfig>();
+                equipment.GunsConfigs = new[] { sword };
+                var first = HeroStep(out var steps, out var team, out var actions, equipment,
+                    ScriptableObject.CreateInstance<GunVisualAspectConfig>(), ScriptableObject.CreateInstance<TutorialFireControlAspectConfig>());
                 var tower = Match.MatchWorld.ObjectConfig("Tutorial-Tower");
                 TestWorld.Set(tower, "ClientAspectsConfigs", new[] { Started(team) });
                 var teacher = first.gameObject.AddComponent<TutorialActionTeacher>();
@@ -248,6 +272,7 @@ namespace Game.Tests.Tutorials
                 var reinforcementButton = Object.FindObjectOfType<BuyReinforcementBehaviour>();
                 TestWorld.Set(reinforcementButton, "reinforcementConfig", soldier);
 
+                var swordShown = false;
                 var walked = Vector3.zero;
                 var stopped = Vector3.zero;
                 var line = "";
@@ -258,6 +283,8 @@ namespace Game.Tests.Tutorials
                 {
                     steps.SetActive(true);
                     FrameLoop.Run(2);
+                    var heroGun = ((Component)TutorialControlHandler.Instance.Unit).GetComponent<GunVisualAspect>();
+                    swordShown = ((Core.Visual.Guns.GunVisualObject)TestWorld.Get(heroGun, "activeGun")).gameObject.activeSelf;
                     walked = HoldMoveStick(moveStick, out var press);
                     moveStick.OnPointerUp(press);
                     FrameLoop.Run(30);
@@ -278,6 +305,7 @@ namespace Game.Tests.Tutorials
                 });
 
                 Assert.Equal(0, exceptions);
+                Assert.True(swordShown);
                 // A second at full speed (6) walks about 6 to the right; let go, the hero stops within a short way.
                 Assert.InRange(walked.x, 5f, 6.5f);
                 Assert.Equal(0f, walked.z, 3);

@@ -53,9 +53,8 @@ namespace Core.GameLogic.Aspects
         {
             InitializeGuns();
             
-            // Set after InitializeGuns, so the first active gun is shown with the value left from
-            // before, or false on a fresh instance.
-            switchOffVisualWeapon = true;
+            // Set after InitializeGuns through the property, so the first active gun is shown too.
+            SwitchOffVisualWeapon = true;
 
             var fireAspect = Owner.GetActiveAspect<IFireControlAspect>();
             if (fireAspect != null)
