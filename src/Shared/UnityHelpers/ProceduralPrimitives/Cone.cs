@@ -12,7 +12,7 @@ namespace Shared.UnityHelpers.ProceduralPrimitives
 
         private const float BOTTOM_RADIUS = 1f;
 
-        private const float TOP_RADIUS = 1f;
+        private const float TOP_RADIUS = 0f;
 
         private const int NB_SIDES = 18;
 
