@@ -369,7 +369,7 @@ namespace Game.Tests.Match
             Assert.False(TestWorld.Widget<UnityEngine.UI.Image>(icon, "defendIcon").enabled);
         }
 
-        /// <summary>The emoticon panel shows the player's emoticon; the one picked goes to the server, and the relayed one shows with the player's name.</summary>
+        /// <summary>The emoticon panel shows the player's emoticon; the one picked goes to the server and is saved as recent, and the relayed one shows with the player's name.</summary>
         [Fact]
         public void AnEmoticonPickedFromThePanelIsSentAndShown()
         {
@@ -387,6 +387,9 @@ namespace Game.Tests.Match
             var shown = Assert.Single(chat.GetComponentsInChildren<UIEmoticoneMessage>());
             Assert.Equal("Emoticone-Smile", ((UnityEngine.UI.Image)TestWorld.Get(shown, "icon")).sprite.name);
             Assert.Equal(Client.Game.Data.Users.GetCurrent().InGameUserModel.UserName, ((UnityEngine.UI.Text)TestWorld.Get(shown, "userNameLabel")).text);
+            // The picked emoticon is saved as the recent one, for the next battle's panel.
+            var recent = Newtonsoft.Json.JsonConvert.DeserializeObject<List<string>>(PlayerPrefs.GetString("lastEmoticones", "[]"));
+            Assert.Equal("Emoticone-Smile", recent.FirstOrDefault());
         }
 
         /// <summary>The water defence's bars show the player's team's water on the left and the other team's on the right, with an icon for each unit that got through to a team.</summary>

@@ -176,6 +176,8 @@ namespace Assets.Scripts.UI.Chat
                 InGameChatMessage msg = new InGameChatMessage();
                 msg.Initialize(gameObject.UserId, emoticoneId);
                 gameObject.GetActiveAspect<Core.Shared.GameLogic.Aspects.ControlAspects.IInGameMessagesControlAspect>().TransferMessageToServer(msg);
+                lastEmoticonesController.SetLastEmoticone(emoticoneId);
+                lastEmoticonesController.SaveLatestEmoticones();
             }
         }
 
