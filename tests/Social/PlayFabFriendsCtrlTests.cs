@@ -41,6 +41,15 @@ namespace Game.Tests.Social
             info.InitWithPlayfabId("Buddy", buddyId, string.Empty);
             info.OnTapAddFriendButton();
             FrameLoop.Run(10);
+            // Then a name from the result screen, whose account is not found: add friend, tapped
+            // before and after the lookup fails, invites no one, not the player seen before.
+            info.InitWithPlayerName("Nobody", string.Empty);
+            info.OnTapAddFriendButton();
+            FrameLoop.Run(10);
+            info.OnTapAddFriendButton();
+            FrameLoop.Run(10);
+            var sent = (System.Collections.Generic.List<string>)TestWorld.Get(Object.FindObjectOfType<PlayFabFriendsCtrl>(), "locallySavedSentInvites");
+            Assert.Equal(new[] { buddyId.ToLower() }, sent);
 
             var panel = TestWorld.SignOut();
             Network.Logins.DeviceIdController.SetCurrentDeviceId(buddyDevice);

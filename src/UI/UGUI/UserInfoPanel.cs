@@ -76,7 +76,8 @@ namespace UI.UGUI
         private string characterType;
         /// <summary>
         /// Set by InitWithPlayfabId, by InitWithPlayerName's account lookup and by
-        /// OnUpdateRankStatistic; the add-friend invite relies on it.
+        /// OnUpdateRankStatistic; the add-friend invite relies on it and is ignored while it is
+        /// empty.
         /// </summary>
         private string playFabId;
 
@@ -161,6 +162,7 @@ namespace UI.UGUI
             characterType = characterTypeParm;
 
             userName = name;
+            playFabId = null;
             nameText.text = name;
 
             levelLabel.text = DefaultString;
@@ -462,6 +464,11 @@ namespace UI.UGUI
         
         public void OnTapAddFriendButton()
         {
+            if (string.IsNullOrEmpty(playFabId))
+            {
+                return;
+            }
+
             // Called before the button is hidden: EnableUI would reactivate it, so the order
             // matters.
             EnableUI(false);
