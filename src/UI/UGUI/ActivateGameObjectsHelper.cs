@@ -37,8 +37,8 @@ namespace UI.UGUI
         }
 
         /// <summary>
-        /// Only entries marked BothActions are touched here. All others keep whatever state they
-        /// have at that point.
+        /// Only entries marked BothActions are touched here, and they get the opposite of the state
+        /// that OnEnable gives them. All others keep whatever state they have at that point.
         /// </summary>
         private void OnDisable()
         {
@@ -48,7 +48,7 @@ namespace UI.UGUI
                 {
                     if (item.ActivateOption == ActivateOption.BothActions)
                     {
-                        item.Object.SetActive(true);
+                        item.Object.SetActive(false);
                     }
                 }
             }
@@ -58,7 +58,7 @@ namespace UI.UGUI
                 {
                     if (item.ActivateOption == ActivateOption.BothActions)
                     {
-                        item.Object.SetActive(false);
+                        item.Object.SetActive(true);
                     }
                 }
             }
