@@ -71,6 +71,12 @@ public class GUIButtonMng : MonoBehaviour
 				// Clears the tracked touch after reporting, so each release fires exactly once.
 				buttons[i].OnReleaseHandled();
 			}
+			else if (!buttons[i].WasReleasedInside())
+			{
+				// A releaseInsideOnly button released outside is not reported, but its touch is
+				// cleared too, so it takes later presses.
+				buttons[i].OnReleaseHandled();
+			}
 		}
 	}
 }
