@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using PlayFab;
@@ -8,6 +9,7 @@ using SolleTia.BackEnd.Inventory;
 using UI.UGUI;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Economy
@@ -140,6 +142,36 @@ namespace Game.Tests.Economy
                 button.OnEndDrag(drag);
             }));
             Assert.Equal("ability_haste", free.Id);
+        }
+
+        /// <summary>
+        /// Two heroes have an ability of their own in common; the loadout shows each hero's own
+        /// abilities in turn, and signing out takes all of them off the loadout screen.
+        /// </summary>
+        [Fact]
+        public void SigningOutTakesEveryHerosOwnAbilitiesOffTheLoadout()
+        {
+            TestWorld.Reset();
+            PlayFabStandIn.Catalog.Add(new CatalogItem
+            {
+                ItemId = "Character-Tank", ItemClass = "character", CatalogVersion = "5",
+                CustomData = "{\"MinVersion\": \"1.0\", \"unlockLevel\": \"0\"}", Tags = new List<string>()
+            });
+            PlayFabStandIn.TitleData["UniqueItems"] = PlayFabStandIn.TitleData["UniqueItems"].Replace("}}}]", "}, \"Character-Tank\": {\"abilities\": [\"ability_selfheal\"]}}}]");
+            PlayFabStandIn.GrantItem(TestWorld.SignIn(), "Character-Tank", "5");
+            TestWorld.Lobby();
+            var lobby = WindowManager.GetWindow<MatchGamePanel>();
+            lobby.OnEquipment();
+            FrameLoop.Run(3);
+            var abilities = (EquipmentSelectorAbilitiesSelection)TestWorld.Get(lobby.equipment.GetComponent<SelectEquipment>(), "abilitiesSelector");
+            lobby.GetComponent<CharactersPanel>().GetComponentsInChildren<CharacterLobbyHandler>()
+                .First(tile => tile.CharacterId == "Character-Tank").GetComponent<Button>().onClick.Invoke();
+            FrameLoop.Run(5);
+            Assert.Equal(3, abilities.uniqueAbilitiesContainer.transform.childCount);
+
+            TestWorld.SignOut();
+            FrameLoop.Run(2);
+            Assert.Equal(0, abilities.uniqueAbilitiesContainer.transform.childCount);
         }
 
         private static MatchGamePanel OpenLoadout()

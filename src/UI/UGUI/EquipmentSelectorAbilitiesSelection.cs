@@ -56,9 +56,6 @@ namespace UI.UGUI
         private void OnLogOut()
         {
             base.Clear();
-            // The map is cleared before the loop, so the loop visits nothing and the unique
-            // buttons are not destroyed.
-            uniqueCharactersAbilities.Clear();
             foreach (var characterAbilities in uniqueCharactersAbilities)
             {
                 foreach (var ability in characterAbilities.Value)
