@@ -50,10 +50,11 @@ namespace UI.UGUI
         {
             for (var i = 0; i < this.slots.Count; i++)
             {
-                // Stored equipment may hold fewer items than there are slots; the extra slots keep
-                // their current contents.
+                // Stored equipment may hold fewer items than there are slots; the extra slots are
+                // emptied, so no item stays behind from before.
                 if (EquipmentManager.ConsumableItems.Length <= i)
                 {
+                    slots[i].Clear();
                     continue;
                 }
 

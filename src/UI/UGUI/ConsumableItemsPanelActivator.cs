@@ -51,6 +51,7 @@ namespace UI.UGUI
             {
                 if (EquipmentManager.ConsumableItems.Length <= i)
                 {
+                    matchPanelslots[i].Clear();
                     continue;
                 }
 
