@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using PlayFab.Internal;
 using SolleTia.BackEnd;
 using UnityEngine;
@@ -9,14 +10,14 @@ namespace Game.Tests.Economy
 {
     public class StatisticCtrlTests
     {
-        private static List<string> Analytics(System.Action action)
+        private static List<string> Analytics(System.Action action, string prefix = "GameAnalytics: ")
         {
             var events = new List<string>();
             Application.LogCallback onLog = (text, stack, type) =>
             {
-                if (text.StartsWith("GameAnalytics: "))
+                if (text.StartsWith(prefix))
                 {
-                    events.Add(text.Substring("GameAnalytics: ".Length));
+                    events.Add(text.Substring(prefix.Length));
                 }
             };
             Application.logMessageReceived += onLog;
@@ -48,6 +49,15 @@ namespace Game.Tests.Economy
             var sameLevel = Analytics(() => StatisticCtrl.LogPlayerLevel(3, 3));
             Assert.Contains(levelUp, e => e.StartsWith("progression Complete") && e.Contains("Level-003"));
             Assert.Empty(sameLevel);
+
+            // The next launch, a new process with no profile bound yet, reports the player's level and
+            // battles as they stand, not added once more to what the first launch reported.
+            typeof(Core.Metrica.Metrica).GetField("ProfileIdSetted", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            FrameLoop.Reset();
+            PlayFabStandIn.Reset();
+            var profile = Analytics(() => TestWorld.SignIn(), "AppMetrica: profile ");
+            Assert.Contains(profile, e => e.EndsWith(" level set 1"));
+            Assert.Contains(profile, e => e.EndsWith(" battles set 0"));
         }
     }
 }

@@ -203,9 +203,9 @@ namespace Core.Metrica
               break;
             case "battles":
             case "level":
-              // Counters add a delta, so on the first send the full level and battle values are
-              // applied as a delta.
-              profile.Apply(YandexAppMetricaAttribute.CustomCounter(profileValue.Key).WithDelta(Convert.ToDouble(profileValue.Value)));
+              // The first send for a profile carries the full level and battle values, so they are
+              // set, not added.
+              profile.Apply(YandexAppMetricaAttribute.CustomNumber(profileValue.Key).WithValue(Convert.ToDouble(profileValue.Value)));
               break;
             case "hard_currency_balance":
             case "soft_currency_balance":
