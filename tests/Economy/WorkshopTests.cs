@@ -123,7 +123,7 @@ namespace Game.Tests.Economy
         [Fact]
         public void TheWorkshopAndTheMinerOfferOpenFromTheLobby()
         {
-            SignInWithAChip("\"TimeSeconds\": 60");
+            var playFabId = SignInWithAChip("\"TimeSeconds\": 60");
             var lobby = WindowManager.GetWindow<MatchGamePanel>();
             var workshop = WindowManager.GetWindow<WorkshopPanel>();
 
@@ -152,6 +152,19 @@ namespace Game.Tests.Economy
             var onSale = lobby.GetComponentInChildren<MinersPanel>();
             Assert.Equal(0, TestWorld.Exceptions(() => onSale.Show()));
             Assert.Single(onSale.GetComponentsInChildren<MinerUIHandler>());
+
+            // The workshop's button counts the chips made: one, and then two.
+            var button = lobby.GetComponentInChildren<WorkshopLobbyButton>();
+            var anHourAgo = PlayFabUtilities.ToJavaScriptMilliseconds(PlayFabCtrl.ServerTime.AddHours(-1));
+            var made = "{\"ItemId\":\"Chip-Character-Armorer\",\"CatalogName\":\"chests\",\"Amount\":1,\"ReadyTime\":" + anHourAgo + "}";
+            foreach (var progress in new[] { made, made + "," + made })
+            {
+                PlayFabStandIn.SetReadOnlyData(playFabId, "workshopInfo", "{\"Level\":1,\"Experience\":0,\"Progress\":[" + progress + "]}");
+                PlayFabUserInfoCtrl.UpdateUserInfo();
+                FrameLoop.Run(10);
+            }
+            Assert.True(((GameObject)TestWorld.Get(button, "readyIndicator")).activeSelf);
+            Assert.Equal("2", ((Text)TestWorld.Get(button, "readyItemsCount")).text);
         }
 
         /// <summary>

@@ -64,14 +64,14 @@ namespace UI.UGUI
         {
             if(PlayFabWorkshopCtrl.HasReadyItems())
             {
-                // The count is written only when the indicator turns on, so it is not refreshed
-                // while the indicator stays visible.
+                // The count is written every frame, so it stays current while the indicator stays
+                // visible.
                 if (!readyIndicator.activeSelf)
                 {
                     readyIndicator.SetActiveSafe(true);
                     timerValue.EnableSafe(false);
-                    readyItemsCount.text = PlayFabWorkshopCtrl.ReadyItemsCount().ToString();
                 }
+                readyItemsCount.text = PlayFabWorkshopCtrl.ReadyItemsCount().ToString();
             }
             else
             {
