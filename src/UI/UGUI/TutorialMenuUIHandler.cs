@@ -6,8 +6,7 @@ namespace UI.UGUI {
 
     public enum TutorialMenuType {
       CapturePointCombatType,
-      CapturePointRulesType,
-      CapturePoint
+      CapturePointRulesType
     }
     public TutorialMenuType menuType;
 

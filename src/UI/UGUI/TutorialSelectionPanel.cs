@@ -59,9 +59,9 @@ namespace UI.UGUI
             requiredLabel.gameObject.SetActive(!isLockOpen);
             if (isLockOpen)
             {
-                // CapturePoint starts its tutorial; any other menu type falls through to the water
-                // defense tutorial.
-                if (buttonHandler.menuType == TutorialMenuUIHandler.TutorialMenuType.CapturePoint)
+                // The combat menu starts the in-game towers and reinforcements tutorial; the rules
+                // menu starts the water defense tutorial.
+                if (buttonHandler.menuType == TutorialMenuUIHandler.TutorialMenuType.CapturePointCombatType)
                     TutorialManager.StartTutorialPart(TutorialType.TutorialInGameTowersReinforcements);
                 else
                 {
